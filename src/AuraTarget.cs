@@ -1,0 +1,9 @@
+/// <summary>
+/// Selects which kinds of targets an aura applies to.
+/// </summary>
+public enum AuraTarget
+{
+	All,
+	Creature,
+	Player
+}

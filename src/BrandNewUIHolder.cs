@@ -1,0 +1,8 @@
+using Game.Logic;
+
+/// <summary>
+/// Prefab holder for the tabbed overlay.
+/// </summary>
+public class BrandNewUIHolder : PrefabHolder<BrandNewUI>
+{
+}

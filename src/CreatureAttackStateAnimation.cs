@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class CreatureAttackStateAnimation : StateMachineBehaviour 
+{
+	CreatureControl ccc;
+
+	/// <summary>
+	/// All callbacks are empty, so attaching this to a state has no effect.
+	/// </summary>
+	public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+	}
+
+	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+	}
+
+	public override void OnStateExit( Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+	{
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using NATTraversal;
+using Open.Nat;
+using System.Net.Sockets;
+
+public class CustomNetworkManager : NetworkManager {
+
+    public override void OnStartClient (NetworkClient client) {
+        base.OnStartClient(client);
+        Debug.LogWarning("OnStartClient");
+    }
+    public override void OnClientConnect (NetworkConnection conn) {
+        base.OnClientConnect(conn);
+        Debug.LogWarning("OnClientConnect");
+    }
+    public override void OnServerConnect (NetworkConnection conn) {
+        base.OnServerConnect(conn);
+        Debug.LogWarning("OnServerConnect");
+    }
+
+    public override void OnServerReady (NetworkConnection conn) {
+        base.OnServerReady(conn);
+        Debug.LogWarning("OnServerReady");
+    }
+}

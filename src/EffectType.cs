@@ -1,0 +1,12 @@
+/// <summary>
+/// Tells how a repeated effect combines with one already active.
+/// </summary>
+public enum EffectType
+{
+	Single,
+	Queue,
+	Stack,
+	Adding,
+	Recreate,
+	Increment
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty singleton type with no members.
+/// </summary>
+public class Env : Singleton<Env>
+{
+
+}

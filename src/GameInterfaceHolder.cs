@@ -1,0 +1,8 @@
+using Game.Logic;
+
+/// <summary>
+/// Prefab holder for the main game screen.
+/// </summary>
+public class GameInterfaceHolder : PrefabHolder<GameInterface>
+{
+}

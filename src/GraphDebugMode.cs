@@ -1,0 +1,13 @@
+/// <summary>
+/// Selects which node value graph debugging displays.
+/// </summary>
+public enum GraphDebugMode
+{
+	Areas,
+	G,
+	H,
+	F,
+	Penalty,
+	Connections,
+	Tags
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives notifications from an IObservable.
+/// </summary>
+public interface IObserver
+{
+	void UpdateObserver();
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Matchmaking regions, with AUTO last.
+/// </summary>
+public enum MMRegion
+{
+	EU,
+	US,
+	AP,
+	AUTO
+}

@@ -1,0 +1,6 @@
+using Pathfinding;
+
+/// <summary>
+/// Callback invoked with a path.
+/// </summary>
+public delegate void OnPathDelegate(Path p);

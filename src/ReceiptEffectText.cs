@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Holds the label for one recipe effect line.
+/// </summary>
+public class ReceiptEffectText : MonoBehaviour
+{
+    public Text effectName;
+}

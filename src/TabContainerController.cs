@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TabContainerController : MonoBehaviour
+{
+	void Start()
+	{
+		
+	}
+	
+	void Update()
+	{
+		
+	}
+}
