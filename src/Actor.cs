@@ -23,6 +23,9 @@ public class Actor : ObjectModel
     /// </summary>
     public List<EffectAura> auras = new List<EffectAura>();
 
+    protected Vector3 head;
+    protected Vector3 dropPositionOffset;
+
     public Actor()
     {
         dropPositionOffset = Vector3.zero;

@@ -66,6 +66,7 @@ public class AutoKitchen : MonoBehaviour
 	void SetIngredients(List<KitchenRecipeItem> _ingredients)
 	{
 		isEnoughIngredients = false;
+		spiceContainInInventory = false;
 		foreach (var icon in recipeIcons) 
 		{
 			icon.gameObject.SetActive(false);
@@ -114,8 +115,6 @@ public class AutoKitchen : MonoBehaviour
 				{
 					spice.SetAvailable (isEnoughIngredients && Player.local.inventory.Contains (spice.id));
 					if (Player.local.inventory.Contains (spice.id)) {
-						// Never reset to false here, so once set it stays true for the life of the
-						// window.
 						spiceContainInInventory = true;
 						int index = Player.local.inventory.GetIncompleteSlot (spice.id);
 						if (index >= 0) {

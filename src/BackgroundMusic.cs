@@ -17,6 +17,7 @@ public class BackgroundMusic : MonoBehaviour
     /// </summary>
     private static float volume = 1f;
     private IEnumerator stopSmooth;
+    private IEnumerator queue;
 
     private bool firstPlayed = false;
     private bool isBattle = false;
@@ -62,6 +63,11 @@ public class BackgroundMusic : MonoBehaviour
             Instance = this;
 
         this.source.volume = BackgroundMusic.Volume;
+    }
+
+    private void Start()
+    {
+        this.RunQueue(true);
     }
 
     public void SetSourceEnable(bool state)
@@ -110,6 +116,7 @@ public class BackgroundMusic : MonoBehaviour
     {
         // This skips the playing and Block checks, but a repeated pick falls back to
         // SetRandomMusic, which applies them.
+        this.RunQueue(false);
         int audio = Random.Range(0, audioClipsOnground.Count);
         if (lastPlayed == audio)
         {
@@ -121,16 +128,21 @@ public class BackgroundMusic : MonoBehaviour
         source.Play();
     }
 
+    /// <summary>
+    /// Back to the onground music: the queue goes on from the first clip.
+    /// </summary>
     public void PlayMusic(int id = 0)
     {
         source.clip = audioClipsOnground[id];
         // Non-looping, so IsPlaying turns false when the clip ends.
         source.loop = false;
         source.Play();
+        this.RunQueue(true);
     }
 
     public void PlayEndingMusic(string soundId)
     {
+        this.RunQueue(false);
         source.clip = AudioSystem.GetInstance().Clip(soundId);
         source.loop = false;
         source.Play();
@@ -138,6 +150,7 @@ public class BackgroundMusic : MonoBehaviour
 
     public void PlayBunkerMusic(int id = 0)
     {
+        this.RunQueue(false);
         source.clip = audioClipsUnderground[id];
         source.loop = true;
         source.Play();
@@ -145,6 +158,7 @@ public class BackgroundMusic : MonoBehaviour
 
     public void PlaySummerMusic()
     {
+        this.RunQueue(false);
         source.clip = AudioSystem.GetInstance().Clip("SummerMusic");
         source.loop = true;
         source.Play();
@@ -192,6 +206,7 @@ public class BackgroundMusic : MonoBehaviour
         {
             this.StopCoroutine(this.stopSmooth);
         }
+        this.RunQueue(false);
 
         this.stopSmooth = this.StopSmootly(randomAfterStop, soundid, callback);
         this.StartCoroutine(this.stopSmooth);
@@ -209,6 +224,7 @@ public class BackgroundMusic : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         source.Stop();
+        source.volume = BackgroundMusic.volume;
         source.clip = null;
         if (randomAfterStop)
             this.SetRandomMusic();
@@ -220,6 +236,22 @@ public class BackgroundMusic : MonoBehaviour
     }
 
     #region Queue music
+
+    /// <summary>
+    /// The queue plays while no other music is asked for; every other track stops it.
+    /// </summary>
+    private void RunQueue(bool run)
+    {
+        if (this.queue != null)
+        {
+            this.StopCoroutine(this.queue);
+        }
+        this.queue = run ? this.MusicQueue() : null;
+        if (run)
+        {
+            this.StartCoroutine(this.queue);
+        }
+    }
 
     /// <summary>
     /// Plays the onground clips in order, waiting out each clip's length, and wraps to index 0

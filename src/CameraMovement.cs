@@ -39,6 +39,9 @@ public partial class CameraMovement : MonoBehaviour
 	//Detection
 	Stat detection;
 
+	Vector3 zoomOffset;
+	Vector3 target;
+
 	Matrix4x4 _rotationMatrix = Matrix4x4.identity;
 
 	public static CameraMovement instance { get; set; }
@@ -96,6 +99,8 @@ public partial class CameraMovement : MonoBehaviour
 		cam.enabled = false;
         if (detection != null)
             detection.onChange -= DetectionChanged;
+        // Cleared so Update subscribes again after a re-enable.
+        detection = null;
     }
 
 	public void DetectionChanged(Stat detection)
@@ -110,7 +115,7 @@ public partial class CameraMovement : MonoBehaviour
 		if (player == null)
 			return;
 
-        // Subscribed once, lazily, because the local player may not exist yet in Awake; OnDisable
+        // Subscribed lazily, because the local player may not exist yet in Awake; OnDisable
         // removes the handler.
         if (detection == null)
         {

@@ -69,13 +69,13 @@ public static class ComponentHelper
             .Where(i => i != null);
     }
 
-    public static IEnumerable<T> FindComponentsInGameObject<T>(GameObject gameObject,SeekPriority priority)
+    public static IEnumerable<T> FindComponentsInGameObject<T>(this GameObject gameObject,SeekPriority priority = SeekPriority.Child)
     {
         var t = gameObject.transform;
         return FindComponentsInSequence<T>(SeekSequence(t,priority));
     }
 
-    public static T FindComponentInGameObject<T>(GameObject gameObject, SeekPriority priority)
+    public static T FindComponentInGameObject<T>(this GameObject gameObject, SeekPriority priority)
     {
         return FindComponentsInGameObject<T>(gameObject,priority).FirstOrDefault();
     }

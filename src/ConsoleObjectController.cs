@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Pathfinding;
-using Plugins.Scripts.DayNight;
 using WildMap;
 
 /// <summary>
@@ -81,6 +80,10 @@ public class ConsoleObjectController : MonoBehaviour {
             new TogglerCommand(this),
             new AiGraphResolutionCommand(this),
         };
+    }
+
+    private void OnDestroy() {
+        commands.OfType<DebugCommand>().First().Restore();
     }
 
     //Activates the console input when the objects is first active and the game is running
@@ -312,6 +315,14 @@ public class ConsoleObjectController : MonoBehaviour {
             Debug.unityLogger.logHandler = this;
         }
 
+        /// <summary>
+        /// Puts the previous handler back when the console closes, unless another took over since.
+        /// </summary>
+        public void Restore() {
+            if (Debug.unityLogger.logHandler == this)
+                Debug.unityLogger.logHandler = defaultLogHandler;
+        }
+
         public override string Description {
             get { return "debug [log|warning|assert|error|exception] - toggles logs of selected level in this console"; }
         }
@@ -413,15 +424,15 @@ public class ConsoleObjectController : MonoBehaviour {
         }
 
         /// <summary>
-        /// The effect id is param[1]. The word "finish" is looked for in param[2], after the id.
-        /// Any other or missing word adds the effect.
+        /// The word "finish" in param[1] finishes the effect with id param[2]; any other word adds
+        /// it.
         /// </summary>
         public override void Perform(string[] param) {
             Player player = Player.local;
-            if (param.Length > 2 && param[2] == "finish") {
-                player.FinishEffect(param[1], true);
+            if (param[1] == "finish") {
+                player.FinishEffect(param[2], true);
             } else {
-                player.AddEffect(param[1], true);
+                player.AddEffect(param[2], true);
             }
         }
     }
@@ -588,7 +599,7 @@ public class ConsoleObjectController : MonoBehaviour {
                 for (int n = 0; n < count; ++n) {
                     // Each creature gets its own position from Random(5) around the player.
                     Vector3 position = player.transform.position.Random(5);
-                    new ObjectData(id, position);
+                    new ObjectData(id, position, Vector3.zero);
                 }
             }
         }
@@ -669,6 +680,10 @@ public class ConsoleObjectController : MonoBehaviour {
 
         public override void Perform(string[] param) {
             Player player = Player.local;
+            if (param[1] == "clear") {
+                player.ResetSkills();
+                return;
+            }
             if (param[1] == "all") {
                 foreach (SkillTree tree in SkillSystem.instance.trees) {
                     foreach (SkillBranch branch in tree.branches) {
@@ -677,14 +692,12 @@ public class ConsoleObjectController : MonoBehaviour {
                             if (!player.learned.ContainsKey(skill) || player.learned[skill] < skill.levels) {
                                 player.AddSkill(skill);
                             }
-                            else if (param[1] == "clear") {
-                                player.ResetSkills();
-                            }
                         }
                     }
                 }
                 return;
             }
+            player.AddSkill(param[1]);
         }
     }
 
@@ -710,7 +723,7 @@ public class ConsoleObjectController : MonoBehaviour {
                             // "skill" command.
                             player.AddSkill(skill, false);
                         }
-                        else if (param[1] == "clear") {
+                        else if (param.Length > 1 && param[1] == "clear") {
                             player.ResetSkills();
                         }
                     }
@@ -883,8 +896,8 @@ public class ConsoleObjectController : MonoBehaviour {
         IEnumerator Saving() {
             console.Print("Starting save...");
             // The console stays responsive while the save runs. The outcome arrives through the
-            // callbacks below.
-            yield return Save.Saving(SaveSuccess, SaveFail);
+            // callbacks below. It is not a final save, so a later save-and-quit still runs.
+            yield return Save.Saving(SaveSuccess, SaveFail, false);
         }
 
         void SaveFail(List<Exception> excList)
@@ -1108,7 +1121,7 @@ public class ConsoleObjectController : MonoBehaviour {
         }
 
         public override void Perform(string[] param) {
-            Player.local.ReturnToStartTile(withFade: true);
+            Player.local.ReturnToStartTile();
         }
     }
 

@@ -204,7 +204,7 @@ public class CraftButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     /// _text picks the label: 0 is the craft label, 1 is "full"; other values keep the current
     /// text.
     /// </summary>
-    public void CanCraft(bool _can, int _text)
+    public void CanCraft(bool can, int _text = 0)
     {
 
         switch (_text)
@@ -220,8 +220,8 @@ public class CraftButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 break;
         }
 
-        canCraft = _can;
-        if (_can == false)
+        canCraft = can;
+        if (can == false)
         {
             craftButtonText.color = disabledColor;
             craftButtonOutline.color = disabledColor;

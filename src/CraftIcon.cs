@@ -28,6 +28,8 @@ public class CraftIcon : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 
     private IEnumerator Updating()
     {
+        while (Player.local == null)
+            yield return null;
         while (enabled == true)
         {
             // Rechecked every 0.25 seconds so the icon follows the player gaining or losing the

@@ -153,9 +153,8 @@ public class CriticalStateScript : MonoBehaviour
             }
             else if (StatesActive[0] == true)
             {
-                // Health with one other icon: health goes left, the other right; the case of
-                // health alone falls into the else branch and moves warmth instead of centring
-                // health.
+                // Health with one other icon: health goes left, the other right; health alone is
+                // centred.
                 vectordefault.x = -offsetDistance / 2;
                 StatesPos[0].localPosition = vectordefault;
 
@@ -164,10 +163,15 @@ public class CriticalStateScript : MonoBehaviour
                     vectordefault.x = offsetDistance / 2;
                     StatesPos[1].localPosition = vectordefault;
                 }
-                else
+                else if (StatesActive[2] == true)
                 {
                     vectordefault.x = offsetDistance / 2;
                     StatesPos[2].localPosition = vectordefault;
+                }
+                else
+                {
+                    vectordefault.x = 0;
+                    StatesPos[0].localPosition = vectordefault;
                 }
             }
             else if (StatesActive[0] == false)

@@ -8,6 +8,8 @@ public partial class DialogCreator : MonoBehaviour
     private MessageBubbleController curDialogObject;
     private RectTransform dialogRect;
     private float timerToDestroy = 5;
+    private Vector3 offsetPosition;
+    private Vector3 transformOffset;
 
     public bool IsDialogActive()
     {

@@ -343,6 +343,8 @@ public class Effect
 	{
 		if (!modePicked)
 			_infos = new Dictionary<string, Effect>();
+		else if (_infos == null)
+			Load();
 
 		var asset = UnityEngine.Resources.Load<TextAsset>(path + (modePicked ? mode.ToString() : string.Empty));
 		var xml = asset.text;

@@ -30,6 +30,7 @@ public partial class EquipmentItem : MonoBehaviour, IPointerDownHandler, IBeginD
 	private PlayerEquipment playerEquipment;
 	private bool isInit;
 	private bool iDrag;
+	private Vector2 offset;
 
 	public ItemType CurrentItemType
 	{
@@ -53,6 +54,8 @@ public partial class EquipmentItem : MonoBehaviour, IPointerDownHandler, IBeginD
 
 	private void Start()
 	{
+		if (isInit)
+			return;
 		// Lets the canvas force-end a stuck drag; removed again in OnDestroy.
 		GUICanvasSoul.Instance.dragToPDownCheckEvent += this.SafeEndDrag;
 		this.thisTransform = base.transform;
@@ -64,8 +67,7 @@ public partial class EquipmentItem : MonoBehaviour, IPointerDownHandler, IBeginD
 
 	public void SetItem(string id)
 	{
-		// Setters can be called before Start has run, so they initialise on demand; Start is
-		// guarded only here, so it may run twice and subscribe twice.
+		// Setters can be called before Start has run, so they initialise on demand.
 		if (!isInit)
 		{
 			Start();

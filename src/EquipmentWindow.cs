@@ -30,6 +30,8 @@ public partial class EquipmentWindow : MonoBehaviour, IBeginDragHandler, IDragHa
 	private PlayerOverviewController playerOverview;
 	private Transform playerOverviewTransform;
 	private float RotateY;
+	private Vector3 startMousePosition;
+	private Vector3 RotateVector;
 
 	private GUICanvasSoul canvassoul;
 

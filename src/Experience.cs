@@ -2,15 +2,6 @@ using System.IO;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
-public enum ExperienceType
-{
-    Mobility,
-    Attack,
-    Defence,
-    Hunt,
-    Economics,
-}
-
 public class Experience
 {
     public readonly int[] levels;

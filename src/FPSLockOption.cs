@@ -15,8 +15,8 @@ public class FPSLockOption : MultichoiceOption
         get
         {
             // The prefix keeps these numbers from being translated; SelectedName strips it before
-            // display.
-            return new[] { "[notloc]30", "[notloc]60", "[notloc]120", "[notloc]240" };
+            // display. The last entry, no cap, is translated.
+            return new[] { "[notloc]30", "[notloc]60", "[notloc]120", "[notloc]240", "Simple:Off" };
         }
     }
 
@@ -37,8 +37,7 @@ public class FPSLockOption : MultichoiceOption
     }
 
     /// <summary>
-    /// Index 4 means no listed cap. With only four names the setter wraps 4 to 0, so an unknown
-    /// rate is shown as 30.
+    /// Index 4 means no listed cap, shown as Off.
     /// </summary>
     public override int GetNativeValue()
     {

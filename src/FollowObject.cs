@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class FollowObject : MonoBehaviour {
 
     public Transform target;
+    public Vector3 deltaPos;
     Transform thisTransform;
     public bool isEnebled = true;
 

@@ -9,6 +9,10 @@ public partial class FollowerRope : MonoBehaviour
     [SerializeField]
     private Transform m_EndPosition;
     [SerializeField]
+    private Vector3 m_StartPositionOffset;
+    [SerializeField]
+    private Vector3 m_EndPositionOffset;
+    [SerializeField]
     private LineRenderer m_LineRenderer;
     
     [SerializeField,Range(2,30)]

@@ -9,6 +9,8 @@ public partial class HintWindow
 	private GameObject m_Window;
 
 	private bool m_IsActive;
+	private Vector2 m_Pos;
+	private Vector2 m_Anchor;
 
 	public bool isActive
 	{

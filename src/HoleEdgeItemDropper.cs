@@ -17,6 +17,7 @@ public partial class HoleEdgeItemDropper : MonoBehaviour
     [SerializeField] float samplingRate = 0.1f;
     [SerializeField] float fallingThreshold = -0.1f;
     public bool SamplingEnabled = true;
+    CircularBuffer<Vector3> buffer;
      
     /// <summary>
     /// Exposes the ring of recent grounded positions, oldest overwritten first once bufferSize

@@ -27,5 +27,6 @@ public enum InputAction
 	Console,
 	Drop,
 	LockTarget,
-	PickNextTarget
+	PickNextTarget,
+	UseActive
 }

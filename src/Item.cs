@@ -87,10 +87,10 @@ public class Item
     {
         get
         {
-            // Maps the type range MeleeWeapon up to but not including Product onto slot indices
-            // starting at 0; other types return -1.
-            return type >= ItemType.MeleeWeapon && type < ItemType.Product 
-				? (int)type - (int)ItemType.MeleeWeapon 
+            // Maps the equipment types Helm up to but not including Backpack onto slot indices
+            // starting at 0, in EquipmentItem.SlotType order; other types return -1.
+            return type >= ItemType.Helm && type < ItemType.Backpack 
+				? (int)type - (int)ItemType.Helm 
                 : -1;
         }
     }

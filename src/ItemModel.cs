@@ -136,16 +136,15 @@ public class ItemModel: ObjectModel, ICheckable, IItemModel
     }
 
     /// <summary>
-    /// Picks an instance from the pool only to reserve its uid; the world object itself is created
-    /// later by ThrowRequest and ThrowUpdate through WorldSync.
+    /// The world object itself is created later by ThrowRequest and ThrowUpdate through WorldSync,
+    /// which also assigns its uid.
     /// </summary>
     public static void Throw(Item item, Vector3 offset, Vector3 force, ObjectModel sender, PlayerCharacter owner, bool isAttack = false, bool absolutePosition = false, Vector3? initialRotation = null)
     {
         // Offset is treated as world position when absolutePosition is set or there is no sender,
         // otherwise it is relative to the sender.
         Vector3 position = absolutePosition || sender == null ? offset : sender.transform.position + offset;
-        ItemModel model = Pool.Pop<ItemModel>(item.id);
-        
+
 
         Vector3 initialRotationClamped;
         if (initialRotation == null)
@@ -163,7 +162,7 @@ public class ItemModel: ObjectModel, ICheckable, IItemModel
         {
             senderUid = (uint)(sender != null ? (int)sender.uid : -1),
             owner = owner,
-            uid = model.uid,
+            uid = 0,
             id = item.id,
             count = item.count,
             health = item.health,
@@ -242,9 +241,9 @@ public class ItemModel: ObjectModel, ICheckable, IItemModel
         {
             data.Move(position);
             var iTile = World.current.GetClosestTile(Tile.GetIndex(position));
-            // Stops early over a missing or unmodified tile and freezes the item where it is,
+            // Stops early over a missing or unloaded tile and freezes the item where it is,
             // without waiting for it to come to rest.
-            if (iTile == null || iTile.state == Tile.State.Unmodified)
+            if (iTile == null || iTile.state == TileState.Unloaded)
             {
                 break;
             }

@@ -18,5 +18,8 @@ public enum ItemType
 	Quest = 11,
 	Resource = 12,
 	Chargable = 13,
-	AnimalTool = 14
+	AnimalTool = 14,
+	// Other names in use for the same categories.
+	Useful = Consumable,
+	Simple = Ingridient
 }

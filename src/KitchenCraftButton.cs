@@ -100,10 +100,10 @@ public class KitchenCraftButton : MonoBehaviour, IPointerEnterHandler, IPointerE
         switch (_text)
         {
             case 0:
-                this.craftButtonText.text = "Dialog:S12HomeSweetHome:AutoKitchenCraft".T(null, null).ToUpper();
+                this.craftButtonText.text = "Dialog:S12HomeSweetHome:AutoKitchenCraft".T().ToUpper();
                 break;
             case 1:
-                this.craftButtonText.text = "Interface:Craft:Button:Full".T(null, null).ToUpper();
+                this.craftButtonText.text = "Interface:Craft:Button:Full".T().ToUpper();
                 break;
         }
         this.canCraft = _can;

@@ -361,14 +361,14 @@ public class LauraChatWindow : MonoBehaviour
 		{
 			if (_isLaura)
 			{
-				_text += "<color=#" + cPurple + ">" + StringExtention.T("Interface:LauraChat:Laura", null, null) + ":</color> ";
+				_text += "<color=#" + cPurple + ">" + StringExtention.T("Interface:LauraChat:Laura") + ":</color> ";
 			}
 			if (_isPlayer)
 			{
 				_text += "<color=#" + cLightBlue + ">" + Profile.netNick + ":</color> ";
 			}
 		}
-		_text += StringExtention.T(_locid, null, null);
+		_text += StringExtention.T(_locid);
 		if (_isGame)
 		{
 			_text += "</color>";

@@ -276,12 +276,12 @@ public class LightingController : MonoBehaviour
 
     private void BloomAndLookup(float threshold, float intensity, float blurSize, int blurIterations, Color black, float amount)
     {
-        bloom.threshold = 0.01f;
-        bloom.intensity = 0.3f;
-        bloom.blurSize = 5.5f;
-        bloom.blurIterations = 4;
-        lookup.Black = new Color(0.2235294f, 0.02352941f, 0.2431373f);
-        lookup.Amount = 0.762f;
+        bloom.threshold = threshold;
+        bloom.intensity = intensity;
+        bloom.blurSize = blurSize;
+        bloom.blurIterations = blurIterations;
+        lookup.Black = black;
+        lookup.Amount = amount;
     }
 
     /// <summary>

@@ -13,6 +13,9 @@ public partial class MeshBuilder {
 
     public List<Vector2> UVs { get { return m_UVs; } }
 
+    List<Vector3> m_Vertices;
+    List<Vector3> m_Normals;
+    List<Vector2> m_UVs;
     List<int> m_Indices;
 
     public MeshBuilder() {

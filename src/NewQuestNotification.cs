@@ -17,6 +17,7 @@ public partial class NewQuestNotification : MonoBehaviour {
     private float timeToShow = 5f;
 
     private Quest quest;
+    private Vector2 startPosition;
 
     private void Awake()
     {

@@ -243,16 +243,15 @@ public class ObjectData {
 	}
 
 	/// <summary>
-	/// Falls back to 1 when the prefab or its maximum health is missing. The error log reads
-	/// tile.id, which must not be null here.
+	/// Falls back to 1 when the prefab or its maximum health is missing.
 	/// </summary>
 	private float GetHealthMax(string id) {
 		ObjectModel obj = Prefab.Get<ObjectModel>(id);
 		if (obj == null) {
-			Debug.LogError ("Object prefab is null: " + id+", tile: "+tile.id);
+			Debug.LogError ("Object prefab is null: " + id+", tile: "+tile?.id);
 		} else {
 			if (obj.healthMax == null) {
-				Debug.LogError ("Object health max not found: " + id+", tile: "+tile.id);
+				Debug.LogError ("Object health max not found: " + id+", tile: "+tile?.id);
 			} else {
 				return obj.healthMax.pure;
 			}
@@ -380,14 +379,13 @@ public class ObjectData {
 	}
 
 	/// <summary>
-	/// Skips any uid that is already in use, for example one loaded from a save that the counter
-	/// has not reached yet.
+	/// Counter holds the next uid of this network id's block itself. Skips any uid that is already
+	/// in use, for example one loaded from a save that the counter has not reached yet.
 	/// </summary>
 	private static uint MakeNewUid() {
-		uint counterStart = CounterStart(MyNetworkId);
-		uint uid = counterStart + (Counter++);
+		uint uid = Counter++;
 		while (all.ContainsKey(uid)) {
-			uid = counterStart + (Counter++);
+			uid = Counter++;
 		}
 		return uid;
 	}
@@ -396,7 +394,7 @@ public class ObjectData {
 	public static uint Counter {
 		get {
 			if (!counters.ContainsKey(MyNetworkId))
-				counters[MyNetworkId] = 0;
+				counters[MyNetworkId] = CounterStart(MyNetworkId);
 			return counters[MyNetworkId];
 		}
 		private set {

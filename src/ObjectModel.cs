@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Logger = RG.Logger;
 
 /// <summary>
 /// Pooled world object whose health and persistent state live in ObjectData; data is null until

@@ -28,7 +28,8 @@ public abstract class OptionLine : Selectable {
     /// The subscribed flag stops double subscriptions when Init and OnEnable both run.
     /// </summary>
     private void Subscribe() {
-        if (subscribed)
+        // A row enabled before Init has no option yet; Init subscribes it.
+        if (subscribed || Option == null)
             return;
 
         subscribed = true;

@@ -69,6 +69,8 @@ public class OptionsMaster : MonoBehaviour
             new ScreenResolutionOption(),
             new WindowModeOption(),
             new GraphicsQualityOption(),
+            new AntiAliasingOption(),
+            new AmbientOcclusionOption(),
         };
 
 

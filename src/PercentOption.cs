@@ -40,14 +40,15 @@ public abstract class PercentOption : Option
         }
     }
 
+    // Rounded to tenths, so repeated steps don't gather float error (0.8, not 0.79999995).
     public override void Increase()
     {
-        Selected += STEP;
+        Selected = Mathf.Round((Selected + STEP) * 10f) / 10f;
     }
 
     public override void Decrease()
     {
-        Selected -= STEP;
+        Selected = Mathf.Round((Selected - STEP) * 10f) / 10f;
     }
 
     /// <summary>

@@ -176,6 +176,7 @@ public class Player : Actor
     private uint m_CurrentBuildingUid;
     public bool InBuilding { get { return m_CurrentBuildingUid != 0; } }
     private bool attacking = false;
+    private Vector3 enterPosition;
 
     private bool HasWeaponToStongAttack
     {
@@ -215,6 +216,8 @@ public class Player : Actor
         }
         shelterInventory = new List<Item>();
         Players.Add(this);
+        inventory.size = (int)slots.value;
+        slots.onChange += SlotsChanged;
 
         if (GetComponent<HoleEdgeItemDropper>() == null)
         {
@@ -1591,7 +1594,7 @@ public class Player : Actor
                     inventory.Pop(inventory.activeSlot);
                 }
 
-                if (activeItem.type == ItemType.Usable)
+                if (activeItem.type == ItemType.Consumable)
                 {
                     if (activeItem.id == "FlareGun")
                     {
@@ -2047,6 +2050,23 @@ public class Player : Actor
         }
     }
 
+    /// <summary>
+    /// The inventory has as many slots as the Slots stat, which armor with a backpack raises; items
+    /// in slots that go away are dropped.
+    /// </summary>
+    private void SlotsChanged(Stat slots)
+    {
+        int size = (int)slots.value;
+        for (int i = size; i < inventory.size; i++)
+        {
+            if (inventory.slots[i] != null)
+            {
+                Drop(inventory.slots[i]);
+            }
+        }
+        inventory.size = size;
+    }
+
     protected virtual void SkillLearningChnaged(Stat skillLearning)
     {
         foreach (var exp in experiences)
@@ -2326,8 +2346,7 @@ public class Player : Actor
 
         TutorialHintSystem.Instance.Deserialize(reader, formatVersion);
         // v0_7 saves hold achievements here, before the inventory; v0_6 and later (other than
-        // v0_7) hold them at the end. Both reads can run for one version only if the enum order
-        // allows it, so keep these two gates consistent.
+        // v0_7) hold them at the end, so keep these two gates consistent.
         if (formatVersion == Save.FormatVersion.v0_7)
         {
             SteamAchievements.Deserialize(reader, formatVersion);
@@ -2372,11 +2391,11 @@ public class Player : Actor
         equipment.Deserialize(reader, formatVersion);
 
         MapController.GetInstance().Deserialize(reader, formatVersion);
-        if (formatVersion >= Save.FormatVersion.v0_2)
+        if (formatVersion >= Save.FormatVersion.v0_3)
         {
             MindSystem.Deserialize(reader, formatVersion);
         }
-        if (formatVersion >= Save.FormatVersion.v0_6)
+        if (formatVersion >= Save.FormatVersion.v0_6 && formatVersion != Save.FormatVersion.v0_7)
         {
             SteamAchievements.Deserialize(reader, formatVersion);
         } 
@@ -2386,9 +2405,9 @@ public class Player : Actor
         warm.Changed();
         stamina.Changed();        
 
-        // Any format other than v0_8_5 puts the player back on the start tile, discarding the
+        // Any format older than v0_8_5 puts the player back on the start tile, discarding the
         // saved position read above.
-        if (formatVersion != Save.FormatVersion.v0_8_5)
+        if (formatVersion < Save.FormatVersion.v0_8_5)
         {
             Debug.Log("Converting from old save - returning player to the start tile");
             ReturnToStartTile();

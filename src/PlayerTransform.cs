@@ -10,6 +10,7 @@ public partial class PlayerTransform : NetworkTransform
 
     float moveangle;
     float befAngle;
+    Vector3 cache;
     void Start()
     {
         tr = transform;

@@ -1,12 +1,10 @@
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 public partial class PrefabTester : MonoBehaviour, IPointerDownHandler
 {
-    /// <summary>
-    /// position is declared in another part of this partial class.
-    /// </summary>
+    Vector3 position;
+
     public PrefabTester() { position = Vector3.zero; }
 
     [SerializeField]

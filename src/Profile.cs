@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Security.Cryptography;
 using NetStructures;
-using WildBack;
 
 public class Profile : Singleton<Profile> 
 {

@@ -16,6 +16,7 @@ public class ProgressBarChanger : StatListener
 
     float maxWidth;
     float minWidth;
+    Vector2 sizeDelta;
 
 	protected override void Changed(Stat stat)
 	{

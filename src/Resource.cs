@@ -282,6 +282,7 @@ public class WoodResource : BaseResource {
 	private new Collider collider;
 	private Shaker shaker;
 	private Tree tree;
+	private Vector3 lastHit;
 
 	protected override void Awake() {
 		base.Awake();

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows a player stat's value, read once on Start; ValueChanged updates the text when called.
+/// Shows a player stat's value and follows its changes.
 /// </summary>
 public class ResourceStatListener : MonoBehaviour
 {
@@ -10,12 +10,9 @@ public class ResourceStatListener : MonoBehaviour
     public StatType type;
     public Stat listeningStat;
 
-    /// <summary>
-    /// Signature matches a stat change callback taking sender and new value.
-    /// </summary>
-    void ValueChanged(Stat sender, float value)
+    void ValueChanged(Stat sender)
     {
-        myText.text = value.ToString();
+        myText.text = sender.value.ToString();
     }
 
     // Use this for initialization
@@ -23,9 +20,12 @@ public class ResourceStatListener : MonoBehaviour
     {
         listeningStat = Player.local.Get(type);
         myText.text = listeningStat.value.ToString();
+        listeningStat.onChange += ValueChanged;
     }
 
     private void OnDestroy()
     {
+        if (listeningStat != null)
+            listeningStat.onChange -= ValueChanged;
     }
 }

@@ -25,21 +25,33 @@ public class Save
 	public enum FormatVersion : int
 	{
 		Unknown = 0,
-		v0_3 = 1,
-		v0_4 = 2,
-		v0_5 = 3,
-		v0_6 = 4,
-		v0_7 = 5,
-		v0_7_1 = 6,
-		v0_8 = 7,
-		v0_8_1 = 8,
-		v0_8_2 = 9,
-		v0_8_3 = 10,
-		v0_8_4 = 11,
-		v0_8_5 = 12,
+		v0_2 = 1,
+		v0_3 = 2,
+		v0_4 = 3,
+		v0_5 = 4,
+		v0_6 = 5,
+		v0_7 = 6,
+		v0_7_1 = 7,
+		v0_8 = 8,
+		v0_8_1 = 9,
+		v0_8_2 = 10,
+		v0_8_3 = 11,
+		v0_8_4 = 12,
+		v0_8_5 = 13,
+		ISSUE_836 = 14,
+		WildMap = 15,
+		PlayerMarker = 16,
+		ExtendedQuestData = 17,
+		ExtendedTaskData = 18,
+		Version_1_0_2_hotfix = 19,
+		V_1_1_1 = 20,
+		Release_0_13_0 = 21,
+		Release_2_0_0 = 22,
+		Release_2_1_1 = 23,
+		TheBorder = 24,
 	}
 
-	public const FormatVersion latestFormatVersion = FormatVersion.v0_8_5;
+	public const FormatVersion latestFormatVersion = FormatVersion.TheBorder;
 	#endregion
 
 
@@ -62,6 +74,7 @@ public class Save
 		}
 		roomName = !MultiplayerManager.instance ? string.Empty : MultiplayerManager.instance.roomName;
 		gameMode = (int)Profile.currentMode;
+		deserializedFormatVersion = latestFormatVersion;
 		lastSave = false;
 	}
 
@@ -559,6 +572,9 @@ public class Save
 	/// </summary>
 	static FormatVersion VersionFrom(float version)
 	{
+		for (var v = FormatVersion.ISSUE_836; v <= latestFormatVersion; v++)
+			if (version == VersionToFloat(v))
+				return v;
 		if (version == 0.85f)
 			return FormatVersion.v0_8_5;
 		if (version == 0.84f)
@@ -614,6 +630,19 @@ public class Save
 				return 0.84f;
 			case FormatVersion.v0_8_5:
 				return 0.85f;
+			case FormatVersion.ISSUE_836:
+			case FormatVersion.WildMap:
+			case FormatVersion.PlayerMarker:
+			case FormatVersion.ExtendedQuestData:
+			case FormatVersion.ExtendedTaskData:
+			case FormatVersion.Version_1_0_2_hotfix:
+			case FormatVersion.V_1_1_1:
+			case FormatVersion.Release_0_13_0:
+			case FormatVersion.Release_2_0_0:
+			case FormatVersion.Release_2_1_1:
+			case FormatVersion.TheBorder:
+				// One hundredth per format after 0.85: ISSUE_836 is 0.86, TheBorder 0.96.
+				return (85 + (int)version - (int)FormatVersion.v0_8_5) / 100f;
 			default:
 				return -1f;
 		}

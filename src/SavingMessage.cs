@@ -27,10 +27,11 @@ public class SavingMessage : MonoBehaviour
     }
 
     /// <summary>
-    /// There is no ID check, so any window close event removes this message.
+    /// The close event is broadcast for every window, so other IDs are ignored.
     /// </summary>
     void Cancel(string id)
     {
+        if (id != "Saving") return;
         GUICanvasSoul.Instance.closeWindowEvent -= Cancel;
         GUICanvasSoul.Instance.windowWithInputOpen = false;
         Selector.instance.enabled = true;

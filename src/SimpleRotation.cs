@@ -12,6 +12,9 @@ public partial class SimpleRotation : MonoBehaviour
 	private Vector3 m_rotationAxis = Vector3.right; //Use the applicable axis' direction. Eg) up, right, forward.
 
 	[SerializeField]
+	private Vector3 m_startEulerAngles;
+
+	[SerializeField]
 	private GameObject m_toRotate;
 	private Quaternion m_initialLocalRotation = Quaternion.identity;
 

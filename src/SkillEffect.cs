@@ -74,6 +74,8 @@ public class SkillEffect : EffectBehaviour
                 }
                 yield return Effect.waitUpdate;
             }
+            if (activated)
+                stat.pure -= newPure;
             yield break;
         }
 

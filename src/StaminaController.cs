@@ -229,13 +229,13 @@ public class StaminaController
                 if(!WantsToChargeStrongAttack)
                 {
                     // Releasing before full charge fails and costs no stamina.
-                    FinishStrongAttack(IsStrongAttackReady ? StrongAttackResult.Normal : StrongAttackResult.Failure);
+                    FinishStrongAttack(IsStrongAttackReady ? StrongAttackResult.SuccessMelee : StrongAttackResult.Failure);
                 }
                 else
                 {
                     if (WantsToThrowWeapon == true && IsStrongAttackReady == true)
                     {
-                        FinishStrongAttack(IsStrongAttackReady ? StrongAttackResult.ThrowPower : StrongAttackResult.Failure);
+                        FinishStrongAttack(IsStrongAttackReady ? StrongAttackResult.SuccessThrow : StrongAttackResult.Failure);
                         return;
                     }
                 }

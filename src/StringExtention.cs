@@ -44,7 +44,7 @@ public static class StringExtention
 	/// <summary>
 	/// Null info yields an empty map; the username entry is added only when a transport is given.
 	/// </summary>
-	public static Dictionary<string, string> PlayersCreatureReplacer(DomesticateCreatureInfo? info, Transport transport) => 
+	public static Dictionary<string, string> PlayersCreatureReplacer(this DomesticateCreatureInfo? info, Transport transport) => 
 		info is null
 			? new Dictionary<string, string>()
 			: transport != null 
@@ -108,6 +108,8 @@ public static class StringExtention
 			GUICanvasSoul.Instance.GameInterface.GameChat.GameChatSystemMessage(text);
 		}	
 	}
+
+	public static T TryParseEnum<T>(this string s, T defaultValue) where T : struct => System.Enum.TryParse(s, out T result) ? result : defaultValue;
 
 	public static string S(this string text) => text;
 	public static string S(this int text) => text.ToString();

@@ -8,6 +8,7 @@ public partial class ThrowRockTutorial : MonoBehaviour
     [SerializeField] private RectTransform animatedRect;
     [SerializeField] private Text mainText;
     [SerializeField] private Text fakeText;
+    private Vector2 startPosition;
 
     private void Awake()
     {

@@ -1,3 +1,6 @@
-public class Tile
+using UnityEngine;
+
+public partial class Tile
 {
+	public Vector3 position;
 }

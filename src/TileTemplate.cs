@@ -33,6 +33,8 @@ public class TileTemplate : PoolObject
 
     public List<ObjectTemplate> objects;
 
+    public List<Vector3> creaturesPositions;
+
     public List<Terminal> terminals;
 
     private static Dictionary<TileType, Dictionary<string, TileTemplate>> tiles;
@@ -56,7 +58,7 @@ public class TileTemplate : PoolObject
         List<string> ids = Prefab.GetIds("Tiles");
         foreach (string text in ids)
         {
-            TileTemplate tileTemplate = Prefab.Get<TileTemplate>(text, null);
+            TileTemplate tileTemplate = Prefab.Get<TileTemplate>(text);
             // Add throws on a duplicate id within a type.
             TileTemplate.tiles[tileTemplate.type].Add(text, tileTemplate);
         }

@@ -72,6 +72,8 @@ public partial class WeatherController : MonoBehaviour
     private Transform playerTr;
     private Transform snowTr;
     private Transform stormTr;
+    private Vector3 stormPos;
+    private Vector3 snowPos;
 
     private Player player;
     private Effect cold;

@@ -47,7 +47,7 @@ public class WindowModeOption : MultichoiceOption
         bool fullScreen = SelectedIndex == 1 /* Fullscreen */;
         Screen.fullScreen = fullScreen;
         // Confines the cursor to the window in windowed mode and frees it in fullscreen.
-        Cursor.lockState = !Screen.fullScreen ? CursorLockMode.Confined : CursorLockMode.None;
+        Cursor.lockState = !fullScreen ? CursorLockMode.Confined : CursorLockMode.None;
     }
 
     public override int GetNativeValue()

@@ -65,6 +65,8 @@ public class WorldData : ScriptableObject
 	[SerializeField]
 	private TileData[] up2;
 	public ZoneData[] zones;
+	public Vector3 hubStartPlayerPosition;
+	public Vector3[] startPlayerPositions;
 	private static WorldData _instance;
 	const string SYSTEM_PATH = "Assets/Data/WorldData.asset";
 
@@ -94,15 +96,13 @@ public class WorldData : ScriptableObject
 			}
 			if(tile.randomMax != -1)
 			{
-				// Redraws until the result differs from lastId, which needs randomMax of at least
-				// 2 or this never ends.
+				// Redraws until the result differs from the variant drawn last, which needs
+				// randomMax of at least 2 when two entries of the same id follow each other.
 				do
 				{
 					resultId = tile.id + "-" + random.Next(1, tile.randomMax + 1);
 				} while(lastId == resultId);
-				// lastId holds the base id, not the variant, so this comparison never matches a
-				// "name-N" result.
-				lastId = tile.id;
+				lastId = resultId;
 			}			
 
 			// Offsets are relative to firstWorldCenter.

@@ -24,6 +24,8 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
     private bool[,] avialable;
     private List<Action> onReady = new List<Action>();
     private List<Tile> queue;
+    private int randomStartTileIndex = -1;
+    private Tile localPlayerTile;
     public float progress;
     public WorldState state;
     public List<Index> active;
@@ -360,16 +362,18 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
         get
         {
             // Single player takes the saved start tile, with -1 meaning the first one, or else
-            // picks a new random one on each read; multiplayer uses the shared static startIndex.
+            // picks a random one once for this world; multiplayer uses the shared static startIndex.
             if (!MultiplayerManager.instance)
             {
                 if (Save.current != null)
                 {
                     return Save.current.startTileIndex != -1 ? Save.current.startTileIndex : 0;
                 }
-                // This random pick is not cached, so Awake's two reads can disagree when there is
-                // no save and no multiplayer manager.
-                return UnityEngine.Random.Range(0, worldData.startTiles.Length);
+                if (randomStartTileIndex == -1)
+                {
+                    randomStartTileIndex = UnityEngine.Random.Range(0, worldData.startTiles.Length);
+                }
+                return randomStartTileIndex;
             }
             return startIndex;
         }
@@ -657,7 +661,8 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
     private IEnumerator LoadingTilesRequiredNow(bool waitForTileLoadingFinish)
     {
         // Load-range tiles are always waited for, even on later passes, while the ring around each
-        // player's own tile is waited for only when waitForTileLoadingFinish is set.
+        // player's own tile is waited for only when waitForTileLoadingFinish is set and otherwise
+        // loads alongside. The tile the local player stands in is opened once on entering it.
         foreach (Index index in this.AllPlayerActives())
         {
             Tile t = this[index];
@@ -673,11 +678,20 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
             if (player == null) continue;
             var playerTile = this.GetPlayerTile(player);
             if (playerTile == null) continue;
+            if (player == Player.local && playerTile != this.localPlayerTile)
+            {
+                this.localPlayerTile = playerTile;
+                if (this.onOpen != null)
+                {
+                    this.onOpen(playerTile);
+                }
+            }
             // Spiral(1) is taken as the ring around the player's tile, so the neighbours become
             // active even outside loadRange.
             foreach (Index index in playerTile.index.Spiral(1))
             {
-                Tile t = this[index];
+                Tile t;
+                this.TryGetTile(index, out t);
                 if (t != null)
                 {
                     if (!this.active.Contains(index) && t != null)
@@ -687,8 +701,28 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
                         {
                             yield return t.Loading();
                         }
+                        else
+                        {
+                            StartCoroutine(t.Loading());
+                        }
                     }                   
                 }
+            }
+        }
+
+        // Once the local player is placed, a tile unloads when no player is within loadRange plus
+        // updateRange of it nor in the ring around it; the margin keeps a tile at the edge of the
+        // range from loading and unloading again as a player walks along it.
+        foreach (Index index in Player.local != null ? this.active.ToArray() : new Index[0])
+        {
+            Tile t = this[index];
+            bool keep = t.template.alwaysActive || AllPlayers().Any((p) => p != null &&
+                (Vector3.Distance(p.position, t.position) < this.loadRange + this.updateRange ||
+                Tile.GetIndex(p.position).Distance(index) <= 1));
+            if (!keep)
+            {
+                this.active.Remove(index);
+                StartCoroutine(t.Unloading());
             }
         }
         yield break;

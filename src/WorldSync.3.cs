@@ -18,10 +18,10 @@ public partial class WorldSync : NetworkBehaviour
     /// Keyed by spot id, so each spot has at most one occupant.
     /// </summary>
     static Dictionary<uint, NetworkInstanceId> occupied = new Dictionary<uint, NetworkInstanceId>();
-    static List<uint> shelterSmokes = new List<uint>();
-    static List<uint> carreadylist = new List<uint>();
+    public static List<uint> shelterSmokes = new List<uint>();
+    public static List<uint> carreadylist = new List<uint>();
 
-    static List<uint> chamberRoomList = new List<uint>();
+    public static List<uint> chamberRoomList = new List<uint>();
     public static bool chamberIsReady = false;     // チャンバースタートができる合図
 
     /// <summary>

@@ -32,6 +32,7 @@ namespace MiniWindow
 
         Text m_DescriptionText;
         RectTransform m_RectTransform;
+        Vector3 m_AnchorWorldPosition;
 
         /// <summary>
         /// Builds the popup at runtime: a 160×55 rect under the game interface with background,

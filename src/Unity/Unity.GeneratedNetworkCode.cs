@@ -1,6 +1,7 @@
 namespace Unity
 {
     using System;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using QuestSys.Transport;
     using UnityEngine;
@@ -14,6 +15,41 @@ namespace Unity
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class GeneratedNetworkCode
     {
+        /// <summary>
+        /// The id a command or RPC of a behaviour travels under. The sender's constant and the
+        /// registered handler are both taken from "Type:Cmd_Name", so they always agree.
+        /// </summary>
+        public static int GetStableHashCode(Type type, string name)
+        {
+            unchecked
+            {
+                int hash = 23;
+                foreach (char c in type.Name + ":" + name)
+                {
+                    hash = hash * 31 + c;
+                }
+                return hash;
+            }
+        }
+
+        /// <summary>
+        /// Registers every static InvokeCmdCmd_X / InvokeRpcRpc_X handler a behaviour declares under
+        /// the hash of Cmd_X / Rpc_X, as the weaver's static constructor does one by one.
+        /// </summary>
+        public static void RegisterHandlers(Type type, Action<Type, int, NetworkBehaviour.CmdDelegate> registerCommand, Action<Type, int, NetworkBehaviour.CmdDelegate> registerRpc)
+        {
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly))
+            {
+                bool command = method.Name.StartsWith("InvokeCmd");
+                if (!command && !method.Name.StartsWith("InvokeRpc"))
+                {
+                    continue;
+                }
+                var handler = (NetworkBehaviour.CmdDelegate)Delegate.CreateDelegate(typeof(NetworkBehaviour.CmdDelegate), method);
+                (command ? registerCommand : registerRpc)(type, GetStableHashCode(type, method.Name.Substring(9)), handler);
+            }
+        }
+
         /// <summary>
         /// Reads the two coordinates as packed unsigned values and casts them back to int. A
         /// coordinate of -1 goes out as 4294967295 (five packed bytes) and comes back as -1.

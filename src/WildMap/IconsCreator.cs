@@ -15,6 +15,8 @@ namespace WildMap
         GameObject m_IconsContainer;
 
         List<TObject> m_TObjects = new List<TObject>();
+        Vector3 m_deathPosition;
+        InfoIcon m_deathPlaceIcon;
 
         public static IconsCreator instance { get; private set; }
         public GameObject iconsContainer { get { return m_IconsContainer; } }

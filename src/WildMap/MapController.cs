@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using NodeCanvas.DialogueTrees;
 using System.IO;
 namespace WildMap
 {
@@ -19,6 +18,8 @@ namespace WildMap
 		public Dictionary<Index, int> radiostations = new Dictionary<Index, int>();
 
         private GameObject playerIcon;
+        private InfoIcon questTutorialIcon;
+        private List<MarkerData> _markers;
 
 		public MapController()
 		{
@@ -144,6 +145,10 @@ namespace WildMap
             viewport.GetOrAddComponent<MarkerPlacer>();
 
             WorldSync.RequestMarkers();
+
+            // Until the tutorial is done, its quest icon marks the home tile.
+            if (!Singleton<QuestSystem>.GetInstance().IsQuestCompleted("Tutorial") && World.current.FindTileById("HomeTutorial").HasValue)
+                CreateTutorialQuestIcon();
 		}
 
 

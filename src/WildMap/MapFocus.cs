@@ -28,6 +28,7 @@ namespace WildMap
         MapFocusParameters m_mapFocusParameters;
         CoordinatesPanel m_coordinatesPanel;
         float m_baseSpacing;
+        Vector3 m_iconsScale;
 
         /// <summary>
         /// Until the first scroll sets a scale, icons use half size.

@@ -6,9 +6,13 @@ namespace WildMap
 {
     public partial class BackgroundIcon : TObject
     {
+        private GameObject m_Background;
+
         public BackgroundIcon(string name, Vector2 position, Transform p_ParentTransform) : base(name, position, p_ParentTransform)
         {
-
+            this.m_Background = new GameObject("Background");
+            this.m_Background.AddComponent<Image>();
+            this.CreateImage();
         }
 
         private void CreateImage()
@@ -37,12 +41,17 @@ namespace WildMap
     /// </summary>
     public partial class InfoIcon : MapIcon
     {
-        public InfoIcon(string name, Vector2 position, Transform p_ParentTransform, Sprite sprite) : base(name, position, p_ParentTransform, sprite)
+        private GameObject m_InfoPanel;
+        private Text m_text;
+        private bool m_isTileIcon;
+        public uint objectUid;
+
+        public InfoIcon(string text, Vector2 position, Transform parent, Sprite icon) : base(text, position, parent, icon)
         {
             this.m_InfoPanel = new GameObject("Info");
             this.m_InfoPanel.AddComponent<Image>();
             this.CreateImage();
-            this.CreateInfoText(name);
+            this.CreateInfoText(text);
             this.AddInfoPointer();
         }
 
@@ -141,6 +150,8 @@ namespace WildMap
 
     public partial class MapIcon : BackgroundIcon
     {
+        private GameObject m_MapIcon;
+
         public MapIcon(string name, Vector2 position, Transform p_ParentTransform, Sprite sprite) : base(name, position, p_ParentTransform)
         {
             this.m_MapIcon = new GameObject("Icon");

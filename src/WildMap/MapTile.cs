@@ -34,10 +34,10 @@ namespace WildMap
 
 
         private Color[] colors;
+        private Vector2 startPosition;
 
         /// <summary>
-        /// Tile colors are indexed by the tile template type, so a type value of 8 or more would go
-        /// past the eight entries.
+        /// Tile colors are indexed by the tile template type, one entry per TileType value.
         /// </summary>
         public MapTile(Index index)
         {
@@ -46,7 +46,8 @@ namespace WildMap
 			
             colors = new Color[]
             {
-                Color.yellow, Color.magenta, Color.red, Color.blue, Color.cyan, Color.green, Color.white, Color.grey
+                Color.yellow, Color.magenta, Color.red, Color.blue, Color.cyan, Color.green, Color.white, Color.grey,
+                new Color(1f, 0.5f, 0f), new Color(0.5f, 0f, 1f), new Color(0f, 0.5f, 0.5f), Color.black
             };
 
             this.index = index;

@@ -1,0 +1,39 @@
+// The start's part of Unity: points the engine stand-in at Resources/ and registers the scenes the game loads.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Boot
+    {
+        public const string FirstScene = "Logo";
+
+        public static string RepoRoot { get; } = FindRoot();
+
+        /// <summary>Resets the engine, points it at Resources/ and the given save folder, and registers every scene builder.</summary>
+        public static void Init(string persistentDataPath)
+        {
+            EngineLoop.Init(Path.Combine(RepoRoot, "Resources"), persistentDataPath);
+            EngineLoop.RegisterScene(FirstScene, LogoScene.Build);
+        }
+
+        /// <summary>Init, then loads the first scene as Unity does at start.</summary>
+        public static void Start(string persistentDataPath)
+        {
+            Init(persistentDataPath);
+            SceneManager.LoadScene(FirstScene);
+        }
+
+        static string FindRoot()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (File.Exists(Path.Combine(dir.FullName, "Assembly-CSharp.csproj")))
+                    return dir.FullName;
+            }
+            throw new DirectoryNotFoundException("Assembly-CSharp.csproj not found above " + AppContext.BaseDirectory);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace QuestSys
+{
+    public interface IReward
+    {
+        string GetRewardItemId(ushort basicRewardTier = 0);
+    }
+}

@@ -1,0 +1,5 @@
+public enum StatBarType
+{
+    HealthBar,
+    StaminaBar
+}

@@ -1,0 +1,5 @@
+public enum StepForm
+{
+	Small,
+	Water
+}

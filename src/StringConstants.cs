@@ -1,0 +1,7 @@
+/// <summary>
+/// Tags compared by name in code.
+/// </summary>
+public static class StringConstants
+{
+	public const string Enemy = "Enemy";
+}

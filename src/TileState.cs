@@ -1,0 +1,6 @@
+public enum TileState
+{
+	Unloaded,
+	Loaded,
+	Created
+}

@@ -1,0 +1,5 @@
+public enum WeaponSlotType
+{
+	First,
+	Second
+}

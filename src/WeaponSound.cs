@@ -1,0 +1,7 @@
+public enum WeaponSound
+{
+    Default,
+    Blade,
+    Blunt,
+    Shot
+}

@@ -1,0 +1,6 @@
+public enum WorldState
+{
+	Generating,
+	GeneratedNotLoaded,
+	ReadyAndLoaded
+}
