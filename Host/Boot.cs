@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 namespace Host
@@ -15,6 +16,9 @@ namespace Host
         /// <summary>Resets the engine, points it at Resources/ and the given save folder, and registers every scene builder.</summary>
         public static void Init(string persistentDataPath)
         {
+            NetworkManager.Shutdown();
+            NetworkClient.ShutdownAll();
+            NetworkServer.Reset();
             EngineLoop.Init(Path.Combine(RepoRoot, "Resources"), persistentDataPath);
             EngineLoop.RegisterScene(FirstScene, LogoScene.Build);
         }

@@ -7,6 +7,8 @@ public partial class AIGuard : MonoBehaviour
 
 	private WaitForSeconds waitUpdate = new WaitForSeconds (0.5f);
 	private float detectionReduction = 10;
+	private Vector3 target;
+	private Vector3 direction;
 
     void Awake()
 	{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Pathfinding;
 
 /// <summary>
 /// Keeps the phantom's body, sound and auras present only during the night phase.

@@ -45,6 +45,8 @@ public class AIWalker : Actor {
     private bool inPretenders;
     private Coroutine gridChecking;
     private Path path;
+    private Vector3[] near;
+    private Vector3 lastPosition;
 
     public static float findingTime = 0.25f;
 

@@ -4,7 +4,7 @@ using UnityEngine.Networking;
 using Random = UnityEngine.Random;
 
 [NetworkSettings(channel = 4)]
-public class AnimationSerializer : NetworkBehaviour
+public partial class AnimationSerializer : NetworkBehaviour
 {
     private float smoothTime = .1f;
 
@@ -68,27 +68,27 @@ public class AnimationSerializer : NetworkBehaviour
         // Calls before Start has cached id are dropped.
         if (id != null && id.isLocalPlayer)
         {
-            Cmd_SetBool(param, value);
+            CallCmd_SetBool(param, value);
         }
     }
 
     public void ResetTrigger(string trigger)
     {
         if (id != null && id.isLocalPlayer)
-            Cmd_ResetTrigger(trigger);
+            CallCmd_ResetTrigger(trigger);
     }
 
     public void SetTrigger(string trigger)
     {
         if (id != null && id.isLocalPlayer)
-            Cmd_SetTrigger(trigger);
+            CallCmd_SetTrigger(trigger);
     }
 
     public void SetFloat(string trigger, float value)
     {
         if (id != null && id.isLocalPlayer)
         {
-            Cmd_SetFloat(trigger, value);
+            CallCmd_SetFloat(trigger, value);
 
             if (trigger == "runSpeed") // a little bit ugly but its working for now
             {
@@ -109,7 +109,7 @@ public class AnimationSerializer : NetworkBehaviour
         if (id != null && id.isLocalPlayer && (Mathf.Abs(value) == runSpeed) &&
             !Mathf.Approximately(lastSpeed, value))
         {
-            Cmd_SetSpeed(value);
+            CallCmd_SetSpeed(value);
             lastSpeed = value;
         }
     }
@@ -121,7 +121,7 @@ public class AnimationSerializer : NetworkBehaviour
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetBool");
 
-        Rpc_SetBool(param, value);
+        CallRpc_SetBool(param, value);
     }
 
     [Command]
@@ -129,7 +129,7 @@ public class AnimationSerializer : NetworkBehaviour
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] ResetTrigger");
 
-        Rpc_ResetTrigger(trigger);
+        CallRpc_ResetTrigger(trigger);
     }
 
     [Command]
@@ -137,7 +137,7 @@ public class AnimationSerializer : NetworkBehaviour
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetTrigger");
 
-        Rpc_SetTrigger(trigger);
+        CallRpc_SetTrigger(trigger);
     }
 
     [Command]
@@ -145,7 +145,7 @@ public class AnimationSerializer : NetworkBehaviour
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetFloat");
 
-        Rpc_SetFloat(trigger, value);
+        CallRpc_SetFloat(trigger, value);
     }
 
     [Command]
@@ -153,7 +153,7 @@ public class AnimationSerializer : NetworkBehaviour
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetSpeed");
 
-        Rpc_SetSpeed(value);
+        CallRpc_SetSpeed(value);
     }
 
     #endregion

@@ -1,6 +1,5 @@
 using TwilightZone;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ComplexEntranceWindow : MonoBehaviour
 {

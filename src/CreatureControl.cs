@@ -11,6 +11,8 @@ public class CreatureControl : Control
     protected float rotationVelocityY;
     protected float rotation;
     protected bool isSptint;
+    protected Vector3 velocity;
+    protected Vector3 acceleration;
     protected static float distance;
 
     protected override void Awake()

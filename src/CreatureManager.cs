@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 [NetworkSettings(channel = 1)]
-public class CreatureManager : NetworkBehaviour {
+public partial class CreatureManager : NetworkBehaviour {
     // Shortcut for local player id
     private NetworkInstanceId _localPlayerId;
     private NetworkInstanceId localPlayerId {
@@ -96,12 +96,12 @@ public class CreatureManager : NetworkBehaviour {
         MultiplayerManagerDebugger.Singleton.LogMessage("[RPC] CheckOwning");
         if (!Creatures.ContainsKey(uid)) return;
         // Only the player whose net id matches the chosen owner keeps the creature active; every
-        // other client deactivates its copy. needToSync is false so that reacting to this RPC does
+        // other client deactivates its copy. sync is false so that reacting to this RPC does
         // not send another ownership change back.
         if (owner == localPlayerId) {
-            Creatures[uid].creature.Active(active:true,needToSync:false);
+            Creatures[uid].creature.Active(active:true,sync:false);
         } else {
-            Creatures[uid].creature.Active(active:false,needToSync:false);
+            Creatures[uid].creature.Active(active:false,sync:false);
         }
     }
     

@@ -25,6 +25,11 @@ public partial class CreatureTransform : MonoBehaviour {
     float nextDistance = 1f;
     float stateIntensity;
     bool canMove;
+    Vector3[] currentTrajectory;
+    Vector3 lastPos;
+    Vector3 velocity;
+    Vector3 acceleration;
+    Vector3 direction;
 
     public void SetTarget (GameObject target) {
         this.target = target;

@@ -3,7 +3,7 @@ using UnityEngine.Networking;
 using System.Collections.Generic;
 
 [NetworkSettings (channel = 1)]
-public class CreaturesOwningController : NetworkBehaviour {
+public partial class CreaturesOwningController : NetworkBehaviour {
 
     Dictionary<NetworkInstanceId, CreatureTransform> _ownedCreatures;
     Dictionary<NetworkInstanceId, CreatureTransform> ownedCreatures {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Typed registry of custom UNET message ids. Every instance registers itself in allTypes, so an id

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using NATTraversal;
-using Open.Nat;
-using System.Net.Sockets;
 
 public class CustomNetworkManager : NetworkManager {
 

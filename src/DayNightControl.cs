@@ -34,7 +34,21 @@ public class DayNightControl : MonoBehaviour
 	[SerializeField]
 	private float nightStart = 0.7f;
 
-	public float time { get; set; }
+	private float m_Time;
+
+	/// <summary>
+	/// Setting the clock (a load or a sync from the host) counts no days or hours.
+	/// </summary>
+	public float time
+	{
+		get { return m_Time; }
+		set
+		{
+			m_Time = value;
+			ResetCounters();
+		}
+	}
+
 	public int DayCount { get; set; }
 	public bool InBunker { get; set; }
 	public bool InSummer { get; set; }
@@ -51,7 +65,7 @@ public class DayNightControl : MonoBehaviour
 	/// </summary>
 	public float currentCycleTime
 	{
-		get { return Mathf.Repeat(time, dayCycleLength); }
+		get { return Mathf.Repeat(m_Time, dayCycleLength); }
 	}
 
 	private float SecondsPerHour
@@ -74,12 +88,9 @@ public class DayNightControl : MonoBehaviour
 
 	private void Update()
 	{
-		time += Time.deltaTime;
+		m_Time += Time.deltaTime;
 
-		int day = Mathf.FloorToInt(time / dayCycleLength);
-		// A time set backwards (a sync from the host) only moves the counters.
-		if (day < lastDay)
-			lastDay = day;
+		int day = Mathf.FloorToInt(m_Time / dayCycleLength);
 		while (lastDay < day)
 		{
 			lastDay++;
@@ -89,7 +100,7 @@ public class DayNightControl : MonoBehaviour
 				Respawner.Instance.DailyRespawn();
 		}
 
-		int hour = Mathf.FloorToInt(time / SecondsPerHour);
+		int hour = Mathf.FloorToInt(m_Time / SecondsPerHour);
 		if (hour != lastHour)
 		{
 			lastHour = hour;
@@ -112,8 +123,8 @@ public class DayNightControl : MonoBehaviour
 
 	private void ResetCounters()
 	{
-		lastDay = Mathf.FloorToInt(time / dayCycleLength);
-		lastHour = Mathf.FloorToInt(time / SecondsPerHour);
+		lastDay = Mathf.FloorToInt(m_Time / dayCycleLength);
+		lastHour = Mathf.FloorToInt(m_Time / SecondsPerHour);
 	}
 
 	private DayPhase PhaseAt(float cycleTime)
@@ -149,7 +160,7 @@ public class DayNightControl : MonoBehaviour
 		float delta = phaseStart * dayCycleLength - currentCycleTime;
 		if (delta <= 0f)
 			delta += dayCycleLength;
-		time += delta;
+		m_Time += delta;
 	}
 
 	public void SetDawn()
@@ -219,7 +230,6 @@ public class DayNightControl : MonoBehaviour
 		time = reader.ReadSingle();
 		if (saving)
 			DayCount = reader.ReadInt32();
-		ResetCounters();
 		if (!InBunker && !InSummer)
 			SetPhaseByTime();
 	}

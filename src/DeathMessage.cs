@@ -1,4 +1,3 @@
-using TortaZaTools;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

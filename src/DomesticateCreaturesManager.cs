@@ -162,7 +162,7 @@ public class DomesticateCreaturesManager : MonoBehaviour
     /// Taming goes through the network: the request is checked in HandleDomesticateRequest and then
     /// applied on each peer by HandleDomesticateUpdate.
     /// </summary>
-    public void DomesticateRequest(DomesticateCreatureInfo info, bool silent)
+    public void DomesticateRequest(DomesticateCreatureInfo info, bool silent = false)
     {
         WorldSync.DomesticateCreatureRequest(info, silent);
     }

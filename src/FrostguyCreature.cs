@@ -24,8 +24,8 @@ public class FrostguyCreature : Creature {
 	public override TargetType MyTargetType(ObjectModel target) {
 		var type = base.MyTargetType(target);
 		// A non-burning Burner that would be an easy enemy is ignored entirely; a burning one
-		// becomes a melee target so the hunt state can put it out.
-		return target is Burner && type == TargetType.EasyEnemy ? (target as Burner).IsBurning ? TargetType.FriendlyMelee : TargetType.None : type;
+		// stays an easy enemy so the hunt state can put it out.
+		return target is Burner && type == TargetType.EasyEnemy ? (target as Burner).IsBurning ? TargetType.EasyEnemy : TargetType.None : type;
 	}
 
 	//

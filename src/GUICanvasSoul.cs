@@ -6,7 +6,6 @@ using System.Linq;
 using TwilightZone;
 
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 using UnityStandardAssets.ImageEffects;
@@ -326,6 +325,7 @@ public class GUICanvasSoul : MonoBehaviour
                 {
                     closeWindowEvent(_id);
                 }
+                break;
             }
         }
 
@@ -340,8 +340,8 @@ public class GUICanvasSoul : MonoBehaviour
     }
 
     /// <summary>
-    /// Pops the entry at the last index of windowSystem. The callers shown here call it only after
-    /// IsNoOpenWindows() returned false.
+    /// Pops the window opened last, the last entry of curOpenWindows. The callers shown here call it
+    /// only after IsNoOpenWindows() returned false.
     /// </summary>
     public void CloseLastOpenedWindow()
     {
@@ -352,7 +352,7 @@ public class GUICanvasSoul : MonoBehaviour
 
         int i = windowSystem.Count - 1;
 
-        string _id = windowSystem.Keys.ElementAt(i);
+        string _id = curOpenWindows[i];
         windowSystem.Remove(_id);
         curOpenWindows.Remove(_id);
 
@@ -497,6 +497,7 @@ public class GUICanvasSoul : MonoBehaviour
         }
         PauseUI.PressedContinue -= PauseUI_PressedContinue;
         PauseUI.PressedSaveAndQuit -= PauseUI_PressedQuitAndSave;
+        KeyBindManager.Instance.MappingUpdated -= AssignVisibleKeys;
     }
 
     private void PauseUI_PressedQuitAndSave()
@@ -603,6 +604,9 @@ public class GUICanvasSoul : MonoBehaviour
 
         cutSceneInterface.SetActive(true);
         GameInterface.gameObject.SetActive(true);
+        KeyBindManager.Instance.MappingUpdated -= AssignVisibleKeys;
+        KeyBindManager.Instance.MappingUpdated += AssignVisibleKeys;
+        AssignVisibleKeys();
 
         StartCoroutine(ControlsTutorialShow());
 
@@ -1254,6 +1258,12 @@ public class GUICanvasSoul : MonoBehaviour
 
         GameInterface.WindowIconsController.SetStart();
 
+        // New players, and saves that began the tutorial, go on with it; otherwise the skip
+        // window (AnimationHealper.Standed) asks first.
+        if (TutorialHintSystem.Instance.FirstStep.IsComplete || Save.GetSaves().Count == 0)
+        {
+            TutorialHintSystem.Instance.StartTutorial();
+        }
     }
 
     private ShuteyeWindow shuteyeWindow;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityStandardAssets.ImageEffects;
-using UnityEngine.UI;
 
 /// <summary>
 /// Main in-game screen; holds references to its child panels and shows or hides its nine screen
@@ -56,7 +54,7 @@ public class GameInterface : MonoBehaviour
 	[HideInInspector]
 	public ResultsWindow ResultsWindow;
 
-	public BrandNewUI BrandNewUI => _brandNewUIHolder;
+	public BrandNewUI BrandNewUI => _brandNewUIHolder ? _brandNewUIHolder.Instanced : null;
 
 	public Compas Compas => _compas;
 	public RectTransform MessageBubbleBay => _messageBubbleBay;

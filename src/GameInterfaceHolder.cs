@@ -1,4 +1,3 @@
-using Game.Logic;
 
 /// <summary>
 /// Prefab holder for the main game screen.

@@ -12,6 +12,7 @@ public partial class HubMutantBlobScript : MonoBehaviour {
 	public uint uid;
 
 	private Vector3 target = Vector3.zero;
+	private Vector3 StartPos;
 
 	private Sound sound;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class HubMutantCreature : Creature
 {
@@ -16,8 +15,7 @@ public class HubMutantCreature : Creature
     private float lastHubMutantSpore;
     public bool CanRegen
     {
-        // Regen is allowed only after the last regen time plus the ignore time has passed. Note
-        // that the setter writes lastIgnoreTime, not lastRegenTime.
+        // Regen is allowed only after the last regen time plus the ignore time has passed.
         get { return Time.time > lastRegenTime + ingoreTime; }
         set
         {
@@ -25,7 +23,7 @@ public class HubMutantCreature : Creature
             // assigned.
             SetTarget(null);
 
-            lastIgnoreTime = !value ? 0 : Time.time;
+            lastRegenTime = !value ? 0 : Time.time;
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 /// <summary>

@@ -118,9 +118,6 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
 				SteamMatchmaking.AddRequestLobbyListStringFilter("Region", "AP", ELobbyComparison.k_ELobbyComparisonEqual);
 				break;
 			case MMRegion.AUTO:
-				SteamMatchmaking.AddRequestLobbyListStringFilter("Region", "EU", ELobbyComparison.k_ELobbyComparisonEqual);
-				SteamMatchmaking.AddRequestLobbyListStringFilter("Region", "US", ELobbyComparison.k_ELobbyComparisonEqual);
-				SteamMatchmaking.AddRequestLobbyListStringFilter("Region", "AP", ELobbyComparison.k_ELobbyComparisonEqual);
 				break;
 		}
 	}
@@ -384,6 +381,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         else
         {
             Destroy(gameObject);
+            return;
         }
         //init
         PlayersNames = new List<PlayerReference>();
@@ -395,26 +393,26 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
 
         Debug.Log(ConnectionConfigToString(connectionConfig));
 
-        var eu = Dns.GetHostAddresses(euHost);
+        var eu = ResolveHost(euHost, MMRegion.EU);
         foreach (var ip in eu)
         {
             Ping ping = new Ping(ip.ToString());
             StartCoroutine(Pinging(ping, MMRegion.EU));
 
         }
-        var us = Dns.GetHostAddresses(usHost);
+        var us = ResolveHost(usHost, MMRegion.US);
         foreach (var ip in us)
         {
             Ping ping = new Ping(ip.ToString());
             StartCoroutine(Pinging(ping, MMRegion.US));
         }
-        var ap = Dns.GetHostAddresses(apHost);
+        var ap = ResolveHost(apHost, MMRegion.AP);
         foreach (var ip in ap)
         {
             Ping ping = new Ping(ip.ToString());
             StartCoroutine(Pinging(ping, MMRegion.AP));
         }
-        var auto = Dns.GetHostAddresses(autoHost);
+        var auto = ResolveHost(autoHost, MMRegion.AUTO);
         foreach (var ip in auto)
         {
             Ping ping = new Ping(ip.ToString());
@@ -549,6 +547,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         if (active.name == OfflineScene)
             return;
         ClientScene.Ready(LocalConnection);
+        CallPlayer(Profile.player);
         StringMessage msg = new StringMessage();
         msg.value = SceneManager.GetActiveScene().name;
         NetworkServer.SendToAll((short)CustomMsgType.CustomScene, msg);
@@ -561,9 +560,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         startPositions.Remove(start);
         startPositions.Add(start);
         GameObject player = GameObject.Instantiate(Resources.Load<GameObject>(playerObjectsPath + name), start.position, start.rotation);
-        ClientScene.AddPlayer(conn, 0);
         NetworkServer.AddPlayerForConnection(conn, player, _playerControllerId);
-        NetworkServer.Spawn(player);
         NetworkServer.SpawnObjects();
     }
     public void RegisterGameHandlers()
@@ -632,6 +629,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
     {
         base.OnConnectionReplacedClient(oldConnection, newConnection);
         CustomClientRegisterHandlers();
+        RegisterGameHandlers();
         // after replace we need to provide new id connection to lobby player lists
         ReplaceLobbyPlayer message = new ReplaceLobbyPlayer();
         message.playerIp = externalIP;
@@ -644,6 +642,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         if (m_OnMatchJoinedDelegate != null)
             m_OnMatchJoinedDelegate(true);
         CustomClientRegisterHandlers();
+        RegisterGameHandlers();
         //заполняем информацию в месседже об игроке
         PlayerConnectedMessage infoMessage = new PlayerConnectedMessage(); // очищаем сообщно перед каждой отправкой
 
@@ -715,7 +714,6 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
 
             World.startIndex = Save.current != null? Save.current.startTileIndex != -1?Save.current.startTileIndex:0:UnityEngine.Random.Range(0, 5);
 
-            base.OnMatchCreate(success, extendedInfo, matchInfo);
             currentMatchIfo.networkId = matchInfo.networkId;
             currentMatchIfo.nodeId = matchInfo.nodeId;
 
@@ -794,7 +792,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
 
     public override void OnServerDisconnect(NetworkConnection conn)
     {
-        NetworkConnection checkedConn = checkForAnotherConnectionFromTheSameClient(conn, (ConnectionType)7);
+        NetworkConnection checkedConn = checkForAnotherConnectionFromTheSameClient(conn, (NATTraversal.ConnectionType)7);
         if (checkedConn == null)
         {
             if (migrationManager != null)
@@ -1373,8 +1371,8 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         var message = netMsg.ReadMessage<LobbyPlayerAddedMessage>();
         if (message.info.connId == InfoConnId || isHost)
             return;
-        CallOnPlayerConnected(message.info.playerName, message.info.connId);
-        playersLobbyList.Add(message.info);
+        if (!CallOnPlayerConnected(message.info.playerName, message.info.connId))
+            playersLobbyList.Add(message.info);
     }
 
     public void LobbyPlayerRemoved(NetworkMessage netMsg)

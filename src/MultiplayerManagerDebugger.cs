@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Networking.Match;
-using UnityEngine.Networking.Types;
 
 /// <summary>
 /// Debug overlay showing which client connection is active, traffic per message type, counts of

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using System.Net.Sockets;
 using System.Net;
 using System.Net.NetworkInformation;
 
@@ -25,7 +24,7 @@ public class Pinger : MonoBehaviour
     public int Ping(string ipAddress)
     {
 
-        Ping pingSender = new Ping();
+        System.Net.NetworkInformation.Ping pingSender = new System.Net.NetworkInformation.Ping();
 
         // A host may resolve to several addresses; each is pinged in turn and only the last reply
         // counts.

@@ -2391,7 +2391,7 @@ public class Player : Actor
         equipment.Deserialize(reader, formatVersion);
 
         MapController.GetInstance().Deserialize(reader, formatVersion);
-        if (formatVersion >= Save.FormatVersion.v0_3)
+        if (formatVersion >= Save.FormatVersion.v0_2)
         {
             MindSystem.Deserialize(reader, formatVersion);
         }

@@ -27,6 +27,7 @@ public class PlayerControl : Control
     private Coroutine m_Standing;
     private int m_Shots;
     private bool m_Standed = true;
+    private bool m_RotationBlocked;
 
     public bool Initialized { get; private set; }
 
@@ -72,6 +73,7 @@ public class PlayerControl : Control
     public void SetBlockAttackAndRotation(bool block)
     {
         canAttack["Block"] = !block;
+        m_RotationBlocked = block;
     }
 
     /// <summary>
@@ -96,7 +98,7 @@ public class PlayerControl : Control
     public override void Rotation(float angle, float moveAngle)
     {
         Angle = angle;
-        if (!CanAttack || Cutscene || !isEnable)
+        if (m_RotationBlocked || !CanMove || Cutscene || !isEnable)
         {
             return;
         }

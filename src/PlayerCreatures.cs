@@ -290,7 +290,7 @@ public class PlayerCreatures
     /// has-follower flag, follower data. Deserialize must read in exactly this order. When last is
     /// set, the saved objects are hidden after writing.
     /// </summary>
-    public void Serialize(BinaryWriter writer, bool last)
+    public void Serialize(BinaryWriter writer, bool last = false)
     {
         bool isEmpty = CreatureInfo == null;
         writer.Write(isEmpty == false);

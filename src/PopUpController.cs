@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// Hover tooltip for one UI element. Only one popup is open at a time: opening a new one first
@@ -295,7 +294,7 @@ public class PopUpController : MonoBehaviour, IPointerEnterHandler, IPointerExit
 				break;
 			}
 
-		} else if (type == ItemType.Useful) {
+		} else if (type == ItemType.Consumable) {
 
 			popup.usableText.text = "Interface:FToUse".T ();
 			popup.isUsable = true;
@@ -473,7 +472,7 @@ public class PopUpController : MonoBehaviour, IPointerEnterHandler, IPointerExit
 		if (type == ItemType.Helm || type == ItemType.Armor || type == ItemType.Weapon || type == ItemType.Boots) {
 			popup.equipText.text = "Interface:equippable".T ().ToUpper ();
 			popup.isequip = true;
-		} else if (Item.ModelPrefab (item.id).fireuse && type == ItemType.Useful) {
+		} else if (Item.ModelPrefab (item.id).fireuse && type == ItemType.Consumable) {
 			popup.cookText.text = "Interface:cookable".T ().ToUpper ();
 			popup.iscook = true;
 		}

@@ -33,9 +33,9 @@ public class ProgressBarTransparentChanger : ProgressBarChanger
 
     protected override void Start()
     {
-        base.Start();
-
         images = GetComponentsInChildren<Image>();
+
+        base.Start();
 
         // The bar starts hidden. images must be gathered before this call, because SetActive loops
         // over them.

@@ -97,6 +97,11 @@ public partial class RagdollJoint : MonoBehaviour {
 	private bool autoConfigureConnectedAnchor;
 
 	/// <summary>
+	/// The joint's anchor, axis, connected anchor and swing axis.
+	/// </summary>
+	private Vector3 anchor, axis, connectedAnchor, swingAxis;
+
+	/// <summary>
 	/// The lower restriction limit in degrees.
 	/// </summary>
 	private SoftJointLimit lowTwistLimit;
@@ -146,8 +151,6 @@ public partial class RagdollJoint : MonoBehaviour {
 
 		// store all settings
 		connectedBody = joint.connectedBody;
-		// anchor, axis, connectedAnchor and swingAxis are declared in another part of this partial
-		// class.
 		anchor = joint.anchor;
 		axis = joint.axis;
 		autoConfigureConnectedAnchor = joint.autoConfigureConnectedAnchor;

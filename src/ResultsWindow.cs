@@ -193,7 +193,9 @@ public class ResultsWindow : MonoBehaviour
 			Player.local.ReturnToStartTile(true);
 			Player.local.control.animatorSetTrigger("Lie", false);
 		}
-		Player.local.control.SetBlockAttackAndRotation(false);
+		// Undoes InstResults: the overlay flag, selection, input and the window icons.
+		GUICanvasSoul.Instance.resultsOpen = false;
+		GUICanvasSoul.Instance.Ressurection();
 		Destroy(base.gameObject);
 	}
 
@@ -215,7 +217,9 @@ public class ResultsWindow : MonoBehaviour
 			Player.local.ReturnToStartTile(true);
 			Player.local.control.animatorSetTrigger("Lie", false);
 		}
-		Player.local.control.SetBlockAttackAndRotation(false);
+		// Undoes InstResults: the overlay flag, selection, input and the window icons.
+		GUICanvasSoul.Instance.resultsOpen = false;
+		GUICanvasSoul.Instance.Ressurection();
 		Destroy(base.gameObject);
 	}
 

@@ -31,8 +31,8 @@ void OnTriggerEnter(Collider p_Other)
 		
 		State = TerminalState.Active;
 		// S2GeneratorScript kills whatever creatures these two entries hold once the pump starts.
-		generator.entity = new ObjectData("Smokeguy", transform.position);
-		generator.entity2 = new ObjectData("Smokeguy", Destination.position);
+		generator.entity = new ObjectData("Smokeguy", transform.position, Vector3.zero);
+		generator.entity2 = new ObjectData("Smokeguy", Destination.position, Vector3.zero);
 		Perform(true);
 		}
 	}

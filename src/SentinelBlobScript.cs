@@ -11,6 +11,7 @@ public partial class SentinelBlobScript : MonoBehaviour
     public ParticleSystem StartParticle;
     public ParticleSystem DeathParticle;
     float cooldown;
+    Vector3 StartPos;
     bool isFlying;
     bool blobDestroyed;
 

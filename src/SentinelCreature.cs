@@ -2,9 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.Assertions;
-using UnityEngine.Events;
 
 /// <summary>
 /// Boss that regenerates health, alternates blob volleys with phantom summons, and ignores direct
@@ -28,8 +25,7 @@ public class SentinelCreature : Creature
     protected SentinelCreatureControl SentinelControl;
 
     /// <summary>
-    /// Reads the regen window from lastRegenTime but writes lastIgnoreTime and clears the target,
-    /// so setting it does not move the regen clock.
+    /// Setting it clears the target and restarts the regen window from now.
     /// </summary>
     public bool CanRegen
     {
@@ -37,7 +33,7 @@ public class SentinelCreature : Creature
         set
         {
             SetTarget(null);
-            lastIgnoreTime = value ? Time.time : 0f;
+            lastRegenTime = value ? Time.time : 0f;
         }
     }
     /// <summary>
@@ -173,8 +169,15 @@ public class SentinelCreature : Creature
         return 0f;
     }
 
+    /// <summary>
+    /// Called by a station's SentinelTrigger: the first shock makes the sentinel aggressive, the
+    /// second kills it. The other peers replay it through WorldSync.
+    /// </summary>
     public void SentinelPain()
     {
+        var pain = !electricityHit;
+        SentinelPain(uid, pain);
+        WorldSync.SentinelPain(uid, pain);
     }
 
     /// <summary>
@@ -259,8 +262,9 @@ public class SentinelCreature : Creature
         yield return new WaitForSeconds(15);
         if (phantomList[0] != null)
         {
-            var del = ObjectData.Get(phantomList[0].uid).model as Creature;
-            del.Die();
+            // A phantom killed earlier may already be removed from the world.
+            var del = ObjectData.Get(phantomList[0].uid)?.model as Creature;
+            if (del != null) del.Die();
             phantomList.RemoveAt(0);
         }
     }
@@ -325,8 +329,8 @@ public class SentinelCreature : Creature
         {
             if (i != null)
             {
-                var del = ObjectData.Get(i.uid).model as Creature;
-                del.Die();
+                var del = ObjectData.Get(i.uid)?.model as Creature;
+                if (del != null) del.Die();
             }
         }
     }

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 public class SentinelCreatureControl : CreatureControl
 {

@@ -87,11 +87,11 @@ public class SmokeguyCreature : Creature
     /// </summary>
     public override Effect AddEffect(string effectId, bool sync = true)
     {
-        if (System.Enum.GetNames(typeof(Creature.BaseState)).Contains(effectId))
+        var stateNames = new[] { "Eat", "Escape", "FollowFriends", "Friendly", "Growl", "Hunt", "Idle", "Patrol", "RandomEscape" };
+        if (stateNames.Contains(effectId))
         {
-            foreach (Creature.BaseState i in System.Enum.GetValues(typeof(Creature.BaseState)))
+            foreach (var s in stateNames)
             {
-                var s = i.ToString();
                 if (Effect.Has(s))
                 {
                     FinishEffect(s, active);

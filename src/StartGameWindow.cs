@@ -181,7 +181,7 @@ public class StartGameWindow : MainMenuWindow
         loadGameScreenObject.SetActive(true);
         CurrentScreen = Screen.LoadGame;
 
-        lgScreen.OpenSinglePlayer(open: true);
+        lgScreen.OpenSinglePlayer(true);
     }
 
     /// <summary>

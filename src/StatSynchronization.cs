@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 
 [NetworkSettings(channel = 2)]
-public class StatSynchronization : NetworkBehaviour
+public partial class StatSynchronization : NetworkBehaviour
 {
     ObjectModel model;
     Equipment equipment;
@@ -32,7 +32,7 @@ public class StatSynchronization : NetworkBehaviour
 
     void statChanged(Stat stat)
     {   
-        Cmd_SetStat(stat.type, stat.pure);
+        CallCmd_SetStat(stat.type, stat.pure);
     }
 
     //ex. character speed when equipping or using abilities or leveling up
@@ -40,7 +40,7 @@ public class StatSynchronization : NetworkBehaviour
     void Cmd_SetStat(StatType type, float value)
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetStat");
-        Rpc_SetStat(type, value);
+        CallRpc_SetStat(type, value);
     }
 
     [ClientRpc]
@@ -62,7 +62,7 @@ public class StatSynchronization : NetworkBehaviour
     public void ForcedStatChanged(Stat stat, ObjectModel target)
     {
         NetworkInstanceId targetNetId = target.GetComponent<NetworkIdentity>().netId;
-        Cmd_ForcedStatChanged(stat.type, stat.pure, targetNetId);
+        CallCmd_ForcedStatChanged(stat.type, stat.pure, targetNetId);
     }
 
     [Command]
@@ -76,7 +76,7 @@ public class StatSynchronization : NetworkBehaviour
         var c = targetIdentity.GetComponent<StatSynchronization>();
         if (c == null)
             return;
-        c.Rpc_ForcedStatChanged(type, value, target);
+        c.CallRpc_ForcedStatChanged(type, value, target);
     }
 
     [ClientRpc]
@@ -96,7 +96,7 @@ public class StatSynchronization : NetworkBehaviour
     void itemUnequip(int id)
     {
         if (isLocalPlayer)
-            Cmd_Unequip(id);
+            CallCmd_Unequip(id);
     }
 
     //ex. unequiping weapon/armor increases armor class
@@ -104,7 +104,7 @@ public class StatSynchronization : NetworkBehaviour
     void Cmd_Unequip(int id)
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] Unequip");
-        Rpc_Unequip(id);
+        CallRpc_Unequip(id);
     }
 
     [ClientRpc]
@@ -118,7 +118,7 @@ public class StatSynchronization : NetworkBehaviour
     void itemEquiped(string id)  
     {
         if (isLocalPlayer)
-            Cmd_Equip(id);
+            CallCmd_Equip(id);
     }
 
     //..equiping items rpc
@@ -126,7 +126,7 @@ public class StatSynchronization : NetworkBehaviour
     void Cmd_Equip(string id) //..get what is equiped
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] Equip");
-        Rpc_Equip(id);
+        CallRpc_Equip(id);
     }
 
     [ClientRpc]

@@ -5,7 +5,6 @@ using System.Linq;
 using System;
 using System.IO;
 using System.Collections.Generic;
-using Save;
 
 /// <summary>
 /// Each counter or flag property stores the new value and then unlocks every achievement of the
@@ -143,14 +142,14 @@ public class SteamAchievements : MonoBehaviour
         writer.Write(_ending4);
     }
 
-    public static void Deserialize(BinaryReader reader, FormatVersion formatVersion)
+    public static void Deserialize(BinaryReader reader, Save.FormatVersion formatVersion)
     {
         Debug.Log("Deserializing steam achievements");
         
         // Saves in the v0_7 format begin with a flag written before the counters; false means that
         // save holds no achievement data, so every counter and trigger keeps its current value and
         // nothing more is read. Serialize writes no such flag, so only v0_7 input carries it.
-        if (formatVersion == FormatVersion.v0_7)
+        if (formatVersion == Save.FormatVersion.v0_7)
         {
             var result = reader.ReadBoolean();
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using SimpleJSON;
-using DigitalOpus.MB.Core;
 using System.Collections;
 using System.Collections.Generic;
 using Steamworks;

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System.Collections.Generic;
 
-public class SyncChecker : NetworkBehaviour
+public partial class SyncChecker : NetworkBehaviour
 {
     public static SyncChecker Instance { get; private set; }
 
@@ -40,7 +40,7 @@ public class SyncChecker : NetworkBehaviour
         if (isServer)
         {
             MyCheckHash = ObjectData.GetAllSyncCheckHash();
-            Rpc_SyncCheck(MyCheckHash);
+            CallRpc_SyncCheck(MyCheckHash);
         }
     }
 
@@ -63,7 +63,7 @@ public class SyncChecker : NetworkBehaviour
             Debug.LogWarning("Sync broken! My hash " + MyCheckHash + " server hash " + ServerHash);
         }
 
-        Cmd_SyncCheckResponse(MyCheckHash, Player.localId);
+        CallCmd_SyncCheckResponse(MyCheckHash, Player.localId);
     }
 
     [Command]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Language.Lua;
 
 /// <summary>
 /// Header label for one tab, relabelled whenever the language changes.

@@ -8,7 +8,7 @@ using UnityEngine.Networking;
 
 // ReSharper disable once CheckNamespace
 [NetworkSettings(channel = 5)]
-public class Transport : NetworkBehaviour
+public partial class Transport : NetworkBehaviour
 {
 
     private PlayerControl control;
@@ -89,7 +89,7 @@ public class Transport : NetworkBehaviour
             using (System.IO.MemoryStream creature = new System.IO.MemoryStream())
             using (System.IO.BinaryWriter cBin = new System.IO.BinaryWriter(creature))
             {
-                Player.creatures.Serialize(cBin);
+                Player.creatures.Serialize(cBin, false);
                 Cmd_SendPlayerCreature(netId, creature.ToArray());
             }
         }
@@ -176,7 +176,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_SetResurrect()
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetResurrect");
-        Rpc_SetResurrect();
+        CallRpc_SetResurrect();
     }
 
     [ClientRpc]
@@ -285,7 +285,7 @@ public class Transport : NetworkBehaviour
             using (System.IO.MemoryStream equip = new System.IO.MemoryStream())
             using (System.IO.BinaryWriter bQua = new System.IO.BinaryWriter(equip))
             {
-                trans.Player.creatures.Serialize(bQua);
+                trans.Player.creatures.Serialize(bQua, false);
                 MultiplayerManager.instance.allTransports[newPlayer.Value].TargetSetPlayerCreature(connectionToClient,trans.netId, equip.ToArray());
             }
         }
@@ -359,7 +359,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_FlashlightOn()
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] FlashlightOn");
-        Rpc_FlashlightOn();
+        CallRpc_FlashlightOn();
     }
     [ClientRpc]
     public void Rpc_FlashlightOn()
@@ -376,7 +376,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_FlashlightOff()
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] FlashlightOff");
-        Rpc_FlashlightOff();
+        CallRpc_FlashlightOff();
     }
     [ClientRpc]
     public void Rpc_FlashlightOff()
@@ -394,7 +394,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_CaveDiamondOn()
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] CaveDiamondOn");
-        Rpc_CaveDiamondOn();
+        CallRpc_CaveDiamondOn();
     }
     [ClientRpc]
     public void Rpc_CaveDiamondOn()
@@ -411,7 +411,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_CaveDiamondOff()
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] CaveDiamondOff");
-        Rpc_CaveDiamondOff();
+        CallRpc_CaveDiamondOff();
     }
     [ClientRpc]
     public void Rpc_CaveDiamondOff()
@@ -431,7 +431,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_UseTeleporter()
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] UseTeleporter");
-        Rpc_UseTeleporter();
+        CallRpc_UseTeleporter();
     }
 
     [ClientRpc]
@@ -452,7 +452,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_Stun(float duration)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] Stun");
-        Rpc_Stun(duration);
+        CallRpc_Stun(duration);
     }
 
     [ClientRpc]
@@ -472,7 +472,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_SetInBuilding(uint uid, bool inBuilding)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetInBuilding");
-        Rpc_SetInBuilding(uid, inBuilding);
+        CallRpc_SetInBuilding(uid, inBuilding);
     }
 
     [ClientRpc]
@@ -492,8 +492,8 @@ public class Transport : NetworkBehaviour
     public void Cmd_MedicalBed(Vector3 position, Vector3 euler, int placeId, bool In)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] MedicalBed");
-        if (placeId < 0 || placeId >= MedicalBed.BedsEngaged.Length) return;
-        Rpc_MedicalBed(position, euler, placeId, In);
+        if (!MedicalBed.BedsEngaged.ContainsKey(placeId)) return;
+        CallRpc_MedicalBed(position, euler, placeId, In);
     }
 
     [ClientRpc]
@@ -504,7 +504,7 @@ public class Transport : NetworkBehaviour
 
         World.current.OnWorldReady(() =>
         {
-            if (placeId < 0 || placeId >= MedicalBed.BedsEngaged.Length) return;
+            if (!MedicalBed.BedsEngaged.ContainsKey(placeId)) return;
             networkTransform.enabled = !In;
             characterController.enabled = !In;
             MedicalBed.BedsEngaged[placeId] = In;
@@ -518,7 +518,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_SetDied(NetworkInstanceId netId)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetDied");
-        Rpc_SetDied(netId);
+        CallRpc_SetDied(netId);
     }
 
     [ClientRpc]
@@ -538,7 +538,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_Speech(NetworkInstanceId netId, string speechId)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] Speech");
-        Rpc_Speech(netId, speechId);
+        CallRpc_Speech(netId, speechId);
     }
 
     [ClientRpc]
@@ -555,7 +555,7 @@ public class Transport : NetworkBehaviour
     public void Cmd_Chat(NetworkInstanceId netId, string text)
     {
 		MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] Chat");
-        Rpc_Chat(netId, text);
+        CallRpc_Chat(netId, text);
     }
 
     [ClientRpc]

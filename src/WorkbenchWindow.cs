@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using System.Diagnostics;
-
 /// <summary>
 /// Crafting bench listing the recipes of one craft type grouped by level, with ingredients and a
 /// craft button for the selected recipe.

@@ -1,5 +1,4 @@
 using Craft;
-using Pathfinding;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -289,14 +288,14 @@ public class WorkshopWindow : BuildingWindow
 			// Selection cannot change while crafting is in progress.
 			if (currentRecipe != null && receiptLines.ContainsKey(currentRecipe))
 			{
-				receiptLines[currentRecipe].Select(state: false);
+				receiptLines[currentRecipe].Select(false);
 			}
 			currentRecipe = receipt;
 			SetIngredients(null);
 			ClearDescription();
 			if (currentRecipe != null)
 			{
-				receiptLines[receipt].Select(state: true);
+				receiptLines[receipt].Select(true);
 				SetIngredients(Singleton<CraftSystem>.GetInstance().GetReceipt(receipt.id).ingredients);
 				FillDescription(receipt.id);
 			}

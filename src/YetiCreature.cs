@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Pathfinding;
 public class YetiCreature : Creature
 {
     protected float lastRegenTime = 0;
@@ -16,7 +15,7 @@ public class YetiCreature : Creature
         set
         {
             SetTarget(null);
-            lastIgnoreTime = value ? Time.time : 0;
+            lastRegenTime = value ? Time.time : 0;
         }
     }
 
@@ -142,7 +141,7 @@ public class YetiCreature : Creature
             if (yeti.canAttack && distance > 2 && Time.time > lastYetiRageTime + 12 && Random.Range(0, 100) < 10 && Time.time > (lastYetiRoarTime + 2) && Time.time > (lastYetiJumpTime + 2))
             {
                 yeti.Stop();
-                if(!Effect.Has("YetiRage"))
+                if(yeti.GetEffect("YetiRage") == null)
                 {
                     // The effect is added only once. Later rages only replay the power-up.
                     yeti.AddEffect("YetiRage", true);
@@ -280,8 +279,11 @@ public class YetiCreature : Creature
         int posInt = 0;
 
         int players;
-        if (ClosestEasyEnemies != null)
-            players = ClosestEasyEnemies.Count();
+        // A snapshot, so a player dying or leaving during the 2.4 s cannot shrink the list under
+        // the index drawn below.
+        var enemies = ClosestEasyEnemies.ToList();
+        if (enemies != null)
+            players = enemies.Count;
         else
             players = 0;
 
@@ -311,7 +313,7 @@ public class YetiCreature : Creature
                 Vector3 pos;
                 if (players > 0)
                 {
-                    var target = ClosestEasyEnemies.ElementAt(UnityEngine.Random.Range(0, players));
+                    var target = enemies[UnityEngine.Random.Range(0, players)];
                     // The first three rocks per player land within 2 units of a random player.
                     // Later rocks spread up to 9 units, and with no players they spread up to 12
                     // around the yeti.

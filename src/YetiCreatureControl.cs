@@ -118,15 +118,16 @@ public class YetiCreatureControl : CreatureControl
     {
         // Facing is locked to the direction held at the start for the whole period.
         var pos = gameObject.transform.forward;
-        Countdown = 0;
+        // Its own counter: ChangeColor runs alongside and resets and advances Countdown.
+        float countdown = 0;
 
-        while (Countdown < Seconds)
+        while (countdown < Seconds)
         {
             rotationVelocityX = 0;
             rotationVelocityY = 0;
             rotation = 0;
             gameObject.transform.forward = pos;
-            Countdown += Time.deltaTime;
+            countdown += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
     }

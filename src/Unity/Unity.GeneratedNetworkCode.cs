@@ -51,6 +51,74 @@ namespace Unity
         }
 
         /// <summary>
+        /// A command sender: on the host the command runs in place, elsewhere it goes to the server
+        /// as length placeholder, MsgType.Command, hash, netId and the arguments.
+        /// </summary>
+        public static void SendCommand(NetworkBehaviour behaviour, Action<NetworkWriter, int, string> send, int hash, string cmdName, int channel, Action runOnHost, Action<NetworkWriter> writeArguments)
+        {
+            if (!NetworkClient.active)
+            {
+                Debug.LogError("Command function " + cmdName + " called on server.");
+                return;
+            }
+            if (behaviour.isServer)
+            {
+                runOnHost();
+                return;
+            }
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)UnityEngine.Networking.MsgType.Command);
+            writer.WritePackedUInt32((uint)hash);
+            writer.Write(behaviour.netId);
+            writeArguments(writer);
+            send(writer, channel, cmdName);
+        }
+
+        /// <summary>
+        /// An RPC sender, server only: length placeholder, MsgType.Rpc, hash, netId and the arguments.
+        /// </summary>
+        public static void SendRpc(NetworkBehaviour behaviour, Action<NetworkWriter, int, string> send, int hash, string rpcName, int channel, Action<NetworkWriter> writeArguments)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogError("RPC Function " + rpcName + " called on client.");
+                return;
+            }
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+            writer.WritePackedUInt32((uint)hash);
+            writer.Write(behaviour.netId);
+            writeArguments(writer);
+            send(writer, channel, rpcName);
+        }
+
+        /// <summary>
+        /// Handlers refuse a command that reaches a client and an RPC that reaches a server without
+        /// a client.
+        /// </summary>
+        public static bool CommandOnClient(string cmdName)
+        {
+            if (NetworkServer.active)
+            {
+                return false;
+            }
+            Debug.LogError("Command " + cmdName + " called on client.");
+            return true;
+        }
+
+        public static bool RpcOnServer(string rpcName)
+        {
+            if (NetworkClient.active)
+            {
+                return false;
+            }
+            Debug.LogError("RPC " + rpcName + " called on server.");
+            return true;
+        }
+
+        /// <summary>
         /// Reads the two coordinates as packed unsigned values and casts them back to int. A
         /// coordinate of -1 goes out as 4294967295 (five packed bytes) and comes back as -1.
         /// </summary>

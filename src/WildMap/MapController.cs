@@ -146,9 +146,12 @@ namespace WildMap
 
             WorldSync.RequestMarkers();
 
-            // Until the tutorial is done, its quest icon marks the home tile.
-            if (!Singleton<QuestSystem>.GetInstance().IsQuestCompleted("Tutorial") && World.current.FindTileById("HomeTutorial").HasValue)
-                CreateTutorialQuestIcon();
+            // Until the tutorial is done, its quest icon marks the home tile once the world stands.
+            World.current.OnWorldReady(() =>
+            {
+                if (!Singleton<QuestSystem>.GetInstance().IsQuestCompleted("Tutorial") && World.current.FindTileById("HomeTutorial").HasValue)
+                    CreateTutorialQuestIcon();
+            });
 		}
 
 

@@ -93,7 +93,7 @@ namespace UnityEngine
             if (depth > 6 || IsEngine(o.GetType())) return;
             foreach (FieldInfo f in FieldsToCopy(o.GetType()))
             {
-                if (f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
+                if (IsEngine(f.DeclaringType) || f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
                 Type t = f.FieldType;
                 object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Create(t);
                 if (!t.IsArray && t != typeof(string) && !(v is IList)) InitSerializedFields(v, depth + 1);

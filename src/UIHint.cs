@@ -1,0 +1,6 @@
+/// <summary>
+/// Hint attached to a HUD element.
+/// </summary>
+public class UIHint
+{
+}
