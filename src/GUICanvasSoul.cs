@@ -674,7 +674,7 @@ public class GUICanvasSoul : MonoBehaviour
     /// Starting a new fade stops the running one and runs its onFinished callback immediately.
     /// Callers always get their callback, even when interrupted.
     /// </summary>
-    public void Fade(float targetAlpha, float startDelay, float delta, Action onFinished)
+    public void Fade(float targetAlpha, float startDelay, float delta, Action onFinished = null)
     {
         if (m_CurrentFadeCoroutine != null)
         {
@@ -1006,7 +1006,7 @@ public class GUICanvasSoul : MonoBehaviour
         }
     }
 
-    public void InstControlHintWindow(bool _isBlockMoving)
+    public void InstControlHintWindow(bool _isBlockMoving = true)
     {
         if (CanOpenWindow("controlhint", 1))
         {

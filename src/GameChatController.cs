@@ -210,7 +210,7 @@ public class GameChatController : MonoBehaviour {
 			// Whitespace-only input is cleared and not sent.
 			if (_text != string.Empty)
 			{
-				if (MultiplayerManager.instance)
+				if (MultiplayerManager.instance && _text[0] != '/')
 				{
 					ChatMessage cm = new ChatMessage();
 					cm.senderConnId = MultiplayerManager.instance.InfoConnId;

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
+using Unity;
 
 /// <summary>
 /// Marked Serializable so UNET's writer can send it as array elements inside PlayerNamesMessage.
@@ -25,16 +26,46 @@ public class PlayerReference
 public class PlayerNamesMessage : MessageBase
 {
     public PlayerReference[] names;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        GeneratedNetworkCode._WriteArrayPlayerReference_None(writer, names);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        names = GeneratedNetworkCode._ReadArrayPlayerReference_None(reader);
+    }
 }
 
 public class BoolMessage : MessageBase
 {
     public bool value;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.Write(value);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        value = reader.ReadBoolean();
+    }
 }
 
 public class UintMessage : MessageBase
 {
     public uint value;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32(value);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        value = reader.ReadPackedUInt32();
+    }
 }
 
 public class WorldMessage : MessageBase
@@ -46,12 +77,38 @@ public class WorldMessage : MessageBase
     /// never gets an empty area.
     /// </summary>
     public Vector2 bounds = Vector2.one; 
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)chunksCount);
+        writer.WritePackedUInt32((uint)chunkNum);
+        writer.Write(bounds);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        chunksCount = (int)reader.ReadPackedUInt32();
+        chunkNum = (int)reader.ReadPackedUInt32();
+        bounds = reader.ReadVector2();
+    }
 }
 
 public class TestSeedMessage : MessageBase
 {
     public int seed;
     public float time;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)seed);
+        writer.Write(time);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        seed = (int)reader.ReadPackedUInt32();
+        time = reader.ReadSingle();
+    }
 }
 
 public class WeatherMessage : MessageBase
@@ -59,6 +116,20 @@ public class WeatherMessage : MessageBase
     public int weatherType;
     public int inGameHour;
     public float duration;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)weatherType);
+        writer.WritePackedUInt32((uint)inGameHour);
+        writer.Write(duration);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        weatherType = (int)reader.ReadPackedUInt32();
+        inGameHour = (int)reader.ReadPackedUInt32();
+        duration = reader.ReadSingle();
+    }
 }
 
 public class StringMessage : MessageBase
@@ -67,6 +138,16 @@ public class StringMessage : MessageBase
     /// Initialized to empty so an unassigned value is never null when the message is written.
     /// </summary>
     public string value = string.Empty;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.Write(value);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        value = reader.ReadString();
+    }
 }
 
 public class RequestPlayerList : MessageBase
@@ -76,6 +157,18 @@ public class RequestPlayerList : MessageBase
     /// </summary>
     public int connectionId = -1;
     public string playerName = string.Empty;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connectionId);
+        writer.Write(playerName);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connectionId = (int)reader.ReadPackedUInt32();
+        playerName = reader.ReadString();
+    }
 }
 
 public class WorldChunks : MessageBase
@@ -87,6 +180,20 @@ public class WorldChunks : MessageBase
     /// receiver can reassemble in order.
     /// </summary>
     public byte[] data;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)chunkIndex);
+        writer.WritePackedUInt32((uint)allCount);
+        writer.WriteBytesFull(data);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        chunkIndex = (int)reader.ReadPackedUInt32();
+        allCount = (int)reader.ReadPackedUInt32();
+        data = reader.ReadBytesAndSize();
+    }
 }
 
 public class ChangeStatMessage : MessageBase
@@ -97,6 +204,26 @@ public class ChangeStatMessage : MessageBase
     public uint objectName;
     public string statName = string.Empty;
     public float additionalValue;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+        writer.WritePackedUInt32(netId);
+        GeneratedNetworkCode._WriteIndex_None(writer, tilePos);
+        writer.WritePackedUInt32(objectName);
+        writer.Write(statName);
+        writer.Write(additionalValue);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+        netId = reader.ReadPackedUInt32();
+        tilePos = GeneratedNetworkCode._ReadIndex_None(reader);
+        objectName = reader.ReadPackedUInt32();
+        statName = reader.ReadString();
+        additionalValue = reader.ReadSingle();
+    }
 }
 
 public class ReplaceLobbyPlayer : MessageBase
@@ -104,12 +231,38 @@ public class ReplaceLobbyPlayer : MessageBase
     public int oldConnId;
     public int newConnId;
     public string playerIp = string.Empty;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)oldConnId);
+        writer.WritePackedUInt32((uint)newConnId);
+        writer.Write(playerIp);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        oldConnId = (int)reader.ReadPackedUInt32();
+        newConnId = (int)reader.ReadPackedUInt32();
+        playerIp = reader.ReadString();
+    }
 }
 
 public class PlayerConnectedMessage : MessageBase
 {
     public string playerName = string.Empty;
     public string playerIp = string.Empty;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.Write(playerName);
+        writer.Write(playerIp);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        playerName = reader.ReadString();
+        playerIp = reader.ReadString();
+    }
 }
 
 public class LobbyInfoMessage : MessageBase
@@ -120,6 +273,26 @@ public class LobbyInfoMessage : MessageBase
     public int startIndex;
     public int friendlyFire;
     public PlayerInfo[] lobbyInfo;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)seed);
+        writer.WritePackedUInt32((uint)connId);
+        writer.WritePackedUInt32((uint)gameMode);
+        writer.WritePackedUInt32((uint)startIndex);
+        writer.WritePackedUInt32((uint)friendlyFire);
+        GeneratedNetworkCode._WriteArrayPlayerInfo_None(writer, lobbyInfo);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        seed = (int)reader.ReadPackedUInt32();
+        connId = (int)reader.ReadPackedUInt32();
+        gameMode = (int)reader.ReadPackedUInt32();
+        startIndex = (int)reader.ReadPackedUInt32();
+        friendlyFire = (int)reader.ReadPackedUInt32();
+        lobbyInfo = GeneratedNetworkCode._ReadArrayPlayerInfo_None(reader);
+    }
 }
 
 public class DoorMessage : MessageBase
@@ -129,22 +302,72 @@ public class DoorMessage : MessageBase
     public int y;
     public int state;
     public int connId;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.Write(door);
+        writer.WritePackedUInt32((uint)x);
+        writer.WritePackedUInt32((uint)y);
+        writer.WritePackedUInt32((uint)state);
+        writer.WritePackedUInt32((uint)connId);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        door = reader.ReadString();
+        x = (int)reader.ReadPackedUInt32();
+        y = (int)reader.ReadPackedUInt32();
+        state = (int)reader.ReadPackedUInt32();
+        connId = (int)reader.ReadPackedUInt32();
+    }
 }
 
 public class OnPlayerReadyMessage : MessageBase
 {
     public int connId;
     public bool isReady;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+        writer.Write(isReady);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+        isReady = reader.ReadBoolean();
+    }
 }
 
 public class LobbyPlayerAddedMessage : MessageBase
 {
     public PlayerInfo info;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        GeneratedNetworkCode._WritePlayerInfo_None(writer, info);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        info = GeneratedNetworkCode._ReadPlayerInfo_None(reader);
+    }
 }
 
 public class LobbyPlayerRemovedMessage : MessageBase
 {
     public int connId;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+    }
 }
 
 public class LightCampfireMessage : MessageBase
@@ -153,6 +376,22 @@ public class LightCampfireMessage : MessageBase
     public Index index;
     public float health;
     public string name;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.Write(netId);
+        GeneratedNetworkCode._WriteIndex_None(writer, index);
+        writer.Write(health);
+        writer.Write(name);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        netId = reader.ReadNetworkId();
+        index = GeneratedNetworkCode._ReadIndex_None(reader);
+        health = reader.ReadSingle();
+        name = reader.ReadString();
+    }
 }
 
 public class VectorStringIntMessage : MessageBase
@@ -168,18 +407,56 @@ public class VectorStringIntMessage : MessageBase
         vectorValue = Vector2.zero;
         stringValue = string.Empty;
     }
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)intValue);
+        writer.Write(vectorValue);
+        writer.Write(stringValue);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        intValue = (int)reader.ReadPackedUInt32();
+        vectorValue = reader.ReadVector2();
+        stringValue = reader.ReadString();
+    }
 }
 
 public class ChatMessage : MessageBase
 {
     public int senderConnId;
     public string textMessage;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)senderConnId);
+        writer.Write(textMessage);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        senderConnId = (int)reader.ReadPackedUInt32();
+        textMessage = reader.ReadString();
+    }
 }
 
 public class UintStringMessage : MessageBase
 {
     public uint uintValue;
     public string[] stringValue;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32(uintValue);
+        GeneratedNetworkCode._WriteArrayString_None(writer, stringValue);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        uintValue = reader.ReadPackedUInt32();
+        stringValue = GeneratedNetworkCode._ReadArrayString_None(reader);
+    }
 }
 
 public class TaskMessage : MessageBase
@@ -192,6 +469,22 @@ public class TaskMessage : MessageBase
     public string[] questId;
     public string[] taskId;
     public string[] questItems;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+        GeneratedNetworkCode._WriteArrayString_None(writer, questId);
+        GeneratedNetworkCode._WriteArrayString_None(writer, taskId);
+        GeneratedNetworkCode._WriteArrayString_None(writer, questItems);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+        questId = GeneratedNetworkCode._ReadArrayString_None(reader);
+        taskId = GeneratedNetworkCode._ReadArrayString_None(reader);
+        questItems = GeneratedNetworkCode._ReadArrayString_None(reader);
+    }
 }
 
 public class IntStringMessageWithConn : MessageBase
@@ -199,6 +492,20 @@ public class IntStringMessageWithConn : MessageBase
     public int intValue;
     public string stringValue = string.Empty;
     public int connId;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)intValue);
+        writer.Write(stringValue);
+        writer.WritePackedUInt32((uint)connId);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        intValue = (int)reader.ReadPackedUInt32();
+        stringValue = reader.ReadString();
+        connId = (int)reader.ReadPackedUInt32();
+    }
 }
 
 public class CustomEmptyMessage : MessageBase
@@ -213,10 +520,38 @@ public class OpenMapMessage : MessageBase
     public Index[] vectors;
     public int[] radius;
     public uint[] mapObjects;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+        GeneratedNetworkCode._WriteArrayIndex_None(writer, vectors);
+        GeneratedNetworkCode._WriteArrayInt32_None(writer, radius);
+        GeneratedNetworkCode._WriteArrayUInt32_None(writer, mapObjects);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+        vectors = GeneratedNetworkCode._ReadArrayIndex_None(reader);
+        radius = GeneratedNetworkCode._ReadArrayInt32_None(reader);
+        mapObjects = GeneratedNetworkCode._ReadArrayUInt32_None(reader);
+    }
 }
 
 public class FreezeGameMessage : MessageBase
 {
     public int connId;
     public string playerNickname;
+
+    public override void Serialize(NetworkWriter writer)
+    {
+        writer.WritePackedUInt32((uint)connId);
+        writer.Write(playerNickname);
+    }
+
+    public override void Deserialize(NetworkReader reader)
+    {
+        connId = (int)reader.ReadPackedUInt32();
+        playerNickname = reader.ReadString();
+    }
 }

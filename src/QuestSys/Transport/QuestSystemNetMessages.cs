@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using UnityEngine.Networking;
+using Unity;
 
 namespace QuestSys.Transport
 {
@@ -20,6 +21,24 @@ namespace QuestSys.Transport
         public TimeLimitedTaskDataMessage[] timeLimitedTasks;
         //Periodic quests completion
         public PeriodicQuestMessage[] periodicQuests;
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.WritePackedUInt32((uint)connId);
+            GeneratedNetworkCode._WriteArrayTaskDependencyValueMessage_None(writer, completeDependencyValues);
+            GeneratedNetworkCode._WriteArrayDependencyCompletionCounterMessage_None(writer, dependencyCompletionCounters);
+            GeneratedNetworkCode._WriteArrayTimeLimitedTaskDataMessage_None(writer, timeLimitedTasks);
+            GeneratedNetworkCode._WriteArrayPeriodicQuestMessage_None(writer, periodicQuests);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            connId = (int)reader.ReadPackedUInt32();
+            completeDependencyValues = GeneratedNetworkCode._ReadArrayTaskDependencyValueMessage_None(reader);
+            dependencyCompletionCounters = GeneratedNetworkCode._ReadArrayDependencyCompletionCounterMessage_None(reader);
+            timeLimitedTasks = GeneratedNetworkCode._ReadArrayTimeLimitedTaskDataMessage_None(reader);
+            periodicQuests = GeneratedNetworkCode._ReadArrayPeriodicQuestMessage_None(reader);
+        }
     }
 
     //Dependency value for save purpose
@@ -68,5 +87,19 @@ namespace QuestSys.Transport
         /// </summary>
         public string typeId;
         public string value;
+
+        public override void Serialize(NetworkWriter writer)
+        {
+            writer.WritePackedUInt32((uint)connId);
+            writer.Write(typeId);
+            writer.Write(value);
+        }
+
+        public override void Deserialize(NetworkReader reader)
+        {
+            connId = (int)reader.ReadPackedUInt32();
+            typeId = reader.ReadString();
+            value = reader.ReadString();
+        }
     }
 }

@@ -114,6 +114,14 @@ namespace UnityEngine
         public Vector3 velocity => Vector3.zero;
         public bool isGrounded => true;
         public override Bounds bounds => CapsuleBox(center, radius, height);
+
+        // Walks on flat ground: the horizontal speed moves the transform for this frame.
+        public bool SimpleMove(Vector3 speed)
+        {
+            speed.y = 0;
+            transform.position += speed * Time.deltaTime;
+            return true;
+        }
     }
 
     public class Rigidbody : Component
