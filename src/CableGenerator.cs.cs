@@ -7,6 +7,7 @@ public partial class CableGenerator : MonoBehaviour
     // 連線材質
     public Material material;
     public float cableRadius = 0.03f;
+    public Vector3 offset;
 
     /// <summary>
     /// One point in a cable chain. Tile names the position file under Data/LEPPointsPosition. The

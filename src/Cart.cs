@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Multiplayer;
-using NGTools;
-using Rewired;
 using UnityEngine;
-using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 partial class Cart : Usable
@@ -45,6 +41,8 @@ partial class Cart : Usable
     private List<CartQueueItem> queue = new List<CartQueueItem>();
 
     private float moveTime;
+    private Vector3 beginPoint;
+    private Vector3 movePoint;
     private bool doorOpened;
 
     private delegate void ArriveDelegate();

@@ -1279,6 +1279,10 @@ public class Creature : AIWalker
     public override void Load(ObjectData data)
     {
         base.Load(data);
+        // In multiplayer the network copy registers with the CreatureManager once the uid is known.
+        var creatureTransform = GetComponent<CreatureTransform>();
+        if (creatureTransform != null)
+            creatureTransform.Enabled(true);
         this.RestartUpdate();
     }
 
@@ -1367,6 +1371,9 @@ public class Creature : AIWalker
                 }
             }
         }
+        var creatureTransform = GetComponent<CreatureTransform>();
+        if (creatureTransform != null)
+            creatureTransform.Enabled(false);
         base.OnPush();
     }
 

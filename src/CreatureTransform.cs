@@ -97,9 +97,12 @@ public partial class CreatureTransform : MonoBehaviour {
                 return;
             }
             CreatureManager.GetManager().AddCreature(creature.uid, this);
+            // Asks the server who runs this creature; the answer comes back through Rpc_CheckOwning.
+            CreatureManager.GetManager().CreatureEnabled(creature.uid);
             StartCoroutine(Moving());
         }
         else if (CreatureManager.GetManager() != null) {
+            CreatureManager.GetManager().CreatureDisabled(creature.uid);
             CreatureManager.GetManager().RemoveCreature(creature.uid);
         }
     }

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 public class Credits : MonoBehaviour {
     public LoadingController loaderPrefab;

@@ -148,7 +148,7 @@ public class Door : ActivatableTerminal
 	public void Close()
 	{
 		// Any sound still playing is stopped so the close sound does not overlap it.
-		m_Sound.StopSound();
+		m_Sound.Stop();
 		m_Sound.Play(m_CloseSoundID, m_SoundRadius);
 		m_Flag = false;
 		m_Animator.ResetTrigger("Open");

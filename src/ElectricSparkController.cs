@@ -5,6 +5,8 @@ using UnityEngine;
 public partial class ElectricSparkController : MonoBehaviour
 {
     public float lightWaitTime;
+    public Vector2 waitTime = new Vector2(2f, 6f);
+    public Vector2 lightIntensMaxMin = new Vector2(0f, 3f);
 
     private ParticleSystem particles;
     private Light pointLight;

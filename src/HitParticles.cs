@@ -34,6 +34,7 @@ public class HitParticles : MonoBehaviour {
 	/// An unknown name falls back to Default, so Parse only ever receives a valid name.
 	/// </summary>
 	static public void Emit(string type, Vector3 position) {
+		if (instance == null) return;
 		if (!instance.types.Contains(type)) {
 			type = HitType.Default.ToString();
 		}

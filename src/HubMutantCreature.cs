@@ -130,7 +130,7 @@ public class HubMutantCreature : Creature
             // gated by CanRegen.
             if (CanRegen) { HealthRegen(); }
 
-            if (active)
+            if (active && !isDead)
             {
                 // First throws if no factory is applicable; IdleStateFactory is expected to always
                 // match.

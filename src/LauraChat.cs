@@ -1,5 +1,4 @@
 using System;
-using TortaZaTools;
 using UnityEngine;
 using UnityEngine.UI;
 

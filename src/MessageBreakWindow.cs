@@ -2,18 +2,24 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Main menu notice of why the last network game ended. The manager sets the reason before it
-/// returns to the menu; the window shows it once and clears it.
+/// Main menu notice of why a network game ended or could not start (host quit, kicked, timeout).
+/// The manager only sets the reason; the notice shows it until OK clears it.
 /// </summary>
 public class MessageBreakWindow : MonoBehaviour
 {
     public static MessageBreakType CurrentType { get; set; } = MessageBreakType.None;
 
     [SerializeField]
+    private GameObject window;
+    [SerializeField]
     private Text messageText;
 
-    private void Start()
+    private void Update()
     {
+        if (CurrentType == MessageBreakType.None || window.activeSelf)
+        {
+            return;
+        }
         switch (CurrentType)
         {
             case MessageBreakType.HostQuit:
@@ -22,19 +28,17 @@ public class MessageBreakWindow : MonoBehaviour
             case MessageBreakType.KickedByHost:
                 messageText.text = "MainMenu:Multiplayer:Message:Kicked".T().ToUpper();
                 break;
-            case MessageBreakType.Timeout:
+            default:
                 messageText.text = "MainMenu:Multiplayer:Message:Timeout".T().ToUpper();
                 break;
-            default:
-                gameObject.SetActive(false);
-                return;
         }
+        window.SetActive(true);
     }
 
     public void PressOK()
     {
         BackgroundSound.instance.PlaySound("MouseClick");
         CurrentType = MessageBreakType.None;
-        gameObject.SetActive(false);
+        window.SetActive(false);
     }
 }

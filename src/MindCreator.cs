@@ -7,6 +7,8 @@ public partial class MindCreator : MonoBehaviour
     MindObjectController curMindObject;
     RectTransform mindRect;
     private float timerToDestroy = 5f;
+    private Vector3 offsetPosition;
+    private Vector3 transformOffset;
 
 
     /// <summary>

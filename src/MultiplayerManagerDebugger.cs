@@ -104,11 +104,11 @@ class MultiplayerManagerDebugger : MonoBehaviour
             sb.AppendFormat(format, "MsgType", "Count", "Bytes");
             foreach (var item in csList)
             {
-                // Every nonzero type is named through CustomMsgType. Type 0 falls back to UNET's
+                // A registered type is named through CustomMsgType; any other falls back to UNET's
                 // own name, or to the bare number if that is empty.
                 var knownType = (CustomMsgType)item.msgType;
                 var name = MsgType.MsgTypeToString(item.msgType);
-                var typeName = knownType != 0 ? knownType.ToString() : string.IsNullOrEmpty(name) ? item.msgType.ToString() : name;
+                var typeName = knownType != null ? knownType.ToString() : string.IsNullOrEmpty(name) ? item.msgType.ToString() : name;
 
                 sb.AppendFormat(format, typeName, item.count, item.bytes);
             }

@@ -411,6 +411,7 @@ public class MultiplayerServerBrowser : MonoBehaviour
         if (refreshing) return;
         searchInput.text = string.Empty;
         searchText = string.Empty;
+        MultiplayerManager.instance.searchByLobbyName = searchText;
         if (_sound) BackgroundSound.instance.PlaySound("MouseClick", 0);
         refreshing = true;
         StartCoroutine(WaitMatchmaker());

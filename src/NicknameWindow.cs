@@ -50,7 +50,8 @@ public class NicknameWindow : MonoBehaviour
         else if (Input.GetKey(KeyCode.Return) || Input.GetKey(KeyCode.KeypadEnter)) //Enter
         {
             nickname = _nickname;
-            ButtonPress();
+            if (mainButton.interactable)
+                ButtonPress();
         }
         else nickname = _nickname;
     }
@@ -68,6 +69,7 @@ public class NicknameWindow : MonoBehaviour
     {
         BackgroundSound.instance.PlaySound("MouseClick", 0);
         Debug.Log(nickname);
+        Profile.netNick = nickname;
         canvasSoul.Available = true;
         Destroy(gameObject);   
     }

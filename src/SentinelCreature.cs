@@ -135,7 +135,7 @@ public class SentinelCreature : Creature
                 HealthRegen();
             }
 
-            if (active && !electricityTrigger)
+            if (active && !isDead && !electricityTrigger)
             {
                 state = StateFactories.First(f => f.Applicable()).GetState();
                 yield return state.Updating();

@@ -44,4 +44,8 @@ public class TransitDestination
 {
     public Destinations id;
     public bool isActive;
+    public Vector3 startPoint;
+    public Vector3 endPoint;
+    public Vector3 leavePoint;
+    public Vector3 rotation;
 }

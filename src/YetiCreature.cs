@@ -33,7 +33,7 @@ public class YetiCreature : Creature
                 HealthRegen();
             }
 
-            if (active)
+            if (active && !isDead)
             {
                 // The first applicable factory wins, so the order in GenerateStateFactories sets
                 // priority. The chosen state runs to completion before the loop continues.

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Pathfinding.Serialization.JsonFx;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace Hub
 {

@@ -43,7 +43,7 @@ namespace M4Lab
 			var s = mutants[UnityEngine.Random.Range(0, mutants.Length)];
 			// Integer Range excludes the max, so offsets are -3..2 on each axis, not symmetric.
 			var pos = gameObject.transform.position + new Vector3(UnityEngine.Random.Range(-3, 3), 0, UnityEngine.Random.Range(-3, 3));
-			new ObjectData(s, pos);
+			new ObjectData(s, pos, Vector3.zero);
 		}
 	}
 }

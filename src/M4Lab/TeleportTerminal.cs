@@ -14,13 +14,18 @@ namespace M4Lab
 		public ParticleSystem generatorParts;
 		public ParticleSystem badGeneratorParts;
 		public ParticleSystem teleportParts;
+		public Vector3 endging1;
+		public Vector3 endging2;
+		public Vector3 endging3;
+		public Vector3 endging4;
 
 		public override bool Use(Player sender)
 		{
 			if (CanBeUsedBy(sender) && State == TerminalState.Active)
 			{
-				// Use only records the sender; the sequence starts when the terminal activates.
+				// The sender is recorded for the thoughts the sequence shows.
 				m_Player = sender;
+				return Perform();
 			}
 			return false;
 		}

@@ -56,6 +56,8 @@ namespace SideQuest1
         public LayerMask m_LayerMask;
         public Transform m_StartRayPoint;
         public Transform m_EndRayPoint;
+        [HideInInspector]
+        public Vector3 stayPosition;
         ObjectModel m_model;
         /// <summary>
         /// Looks up the parent ObjectModel on first use and caches it, so later shots skip the

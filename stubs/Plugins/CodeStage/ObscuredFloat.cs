@@ -28,5 +28,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override int GetHashCode() => value.GetHashCode();
 
         public override string ToString() => value.ToString();
+        public string ToString(string format) => value.ToString(format);
     }
 }
