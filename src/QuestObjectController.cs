@@ -14,6 +14,7 @@ public partial class QuestObjectController : MonoBehaviour {
     private Text questObjectiveText;
 
     private RectTransform thisRect;
+    private Vector2 startPosition;
     private bool isHidden;
 
     public string myQuestID = string.Empty;
@@ -22,8 +23,7 @@ public partial class QuestObjectController : MonoBehaviour {
     private void Awake()
     {
         thisRect = GetComponent<RectTransform>();
-        // Starts one panel width to the left so the slide-in is visible; startPosition is declared
-        // elsewhere in this partial class.
+        // Starts one panel width to the left so the slide-in is visible.
         thisRect.anchoredPosition = startPosition = new Vector2(-thisRect.sizeDelta.x, 0);
     }
 

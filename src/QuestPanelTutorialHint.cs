@@ -8,6 +8,8 @@ public partial class QuestPanelTutorialHint : MonoBehaviour {
     [SerializeField]
     private RectTransform m_AnimatedRect;
 
+    private Vector2 m_StartPosition;
+
     /// <summary>
     /// Not serialized, so every generated text row uses size 14 whatever the prefab says.
     /// </summary>

@@ -1,11 +1,7 @@
-using Multiplayer;
-using Snapshot;
-using Steamworks;
 using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using UnityEngine.EventSystems;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

@@ -115,10 +115,10 @@ public class Terminal : Usable
 
     public virtual void Start()
     {
-        CheckArray(m_Active);
-        CheckArray(m_Error);
-        CheckArray(m_NonActive);
-        CheckArray(m_Broken);
+        CheckArray(ref m_Active);
+        CheckArray(ref m_Error);
+        CheckArray(ref m_NonActive);
+        CheckArray(ref m_Broken);
         // Created once and restarted by OnMouseEnter. StopCoroutine must be given this same
         // instance.
         routine = UpdatePopup();
@@ -415,7 +415,7 @@ public class Terminal : Usable
     }
     protected const string DefaultMessage = "Debug:Empty";
 
-    private void CheckArray(string[] p_Strings)
+    private void CheckArray(ref string[] p_Strings)
     {
         if (p_Strings.Length == 0)
         {
@@ -466,7 +466,7 @@ public class Terminal : Usable
 		base.StopAllCoroutines();
 	}
 
-	private void OnDestroy()
+	protected virtual void OnDestroy()
 	{
 		// Routines on both runners are stopped before the JobMaker is destroyed.
 		StopAllCoroutines();

@@ -135,8 +135,9 @@ namespace Hub
             }
         }
  
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             HubDayCounter.Instance.TimeUp -= Destroy;
         }
         private void CompleteQuests()

@@ -44,9 +44,9 @@ namespace QuestSys
         private ushort daysPassed;
         void OnInGameDayPassed()
         {
-            // Days are counted only once the quest has a known state; the count is synced to other
+            // Days are counted only once the quest has started; the count is synced to other
             // players.
-            if (state != State.Unknown)
+            if (state != State.None)
             {
                 ((IPeriodicQuest) this).IncrementDaysPassed();
                 WorldSync.IncrementPeriodicQuestDayPassed(id);

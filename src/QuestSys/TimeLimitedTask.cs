@@ -4,21 +4,12 @@ namespace QuestSys
 {
     public interface IPeriodicQuest
     {
+        string Id { get; }
         /// <summary>
-        /// Zero days means the quest has no end.
+        /// In-game days counted in the current period; saved as a ushort.
         /// </summary>
-        int Days { get; }  // number of day quest has to last, zero to infinity
-        int CurrentDaysPassed { get; } //days past form quest start
-        int InGameDaysLimit { get; } //отсчет in-game days for tasks to live, 1 to infinity
-        int CurrentRound { get; } // current round of activation
-        int DaysLimitPerRound { get; } //after that number of days have passed, tasks are reset
-        bool QuestCompleted { get; }
-        void ResetQuest(); // ResetData to default, deactivate, deactivate tasks and reset tasks.
-        void Deactivate(); //equals to quest fail
-        void QuestComplete();// quest completed
-        void Activate();
-        void IncrementCurrentDaysPassed();
-        void IncrementRound();
+        ushort CurrentDaysPassed { get; set; }
+        void IncrementDaysPassed();
     }
     public interface ITimeLimitedTask
     {

@@ -15,8 +15,9 @@ namespace SideQuest11
             polyCamera.enabled = false;
         }
 
-        void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             // Unsubscribing here keeps the closed window from calling back into a destroyed
             // terminal.
             GUICanvasSoul.Instance.closeWindowEvent -= this.windowClosed;

@@ -5,12 +5,6 @@ namespace SideQuest4
     public class LauraLight : Terminal
     {
         //Function
-        void Start()
-        {
-            LauraTerminal.EmeregencyStateEvent += LauraTerminal_StateOfEmeregencyEvent;
-            LauraCoreTerminal.DeactivateLaura += LauraCoreTerminal_DeactivateLaura;
-        }
-
         void OnDisable()
         {
             LauraTerminal.EmeregencyStateEvent -= LauraTerminal_StateOfEmeregencyEvent;
@@ -26,8 +20,9 @@ namespace SideQuest4
         /// <summary>
         /// Unsubscribes again. Removing a handler that is not subscribed does nothing.
         /// </summary>
-        void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             OnDisable();
         }
 

@@ -97,8 +97,9 @@ namespace SideQuest4
             LauraTrigger.TriggerEvent += TriggerEmeregencyState_EnterEvent;
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             LauraSayTrigger.OnTriggerEnterEvent -= LauraSayTrigger_OnTriggerEnterEvent;
             EnergyBlock.EnergyBlockEvent -= EnergyBlock_EnergyBlockEvent;
             LauraTurret.EmptyEvent -= LauraTurret_EmptyEvent;
@@ -119,9 +120,9 @@ namespace SideQuest4
         }
 
         /// <summary>
-        /// Never ends on its own; only StopAllCoroutines stops it, since it is started by reference
-        /// and StopCoroutine by name does not match it.
+        /// Never ends on its own; the running one is kept in m_SayRandom so it can be stopped.
         /// </summary>
+        IEnumerator m_SayRandom;
         IEnumerator SayRandom()
         {
             string[] l_Messages = {"Dialog:S4Laura:LauraMessage11", "Dialog:S4Laura:LauraMessage12",
@@ -145,7 +146,7 @@ namespace SideQuest4
                 Message(p_IDs[i], p_Emotions[i]);
                 yield return YieldContainer.Get(m_LifeTime);
             }
-            StartCoroutine(SayRandom());
+            StartCoroutine(m_SayRandom = SayRandom());
         }
 
 
@@ -175,6 +176,10 @@ namespace SideQuest4
             m_Bunker.Perform(true);
             State = TerminalState.Error;
             Perform(true);
+            if (DeactivateTurretsEvent != null)
+            {
+                DeactivateTurretsEvent();
+            }
         }
 
         public override void ActivateError()
@@ -203,7 +208,7 @@ namespace SideQuest4
         {
             // Throws if no one subscribes to EmeregencyStateEvent.
             EmeregencyStateEvent();
-            StopCoroutine("SayRandom");
+            if (m_SayRandom != null) StopCoroutine(m_SayRandom);
             string[] l_Messages = {"Dialog:S4Laura:LauraMessage27", "Dialog:S4Laura:LauraMessage28",
             "Dialog:S4Laura:LauraMessage29", "Dialog:S4Laura:LauraMessage30"};
             Message("Dialog:S4Laura:LauraMessage26", Emotion.Concern);
@@ -330,7 +335,7 @@ namespace SideQuest4
 
             Message("Dialog:S4Laura:LauraMessage10", Emotion.Sadness);
             yield return YieldContainer.Get(m_LifeTime);
-            StartCoroutine(SayRandom());
+            StartCoroutine(m_SayRandom = SayRandom());
         }
         #endregion
         #endregion

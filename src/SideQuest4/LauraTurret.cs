@@ -23,10 +23,6 @@ namespace SideQuest4
         {
             // Adds its own Sound component at run time instead of needing one in the scene.
             m_Sound = gameObject.AddComponent<Sound>();
-            // OnEnable has already subscribed, so this adds a second subscription and a single
-            // event calls each handler twice.
-            LauraTerminal.ActivateTurretsEvent += LauraTerminal_ActivateTurretsEvent;
-            LauraTerminal.DeactivateTurretsEvent += LauraTerminal_DeactivateTurretsEvent;
         }
 
         private void LauraTerminal_DeactivateTurretsEvent()

@@ -1,0 +1,7 @@
+namespace QuestSys
+{
+    public interface IRelatedToTask
+    {
+        string GetTaskId();
+    }
+}
