@@ -116,14 +116,13 @@ public class BagTerminal : Terminal
         {
             bag.State = TerminalState.NonActive;
 
-            // The check runs before the decrement, so the open trigger fires only if the bag was
-            // already below 2.
+            bag.m_bag.health.value -= 1;
+
+            // A used bag (health below 2) shows the open pose, as on the client that opened it.
             if (bag.m_bag.health.value < 2)
             {
                 bag.m_animator.SetTrigger("Open");
             }
-
-            bag.m_bag.health.value -= 1;
 
             bag.m_bag.StopRimLightning();
         }

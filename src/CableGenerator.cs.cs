@@ -186,7 +186,8 @@ public partial class CableGenerator : MonoBehaviour
             y = p_Json[p_Edge.ToString()][p_Ward.ToString()][p_Index]["Position"]["y"].ToString();
             z = p_Json[p_Edge.ToString()][p_Ward.ToString()][p_Index]["Position"]["z"].ToString();
         }
-        position = new Vector3(Convert.ToSingle(x), Convert.ToSingle(y), Convert.ToSingle(z));
+        var invariant = System.Globalization.CultureInfo.InvariantCulture;
+        position = new Vector3(Convert.ToSingle(x, invariant), Convert.ToSingle(y, invariant), Convert.ToSingle(z, invariant));
         return position;
     }
 

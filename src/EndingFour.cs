@@ -164,8 +164,7 @@ public class EndingFour : MonoBehaviour
 
             int m_PositionIndex = m_NetIds.FindIndex(x => x == MultiplayerManager.instance.localTransport.netId.Value);
 
-            // FindIndex returns -1 when absent, which passes this check.
-            if (places.Count <= m_PositionIndex)
+            if (m_PositionIndex < 0 || places.Count <= m_PositionIndex)
             {
                 p_Player.transform.position = places[0].position;
                 p_Player.transform.rotation = places[0].rotation;

@@ -23,7 +23,7 @@ public class HubEntraceExplTerminal : Terminal
  
     private void OnEnable()
     {
-        Perform();
+        Perform(false);
     }
  
     protected override void ActivateActive()

@@ -149,6 +149,7 @@ public class MindSystem {
     }
 
     public static void MultiplayerSpeech(string speechId, Player player, bool once = true) {
+        Load();
         if (player == null) {
             Debug.Log($"Mind System: player is null, speech id: {speechId}");
             return;
@@ -249,8 +250,12 @@ public class MindSystem {
                 var used = reader.ReadBoolean();
                 Debug.Log($"Mind think {id} used {used}");
                 // Old saves wrote thoughts and speeches without counts, so an unknown id here may
-                // be the first speech; it is kept and applied in the speech loop.
+                // be the first speech; it is kept and applied in the speech loop. Counted saves
+                // just skip a think that is no longer known.
                 if (!thinks.ContainsKey(id)) {
+                    if (saveVersion >= Save.FormatVersion.TheBorder) {
+                        continue;
+                    }
                     tempStr = id;
                     tempBool = used;
                     

@@ -546,6 +546,8 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
         Scene active = SceneManager.GetActiveScene();
         if (active.name == OfflineScene)
             return;
+        if (NetworkServer.active)
+            OnServerSceneChanged(active.name);
         ClientScene.Ready(LocalConnection);
         CallPlayer(Profile.player);
         StringMessage msg = new StringMessage();

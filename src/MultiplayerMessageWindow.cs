@@ -405,8 +405,6 @@ public class MultiplayerMessageWindow : MonoBehaviour
 
     public bool OnCancel()
     {
-        MainMenuCanvasSoul.Instance.Available = true;
-
         switch (curType)
         {
             case MultiplayerMessageWindowType.CreatingServer:
@@ -416,6 +414,7 @@ public class MultiplayerMessageWindow : MonoBehaviour
             case MultiplayerMessageWindowType.Connecting:
                 return false;
         }
+        MainMenuCanvasSoul.Instance.Available = true;
         // Cancel triggers the left button's callback, so a callback attached to OK also runs on
         // Escape, but not the type-specific step in LeftButtonAction.
         if (leftButtonD != null)

@@ -229,6 +229,9 @@ public class Quest
 		foreach( Task task in this.tasks )
 		{
 			task.Reset();
+			// The panel lets the task go, so it shows again when the quest restarts.
+			if( QuestPanelUI.Instance != null )
+				QuestPanelUI.Instance.TaskDone( task, true );
 		}
 
 		// The tutorial quest is never synced over the network.

@@ -48,6 +48,12 @@ public class QuestPanelUI : MonoBehaviour
         }
     }
 
+    private void Start()
+    {
+        // The game has started, new or loaded: quests that wait for it (the tutorial) activate now.
+        QuestSystem.GetInstance().NotifyEvent(TaskDependency.DependencyType.Start, "Main_tutor");
+    }
+
     /// <summary>
     /// Duplicates are rejected, so the same task instance never appears twice in taskList.
     /// </summary>
@@ -97,8 +103,8 @@ public class QuestPanelUI : MonoBehaviour
     }
 
     /// <summary>
-    /// init suppresses the chat message, so loading saved progress does not announce completions
-    /// again.
+    /// init suppresses the chat message and the banner, so loading saved progress does not announce
+    /// completions again.
     /// </summary>
     public void TaskDone(Task _task, bool init)
     {
@@ -117,7 +123,8 @@ public class QuestPanelUI : MonoBehaviour
                 ("Interface:QuestCompleted".T() + ": " + ("Quest:" + _task.quest.id + "_title").T().ToUpper()).ToChat();
             if (currentQuestObjectController != null)
                 DestroyCurrentQuestObject();
-            QuestCompleteAppear(_task.quest);
+            if (!init)
+                QuestCompleteAppear(_task.quest);
             // The next priority quest is picked at end of frame, after this completion has been
             // handled.
             StartCoroutine(NextPriorityQuestWaiter(_task.quest));
@@ -144,7 +151,7 @@ public class QuestPanelUI : MonoBehaviour
         taskRT.localScale = Vector3.one;
         currentQuestObjectController = taskObj.GetComponent<QuestObjectController>();
         currentQuestObjectController.SetText(_task.quest.id, _task.Id);
-        if (_task.quest.id == "Quest:IRIS816Flight" && _task.Id == "TryToFind")
+        if (_task.quest.id == "IRIS816Flight" && _task.Id == "TryToFind")
             MindSystem.Think("FindAirplaneTail", Player.local);
         currentQuestObject = taskObj;
     }

@@ -26,10 +26,11 @@ public class QuestParse: Singleton<QuestParse>
             Quest l_Quest = ParseQuest(questNode);
 
             List<Task> tasks = new List<Task>();
-            // Every child of a Quest element is parsed as a task, so a Quest element must hold
-            // only Task elements.
+            // Every element child of a Quest element is parsed as a task; comments are skipped.
             foreach( XmlNode taskNode in questNode.ChildNodes )
             {
+                if (taskNode.NodeType != XmlNodeType.Element)
+                    continue;
                 Task l_Task = ParseTask(taskNode);
                 l_Task.Reward = RewardFabric.GetRewardObject(taskNode);
 			    l_Task.quest = l_Quest;
@@ -194,6 +195,8 @@ public class QuestParse: Singleton<QuestParse>
         Dictionary<ushort, List<string>> result = new Dictionary<ushort, List<string>>();
         foreach (XmlNode item in elements)
         { 
+            if (item.NodeType != XmlNodeType.Element)
+                continue;
             string val = item.Attributes["id"].Value;
             ushort tier = item.Attributes["tier"].TryParseUshortAttribute();;
             // Items are grouped by tier, so two items with tier 2 go into one list under key 2.

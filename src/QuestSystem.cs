@@ -571,7 +571,7 @@ public class QuestSystem : Singleton<QuestSystem>
             tasksWithVoidType = DeserializeTasks(reader, quest, saveFormat);
             if ((quest != null && quest.id == "Tutorial") || MultiplayerManager.instance == null || MultiplayerManager.instance.isHost) {
                 foreach (var t in tasksWithVoidType) {
-                    t.CompleteWithoutCheckin(false, false);
+                    t.CompleteWithoutCheckin(true, true);
                 }
             }
         }
@@ -585,7 +585,7 @@ public class QuestSystem : Singleton<QuestSystem>
                 List<Task> tasksWithVoidType = DeserializeTasks(reader, quest, saveFormat);
                 if (quest.id == "Tutorial" || MultiplayerManager.instance == null || MultiplayerManager.instance.isHost) {
                     foreach (var t in tasksWithVoidType) {
-                        t.CompleteWithoutCheckin(false, false);
+                        t.CompleteWithoutCheckin(true, true);
                     }
                 }
             } else {

@@ -123,7 +123,7 @@ public class Task : QuestSys.ISerializedTask
         Debug.Log("complete without checkin: task: " + Id + "  outsideOrTutorial: " + outsideOrTutorial + "  Init: " + init);
         state = State.Complete;
         Debug.Log("Complete quest: " + quest.id);
-        quest.Activate(true, 0);
+        quest.Activate(true, 0, init);
         quest.Complete();
         QuestPanelUI.Instance.TaskDone(this, init);
 
@@ -166,6 +166,8 @@ public class Task : QuestSys.ISerializedTask
     public virtual void Reset()
     {
         state = State.None;
+        timerLapsed = false;
+        isEarlyCompleted = false;
         ActivationDependency.Reset();
         CompleteDependency.Reset();
     }

@@ -28,9 +28,9 @@ public class TerminalDoorKey : Terminal
     {
         if (this.m_UseSound)
             base.ActivateActive();
-        // A Simple item type always lands here and shows m_NeedKey, so Simple locks never open
-        // through this path.
-        if (!QuestSystem.GetInstance().CheckQuestItem(this.m_ItemKeyID) || itemType == ItemType.Simple)
+        // A Quest lock needs the quest item; a Simple lock needs its key used on it, which sets
+        // m_WithItem.
+        if (itemType == ItemType.Quest ? !QuestSystem.GetInstance().CheckQuestItem(this.m_ItemKeyID) : !this.m_WithItem)
         {
             this.TextBubbles(this.m_NeedKey);
             return;
@@ -42,13 +42,12 @@ public class TerminalDoorKey : Terminal
         }
         this.m_WithItem = false;
         this.State = TerminalState.NonActive;
+        if (itemType == ItemType.Quest)
+            QuestSystem.GetInstance().RemoveQuestItem(m_ItemKeyID, true);
         Door[] doors = this.m_Doors;
         for (int i = 0; i < doors.Length; i++)
         {
             Door door = doors[i];
-            // Removal runs once per door, so a lock with three doors calls RemoveQuestItem three
-            // times.
-            QuestSystem.GetInstance().RemoveQuestItem(m_ItemKeyID, true);
             door.State = TerminalState.Error;
             door.Perform(true);
         }
@@ -70,13 +69,14 @@ public class TerminalDoorKey : Terminal
     }
 
     /// <summary>
-    /// Marks the use as player-driven so ActivateActive may open the doors.
+    /// Marks the use as player-driven so ActivateActive may open the doors; a Simple lock opens only
+    /// with its key.
     /// </summary>
     public override bool Use(Player sender)
     {
         if (CanBeUsedBy(sender))
         {
-            m_WithItem = true;
+            m_WithItem = itemType == ItemType.Quest;
             m_Player = sender;
             return Perform(true);
         }
@@ -90,10 +90,10 @@ public class TerminalDoorKey : Terminal
     {
         if (CanBeUsedBy(sender))
         {
-            if (this.itemType == ItemType.Simple)
+            if (this.itemType == ItemType.Simple && itemID == m_ItemKeyID)
             {
                 m_WithItem = true;
-                // Removes one of itemID before Perform, whether or not the doors then open.
+                // The key is used up.
                 sender.inventory.Remove(itemID, 1);
                 Perform(true);
             }

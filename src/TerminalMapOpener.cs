@@ -21,8 +21,9 @@ public class TerminalMapOpener : Terminal
     public override void Start()
     {
         base.Start();
-        // Starts NonActive so the first use asks for a generator.
-        this.State = TerminalState.NonActive;
+        // Starts NonActive so the first use asks for a generator, unless Loaded restored Active.
+        if (this.State != TerminalState.Active)
+            this.State = TerminalState.NonActive;
         if (this.m_RadiotowerLights != null)
         {
             Light[] radiotowerLights = this.m_RadiotowerLights;

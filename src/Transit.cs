@@ -31,6 +31,10 @@ class Transit : MonoBehaviour
         Cart.instance.SetDestination(moveDestination);
         if (Cart.instance.currentStatus == CartStatus.Available)
         {
+            if (MultiplayerManager.instance && WorldSync.sync)
+            {
+                WorldSync.sync.CallCmd_CartEndPoint(destination);
+            }
             Cart.instance.MoveToEndPoint(destination);
             // Set again because MoveToEndPoint already sets NotAvailable; this keeps a second call
             // in the same frame from dispatching it twice.

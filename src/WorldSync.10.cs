@@ -190,263 +190,243 @@ public partial class WorldSync : NetworkBehaviour
         GeneratedNetworkCode.RegisterHandlers(typeof(WorldSync), RegisterCommandDelegate, RegisterRpcDelegate);
     }
 
-    /// <summary>
-    /// Builds an RPC as every CallRpc_ sender does: length placeholder, MsgType.Rpc, the hash, this
-    /// object's netId, then the arguments in the order the InvokeRpc handler reads them.
-    /// </summary>
-    void SendRpc(int hash, string rpcName, System.Action<NetworkWriter> writeArguments)
-    {
-        if (!NetworkServer.active)
-        {
-            Debug.LogError("RPC Function " + rpcName + " called on client.");
-            return;
-        }
-        NetworkWriter w = new NetworkWriter();
-        w.Write((short)0);
-        w.Write((short)UnityEngine.Networking.MsgType.Rpc);
-        w.WritePackedUInt32((uint)hash);
-        w.Write(GetComponent<NetworkIdentity>().netId);
-        writeArguments(w);
-        SendRPCInternal(w, 0, rpcName);
-    }
-
     public void CallRpc_AddBuilding(BuildData data, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_AddBuilding, "Rpc_AddBuilding", w => { GeneratedNetworkCode._WriteBuildData_None(w, data); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_AddBuilding, "Rpc_AddBuilding", 0, w => { GeneratedNetworkCode._WriteBuildData_None(w, data); w.Write(sender); });
     }
 
     public void CallRpc_AddEffect(uint uid, string effectId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_AddEffect, "Rpc_AddEffect", w => { w.WritePackedUInt32(uid); w.Write(effectId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_AddEffect, "Rpc_AddEffect", 0, w => { w.WritePackedUInt32(uid); w.Write(effectId); w.Write(sender); });
     }
 
     public void CallRpc_AddQuestItem(string itemId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_AddQuestItem, "Rpc_AddQuestItem", w => { w.Write(itemId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_AddQuestItem, "Rpc_AddQuestItem", 0, w => { w.Write(itemId); w.Write(sender); });
     }
 
     public void CallRpc_Build(BuildData data, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_Build, "Rpc_Build", w => { GeneratedNetworkCode._WriteBuildData_None(w, data); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_Build, "Rpc_Build", 0, w => { GeneratedNetworkCode._WriteBuildData_None(w, data); w.Write(sender); });
     }
 
     public void CallRpc_CartEndPoint(Destinations dest, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_CartEndPoint, "Rpc_CartEndPoint", w => { w.Write((int)dest); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_CartEndPoint, "Rpc_CartEndPoint", 0, w => { w.Write((int)dest); w.Write(sender); });
     }
 
     public void CallRpc_CartLeavePoint(Destinations dest, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_CartLeavePoint, "Rpc_CartLeavePoint", w => { w.Write((int)dest); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_CartLeavePoint, "Rpc_CartLeavePoint", 0, w => { w.Write((int)dest); w.Write(sender); });
     }
 
     public void CallRpc_CartSetDestination(Destinations dest, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_CartSetDestination, "Rpc_CartSetDestination", w => { w.Write((int)dest); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_CartSetDestination, "Rpc_CartSetDestination", 0, w => { w.Write((int)dest); w.Write(sender); });
     }
 
     public void CallRpc_ChamberClose()
     {
-        SendRpc(kRpcRpc_ChamberClose, "Rpc_ChamberClose", w => { });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ChamberClose, "Rpc_ChamberClose", 0, w => { });
     }
 
     public void CallRpc_ChamberRoomReady(bool join, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_ChamberRoomReady, "Rpc_ChamberRoomReady", w => { w.Write(join); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ChamberRoomReady, "Rpc_ChamberRoomReady", 0, w => { w.Write(join); w.Write(sender); });
     }
 
     public void CallRpc_ChamberTimerStarted()
     {
-        SendRpc(kRpcRpc_ChamberTimerStarted, "Rpc_ChamberTimerStarted", w => { });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ChamberTimerStarted, "Rpc_ChamberTimerStarted", 0, w => { });
     }
 
     public void CallRpc_Extinguish(uint uid, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_Extinguish, "Rpc_Extinguish", w => { w.WritePackedUInt32(uid); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_Extinguish, "Rpc_Extinguish", 0, w => { w.WritePackedUInt32(uid); w.Write(sender); });
     }
 
     public void CallRpc_FinalTurretActivate(NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_FinalTurretActivate, "Rpc_FinalTurretActivate", w => { w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_FinalTurretActivate, "Rpc_FinalTurretActivate", 0, w => { w.Write(sender); });
     }
 
     public void CallRpc_FinalTurretSeat(NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_FinalTurretSeat, "Rpc_FinalTurretSeat", w => { w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_FinalTurretSeat, "Rpc_FinalTurretSeat", 0, w => { w.Write(sender); });
     }
 
     public void CallRpc_FinalTurretShot(bool isLeft, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_FinalTurretShot, "Rpc_FinalTurretShot", w => { w.Write(isLeft); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_FinalTurretShot, "Rpc_FinalTurretShot", 0, w => { w.Write(isLeft); w.Write(sender); });
     }
 
     public void CallRpc_FinishEffect(uint uid, string effectId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_FinishEffect, "Rpc_FinishEffect", w => { w.WritePackedUInt32(uid); w.Write(effectId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_FinishEffect, "Rpc_FinishEffect", 0, w => { w.WritePackedUInt32(uid); w.Write(effectId); w.Write(sender); });
     }
 
     public void CallRpc_Fire(uint uid, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_Fire, "Rpc_Fire", w => { w.WritePackedUInt32(uid); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_Fire, "Rpc_Fire", 0, w => { w.WritePackedUInt32(uid); w.Write(sender); });
     }
 
     public void CallRpc_GardenAdd(string placeId, string plantId, float time, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_GardenAdd, "Rpc_GardenAdd", w => { w.Write(placeId); w.Write(plantId); w.Write(time); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_GardenAdd, "Rpc_GardenAdd", 0, w => { w.Write(placeId); w.Write(plantId); w.Write(time); w.Write(sender); });
     }
 
     public void CallRpc_GardenReset(string placeId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_GardenReset, "Rpc_GardenReset", w => { w.Write(placeId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_GardenReset, "Rpc_GardenReset", 0, w => { w.Write(placeId); w.Write(sender); });
     }
 
     public void CallRpc_GardenSetItemCount(string placeId, int count, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_GardenSetItemCount, "Rpc_GardenSetItemCount", w => { w.Write(placeId); w.WritePackedUInt32((uint)count); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_GardenSetItemCount, "Rpc_GardenSetItemCount", 0, w => { w.Write(placeId); w.WritePackedUInt32((uint)count); w.Write(sender); });
     }
 
     public void CallRpc_GetHit(HitData hit, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_GetHit, "Rpc_GetHit", w => { GeneratedNetworkCode._WriteHitData_None(w, hit); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_GetHit, "Rpc_GetHit", 0, w => { GeneratedNetworkCode._WriteHitData_None(w, hit); w.Write(sender); });
     }
 
     public void CallRpc_LauraChatSync(string[] chatlog, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_LauraChatSync, "Rpc_LauraChatSync", w => { GeneratedNetworkCode._WriteArrayString_None(w, chatlog); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_LauraChatSync, "Rpc_LauraChatSync", 0, w => { GeneratedNetworkCode._WriteArrayString_None(w, chatlog); w.Write(sender); });
     }
 
     public void CallRpc_MoveItem(uint uid, Vector3 position, Vector3 euler)
     {
-        SendRpc(kRpcRpc_MoveItem, "Rpc_MoveItem", w => { w.WritePackedUInt32(uid); w.Write(position); w.Write(euler); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_MoveItem, "Rpc_MoveItem", 0, w => { w.WritePackedUInt32(uid); w.Write(position); w.Write(euler); });
     }
 
     public void CallRpc_OpenResultWindow()
     {
-        SendRpc(kRpcRpc_OpenResultWindow, "Rpc_OpenResultWindow", w => { });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_OpenResultWindow, "Rpc_OpenResultWindow", 0, w => { });
     }
 
     public void CallRpc_Perform(PerformData data, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_Perform, "Rpc_Perform", w => { GeneratedNetworkCode._WritePerformData_None(w, data); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_Perform, "Rpc_Perform", 0, w => { GeneratedNetworkCode._WritePerformData_None(w, data); w.Write(sender); });
     }
 
     public void CallRpc_QuestActivate(string questId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_QuestActivate, "Rpc_QuestActivate", w => { w.Write(questId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_QuestActivate, "Rpc_QuestActivate", 0, w => { w.Write(questId); w.Write(sender); });
     }
 
     public void CallRpc_QuestReset(string questId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_QuestReset, "Rpc_QuestReset", w => { w.Write(questId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_QuestReset, "Rpc_QuestReset", 0, w => { w.Write(questId); w.Write(sender); });
     }
 
     public void CallRpc_ReactorActivasion(NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_ReactorActivasion, "Rpc_ReactorActivasion", w => { w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ReactorActivasion, "Rpc_ReactorActivasion", 0, w => { w.Write(sender); });
     }
 
     public void CallRpc_RemoveQuestItem(string itemId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_RemoveQuestItem, "Rpc_RemoveQuestItem", w => { w.Write(itemId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_RemoveQuestItem, "Rpc_RemoveQuestItem", 0, w => { w.Write(itemId); w.Write(sender); });
     }
 
     public void CallRpc_SetRandomCompleteDependencyValue(string taskId, int dependencyId, string value, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetRandomCompleteDependencyValue, "Rpc_SetRandomCompleteDependencyValue", w => { w.Write(taskId); w.WritePackedUInt32((uint)dependencyId); w.Write(value); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetRandomCompleteDependencyValue, "Rpc_SetRandomCompleteDependencyValue", 0, w => { w.Write(taskId); w.WritePackedUInt32((uint)dependencyId); w.Write(value); w.Write(sender); });
     }
 
     public void CallRpc_SetShared(uint uid, bool state, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetShared, "Rpc_SetShared", w => { w.WritePackedUInt32(uid); w.Write(state); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetShared, "Rpc_SetShared", 0, w => { w.WritePackedUInt32(uid); w.Write(state); w.Write(sender); });
     }
 
     public void CallRpc_SetShelterSmoke(uint uid, bool state, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetShelterSmoke, "Rpc_SetShelterSmoke", w => { w.WritePackedUInt32(uid); w.Write(state); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetShelterSmoke, "Rpc_SetShelterSmoke", 0, w => { w.WritePackedUInt32(uid); w.Write(state); w.Write(sender); });
     }
 
     public void CallRpc_SetSign(uint uid, string text, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetSign, "Rpc_SetSign", w => { w.WritePackedUInt32(uid); w.Write(text); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetSign, "Rpc_SetSign", 0, w => { w.WritePackedUInt32(uid); w.Write(text); w.Write(sender); });
     }
 
     public void CallRpc_SetZombieSpawner(NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetZombieSpawner, "Rpc_SetZombieSpawner", w => { w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetZombieSpawner, "Rpc_SetZombieSpawner", 0, w => { w.Write(sender); });
     }
 
     public void CallRpc_TheCarReady(bool join, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_TheCarReady, "Rpc_TheCarReady", w => { w.Write(join); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_TheCarReady, "Rpc_TheCarReady", 0, w => { w.Write(join); w.Write(sender); });
     }
 
     public void CallRpc_TransitActivasion(Destinations dest, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_TransitActivasion, "Rpc_TransitActivasion", w => { w.Write((int)dest); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_TransitActivasion, "Rpc_TransitActivasion", 0, w => { w.Write((int)dest); w.Write(sender); });
     }
 
     public void CallRpc_Upgrade(uint uid, int level, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_Upgrade, "Rpc_Upgrade", w => { w.WritePackedUInt32(uid); w.WritePackedUInt32((uint)level); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_Upgrade, "Rpc_Upgrade", 0, w => { w.WritePackedUInt32(uid); w.WritePackedUInt32((uint)level); w.Write(sender); });
     }
 
     public void CallRpc_SyncCheck(uint[] uidList, string[] idList, uint from, uint to)
     {
-        SendRpc(kRpcRpc_SyncCheck, "Rpc_SyncCheck", w => { GeneratedNetworkCode._WriteArrayUInt32_None(w, uidList); GeneratedNetworkCode._WriteArrayString_None(w, idList); w.WritePackedUInt32(from); w.WritePackedUInt32(to); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SyncCheck, "Rpc_SyncCheck", 0, w => { GeneratedNetworkCode._WriteArrayUInt32_None(w, uidList); GeneratedNetworkCode._WriteArrayString_None(w, idList); w.WritePackedUInt32(from); w.WritePackedUInt32(to); });
     }
 
     public void CallRpc_SendResultData()
     {
-        SendRpc(kRpcRpc_SendResultData, "Rpc_SendResultData", w => { });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SendResultData, "Rpc_SendResultData", 0, w => { });
     }
 
     public void CallRpc_ReceiveResultData(ResultsPlayerInfo info, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_ReceiveResultData, "Rpc_ReceiveResultData", w => { GeneratedNetworkCode._WriteResultsPlayerInfo_None(w, info); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ReceiveResultData, "Rpc_ReceiveResultData", 0, w => { GeneratedNetworkCode._WriteResultsPlayerInfo_None(w, info); w.Write(sender); });
     }
 
     public void CallRpc_SyncTime(float time)
     {
-        SendRpc(kRpcRpc_SyncTime, "Rpc_SyncTime", w => { w.Write(time); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SyncTime, "Rpc_SyncTime", 0, w => { w.Write(time); });
     }
 
     public void CallRpc_OpenGame(NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_OpenGame, "Rpc_OpenGame", w => { w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_OpenGame, "Rpc_OpenGame", 0, w => { w.Write(sender); });
     }
 
     public void CallRpc_ReceiveMarker(Vector2 pos, uint ownerUid)
     {
-        SendRpc(kRpcRpc_ReceiveMarker, "Rpc_ReceiveMarker", w => { w.Write(pos); w.WritePackedUInt32(ownerUid); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ReceiveMarker, "Rpc_ReceiveMarker", 0, w => { w.Write(pos); w.WritePackedUInt32(ownerUid); });
     }
 
     public void CallRpc_SendLocalMarkerToEveryone()
     {
-        SendRpc(kRpcRpc_SendLocalMarkerToEveryone, "Rpc_SendLocalMarkerToEveryone", w => { });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SendLocalMarkerToEveryone, "Rpc_SendLocalMarkerToEveryone", 0, w => { });
     }
 
     public void CallRpc_RemoveMarker(uint ownerUid)
     {
-        SendRpc(kRpcRpc_RemoveMarker, "Rpc_RemoveMarker", w => { w.WritePackedUInt32(ownerUid); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_RemoveMarker, "Rpc_RemoveMarker", 0, w => { w.WritePackedUInt32(ownerUid); });
     }
 
     public void CallRpc_IncrementPeriodicQuestDayPassed(string questId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_IncrementPeriodicQuestDayPassed, "Rpc_IncrementPeriodicQuestDayPassed", w => { w.Write(questId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_IncrementPeriodicQuestDayPassed, "Rpc_IncrementPeriodicQuestDayPassed", 0, w => { w.Write(questId); w.Write(sender); });
     }
 
     public void CallRpc_IncrementTimeLimitedTaskDayPassed(string taskId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_IncrementTimeLimitedTaskDayPassed, "Rpc_IncrementTimeLimitedTaskDayPassed", w => { w.Write(taskId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_IncrementTimeLimitedTaskDayPassed, "Rpc_IncrementTimeLimitedTaskDayPassed", 0, w => { w.Write(taskId); w.Write(sender); });
     }
 
     public void CallRpc_SetTimeLimitedTaskTimeStamp(string taskId, uint startCycleTime, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_SetTimeLimitedTaskTimeStamp, "Rpc_SetTimeLimitedTaskTimeStamp", w => { w.Write(taskId); w.WritePackedUInt32(startCycleTime); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_SetTimeLimitedTaskTimeStamp, "Rpc_SetTimeLimitedTaskTimeStamp", 0, w => { w.Write(taskId); w.WritePackedUInt32(startCycleTime); w.Write(sender); });
     }
 
     public void CallRpc_ResetTimeLimitedTaskTimeData(string taskId, NetworkInstanceId sender)
     {
-        SendRpc(kRpcRpc_ResetTimeLimitedTaskTimeData, "Rpc_ResetTimeLimitedTaskTimeData", w => { w.Write(taskId); w.Write(sender); });
+        GeneratedNetworkCode.SendRpc(this, SendRPCInternal, kRpcRpc_ResetTimeLimitedTaskTimeData, "Rpc_ResetTimeLimitedTaskTimeData", 0, w => { w.Write(taskId); w.Write(sender); });
     }
 }

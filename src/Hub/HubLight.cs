@@ -38,8 +38,8 @@ namespace Hub
         private void OnEnable()
         {
             // Runs Perform on every enable, so the light takes on its current state. The once-only
-            // flags stop it from starting again.
-            Perform();
+            // flags stop it from starting again. Nothing is sent: the state is already everyone's.
+            Perform(false);
         }
  
         protected override void ActivateActive()

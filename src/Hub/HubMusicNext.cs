@@ -3,8 +3,7 @@ using UnityEngine;
 namespace Hub
 {
     /// <summary>
-    /// Steps the shared track index forward, wrapping from 11 back to 1, so 12 is never picked from
-    /// this direction.
+    /// Steps the shared track index forward, wrapping from 12 back to 1.
     /// </summary>
     public class HubMusicNext : Terminal
     {
@@ -27,7 +26,7 @@ namespace Hub
             // new track start.
             musicSource.Stop(audioSource);
             playButton.current++;
-            if (playButton.current >= 12) 
+            if (playButton.current > 12) 
             {
                 playButton.current = 1;
             }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Hub
 {
     /// <summary>
-    /// Steps the index back; 1 wraps to 12, a track the next button never reaches.
+    /// Steps the index back; 1 wraps to 12.
     /// </summary>
     public class HubMusicPrev : Terminal
     {

@@ -28,24 +28,15 @@ namespace Hub
 
         protected override void ActivateActive()
         {
+            // The base shows the bubble and does the one-time transit, generator and light setup;
+            // only the generator slot is this terminal's own.
             base.ActivateActive();
-            TextBubbles("Dialog:S12HomeSweetHome:TransitActivated");
-            // Guards the one-time side effects; the bubble above still shows on every later use.
             if (flagu)
             {
                 return;
             }
-            // Registers the destination locally and through WorldSync so other players see the
-            // same transit unlocked.
-            TransitSystem.instance.SetActive(thisDestination, true);
-            WorldSync.TransitActivasion(thisDestination);
             slot.SetActive(true);
             flagu = !flagu;
-            StartCoroutine(GeneratorStart());
-            StartCoroutine(LightOn(light));
-            lever.SetTrigger("Action");
-            m_Sound.Play("TerminalLever", 10f);
-            light.enabled = true;
         }
 
         public GameObject slot;

@@ -11,9 +11,8 @@ namespace Hub
         public override void Start()
         {
             base.Start();
-            // Loads one board material per destination from Hub up to but not including Vapor3; a
-            // destination outside that range has no entry and the lookup in Update would throw.
-            for (Destinations destinations = Destinations.Hub; destinations != Destinations.Vapor3; destinations++)
+            // Loads one board material per destination, Hub to Vapor3.
+            for (Destinations destinations = Destinations.Hub; destinations <= Destinations.Vapor3; destinations++)
             {
                 tabloMaterials.Add(destinations, Resources.Load<Material>("Materials/StationName" + destinations));
             }

@@ -65,7 +65,7 @@ namespace MainQuest
         private void Action()
         {
             m_Flag = true;
-            m_Popup = "Terminal:ActivateRadiostation".T();
+            m_Popup = "Terminal:ActivateRadiostation";
             m_MindTrigger.SetActive(true);
             m_MindTriggerExitFromRoom.SetActive(true);
         }
@@ -204,6 +204,7 @@ namespace MainQuest
         /// </summary>
         public override bool Use(Player sender)
         {
+            m_Player = sender;
             Perform();
             return true;
         }

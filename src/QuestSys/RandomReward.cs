@@ -27,6 +27,8 @@ namespace QuestSys
                     
                       foreach (XmlNode itemElement in rewardElement.ChildNodes)
                         {
+                            if (itemElement.NodeType != XmlNodeType.Element)
+                                continue;
                             // An item without a readable tier parses to ushort.MaxValue and is
                             // skipped below.
                             ushort tier = itemElement.Attributes ["tier"].TryParseUshortAttribute (ushort.MaxValue);
@@ -94,9 +96,8 @@ namespace QuestSys
         {
             string choice = null;
 
-            // Picks a position and uses it as a tier key, so this assumes tiers are numbered
-            // 0..Count-1.
-            ushort randTier = (ushort)UnityEngine.Random.Range(0, RewardsWithTiers.Count);
+            // Picks one of the tiers present at random.
+            ushort randTier = RewardsWithTiers.Keys.ElementAt(UnityEngine.Random.Range(0, RewardsWithTiers.Count));
             if (RewardsWithTiers[randTier] != null && RewardsWithTiers[randTier].Count > 0)
             {
                 int randFromTier = UnityEngine.Random.Range(0, RewardsWithTiers[randTier].Count);
@@ -107,11 +108,11 @@ namespace QuestSys
             }
 
             //hack на тот случай, если случайно выбран пустой список. в этом случае - будем брать ближайший по уровню не пустой первый попавшийся список. не пустой - и отлично.
-            for (ushort i = 0; i < RewardsWithTiers.Count; i++)
-                if (RewardsWithTiers[i] != null)
-                    for (int j = 0; j < RewardsWithTiers[i].Count; j++)
+            foreach (List<string> tierItems in RewardsWithTiers.Values)
+                if (tierItems != null)
+                    for (int j = 0; j < tierItems.Count; j++)
                     {
-                        choice = RewardsWithTiers[i][j];
+                        choice = tierItems[j];
                         if (!String.IsNullOrEmpty(choice))
                             return choice;
                     }

@@ -92,7 +92,12 @@ namespace QuestSys
     protected override void ActivateActive()
     {
       base.ActivateActive();
-      m_Player.Open(this.GetComponent<Building>());
+      // Only a use opens the window; a replayed state (a load, another player's use) does not.
+      if (m_Player != null)
+      {
+        m_Player.Open(this.GetComponent<Building>());
+        m_Player = null;
+      }
     }
 
     private void TakeItems(Inventory inventory, List<ushort> tiers)

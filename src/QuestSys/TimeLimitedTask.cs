@@ -113,6 +113,15 @@ namespace QuestSys
             daysPassed++;
         }
 
+        public override void Reset()
+        {
+            base.Reset();
+            // A reset before the limit stops the count, so the next activation starts it anew.
+            if (DayNightControl.Instance != null)
+                DayNightControl.Instance.RemoveCallback(OnInGameDayTimeUpdate);
+            ((ITimeLimitedTask)this).ResetTimeLimitData();
+        }
+
         private void OnTimeLimitPassed()
         {
             // The callback is removed first so a later tick cannot count the same limit again.

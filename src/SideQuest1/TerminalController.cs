@@ -88,10 +88,9 @@ namespace SideQuest1
 			StartCoroutine(Signaling());
 			foreach (var terminal in m_Terminals)
 			{
-				// Every linked terminal goes to Error; this re-performs this controller per
-				// terminal, not each terminal.
+				// Every linked terminal goes to Error.
 				terminal.State = TerminalState.Error;
-				this.Perform(true);
+				terminal.Perform(true);
 			}
 			State = TerminalState.Error;
 			this.Perform(true);

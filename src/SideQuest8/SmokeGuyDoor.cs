@@ -11,11 +11,17 @@ namespace SideQuest8
         {
             m_Animator = GetComponent<Animator>();
             m_Sound = gameObject.AddComponent<Sound>();
+            TerminalDoorSpecial.OnStopSpeak += TerminalDoorSpecial_OnStopSpeak;
+        }
+
+        private void OnDestroy()
+        {
+            TerminalDoorSpecial.OnStopSpeak -= TerminalDoorSpecial_OnStopSpeak;
         }
 
         /// <summary>
-        /// Opens the door with its "Open" trigger and plays the door sound; nothing in this class
-        /// subscribes it to an event.
+        /// Opens the door with its "Open" trigger and plays the door sound once the countdown's
+        /// speaker stops.
         /// </summary>
         private void TerminalDoorSpecial_OnStopSpeak(float p_TimeInSec)
         {

@@ -16,6 +16,7 @@ namespace SideQuest8
         public static event MegafonEventHandler StartSingnalingEvent;
         public static event MegafonEventHandler StartSpeakEvent;
         public static event MegafonEventHandler OffLights;
+        public static event MegafonEventHandler OnStopSpeak;
 
         [Header("This terminal")]
         public Terminal m_WRTerminalDoor;
@@ -113,9 +114,7 @@ namespace SideQuest8
 
         private IEnumerator Delay()
         {
-            // Invoking with no subscribers throws a NullReferenceException, so something must
-            // subscribe before the terminal is used.
-            StartSingnalingEvent(0);
+            StartSingnalingEvent?.Invoke(0);
             yield return YieldContainer.Get(m_LifeTime);
             StartCoroutine(Timer(m_Seconds));
         }
@@ -127,7 +126,7 @@ namespace SideQuest8
         private IEnumerator Timer(float p_Time)
         {
             MindSystem.Think("S8TimeStart", m_Player);
-            StartSpeakEvent(p_Time);
+            StartSpeakEvent?.Invoke(p_Time);
 
             var time = Mathf.RoundToInt(p_Time);
             for (int i = time; i >= 0; i--)
@@ -148,6 +147,7 @@ namespace SideQuest8
             }
 
             MindSystem.Think("S8TimeIsUp", m_Player);
+            OnStopSpeak?.Invoke(0);
             Singleton<QuestSystem>.GetInstance().NotifyEvent(TaskDependency.DependencyType.QuestEvent, "S8TimerIsEnded");
 
             State = TerminalState.Error;

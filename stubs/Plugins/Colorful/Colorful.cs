@@ -6,6 +6,7 @@ namespace Colorful
     public class FastVignette : MonoBehaviour
     {
         public float Darkness = 35f;
+        public Color Color = Color.black;
     }
 
     public class GaussianBlur : MonoBehaviour
