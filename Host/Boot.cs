@@ -20,7 +20,12 @@ namespace Host
             NetworkClient.ShutdownAll();
             NetworkServer.Reset();
             EngineLoop.Init(Path.Combine(RepoRoot, "Resources"), persistentDataPath);
+            Prefabs.Build();
             EngineLoop.RegisterScene(FirstScene, LogoScene.Build);
+            foreach (string name in MainMenuScene.Names)
+                EngineLoop.RegisterScene(name, MainMenuScene.Build);
+            EngineLoop.RegisterScene(WorldGenerationScene.Name, WorldGenerationScene.Build);
+            EngineLoop.RegisterScene(CreditsScene.Name, CreditsScene.Build);
         }
 
         /// <summary>Init, then loads the first scene as Unity does at start.</summary>

@@ -145,7 +145,8 @@ public abstract class BaseInput : MonoBehaviour
     private bool Pressed(InputAction action)
     {
         bool down = KeyBindManager.Instance.GetKey(action);
-        return down && !Held(action, down);
+        bool was = Held(action, down);
+        return down && !was;
     }
 
     /// <summary>

@@ -1,0 +1,49 @@
+// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static class ItemPrefabs
+    {
+        // id, type, stack size
+        static readonly (string Id, ItemType Type, int Max)[] Items =
+        {
+            ("Wood", ItemType.Resource, 20),
+            ("Stone", ItemType.Resource, 20),
+            ("Leather", ItemType.Resource, 20),
+            ("Iron", ItemType.Resource, 20),
+            ("Stick", ItemType.Ingridient, 20),
+            ("Carrot", ItemType.Consumable, 10),
+            ("StoneAxe", ItemType.Weapon, 1),
+            ("Spear", ItemType.Weapon, 1),
+            ("HandStone", ItemType.Throwing, 10),
+            ("Bow", ItemType.Weapon, 1),
+            ("Arrow", ItemType.Arrow, 20),
+            ("LeatherArmor", ItemType.Armor, 1),
+            ("LeatherHelmet", ItemType.Helm, 1),
+            ("LeatherBoots", ItemType.Boots, 1),
+            ("Meat", ItemType.Consumable, 10),
+            ("RoastedMeat", ItemType.Consumable, 10),
+            ("Berries", ItemType.Consumable, 10),
+            ("Salad", ItemType.Consumable, 10),
+            ("EnergyBar", ItemType.Consumable, 10),
+            ("HumanMeat", ItemType.Consumable, 10),
+            ("Bandage", ItemType.Consumable, 10),
+        };
+
+        public static void Build()
+        {
+            foreach (var (id, type, max) in Items)
+            {
+                GameObject root = EngineLoop.NewPrefab(id);
+                var model = root.AddComponent<ItemModel>();
+                model.id = id;
+                model.type = type;
+                model.max = max;
+                model.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
+                EngineLoop.RegisterResource("Prefabs/Items/" + id, model);
+            }
+        }
+    }
+}

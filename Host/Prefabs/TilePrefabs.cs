@@ -1,0 +1,55 @@
+// The world's tile templates ("Prefabs/Tiles/<id>", PrefabStorage group "Tiles") and the objects they place ("Prefabs/Objects/<id>", group "Objects").
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static class TilePrefabs
+    {
+        public static void Build()
+        {
+            ObjectModel rock = Object("Rock", 10);
+
+            Tile("StartCamp", TileType.Custom, 0, new Vector3(5, 0, 5), new Vector3(-5, 0, 5));
+            Tile("Hub-1", TileType.Custom, 0);
+            Tile("HomeTutorial", TileType.Custom, 0);
+            Tile("Radio-1", TileType.Radiostation, 1).mapIcon = Wire.Art<Sprite>("Radio-1");
+            Tile("Forest-1", TileType.Simple, 1, new Vector3(0, 0, 10));
+            Tile("Field-1", TileType.Simple, 1);
+        }
+
+        /// <summary>A tile: its template and a ground box the size of a tile (the tile's bounds hold the player).</summary>
+        static TileTemplate Tile(string id, TileType type, int count, params Vector3[] rocks)
+        {
+            GameObject root = EngineLoop.NewPrefab(id);
+            root.layer = LayerMask.NameToLayer("Ground");
+            var box = root.AddComponent<BoxCollider>();
+            box.size = new Vector3(global::Tile.size, 2, global::Tile.size);
+            box.center = new Vector3(0, -1, 0);
+            var template = root.AddComponent<TileTemplate>();
+            template.id = id;
+            template.type = type;
+            template.count = count;
+            template.minZone = 0;
+            template.maxZone = 8;
+            foreach (Vector3 position in rocks)
+            {
+                template.objects.Add(new ObjectTemplate { id = "Rock", localPosition = position });
+            }
+            EngineLoop.RegisterResource("Prefabs/Tiles/" + id, template);
+            return template;
+        }
+
+        static ObjectModel Object(string id, float health)
+        {
+            GameObject root = EngineLoop.NewPrefab(id);
+            root.layer = LayerMask.NameToLayer("Resource");
+            root.AddComponent<BoxCollider>();
+            var model = root.AddComponent<ObjectModel>();
+            model.id = id;
+            model.stats = new List<Stat> { new Stat(StatType.Health) { value = health }, new Stat(StatType.HealthMax) { value = health } };
+            EngineLoop.RegisterResource("Prefabs/Objects/" + id, model);
+            return model;
+        }
+    }
+}

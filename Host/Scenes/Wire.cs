@@ -1,0 +1,106 @@
+// Unity's part in wiring scenes and prefabs: serialized fields set by name, child objects, UI buttons and their listeners.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Wire
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        /// <summary>Sets a serialized field, private ones and those of base classes too, as the inspector would.</summary>
+        public static T Set<T>(this T target, string field, object value) where T : class
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, Fields);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return target;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>A child object with these components. Under a prefab it is parented before the components are added, so it stays asleep.</summary>
+        public static GameObject Child(this GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            if (parent != null)
+            {
+                go.transform.SetParent(parent.transform, false);
+            }
+            foreach (Type t in components)
+            {
+                go.AddComponent(t);
+            }
+            return go;
+        }
+
+        /// <summary>A UI child: a RectTransform first, then the components.</summary>
+        public static GameObject UI(this GameObject parent, string name, params Type[] components)
+        {
+            GameObject go = Child(parent, name, typeof(RectTransform));
+            foreach (Type t in components)
+            {
+                go.AddComponent(t);
+            }
+            return go;
+        }
+
+        public static T UI<T>(this GameObject parent, string name) where T : Component => UI(parent, name, typeof(T)).GetComponent<T>();
+
+        /// <summary>A button named for the terminal's `click`; on a prefab, onClick must be a method of one of its components (Instantiate moves it to the copy).</summary>
+        public static Button Button(this GameObject parent, string name, UnityAction onClick)
+        {
+            var button = UI<Button>(parent, name);
+            button.gameObject.AddComponent<Image>();
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+
+        public static GameObject Inactive(this GameObject go)
+        {
+            go.SetActive(false);
+            return go;
+        }
+
+        /// <summary>A game script that is internal to the game's assembly (added by type, as the scene holds it).</summary>
+        public static Type GameType(string name) => typeof(global::World).Assembly.GetType(name, true);
+
+        /// <summary>A blank art asset (sprite, clip, material) as Resources makes for a path with no file.</summary>
+        public static T Art<T>(string name) where T : UnityEngine.Object => Resources.Load<T>("Art/" + name);
+    }
+
+    /// <summary>Stand-in for a persistent listener with an argument (an inspector-set button call such as SelectMode(1)).</summary>
+    public class PersistentCall : MonoBehaviour
+    {
+        public MonoBehaviour target;
+        public string method;
+        public int argument;
+
+        public void Invoke()
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(int) }, null)
+                .Invoke(target, new object[] { argument });
+        }
+
+        /// <summary>A button that calls target.method(argument).</summary>
+        public static Button Button(GameObject parent, string name, MonoBehaviour target, string method, int argument)
+        {
+            GameObject go = parent.UI(name);
+            PersistentCall call = go.AddComponent<PersistentCall>();
+            call.target = target;
+            call.method = method;
+            call.argument = argument;
+            go.AddComponent<Image>();
+            var button = go.AddComponent<Button>();
+            button.onClick.AddListener(call.Invoke);
+            return button;
+        }
+    }
+}
