@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The HUD's window icons (journal, map, equipment, build, backpack). They are enabled once the
-/// start is over and disabled while the player is dead.
+/// The HUD's window icons (journal, map, equipment, build, backpack). They are enabled, and the
+/// HUD shown, once the start is over; disabled while the player is dead.
 /// </summary>
 public class WindowController : MonoBehaviour
 {
@@ -25,6 +25,7 @@ public class WindowController : MonoBehaviour
 
     public void SetStart()
     {
+        GetComponent<GameInterface>().ActivateCanvasGroups(true, GameInterfaceGroup.All);
         SetIconsActive(true);
     }
 

@@ -37,6 +37,13 @@ namespace Host
             Bar(topLeft.gameObject, "WarmBar", StatType.Warm);
             Bar(topLeft.gameObject, "StaminaBar", StatType.Stamina);
 
+            // The player's effects, one icon each (with its duration fill).
+            GameObject icon = EngineLoop.NewPrefab("EffectIcon");
+            icon.AddComponent<RectTransform>();
+            icon.UI<Image>("Duration");
+            icon.AddComponent<Image>();
+            topLeft.gameObject.UI<EffectsPanel>("EffectsPanel").iconPrefab = icon.AddComponent<EffectIcon>();
+
             var compas = topRight.gameObject.UI<Compas>("Compas");
             compas.myCanvasGroup = compas.gameObject.AddComponent<CanvasGroup>();
             compas.Set("m_ArrowImg", compas.gameObject.UI<Image>("Arrow"));
@@ -58,9 +65,11 @@ namespace Host
             var gameInterface = root.AddComponent<GameInterface>();
             JournalIcon journal = Icons(root, botRight.gameObject);
             HudPanels.AddTo(root, journal);
+            // The tutorial's key watchers (move, rotate the camera, sprint) sit by its hints.
+            GameObject hints = root.UI("TutorialHints", typeof(HowToMoveTutorial), typeof(RotationTutorial), typeof(SprintTutorial));
             gameInterface.Set("_messageBubbleBay", root.UI("MessageBubbleBay").GetComponent<RectTransform>())
                 .Set("_popUpItemBay", root.UI("PopUpItemBay").GetComponent<RectTransform>())
-                .Set("_tutorialHintsHolder", root.UI("TutorialHints").GetComponent<RectTransform>())
+                .Set("_tutorialHintsHolder", hints.GetComponent<RectTransform>())
                 .Set("_compas", compas)
                 .Set("_teleportState", teleport)
                 .Set("_timerUI", timer)
