@@ -41,6 +41,35 @@ namespace Tests
             base.Dispose();
         }
 
+        [Fact]
+        public void UiMainMenuOpensOptionsAndCreditsAndQuits()
+        {
+            SceneManager.LoadScene("MainMenu");
+            Frames(2);
+            // No save yet: the load line is greyed and takes no click.
+            Click("StartGameButton");
+            Frames(1);
+            Click("LoadGameButton");
+            Frames(1);
+            Assert.Equal(StartGameWindow.Screen.StartGame, Window<StartGameWindow>().CurrentScreen);
+            // A menu line closes the open window before it opens its own; Escape closes it again.
+            Click("OptionsButton");
+            Frames(1);
+            Assert.False(Window<StartGameWindow>().IsOpen);
+            Assert.True(Window<OptionsWindow>().IsOpen);
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(2);
+            Assert.False(Window<OptionsWindow>().IsOpen);
+            Click("CreditsButton");
+            Frames(120);
+            Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(120);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Click("QuitButton");
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
         /// <summary>Hosts a game as the start-game window does for multiplayer and waits until the player stands in the world.</summary>
         static Player StartGame()
         {
@@ -182,6 +211,63 @@ namespace Tests
             Frames(2);
             var lines = Object.FindObjectsOfType<QuestListLine>();
             Assert.NotEmpty(lines);
+        }
+
+        /// <summary>Places a building by the player as the builder does; the player uses it as the selector's click would (physics finds nothing here).</summary>
+        static Building OpenBuilding(Player player, Building prefab)
+        {
+            Building building = Object.Instantiate(prefab, player.position + Vector3.forward, Quaternion.identity);
+            Frames(1);
+            building.Create(player.Character);
+            Assert.True(building.GetComponent<BuildingUsable>().Use(player));
+            Frames(1);
+            return building;
+        }
+
+        /// <summary>A drag from one slot onto another, as the input module delivers it.</summary>
+        static void Drag(InventoryItem from, InventoryItem to)
+        {
+            var data = new PointerEventData(EventSystem.current) { pointerEnter = to.gameObject };
+            from.OnBeginDrag(data);
+            from.OnEndDrag(data);
+        }
+
+        [Fact]
+        public void UiChestWindowShowsItsStorageAndTakesADraggedItem()
+        {
+            Player player = StartGame();
+            player.inventory.Add(new Item("Carrot", 3));
+            Building chest = OpenBuilding(player, Host.BuildingPrefabs.Chest);
+            var window = Object.FindObjectOfType<ChestWindow>();
+            InventoryItem[] chestSlots = window.GetComponentsInChildren<InventoryItem>();
+            Assert.Equal(8, chestSlots.Length);
+            InventoryItem quick = GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[0];
+            Drag(quick, chestSlots[2]);
+            Frames(1);
+            Assert.Null(player.inventory.slots[0]);
+            Assert.Equal("Carrot", chest.inventory.slots[2].id);
+            Assert.Equal("Carrot", chestSlots[2].ItemId);
+            // Closing stores the contents; the chest shows them again when opened next.
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(2);
+            Assert.Null(Object.FindObjectOfType<ChestWindow>());
+            chest.inventory.PopAll(null);
+            Assert.True(chest.GetComponent<BuildingUsable>().Use(player));
+            Frames(1);
+            Assert.Equal("3", Object.FindObjectOfType<ChestWindow>().GetComponentsInChildren<InventoryItem>()[2].transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
+        }
+
+        [Fact]
+        public void UiSignWindowWritesItsText()
+        {
+            Player player = StartGame();
+            Building sign = OpenBuilding(player, Host.BuildingPrefabs.Sign);
+            Assert.True(EventSystem.HostSubmit("Home"));
+            Frames(1);
+            Click("SignOkButton");
+            Frames(1);
+            Assert.Equal("Home", SignWindow.texts[sign.uid]);
+            Assert.True(GUICanvasSoul.Instance.IsNoOpenWindows());
         }
     }
 }
