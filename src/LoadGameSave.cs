@@ -171,12 +171,8 @@ public class LoadGameSave : MonoBehaviour, ISelectHandler, IDeselectHandler, IPo
     private IEnumerator LoadLoading()
     {
         BackgroundSound.instance.StopAmbient("MainMenuTheme", true, 1);
-        ResourceRequest rr =
-            Resources.LoadAsync<LoadingController>("Prefabs/UI/LoadingCanvas");
-        // Waits for the async load; rr.asset is only valid after it completes.
-        yield return rr;
-        LoadingController loading = Instantiate(rr.asset) as LoadingController;
-        loading.SetLoadingScene(Scenes.WorldGeneration);
+        MainMenuCanvasSoul.Instance.StartSingleGame();
+        yield break;
     }
 
 }

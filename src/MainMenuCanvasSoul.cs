@@ -195,6 +195,11 @@ public class MainMenuCanvasSoul : MonoBehaviour
         StartGameWindow.OpenLoadGame();
     }
 
+    public void StartSingleGame()
+    {
+        StartGameWindow.StartSingleGame();
+    }
+
     public void InstModeSelect()
     {
         Show(ModeSelectWindow);

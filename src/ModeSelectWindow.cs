@@ -25,7 +25,6 @@ public class ModeSelectWindow : MainMenuWindow
         World.seed = Random.Range(0, int.MaxValue);
 
         MainMenuCanvasSoul.Instance.StopSound();
-        LoadingController loading = Instantiate(Resources.Load<LoadingController>("Prefabs/UI/LoadingCanvas"));
-        loading.SetLoadingScene(Scenes.WorldGeneration);
+        MainMenuCanvasSoul.Instance.StartSingleGame();
     }
 }

@@ -79,6 +79,18 @@ public partial class MultiplayerManager
         StartClient();
     }
 
+    /// <summary>
+    /// A single-player game is hosted too, alone: no match and no Steam lobby. The host starts at
+    /// once and loads the world, as OnMatchCreate and LaunchGame do for a multiplayer host; the start
+    /// tile is picked as World picks it without a manager.
+    /// </summary>
+    public void CreateSingleGame()
+    {
+        World.startIndex = Save.current != null ? Save.current.startTileIndex != -1 ? Save.current.startTileIndex : 0 : UnityEngine.Random.Range(0, WorldData.instance.startTiles.Length);
+        StartHost();
+        LaunchGame();
+    }
+
     public override void OnStartHost()
     {
         base.OnStartHost();

@@ -67,12 +67,13 @@ public class Save
 		// The name begins with a sortable timestamp and ends with the player id. The loading
 		// constructor and GetSaves both depend on this layout.
 		name = time.ToString("yyyy-MM-dd-HH-mm-ss") + " " + playerId;
-		isMultiplayer = MultiplayerManager.instance != null;
+		// A single-player game runs on a manager too, with no room.
+		isMultiplayer = MultiplayerManager.instance != null && MultiplayerManager.instance.roomName != null;
 		if (isMultiplayer)
 		{
 			friendlyFire = MultiplayerManager.instance.friendlyFire;
 		}
-		roomName = !MultiplayerManager.instance ? string.Empty : MultiplayerManager.instance.roomName;
+		roomName = !isMultiplayer ? string.Empty : MultiplayerManager.instance.roomName;
 		gameMode = (int)Profile.currentMode;
 		deserializedFormatVersion = latestFormatVersion;
 		lastSave = false;

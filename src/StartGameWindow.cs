@@ -162,6 +162,15 @@ public class StartGameWindow : MainMenuWindow
         mpScreen.JoinByInvite(info);
     }
 
+    /// <summary>
+    /// A single-player game runs as a host of its own, on the same manager as multiplayer.
+    /// </summary>
+    public void StartSingleGame()
+    {
+        CreateMultiplayerManager();
+        mManager.CreateSingleGame();
+    }
+
     public void OpenLoadGame()
     {
         switch (CurrentScreen)
