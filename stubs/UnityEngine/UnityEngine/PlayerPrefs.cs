@@ -24,7 +24,8 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => s_Values[key] = value;
 
-        public static bool HasKey(string key) => s_Values.ContainsKey(key);
+        // Unity passes a null key to the native side as an empty one.
+        public static bool HasKey(string key) => s_Values.ContainsKey(key ?? "");
 
         public static void DeleteKey(string key) => s_Values.Remove(key);
 
