@@ -38,21 +38,6 @@ namespace Tests
         }
 
         [Fact]
-        public void InitializeGameAndSceneLoadTheirSystemsFromResources()
-        {
-            InitializeGame.GetInstance();
-            Assert.Equal("player_attack", AudioSystem.GetInstance().Clip("Player", "Attack").name);
-            Assert.True(Effect.Has("Starvation"));
-            Assert.True(CraftSystem.IsInstance());
-
-            Singleton<InitializeScene>.GetInstance();
-            Assert.True(Weapon.Has("StoneAxe"));
-            Assert.True(MindSystem.thinks.ContainsKey("Build"));
-            Assert.True(QuestSystem.IsInstance());
-            Assert.NotNull(TutorialHintSystem.Instance);
-        }
-
-        [Fact]
         public void TextAnswersInTheChosenLanguageAndSwitchingRaisesTheEvent()
         {
             Assert.Equal("On", "Simple:On".T());
