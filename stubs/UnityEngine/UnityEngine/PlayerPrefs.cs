@@ -12,6 +12,7 @@ namespace UnityEngine
 
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
+        // Unity passes a null key to the native side as an empty one.
         public static int GetInt(string key, int defaultValue = 0) => s_Values.TryGetValue(key ?? "", out object v) && v is int i ? i : defaultValue;
 
         public static float GetFloat(string key, float defaultValue = 0f) => s_Values.TryGetValue(key ?? "", out object v) && v is float f ? f : defaultValue;
