@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class WorldTests : GameTest
+    {
+        readonly ITestOutputHelper output;
+
+        public WorldTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Reset();
+            World.seed = 7;
+        }
+
+        /// <summary>The game's statics that outlive a scene: the prefab and tile caches, the map, the garden, the save.</summary>
+        void Reset()
+        {
+            Save.path = System.IO.Path.Combine(DataPath, "Saves") + System.IO.Path.DirectorySeparatorChar;
+            Save.Clear();
+            Save.lastSave = false;
+            Singleton<WildMap.MapController>.ShutDown();
+            Garden.instance.Unload();
+            // The prefab and tile-template lookups cache the prefabs of the engine they were first read in.
+            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
+                typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>Starts a single-player game as the new-game path does: a MultiplayerManager hosts alone and loads the world.</summary>
+        void StartGame()
+        {
+            MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
+            manager.StartHost();
+            manager.LaunchGame();
+            for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
+                Frames(1);
+            Assert.Equal(WorldState.ReadyAndLoaded, World.current.state);
+            Assert.NotNull(Player.local);
+        }
+
+        void Dump()
+        {
+            foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
+        }
+
+        static string Layout() => string.Join(" ", World.current.Select(t => t.id + t.index + t.direction));
+
+        [Fact]
+        public void TheWorldIsGeneratedFromItsDataAndSeedAndLoadsTilesAroundThePlayer()
+        {
+            StartGame();
+            World world = World.current;
+            Index center = WorldData.instance.firstWorldCenter;
+            Tile start = world[center];
+            Assert.Equal(("StartCamp", "Hub-1", "HomeTutorial"), (start.id, world[center + new Index(2, 0)].id, world[center + new Index(0, 2)].id));
+            Assert.Equal(world.GetPlayerStartPosition(), Player.local.transform.position);
+
+            // The start tile's objects stand where its template places them, loaded with the tile.
+            Assert.Equal(TileState.Loaded, start.state);
+            Assert.Equal(start.template.objects.Select(o => start.position + start.rotation * o.localPosition), start.objects.Select(o => o.position));
+            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+
+            // Walking away loads the tiles ahead and unloads the start tile, its objects back in the pool.
+            Index far = new Index(0, 0);
+            Player.local.transform.position = Tile.GetPosition(far);
+            Frames(120);
+            Assert.Equal(TileState.Loaded, world[far].state);
+            Assert.Equal(TileState.Unloaded, start.state);
+            Assert.All(start.objects, o => Assert.Null(o.model));
+
+            // The same seed gives the same world.
+            string layout = Layout();
+            Host.Boot.Init(DataPath);
+            Reset();
+            StartGame();
+            Assert.Equal(layout, Layout());
+        }
+    }
+}
