@@ -19,10 +19,11 @@ namespace Tests
         }
 
         /// <summary>The game's statics that outlive a scene: the prefab and tile caches, the map, the garden, the save.</summary>
-        void Reset()
+        void Reset(bool keepSave = false)
         {
             Save.path = System.IO.Path.Combine(DataPath, "Saves") + System.IO.Path.DirectorySeparatorChar;
-            Save.Clear();
+            if (!keepSave)
+                Save.Clear();
             Save.lastSave = false;
             Singleton<WildMap.MapController>.ShutDown();
             Garden.instance.Unload();
@@ -32,12 +33,13 @@ namespace Tests
             typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>Starts a single-player game as the new-game path does: a MultiplayerManager hosts alone and loads the world.</summary>
+        /// <summary>Starts a single-player game from the main menu as the new-game path does: a MultiplayerManager hosts alone and loads the world.</summary>
         void StartGame()
         {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
             MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
-            manager.StartHost();
-            manager.LaunchGame();
+            manager.CreateSingleGame();
             for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
                 Frames(1);
             Assert.Equal(WorldState.ReadyAndLoaded, World.current.state);
@@ -47,6 +49,22 @@ namespace Tests
         void Dump()
         {
             foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
+        }
+
+        /// <summary>Saves the game through Save.Saving, then loads that save into a fresh engine as the load-game list does.</summary>
+        void SaveAndLoad()
+        {
+            bool saved = false;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
+            for (int i = 0; i < 600 && !saved; i++)
+                Frames(1);
+            Dump();
+            Assert.True(saved);
+            Save.Load(Save.current.name);
+            World.seed = Save.current.seed;
+            Host.Boot.Init(DataPath);
+            Reset(keepSave: true);
+            StartGame();
         }
 
         static string Layout() => string.Join(" ", World.current.Select(t => t.id + t.index + t.direction));
@@ -80,6 +98,26 @@ namespace Tests
             Reset();
             StartGame();
             Assert.Equal(layout, Layout());
+        }
+    
+        [Fact]
+        public void ObjectsChangedOnATileSurviveASaveAndLoad()
+        {
+            StartGame();
+            Tile start = World.current[WorldData.instance.firstWorldCenter];
+            ObjectData damaged = start.objects[0], removed = start.objects[1];
+            damaged.health = 3;
+            removed.Remove();
+            var placed = new ObjectData("Rock", start.position + new Vector3(1, 0, 2), new Vector3(0, 90, 0), PlayerCharacter.None, 0, null, true);
+
+            SaveAndLoad();
+            start = World.current[WorldData.instance.firstWorldCenter];
+            Assert.Equal(3, ObjectData.Get(damaged.uid).health);
+            Assert.Null(ObjectData.Get(removed.uid));
+            ObjectData loaded = ObjectData.Get(placed.uid);
+            Assert.Equal((placed.position, placed.eulerAngles), (loaded.position, loaded.eulerAngles));
+            Assert.Equal(new[] { damaged.uid, placed.uid }, start.objects.Select(o => o.uid).OrderBy(u => u));
+            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
         }
     }
 }
