@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using WildMap;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -118,6 +120,52 @@ namespace Tests
             Assert.Equal((placed.position, placed.eulerAngles), (loaded.position, loaded.eulerAngles));
             Assert.Equal(new[] { damaged.uid, placed.uid }, start.objects.Select(o => o.uid).OrderBy(u => u));
             Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+        }
+    
+        /// <summary>A right click on a map object, as the input module delivers it.</summary>
+        static void RightClick(GameObject target, Vector2 position)
+        {
+            var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right, position = position };
+            ExecuteEvents.Execute(target, click, ExecuteEvents.pointerClickHandler);
+        }
+
+        [Fact]
+        public void WalkingRevealsTilesOnTheMapAndMarkersAndTheMapSurviveASave()
+        {
+            StartGame();
+            var map = Singleton<MapController>.GetInstance();
+            Index start = WorldData.instance.firstWorldCenter, hub = start + new Index(2, 0);
+            Player.local.AddSkill("Map");
+            Player.local.transform.position = Tile.GetPosition(hub);
+            Frames(150);
+            Func<Index, MapTile> cell = i => MapCreator.instance.gameMap[i.x, i.y];
+            Assert.True(cell(start).is_Opened);
+            Assert.True(cell(hub).is_Opened);
+            Assert.Equal(World.current[hub].template.map, cell(hub).image.sprite);
+            Assert.False(cell(new Index(0, 0)).is_Opened);
+
+            // The map key opens the map (its HUD button stays hidden through the tutorial); a right click on it places the player's marker; a right click on the marker removes it.
+            // TODO(host): the map prefab's marker sprites, one per character.
+            if (MapCreator.instance.MarkerSprites == null || MapCreator.instance.MarkerSprites.Length == 0)
+                MapCreator.instance.MarkerSprites = Enum.GetNames(typeof(PlayerCharacter)).Skip(1).Select(n => Host.Wire.Art<Sprite>("Marker" + n)).ToArray();
+            EngineLoop.PressKey(KeyCode.M);
+            Frames(2);
+            Assert.True(map.isMapOpen);
+            Transform viewport = MapCreator.instance.MapFocus.transform.Find("Viewport");
+            RightClick(viewport.gameObject, new Vector2(30, 40));
+            Assert.True(map.TryGetLocalMarker(out Vector2 marker));
+            Frames(2);
+            MarkerButton button = viewport.GetComponentInChildren<MarkerButton>();
+            RightClick(button.gameObject, marker);
+            Assert.False(map.TryGetLocalMarker(out _));
+            RightClick(viewport.gameObject, new Vector2(30, 40));
+
+            SaveAndLoad();
+            Frames(60);
+            Assert.True(Singleton<MapController>.GetInstance().TryGetLocalMarker(out Vector2 loaded));
+            Assert.Equal(marker, loaded);
+            Assert.True(cell(start).is_Opened && cell(hub).is_Opened);
+            Assert.False(cell(new Index(0, 0)).is_Opened);
         }
     }
 }
