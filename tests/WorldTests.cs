@@ -29,6 +29,8 @@ namespace Tests
             Save.lastSave = false;
             Singleton<WildMap.MapController>.ShutDown();
             Garden.instance.Unload();
+            Player.Players.Clear();
+            Player.local = null;
             // The prefab and tile-template lookups cache the prefabs of the engine they were first read in.
             foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
                 typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
