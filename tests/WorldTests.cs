@@ -169,5 +169,55 @@ namespace Tests
             Assert.True(cell(start).is_Opened && cell(hub).is_Opened);
             Assert.False(cell(new Index(0, 0)).is_Opened);
         }
+    
+        /// <summary>The clips of the ambient sounds playing now.</summary>
+        static string[] Ambients() => BackgroundSound.instance.GetComponentsInChildren<Ambient>()
+            .Select(a => a.GetComponent<AudioSource>()).Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).OrderBy(n => n).ToArray();
+
+        static void RunUntil(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+                Frames(1);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void DayAndNightPassOnTheClockAndABlizzardComesAndGoesWithItsFog()
+        {
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            WeatherController weather = WeatherController.instance;
+            var fog = CameraMovement.instance.GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+            const float stormFog = 413f, clearFog = 479f; // the controller's fog start distances
+            // A short day (a scene value), so that a blizzard of 10 to 20 in-game hours lasts seconds.
+            clock.dayCycleLength = 144;
+
+            // Dusk turns to night on the clock and the night ambient takes over from the day's.
+            clock.time = 0.7f * clock.dayCycleLength - 0.5f;
+            Frames(60);
+            Assert.Equal(DayNightControl.DayPhase.Night, clock.currentPhase);
+            Frames(120);
+            Assert.Equal(new[] { "ambient_night" }, Ambients());
+
+            // Midnight counts a day and dawn brings the day ambient back.
+            int day = clock.DayCount;
+            clock.time = clock.dayCycleLength - 0.5f;
+            Frames(180);
+            Assert.Equal((day + 1, DayNightControl.DayPhase.Dawn), (clock.DayCount, clock.currentPhase));
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+
+            // Each in-game hour rolls the weather (a failed roll waits a while): with the chance made
+            // certain (a scene value), a blizzard starts, and its fog, cold and storm sound stay until it ends.
+            Host.Wire.Set(weather, "chance", 1f);
+            RunUntil(() => weather.CurrentWeather == WeatherController.WeatherState.Blizzard, 2400);
+            RunUntil(() => fog.startDistance == stormFog, 1200);
+            Assert.Contains(Player.local.effects, e => e.id == "Blizzard");
+            Assert.Equal(new[] { "ambient_day", "winter_storm" }, Ambients());
+
+            RunUntil(() => weather.CurrentWeather == WeatherController.WeatherState.Clear, 2000);
+            Assert.DoesNotContain(Player.local.effects, e => e.id == "Blizzard");
+            RunUntil(() => fog.startDistance == clearFog, 1200);
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+        }
     }
 }
