@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -11,6 +12,7 @@ namespace Tests
     {
         public QuestTests()
         {
+            Save.Clear();
             Singleton<QuestSystem>.ShutDown();
             Singleton<QuestParse>.ShutDown();
             Singleton<LocalizationSystem>.ShutDown();
@@ -32,10 +34,112 @@ namespace Tests
             Set(controller, "questObjectiveText", new GameObject("Objective").AddComponent<Text>());
             foreach (Transform child in new[] { "Body", "Name", "Objective" }.Select(n => GameObject.Find(n).transform))
                 child.SetParent(item.transform);
-            var panel = new GameObject("QuestPanel").AddComponent<QuestPanelUI>();
+            var hud = new GameObject("QuestPanel");
+            hud.SetActive(false);
+            var panel = hud.AddComponent<QuestPanelUI>();
             panel.questObject = item;
             panel.questObjectAnchor = new GameObject("QuestAnchor").AddComponent<RectTransform>();
+            var icon = new GameObject("JournalIcon");
+            icon.SetActive(false);
+            panel.JournalIcon = icon.AddComponent<JournalIcon>();
+            panel.JournalIcon.notifIcon = new GameObject("Notification");
+            panel.JournalIcon.letterObject = new GameObject("Letter");
+            panel.JournalIcon.notifText = new GameObject("Count").AddComponent<Text>();
+            hud.SetActive(true);
             return panel;
+        }
+
+        [Fact]
+        public void APeriodicQuestResetsAfterItsDaysAndItsTimeLimitedTaskClosesWhenItsDayRunsOut()
+        {
+            Panel();
+            var clock = Clock();
+            // What QuestGiverTerminal.Use raises on an active giver.
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Quest fetch = Quests.GetQuestById("Fetch");
+            Task task = TaskOf("Fetch", "FetchItems");
+            Assert.Equal(Task.State.Active, task.state);
+            Assert.Equal("Wood", task.CompleteDependency.Value);
+
+            Frames(65);
+            Assert.Equal(1, clock.DayCount);
+            // The time limit completes the task, and with it the quest; no reward is given.
+            Assert.Equal(Task.State.Complete, task.state);
+            Assert.Equal(Quest.State.Complete, fetch.state);
+            Assert.Empty(Object.FindObjectsOfType<ItemModel>());
+
+            Frames(60);
+            Assert.Equal(2, clock.DayCount);
+            Assert.Equal(Quest.State.None, fetch.state);
+            Assert.Equal(Task.State.None, task.state);
+            Assert.Equal(0, ((QuestSys.IPeriodicQuest)fetch).CurrentDaysPassed);
+
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Assert.Equal(Task.State.Active, task.state);
+            Frames(2);
+            NoErrors();
+        }
+
+        [Fact]
+        public void QuestAndTaskStatesSurviveASaveAndLoad()
+        {
+            Panel();
+            var clock = Clock(4f);
+            Frames(1);
+            Quests.NotifyEvent(D.PickUp, "Stone");
+            Frames(70);
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest"); // the fetch task starts at 0:01 of the day
+            WriteSave("Quests.byte", w => Quests.Serialize(w, e => throw e));
+
+            // A load: a new game scene whose clock the world file sets, a fresh quest system, and the panel reads
+            // the save's Quests file as it wakes.
+            Object.Destroy(clock.gameObject);
+            Object.Destroy(Object.FindObjectOfType<QuestPanelUI>().gameObject);
+            Frames(1);
+            Singleton<QuestSystem>.ShutDown();
+            Save.Load(SaveName);
+            Clock(4f).time = 3.5f;
+            Panel();
+            Assert.Equal(Quest.State.Active, Quests.GetQuestById("Tutorial").state);
+            Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
+            Assert.Equal("Wood", TaskOf("Fetch", "FetchItems").CompleteDependency.Value);
+            Assert.Equal(Quest.State.None, Quests.GetQuestById("IRIS816Flight").state);
+
+            // One more stone completes the task; the time-limited task still closes at the time of day it began.
+            Quests.NotifyEvent(D.PickUp, "Stone");
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "FindHome").state);
+            Frames(80);
+            Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
+            Frames(20);
+            Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
+            NoErrors();
+        }
+
+        const string SaveName = "2026-01-01-00-00-00 tester";
+
+        // The save folder as Save.Saving leaves it: the config (as Save.WriteConfig writes it) and the given file.
+        void WriteSave(string file, System.Action<BinaryWriter> write)
+        {
+            Save.path = DataPath + Path.DirectorySeparatorChar;
+            string folder = Path.Combine(DataPath, SaveName);
+            Directory.CreateDirectory(folder);
+            using (var w = new BinaryWriter(File.Create(Path.Combine(folder, "Config.byte"))))
+            {
+                w.Write(1); w.Write(false); w.Write(""); w.Write(0.96f);
+                w.Write(0); w.Write(0); w.Write(0); w.Write(0); w.Write(false); w.Write(0); w.Write(true);
+            }
+            foreach (string other in new[] { "World.byte", "Player.byte" })
+                File.WriteAllBytes(Path.Combine(folder, other), new byte[0]);
+            using (var w = new BinaryWriter(File.Create(Path.Combine(folder, file))))
+                write(w);
+        }
+
+        static DayNightControl Clock(float dayLength = 1f)
+        {
+            var clock = new GameObject("DayNight").AddComponent<DayNightControl>();
+            clock.dayCycleLength = dayLength;
+            clock.InBunker = true; // holds the phase: no day/night ambient to play here
+            return clock;
         }
 
         void NoErrors()
