@@ -50,6 +50,38 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePanelShowsThePriorityTaskAndCountsNewTasksOfOtherQuestsOnTheJournalIcon()
+        {
+            QuestPanelUI panel = Panel();
+            Clock(100f);
+            Frames(1);
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:TUTORIAL:PICKUPSTONES_INFO" }, Shown(panel));
+
+            // A new quest takes the panel; a later task of the tutorial only counts on the journal icon.
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Frames(1);
+            Assert.Equal("QUEST:FETCH_TITLE", Shown(panel)[0]);
+            Quests.NotifyEvent(D.PickUp, "Stone");
+            Quests.NotifyEvent(D.PickUp, "Stone");
+            Frames(1);
+            Assert.Equal("1", panel.JournalIcon.notifText.text);
+            Assert.Equal("QUEST:FETCH_TITLE", Shown(panel)[0]);
+
+            // Completing the tutorial shows its banner for 3 seconds, then the quest it started.
+            Quests.NotifyEvent(D.Reached, "HomeTutorial");
+            Frames(1);
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST COMPLETED" }, Shown(panel));
+            Frames(170);
+            Assert.Equal("QUEST COMPLETED", Shown(panel)[1]);
+            Frames(15);
+            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:TRYTOFIND_INFO" }, Shown(panel));
+            NoErrors();
+        }
+
+        static string[] Shown(QuestPanelUI panel) =>
+            panel.questObjectAnchor.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+
+        [Fact]
         public void APeriodicQuestResetsAfterItsDaysAndItsTimeLimitedTaskClosesWhenItsDayRunsOut()
         {
             Panel();
