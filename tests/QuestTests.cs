@@ -147,6 +147,30 @@ namespace Tests
             NoErrors();
         }
 
+        [Fact]
+        public void AQuestOfTheSaveThatTheListNoLongerHasIsSkippedAndTheRestStillLoads()
+        {
+            WriteSave("Quests.byte", w =>
+            {
+                w.Write(2);
+                w.Write("Removed"); w.Write(false);
+                w.Write(1); w.Write("Gone"); w.Write(true); w.Write((ushort)1); w.Write(7u); w.Write(true); w.Write("Wood"); w.Write((ushort)3);
+                w.Write(0);
+                w.Write("Tutorial"); w.Write(false);
+                w.Write(1); w.Write("PickUpStones"); w.Write(false); w.Write(false); w.Write((ushort)1);
+                w.Write(0);
+                w.Write(0);
+                w.Write(0);
+            });
+            Save.Load(SaveName);
+            Clock();
+            Panel();
+            Assert.True(Log.Has(LogType.Error, "Quest id Removed not found!"));
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
+            Assert.Equal(1, TaskOf("Tutorial", "PickUpStones").CompleteDependency.TimesCompleted);
+            Assert.True(Save.current.questsLoaded);
+        }
+
         const string SaveName = "2026-01-01-00-00-00 tester";
 
         // The save folder as Save.Saving leaves it: the config (as Save.WriteConfig writes it) and the given file.
