@@ -29,11 +29,9 @@ namespace Tests
             GameObject item = EngineLoop.NewPrefab("QuestObject");
             item.AddComponent<RectTransform>();
             var controller = item.AddComponent<QuestObjectController>();
-            Set(controller, "questBody", new GameObject("Body"));
-            Set(controller, "questNameText", new GameObject("Name").AddComponent<Text>());
-            Set(controller, "questObjectiveText", new GameObject("Objective").AddComponent<Text>());
-            foreach (Transform child in new[] { "Body", "Name", "Objective" }.Select(n => GameObject.Find(n).transform))
-                child.SetParent(item.transform);
+            Set(controller, "questBody", Child(item, "Body"));
+            Set(controller, "questNameText", Child(item, "Name").AddComponent<Text>());
+            Set(controller, "questObjectiveText", Child(item, "Objective").AddComponent<Text>());
             var hud = new GameObject("QuestPanel");
             hud.SetActive(false);
             var panel = hud.AddComponent<QuestPanelUI>();
@@ -118,7 +116,8 @@ namespace Tests
             Panel();
             var clock = Clock(4f);
             Frames(1);
-            Quests.NotifyEvent(D.PickUp, "Stone");
+            foreach (var (type, value) in new[] { (D.PickUp, "Stone"), (D.PickUp, "Stone"), (D.Reached, "HomeTutorial"), (D.PickUp, "Generator") })
+                Quests.NotifyEvent(type, value);
             Frames(70);
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest"); // the fetch task starts at 0:01 of the day
             WriteSave("Quests.byte", w => Quests.Serialize(w, e => throw e));
@@ -131,15 +130,19 @@ namespace Tests
             Singleton<QuestSystem>.ShutDown();
             Save.Load(SaveName);
             Clock(4f).time = 3.5f;
-            Panel();
-            Assert.Equal(Quest.State.Active, Quests.GetQuestById("Tutorial").state);
+            QuestPanelUI panel = Panel();
+            Assert.True(Quests.IsQuestCompleted("Tutorial"));
+            Assert.True(Quests.IsTaskCompleted("IRIS816Flight", "TryToFind"));
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "UseGenerator").state);
             Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
             Assert.Equal("Wood", TaskOf("Fetch", "FetchItems").CompleteDependency.Value);
-            Assert.Equal(Quest.State.None, Quests.GetQuestById("IRIS816Flight").state);
+            // The loaded completions are not announced again: the panel shows the main quest's task.
+            Frames(1);
+            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:USEGENERATOR_INFO" }, Shown(panel));
 
-            // One more stone completes the task; the time-limited task still closes at the time of day it began.
-            Quests.NotifyEvent(D.PickUp, "Stone");
-            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "FindHome").state);
+            // The quest goes on, and the time-limited task still closes at the time of day it began.
+            Quests.NotifyEvent(D.Use, "Generator");
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
             Frames(80);
             Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
             Frames(20);
@@ -202,6 +205,13 @@ namespace Tests
         {
             string errors = string.Join("\n", Log.Lines.Where(l => l.type == LogType.Exception || l.type == LogType.Error).Select(l => l.text));
             Assert.True(errors == "", errors);
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent.transform);
+            return child;
         }
 
         static void Set(object target, string field, object value) =>
