@@ -130,6 +130,33 @@ namespace Tests
 
         static bool IsOpen(Door door) => door.m_Animator.GetBool("Open") && !door.m_Ceilings[0].activeSelf;
 
+        class Keypad : SideQuest11.GatesTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        [Fact]
+        public void ACodeLockRefusesAWrongCombinationAndOpensItsGateWithTheRightOne()
+        {
+            HostGame();
+            Door gate = PlaceDoor("TheDoor");
+            Keypad keypad = Place<Keypad>("GatesTerminal", t => t.Set("m_State", TerminalState.Active).gate = gate);
+
+            Assert.True(keypad.Use(Player.local));
+            Frames(2);
+            TheDoorCombination window = Object.FindObjectOfType<TheDoorCombination>();
+            Assert.False(window.checkButton.interactable);
+            for (int i = 0; i < 6; i++) window.inputs[i].text = (keypad.keys[i] + (i == 5 ? 1 : 0)).ToString();
+            Assert.True(EventSystem.HostClick("CheckButton"));
+            Assert.True(window.errorText.enabled);
+            Assert.Equal("", window.inputs[0].text);
+            Assert.False(IsOpen(gate));
+
+            for (int i = 0; i < 6; i++) window.inputs[i].text = keypad.keys[i].ToString();
+            Assert.True(EventSystem.HostClick("CheckButton"));
+            Frames(1);
+            Assert.True(IsOpen(gate));
+            Assert.Equal(TerminalState.NonActive, keypad.State);
+            Assert.False(Object.FindObjectOfType<TheDoorCombination>());
+        }
+
         [Fact]
         public void ADoorOpensFromItsTerminalOnce()
         {
