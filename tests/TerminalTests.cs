@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -155,6 +156,60 @@ namespace Tests
             Assert.True(IsOpen(gate));
             Assert.Equal(TerminalState.NonActive, keypad.State);
             Assert.False(Object.FindObjectOfType<TheDoorCombination>());
+        }
+
+        static object Get(object target, string field) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+
+        class Ticket : Hub.StationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        /// <summary>Two stations on loaded tiles (the first where the player stands), the cart with its pass trigger, the line's post.</summary>
+        [Fact]
+        public void ChoosingADestinationInTheTransitWindowBringsTheCartThatTakesThePlayerThere()
+        {
+            HostGame();
+            // Both stations and their tracks lie on loaded tiles: a player off every tile is taken back to the start.
+            Tile other = World.current.active.Select(i => World.current[i]).First(t => t != null && t.model != null && t != PlayerTile);
+            Vector3 here = Player.local.transform.position, there = Tile.GetPosition(other.index);
+            var destinations = (List<TransitDestination>)Get(Object.FindObjectOfType(Wire.GameType("TransitSystem")), "destinations");
+            foreach (var (id, at) in new[] { (Destinations.Hub, here), (Destinations.Harrington, there) })
+            {
+                TransitDestination d = destinations.Find(x => x.id == id);
+                (d.isActive, d.startPoint, d.endPoint, d.leavePoint) = (true, at - new Vector3(0, 0, 10), at, at + new Vector3(0, 0, 10));
+            }
+
+            var cartGo = new GameObject("Cart");
+            cartGo.SetActive(false);
+            var cart = (Usable)cartGo.AddComponent(Wire.GameType("Cart"));
+            cart.Set("parentTransform", cartGo.transform).Set("cartDoors", cartGo.AddComponent<Animator>())
+                .Set("passHolder", cartGo.Child("PassHolder").transform).Set("doorSound", cartGo.AddComponent<Sound>())
+                .Set("wagonSound", cartGo.Child("Wagon", typeof(Sound)).GetComponent<Sound>())
+                .Set("doorCollider", cartGo.AddComponent<BoxCollider>()).Set("KillerCollider", cartGo.Child("Killer", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            cart.Set("current", Destinations.Nowhere).Set("destination", Destinations.Nowhere);
+            GameObject passTrigger = cartGo.Child("PassTrigger", typeof(BoxCollider), Wire.GameType("PassTrigger"));
+            cartGo.SetActive(true);
+            new GameObject("Transit").AddComponent(Wire.GameType("Transit"));
+            Place<Ticket>("StationTerminal", t =>
+            {
+                t.Set("m_State", TerminalState.Active).currentLocation = Destinations.Hub;
+                t.vokzalMesh = t.gameObject.AddComponent<MeshRenderer>();
+                t.vokzalMesh.materials = new Material[4];
+            });
+
+            Assert.True(Object.FindObjectOfType<Ticket>().Use(Player.local));
+            Frames(2);
+            Assert.False(Object.FindObjectOfType<TransitWindow>().destinationButtons[(int)Destinations.Bridge1].interactable);
+            Assert.True(EventSystem.HostClick("HarringtonButton"));
+            Frames(200);
+            Assert.Equal(here, cartGo.transform.position);
+            Assert.True(cartGo.GetComponent<Animator>().GetBool("Open"));
+
+            // The pass trigger's collider meets the player's (Physics finds nothing: its handler is called as the engine would).
+            passTrigger.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.True(cart.Use(Player.local));
+            Frames(400);
+            Assert.Equal(Destinations.Harrington, Get(cart, "current"));
+            Assert.Equal(there, cartGo.transform.position);
+            Assert.True(Vector3.Distance(there, Player.local.transform.position) < 1f);
         }
 
         [Fact]
