@@ -13,6 +13,8 @@ namespace Host
 
         public static string RepoRoot { get; } = FindRoot();
 
+        static bool s_PrefabsBuilt;
+
         /// <summary>Resets the engine, points it at Resources/ and the given save folder, and registers every scene builder.</summary>
         public static void Init(string persistentDataPath)
         {
@@ -20,7 +22,9 @@ namespace Host
             NetworkClient.ShutdownAll();
             NetworkServer.Reset();
             EngineLoop.Init(Path.Combine(RepoRoot, "Resources"), persistentDataPath);
-            Prefabs.Build();
+            if (!s_PrefabsBuilt)
+                Prefabs.Build();
+            s_PrefabsBuilt = true;
             EngineLoop.RegisterScene(FirstScene, LogoScene.Build);
             foreach (string name in MainMenuScene.Names)
                 EngineLoop.RegisterScene(name, MainMenuScene.Build);

@@ -43,19 +43,19 @@ namespace UnityEngine
         // register scenes and resources and set a log handler after this.
         public static void Init(string resourcesRoot, string persistentDataPath)
         {
+            // Registered assets (the host's prefabs) stay, as assets outlive scenes; every scene object goes.
             foreach (GameObject go in AllGameObjects)
             {
+                if (go.transform.root.gameObject.m_IsAsset) continue;
                 go.m_Destroyed = true;
                 foreach (Component c in go.m_Components) c.m_Destroyed = true;
             }
-            foreach (Object o in Registered.Values) o.m_Destroyed = true;
             Resources.Reset();
-            AllGameObjects.Clear();
+            AllGameObjects.RemoveAll(g => g.m_Destroyed);
             Behaviours.Clear();
             s_StartQueue.Clear();
             s_Invokes.Clear();
             s_Destroys.Clear();
-            Registered.Clear();
             Lifecycle.Reset();
             CoroutineRunner.Reset();
             SceneManager.Reset();
