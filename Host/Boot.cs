@@ -35,6 +35,8 @@ namespace Host
         /// <summary>Init, then loads the first scene as Unity does at start.</summary>
         public static void Start(string persistentDataPath)
         {
+            // The game keeps its saves under the user's Documents folder, as on a desktop.
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             Init(persistentDataPath);
             SceneManager.LoadScene(FirstScene);
         }

@@ -1,0 +1,91 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The start as a person plays it: boot, main menu, a new game, a played day, save and quit, load.</summary>
+    public class StartTests : GameTest
+    {
+        static LogRecorder s_Log;
+
+        public StartTests()
+        {
+            s_Log = Log;
+            Save.path = Path.Combine(DataPath, "Saves") + Path.DirectorySeparatorChar;
+        }
+
+        static void Click(string name)
+        {
+            FramesUntil(() => EventSystem.HostClick(name), 600);
+            Frames(30);
+        }
+
+        static void FramesUntil(System.Func<bool> done, int max)
+        {
+            for (int i = 0; i < max; i++, EngineLoop.Frame())
+            {
+                if (done()) return;
+            }
+            Assert.Fail("not reached in " + max + " frames: " + string.Join(";", s_Log.Lines.Where(l => l.type != LogType.Log).Select(l => l.text).Take(5)));
+        }
+
+        [Fact]
+        public void ANewGameIsPlayedSavedAndLoadedWithThePlayerWhereTheyWere()
+        {
+            SceneManager.LoadScene(Host.Boot.FirstScene);
+            FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
+            Frames(1500);
+            Click("StartGameButton");
+            Click("NewGameButton");
+            Click("ClassicModeButton");
+            FramesUntil(() => Player.local != null, 600);
+            Assert.Equal(Scenes.WorldGeneration, SceneManager.GetActiveScene().name);
+            Assert.True(Log.Has(LogType.Log, "World is generated"));
+
+            // Move the player away from the spawn point and play a moment.
+            Vector3 walked = Player.local.transform.position + new Vector3(3f, 0f, 4f);
+            Player.local.transform.position = walked;
+            Frames(300);
+
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(30);
+            Click("QuitButton");
+            Click("QuitYesButton");
+            FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
+            string save = Directory.GetDirectories(Save.path).Single();
+            Assert.True(File.Exists(Path.Combine(save, "Player.byte")));
+
+            // A second start on the same data.
+            Host.Boot.Init(DataPath);
+            Debug.unityLogger.logHandler = Log;
+            SceneManager.LoadScene(Host.Boot.FirstScene);
+            FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
+            Frames(1500);
+            Click("StartGameButton");
+            Click("LoadGameButton");
+            Click("SinglePlayerTab");
+            Click("SaveLine(Clone)");
+            Click("LoadButton");
+            FramesUntil(() => Player.local != null, 600);
+            Frames(10);
+            Vector3 loaded = Player.local.transform.position;
+            Assert.True(Mathf.Abs(walked.x - loaded.x) < 0.5f && Mathf.Abs(walked.z - loaded.z) < 0.5f,
+                "loaded at " + loaded + ", saved at " + walked);
+
+            // A day and a night pass at a coarse frame step, and the player's stats tick.
+            float satiety = Player.local.satiety.value;
+            float warm = Player.local.warm.value;
+            int day = DayNightControl.Instance.DayCount;
+            EngineLoop.FrameDeltaTime = 1f;
+            Frames((int)DayNightControl.Instance.dayCycleLength + 10);
+            EngineLoop.FrameDeltaTime = 1f / 60;
+            Assert.True(DayNightControl.Instance.DayCount > day);
+            Assert.True(Player.local.satiety.value < satiety);
+            Assert.True(Player.local.warm.value < warm);
+        }
+    }
+}
