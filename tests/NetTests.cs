@@ -1,30 +1,125 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
     public class NetTests : GameTest
     {
+        readonly string savePath;
+
         public NetTests()
         {
+            savePath = Save.path;
+            Save.path = DataPath + System.IO.Path.DirectorySeparatorChar;
+            Save.Clear();
             MultiplayerManager.instance = null;
             MessageBreakWindow.CurrentType = MessageBreakType.None;
+            Player.local = null;
         }
 
         public override void Dispose()
         {
             MultiplayerManager.instance = null;
             MessageBreakWindow.CurrentType = MessageBreakType.None;
+            Save.path = savePath;
             base.Dispose();
+        }
+
+        /// <summary>New game from the main menu, classic mode, until the local player is in the ready world.</summary>
+        void HostSinglePlayerGame()
+        {
+            SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
+            foreach (string name in new[] { "StartGameButton", "NewGameButton", "ClassicModeButton" })
+            {
+                Assert.True(EventSystem.HostClick(name), name);
+                Frames(1);
+            }
+            for (int i = 0; i < 300 && !(Player.local && World.current.state == WorldState.ReadyAndLoaded); i++) Frames(1);
+        }
+
+        [Fact]
+        public void ASinglePlayerGameIsHostedAndTheLocalPlayerSpawnsWithItsTransport()
+        {
+            HostSinglePlayerGame();
+            MultiplayerManager manager = MultiplayerManager.instance;
+            Assert.Equal(Host.WorldGenerationScene.Name, SceneManager.GetActiveScene().name);
+            Assert.True(manager.isHost && NetworkServer.active && NetworkClient.active);
+            Assert.True(Player.local);
+            Transport transport = Player.local.GetComponent<Transport>();
+            Assert.True(transport.isLocalPlayer && transport.isServer);
+            Assert.Same(transport, manager.localTransport);
+            Assert.Same(transport, manager.allTransports[transport.netId.Value]);
+        }
+
+        // The single-player host has no room: its save stays a single-player one.
+        [Fact]
+        public void TheSaveOfAHostedSinglePlayerGameIsASinglePlayerSave()
+        {
+            HostSinglePlayerGame();
+            Save.CreateSaveFile();
+            Assert.False(Save.current.isMultiplayer);
+            Assert.Equal(string.Empty, Save.current.roomName);
+        }
+
+        // The death screen's restart sends the resurrect command; the server's body sends the RPC that
+        // resurrects the player on every client, the host's own included.
+        [Fact]
+        public void RestartAfterDeathResurrectsThePlayerThroughCommandAndRpc()
+        {
+            HostSinglePlayerGame();
+            Player player = Player.local;
+            player.Get(StatType.Health).value = 0;
+            Frames(80);
+            Assert.True(player.isDead);
+            Assert.True(EventSystem.HostClick("RestartButton"));
+            Frames(70);
+            Assert.False(player.isDead);
+            Assert.Equal(player.Get(StatType.HealthMax).value, player.Get(StatType.Health).value);
+        }
+
+        [Fact]
+        public void TheTabPlayerListShowsTheHostedPlayerWhileTabIsHeld()
+        {
+            HostSinglePlayerGame();
+            PlayerListUILine line = Assert.Single(Object.FindObjectsOfType<PlayerListUILine>());
+            Assert.Equal(Profile.netNick, line.playerName);
+            Assert.Equal(Player.local.GetComponent<Transport>().netId.Value, line.netId);
+            EngineLoop.HoldKey(KeyCode.Tab, true);
+            Frames(2);
+            Assert.True(GUICanvasSoul.Instance.playerListOpen);
+            EngineLoop.HoldKey(KeyCode.Tab, false);
+            Frames(2);
+            Assert.False(GUICanvasSoul.Instance.playerListOpen);
+        }
+
+        // The host's own line comes back from the server's relay and is dropped there, so it shows once.
+        [Fact]
+        public void AChatLineTypedInTheGameReachesTheChatWindowOnce()
+        {
+            HostSinglePlayerGame();
+            GameChatController chat = GUICanvasSoul.Instance.GameInterface.GameChat;
+            EngineLoop.PressKey(KeyCode.Return);
+            Frames(2);
+            Assert.True(GUICanvasSoul.Instance.gameChatOpen);
+            Assert.True(EventSystem.HostSubmit("Hallo Welt"));
+            Frames(3);
+            string log = chat.GetComponentsInChildren<Text>(true).First(t => t.name == "ChatText").text;
+            Assert.EndsWith(Profile.netNick + ":</color> Hallo Welt", log);
+            Assert.Single(chat.messageLines, l => l.GetComponentsInChildren<Text>(true).Any(t => t.text.EndsWith("Hallo Welt")));
         }
 
         // A chat line goes to the server, which relays it to every client; a client drops its own line.
         [Fact]
         public void AChatMessageGoesThroughTheServerRelayToTheClientHandler()
         {
-            var manager = new GameObject("MultiplayerManager").AddComponent<MultiplayerManager>();
+            MultiplayerManager manager = Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
             manager.StartHost();
             Frames(1);
             var heard = new List<(int, string)>();
@@ -38,7 +133,7 @@ namespace Tests
         [Fact]
         public void JoiningAnAddressWithNoGameEndsInTheTimeoutMessage()
         {
-            var manager = new GameObject("MultiplayerManager").AddComponent<MultiplayerManager>();
+            MultiplayerManager manager = Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
             var answers = new List<bool>();
             manager.JoinGame(new ConnInfo { EXIP = "192.0.2.1", roomName = "Nobody" }, answers.Add);
             Assert.True(NetworkClient.active);
