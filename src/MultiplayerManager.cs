@@ -1667,7 +1667,7 @@ public partial class MultiplayerManager : NATTraversal.NetworkManager
 
         SteamMatchmaking.LeaveLobby(m_Lobby);
 
-        if (isHost && !force && inGame)
+        if (isHost && !force && inGame && connections.Count > 0)
         {
             quitTrigger = true;
             ServerSendMessage((short)CustomMsgType.ServerQuit, new CustomEmptyMessage());

@@ -58,14 +58,32 @@ namespace Tests
             Assert.Same(transport, manager.allTransports[transport.netId.Value]);
         }
 
-        // The single-player host has no room: its save stays a single-player one.
+        // Save and quit stops a host that has no clients to wait for; the save is a single-player one,
+        // and loading it from the menu hosts the game again.
         [Fact]
-        public void TheSaveOfAHostedSinglePlayerGameIsASinglePlayerSave()
+        public void QuittingEndsTheSinglePlayerHostAndItsSaveLoadsIntoANewHostedGame()
         {
             HostSinglePlayerGame();
-            Save.CreateSaveFile();
-            Assert.False(Save.current.isMultiplayer);
-            Assert.Equal(string.Empty, Save.current.roomName);
+            Frames(150);
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(2);
+            Assert.True(EventSystem.HostClick("QuitButton"));
+            Frames(2);
+            Assert.True(EventSystem.HostClick("QuitYesButton"));
+            for (int i = 0; i < 300 && SceneManager.GetActiveScene().name != Host.MainMenuScene.Names[0]; i++) Frames(1);
+            Frames(2);
+            Assert.False(MultiplayerManager.instance);
+            Assert.False(NetworkServer.active);
+            Assert.False(Assert.Single(Save.GetSaves()).isMultiplayer);
+
+            Player.local = null;
+            foreach (string name in new[] { "StartGameButton", "LoadGameButton", "LoadButton" })
+            {
+                Assert.True(EventSystem.HostClick(name), name);
+                Frames(1);
+            }
+            for (int i = 0; i < 300 && !Player.local; i++) Frames(1);
+            Assert.True(Player.local && MultiplayerManager.instance.isHost);
         }
 
         // The death screen's restart sends the resurrect command; the server's body sends the RPC that
