@@ -93,6 +93,7 @@ public class CreatureControl : Control
         }
 
         animator.SetFloat("Speed", velocity.magnitude);
+        transform.position += velocity * Time.deltaTime;
 
         return intensity;
     }

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using Pathfinding;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.Networking.Match;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Host;
 using Xunit;
 using Kind = SteamAchievements.AchievementEnum;
 
@@ -21,8 +24,7 @@ namespace Tests
         // Steam keeps its achievements for the whole test run, as it would across sessions: each test unlocks its own ones.
         static Achievement StartAchievements(Kind kind)
         {
-            AchievementData.Instance = Resources.Load<AchievementData>("Data/AchievementData");
-            new GameObject("SteamAchievements").AddComponent<SteamAchievements>();
+            SceneManager.LoadScene(Boot.FirstScene);
             Frames(2);
             return AchievementData.Instance.GetAchievementsByType(kind).Single();
         }
@@ -65,9 +67,64 @@ namespace Tests
         }
 
         [Fact]
+        public void ACreatureWalksTheSeekersPathAroundUnwalkableNodes()
+        {
+            SceneManager.LoadScene(WorldGenerationScene.Name);
+            Frames(10);
+            // No player here: the grid is centred on the start camp by hand, as the player's ProceduralGridMover would.
+            GridGraph grid = AIGrid.Grid();
+            grid.center = Tile.GetPosition(World.current.FindTileById("StartCamp").Value);
+            AstarPath.active.Scan();
+            Vector3 start = (Vector3)grid.GetNearest(grid.center).node.position;
+            Vector3 goal = start + Vector3.right * grid.nodeSize * 6;
+            // Three nodes across the way: the walker drops a waypoint within 1 unit, more than one node, so it cuts round a single one.
+            List<GraphNode> wall = new[] { -1, 0, 1 }.Select(z => grid.GetNearest(start + new Vector3(3, 0, z) * grid.nodeSize).node).ToList();
+            wall.ForEach(n => n.Walkable = false);
+
+            AIWalker walker = Walker(start);
+            walker.StartCoroutine(walker.Finding(goal));
+            var passed = new List<Vector3>();
+            for (int i = 0; i < 300; i++)
+            {
+                Frames(1);
+                passed.Add(walker.position);
+            }
+
+            Assert.False(walker.hasPath);
+            Assert.True(Vector3.Distance(walker.position, goal) <= 1f);
+            float half = grid.nodeSize / 2;
+            Assert.DoesNotContain(passed, p => wall.Any(n => Mathf.Abs(p.x - ((Vector3)n.position).x) < half && Mathf.Abs(p.z - ((Vector3)n.position).z) < half));
+        }
+
+        // A creature's walking parts: the AIWalker (with its Seeker), the control that moves it and its animator, loaded into the world at a position.
+        static AIWalker Walker(Vector3 position)
+        {
+            var go = new GameObject("Walker");
+            go.SetActive(false);
+            go.transform.position = position;
+            go.AddComponent<Animator>();
+            go.AddComponent<CreatureControl>();
+            var walker = go.AddComponent<AIWalker>();
+            walker.stats = new List<Stat> { Value(StatType.Health, 10), Value(StatType.HealthMax, 10), Value(StatType.Speed, 100) };
+            go.SetActive(true);
+            walker.Load(new ObjectData("Walker", position, Vector3.zero, model: walker, health: 10));
+            return walker;
+        }
+
+        static Stat Value(StatType type, float value)
+        {
+            var stat = new Stat(type);
+            stat.pure = value;
+            return stat;
+        }
+
+        [Fact]
         public void TheServerBrowserListsALobbyHostedInThisProcess()
         {
-            new GameObject("SteamManager").AddComponent<SteamManager>();
+            // From the logo to the main menu, where the server browser is; Steam's manager comes along.
+            SceneManager.LoadScene(Boot.FirstScene);
+            Frames(120);
+            Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
             var manager = new GameObject("MultiplayerManager").AddComponent<MultiplayerManager>();
             manager.CreateGame("Camp", "", null, 1, true);
             Frames(2);
@@ -89,37 +146,27 @@ namespace Tests
         {
             GameObject row = EngineLoop.NewPrefab("ServerListLine");
             row.AddComponent<RectTransform>();
-            var line = row.AddComponent<MultiplayerServerBrowserLine>();
-            foreach (string text in new[] { "serverNameText", "modeText", "pingText", "playersText" })
-                Set(line, text, Child<Text>(row, text));
-            foreach (string image in new[] { "passwordIcon", "pingIcon" })
-                Set(line, image, Child<Image>(row, image));
+            row.AddComponent<MultiplayerServerBrowserLine>()
+                .Set("serverNameText", row.UI<Text>("Name"))
+                .Set("modeText", row.UI<Text>("Mode"))
+                .Set("pingText", row.UI<Text>("Ping"))
+                .Set("playersText", row.UI<Text>("Players"))
+                .Set("passwordIcon", row.UI<Image>("Password"))
+                .Set("pingIcon", row.UI<Image>("PingIcon"));
 
             var screen = new GameObject("MultiplayerScreen", typeof(RectTransform)).AddComponent<MultiplayerScreen>();
-            screen.SB_RegionMenuNameText = Child<Text>(screen.gameObject, "RegionName");
-            GameObject go = new GameObject("ServerBrowser", typeof(RectTransform));
-            go.SetActive(false);
-            go.transform.SetParent(screen.transform, false);
-            var browser = go.AddComponent<MultiplayerServerBrowser>();
-            Set(browser, "scrollbar", Child<Scrollbar>(go, "Scrollbar"));
-            Set(browser, "listRect", Child<RectTransform>(go, "List"));
-            Set(browser, "searchInput", Child<InputField>(go, "Search"));
-            Set(browser, "serverListLine", row);
-            browser.serverRefreshLayoutRect = Child<RectTransform>(go, "Refresh");
-            browser.searchRect = Child<RectTransform>(go, "SearchBox");
-            browser.regionRect = Child<RectTransform>(go, "Region");
+            screen.SB_RegionMenuNameText = screen.gameObject.UI<Text>("RegionName");
+            GameObject go = screen.gameObject.UI("ServerBrowser").Inactive();
+            var browser = go.AddComponent<MultiplayerServerBrowser>()
+                .Set("scrollbar", go.UI<Scrollbar>("Scrollbar"))
+                .Set("listRect", go.UI("List").GetComponent<RectTransform>())
+                .Set("searchInput", go.UI<InputField>("Search"))
+                .Set("serverListLine", row);
+            browser.serverRefreshLayoutRect = go.UI("Refresh").GetComponent<RectTransform>();
+            browser.searchRect = go.UI("SearchBox").GetComponent<RectTransform>();
+            browser.regionRect = go.UI("Region").GetComponent<RectTransform>();
             go.SetActive(true);
             return browser;
         }
-
-        static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var go = new GameObject(name, typeof(RectTransform));
-            go.transform.SetParent(parent.transform, false);
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
