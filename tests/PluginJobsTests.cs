@@ -77,7 +77,7 @@ namespace Tests
             AstarPath.active.Scan();
             Vector3 start = (Vector3)grid.GetNearest(grid.center).node.position;
             Vector3 goal = start + Vector3.right * grid.nodeSize * 6;
-            // Three nodes across the way: the walker drops a waypoint within 1 unit, more than one node, so it cuts round a single one.
+            // Three nodes across the way: the walker drops a waypoint once within 1 unit (more than a node), so it cuts across a single one.
             List<GraphNode> wall = new[] { -1, 0, 1 }.Select(z => grid.GetNearest(start + new Vector3(3, 0, z) * grid.nodeSize).node).ToList();
             wall.ForEach(n => n.Walkable = false);
 
