@@ -1206,9 +1206,9 @@ public class GUICanvasSoul : MonoBehaviour
         Camera _mainCam = Camera.main;
 
         AudioListener.pause = _isPause;
-        // Time is frozen only when there is no MultiplayerManager. In multiplayer the simulation
-        // keeps running during pause.
-        Time.timeScale = _isPause && MultiplayerManager.instance == null ? 0.0f : 1.0f;
+        // Time is frozen only in single player (no MultiplayerManager, or one hosting no room). In
+        // multiplayer the simulation keeps running during pause.
+        Time.timeScale = _isPause && (MultiplayerManager.instance == null || MultiplayerManager.instance.roomName == null) ? 0.0f : 1.0f;
 
         // During a cutscene the main interface's canvas state is left as it is, so pausing does
         // not reveal it.

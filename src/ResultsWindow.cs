@@ -55,9 +55,9 @@ public class ResultsWindow : MonoBehaviour
 		// Minutes are not zero-padded, so 3 hours 5 minutes shows as "3:5".
 		this.timeAmount.text = Save.current.gameTimeHours + ":" + Save.current.gameTimeMinutes;
 		
-		// Without a multiplayer manager nothing else fills playersResultInfo, so the local
-		// player's row is built here before the list is drawn.
-		if (!MultiplayerManager.instance)
+		// Without a multiplayer manager, or with the room-less one hosting a single-player game,
+		// nothing else fills playersResultInfo, so the local player's row is built here.
+		if (!MultiplayerManager.instance || MultiplayerManager.instance.roomName == null)
 		{
 			// Record on single
 			ResultsPlayerInfo info = new ResultsPlayerInfo();

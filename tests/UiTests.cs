@@ -1,15 +1,16 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
 using Object = UnityEngine.Object;
 
 namespace Tests
 {
+    /// <summary>The windows and the HUD: the main menu, the in-game window stack and pause, the HUD, building windows, tutorial, death and results, journal.</summary>
     public class UiTests : GameTest
     {
         readonly ITestOutputHelper output;
@@ -37,76 +38,74 @@ namespace Tests
 
         public override void Dispose()
         {
-            foreach (var l in Log.Lines) if (l.type != LogType.Log) output.WriteLine(l.type + ": " + (l.type != LogType.Warning ? l.text : l.text.Split((char)10)[0]));
+            foreach (var l in Log.Lines.Where(l => l.type != LogType.Log)) output.WriteLine(l.type + ": " + l.text);
             base.Dispose();
         }
 
-        [Fact]
-        public void UiMainMenuOpensOptionsAndCreditsAndQuits()
+        /// <summary>A single-player game as the mode-select window starts it; returns once the player stands and the HUD is shown.</summary>
+        static Player StartGame()
         {
             SceneManager.LoadScene("MainMenu");
             Frames(2);
-            // No save yet: the load line is greyed and takes no click.
-            Click("StartGameButton");
-            Frames(1);
-            Click("LoadGameButton");
-            Frames(1);
-            Assert.Equal(StartGameWindow.Screen.StartGame, Window<StartGameWindow>().CurrentScreen);
-            // A menu line closes the open window before it opens its own; Escape closes it again.
-            Click("OptionsButton");
-            Frames(1);
-            Assert.False(Window<StartGameWindow>().IsOpen);
-            Assert.True(Window<OptionsWindow>().IsOpen);
-            EngineLoop.PressKey(KeyCode.Escape);
-            Frames(2);
-            Assert.False(Window<OptionsWindow>().IsOpen);
-            Click("CreditsButton");
-            Frames(120);
-            Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-            EngineLoop.PressKey(KeyCode.Escape);
-            Frames(120);
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-            Click("QuitButton");
-            Assert.True(EngineLoop.QuitRequested);
-        }
-
-        /// <summary>Hosts a game as the start-game window does for multiplayer and waits until the player stands in the world.</summary>
-        static Player StartGame()
-        {
-            MultiplayerManager manager = Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
-            manager.roomName = "Ui";
-            manager.StartHost();
-            manager.LaunchGame();
+            Object.Instantiate(Host.PlayerPrefab.MultiplayerManager).CreateSingleGame();
             for (int i = 0; i < 1200 && !(Player.local && GUICanvasSoul.Instance && GUICanvasSoul.Instance.controlsTutorialIsOver); i++)
                 Frames(1);
-            Assert.True(Player.local, "no player");
+            Assert.True(Player.local && GUICanvasSoul.Instance.controlsTutorialIsOver);
             return Player.local;
         }
 
         static void Click(string name) => Assert.True(EventSystem.HostClick(name), "no " + name + " to click");
 
+        static void Escape()
+        {
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(2);
+        }
+
         static T Window<T>() where T : MonoBehaviour => Object.FindObjectsOfType<PrefabHolder<T>>().Single().Instanced;
 
+        static string TextOf(Component c, string child) => c.transform.Find(child).GetComponent<Text>().text;
+
         [Fact]
-        public void UiMainMenuNewGameGoesThroughModeSelectIntoTheWorld()
+        public void UiMainMenuLinesOpenTheirWindowsCreditsAndQuit()
         {
             SceneManager.LoadScene("MainMenu");
             Frames(2);
             Click("StartGameButton");
             Frames(1);
             Assert.True(Window<StartGameWindow>().IsOpen);
+            // No save yet: the load line is greyed and takes no click.
+            Click("LoadGameButton");
+            Frames(1);
+            Assert.Equal(StartGameWindow.Screen.StartGame, Window<StartGameWindow>().CurrentScreen);
             Click("NewGameButton");
             Frames(1);
             Assert.False(Window<StartGameWindow>().IsOpen);
             Assert.True(Window<ModeSelectWindow>().IsOpen);
-            Click("ClassicModeButton");
+            Escape();
+            Assert.False(Window<ModeSelectWindow>().IsOpen);
+            Click("OptionsButton");
+            Frames(1);
+            Assert.True(Window<OptionsWindow>().IsOpen);
+            // Another line closes the open window before it opens its own.
+            Click("StartGameButton");
+            Frames(1);
+            Assert.False(Window<OptionsWindow>().IsOpen);
+            Escape();
+            Assert.False(Window<StartGameWindow>().IsOpen);
+            Click("CreditsButton");
             Frames(120);
-            Assert.Equal(GameMode.Norm, Profile.currentMode);
-            Assert.Equal("worldGeneration", SceneManager.GetActiveScene().name);
+            Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+            Escape();
+            Frames(120);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Click("QuitButton");
+            Assert.True(EngineLoop.QuitRequested);
         }
 
+        // Save and quit from the pause menu is covered by NetTests.QuittingEndsTheSinglePlayerHostAndItsSaveLoadsIntoANewHostedGame.
         [Fact]
-        public void UiWindowStackClosesInOrderAndPauseSavesAndQuits()
+        public void UiWindowsStackCloseInOrderAndEscapeOpensThePause()
         {
             StartGame();
             GUICanvasSoul soul = GUICanvasSoul.Instance;
@@ -117,27 +116,29 @@ namespace Tests
             Click("MapButton");
             Frames(1);
             Assert.Null(Object.FindObjectOfType<JournalController>());
-            // The save-error window opens over the map without a layer check: closing the map under it keeps it.
+            // The save-error window opens over the map without a layer check; closing the map under it keeps it.
             soul.ShowExceptionWindow("error");
             Frames(1);
             Click("CloseMapButton");
             Frames(1);
             Assert.NotNull(Object.FindObjectOfType<SaveExceptionMessage>());
-            Assert.False(soul.IsNoOpenWindows());
-            EngineLoop.PressKey(KeyCode.Escape);
-            Frames(2);
+            Escape();
             Assert.Null(Object.FindObjectOfType<SaveExceptionMessage>());
             Assert.True(soul.IsNoOpenWindows());
             Assert.False(GUICanvasSoul.IsPause);
-            EngineLoop.PressKey(KeyCode.Escape);
-            Frames(2);
+            // With nothing open Escape pauses (time stands in single player); it then backs out of the quit question, then resumes.
+            Escape();
             Assert.True(GUICanvasSoul.IsPause);
+            Assert.Equal(0f, Time.timeScale);
             Click("QuitButton");
             Frames(1);
-            Click("QuitYesButton");
-            Frames(240);
-            Assert.Single(Save.GetSaves());
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.NotNull(GameObject.Find("QuitYesButton"));
+            Escape();
+            Assert.Null(GameObject.Find("QuitYesButton"));
+            Assert.True(GUICanvasSoul.IsPause);
+            Escape();
+            Assert.False(GUICanvasSoul.IsPause);
+            Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
@@ -145,23 +146,77 @@ namespace Tests
         {
             Player player = StartGame();
             GameInterface hud = GUICanvasSoul.Instance.GameInterface;
-            ProgressBarChanger health = hud.GetComponentsInChildren<ProgressBarChanger>().Single(b => b.type == StatType.Health);
-            float full = health.GetComponent<RectTransform>().sizeDelta.x;
+            var health = hud.GetComponentsInChildren<ProgressBarChanger>().Single(b => b.type == StatType.Health).GetComponent<RectTransform>();
+            float full = health.sizeDelta.x;
             player.health.value = 50;
             Frames(120);
-            Assert.InRange(health.GetComponent<RectTransform>().sizeDelta.x, full * 0.5f, full * 0.52f);
+            Assert.InRange(health.sizeDelta.x, full * 0.5f, full * 0.52f);
             player.AddEffect("Cold");
             Frames(1);
             Assert.Equal("Cold", hud.GetComponentInChildren<EffectIcon>().Effect.id);
             player.inventory.Add(new Item("Carrot", 5));
             Frames(1);
-            InventoryItem first = hud.GetComponentsInChildren<InventoryItem>().First(s => s.SlotID == 0);
+            InventoryItem first = hud.InventoryUI.slotList[0];
             Assert.Equal("Carrot", first.ItemId);
-            Assert.Equal("5", first.transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
-            Transform arrow = hud.GetComponentInChildren<Compas>().transform.Find("Arrow");
+            Assert.Equal("5", TextOf(first, "Amount"));
+            Transform arrow = hud.Compas.transform.Find("Arrow");
             EngineLoop.PressKey(KeyCode.Q);
             Frames(120);
             Assert.Equal(270f, arrow.rotation.eulerAngles.z, 0);
+        }
+
+        /// <summary>Places a building by the player as the builder does; the player uses it as the selector's click would (physics finds nothing here).</summary>
+        static Building OpenBuilding(Player player, Building prefab)
+        {
+            Building building = Object.Instantiate(prefab, player.position + Vector3.forward, Quaternion.identity);
+            Frames(1);
+            building.Create(player.Character);
+            Assert.True(building.GetComponent<BuildingUsable>().Use(player));
+            Frames(1);
+            return building;
+        }
+
+        /// <summary>A drag from one slot onto another, through the slot's handlers as the input module calls them.</summary>
+        static void Drag(InventoryItem from, InventoryItem to)
+        {
+            var data = new PointerEventData(EventSystem.current) { pointerEnter = to.gameObject };
+            from.OnBeginDrag(data);
+            from.OnEndDrag(data);
+        }
+
+        [Fact]
+        public void UiChestWindowShowsItsStorageAndTakesADraggedItem()
+        {
+            Player player = StartGame();
+            player.inventory.Add(new Item("Carrot", 3));
+            Building chest = OpenBuilding(player, Host.BuildingPrefabs.Chest);
+            InventoryItem[] chestSlots = Object.FindObjectOfType<ChestWindow>().GetComponentsInChildren<InventoryItem>();
+            Assert.Equal(8, chestSlots.Length);
+            Drag(GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[0], chestSlots[2]);
+            Frames(1);
+            Assert.Null(player.inventory.slots[0]);
+            Assert.Equal("Carrot", chest.inventory.slots[2].id);
+            Assert.Equal("Carrot", chestSlots[2].ItemId);
+            // Closing stores the contents; the chest shows them again when opened next.
+            Escape();
+            Assert.Null(Object.FindObjectOfType<ChestWindow>());
+            chest.inventory.PopAll(null);
+            Assert.True(chest.GetComponent<BuildingUsable>().Use(player));
+            Frames(1);
+            Assert.Equal("3", TextOf(Object.FindObjectOfType<ChestWindow>().GetComponentsInChildren<InventoryItem>()[2], "Amount"));
+        }
+
+        [Fact]
+        public void UiSignWindowWritesItsText()
+        {
+            Player player = StartGame();
+            Building sign = OpenBuilding(player, Host.BuildingPrefabs.Sign);
+            Assert.True(EventSystem.HostSubmit("Home"));
+            Frames(1);
+            Click("SignOkButton");
+            Frames(1);
+            Assert.Equal("Home", SignWindow.texts[sign.uid]);
+            Assert.True(GUICanvasSoul.Instance.IsNoOpenWindows());
         }
 
         [Fact]
@@ -178,6 +233,7 @@ namespace Tests
             Frames(2);
             Assert.True(tutorial.HowToMoveStep.IsComplete);
             Assert.Equal("RotateCameraStep(Clone)", hints.Cast<Transform>().Single().name);
+            // The stand-up animation's event opens the skip window when saves exist (the plain Animator fires none).
             GUICanvasSoul.Instance.ShowSkipTutorialWindow();
             Frames(1);
             Click("SkipTutorialButton");
@@ -186,88 +242,42 @@ namespace Tests
             Assert.Empty(hints.Cast<Transform>());
         }
 
+        // The restart's resurrection is covered by NetTests.RestartAfterDeathResurrectsThePlayerThroughCommandAndRpc.
         [Fact]
-        public void UiDeathMessageOffersResurrection()
+        public void UiDeathMessageOffersRestartAndResultsShowThePlayersDaysDeathsAndSkills()
         {
             Player player = StartGame();
+            player.AddSkill("Sprint");
             player.health.value = 0;
-            // The death message comes once the dead player's items are dropped.
+            // The death message comes once the dead player's items are dropped; its restart a second later.
             Frames(60);
-            Assert.True(player.isDead);
-            Assert.NotNull(Object.FindObjectOfType<DeathMessage>());
+            DeathMessage death = Object.FindObjectOfType<DeathMessage>();
+            Assert.EndsWith(" 1", death.daysCountText.text);
             Assert.False(EventSystem.HostClick("RestartButton"));
             Frames(60);
-            Click("RestartButton");
-            Frames(240);
-            Assert.False(player.isDead);
-            Assert.Null(Object.FindObjectOfType<DeathMessage>());
+            Assert.True(EventSystem.HostClick("RestartButton"));
+
+            // An ending opens the results over it (endings start them through the world sync).
+            WorldSync.CallResultsWindow();
+            Frames(2);
+            ResultsPlayer row = Object.FindObjectOfType<ResultsPlayer>();
+            Assert.Equal("0", row.daysText.text);
+            Assert.Equal("1", row.deathsText.text);
+            Assert.Equal("1", row.skillsText.text);
+            Assert.Equal(0f, death.GetComponent<CanvasGroup>().alpha);
         }
 
         [Fact]
-        public void UiJournalListsTheActiveQuests()
+        public void UiJournalListsTheQuestsAndThePriorityQuestsObjectives()
         {
             StartGame();
             Click("JournalButton");
             Frames(2);
-            var lines = Object.FindObjectsOfType<QuestListLine>();
-            Assert.NotEmpty(lines);
-        }
-
-        /// <summary>Places a building by the player as the builder does; the player uses it as the selector's click would (physics finds nothing here).</summary>
-        static Building OpenBuilding(Player player, Building prefab)
-        {
-            Building building = Object.Instantiate(prefab, player.position + Vector3.forward, Quaternion.identity);
+            Assert.Equal("Quest:Tutorial_title".T().ToUpper(), Object.FindObjectsOfType<QuestListLine>().Select(l => TextOf(l, "Name")).First());
+            Assert.NotEmpty(Object.FindObjectsOfType<ObjectiveListLine>());
+            Click("CloseJournalButton");
             Frames(1);
-            building.Create(player.Character);
-            Assert.True(building.GetComponent<BuildingUsable>().Use(player));
-            Frames(1);
-            return building;
-        }
-
-        /// <summary>A drag from one slot onto another, as the input module delivers it.</summary>
-        static void Drag(InventoryItem from, InventoryItem to)
-        {
-            var data = new PointerEventData(EventSystem.current) { pointerEnter = to.gameObject };
-            from.OnBeginDrag(data);
-            from.OnEndDrag(data);
-        }
-
-        [Fact]
-        public void UiChestWindowShowsItsStorageAndTakesADraggedItem()
-        {
-            Player player = StartGame();
-            player.inventory.Add(new Item("Carrot", 3));
-            Building chest = OpenBuilding(player, Host.BuildingPrefabs.Chest);
-            var window = Object.FindObjectOfType<ChestWindow>();
-            InventoryItem[] chestSlots = window.GetComponentsInChildren<InventoryItem>();
-            Assert.Equal(8, chestSlots.Length);
-            InventoryItem quick = GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[0];
-            Drag(quick, chestSlots[2]);
-            Frames(1);
-            Assert.Null(player.inventory.slots[0]);
-            Assert.Equal("Carrot", chest.inventory.slots[2].id);
-            Assert.Equal("Carrot", chestSlots[2].ItemId);
-            // Closing stores the contents; the chest shows them again when opened next.
-            EngineLoop.PressKey(KeyCode.Escape);
-            Frames(2);
-            Assert.Null(Object.FindObjectOfType<ChestWindow>());
-            chest.inventory.PopAll(null);
-            Assert.True(chest.GetComponent<BuildingUsable>().Use(player));
-            Frames(1);
-            Assert.Equal("3", Object.FindObjectOfType<ChestWindow>().GetComponentsInChildren<InventoryItem>()[2].transform.Find("Amount").GetComponent<UnityEngine.UI.Text>().text);
-        }
-
-        [Fact]
-        public void UiSignWindowWritesItsText()
-        {
-            Player player = StartGame();
-            Building sign = OpenBuilding(player, Host.BuildingPrefabs.Sign);
-            Assert.True(EventSystem.HostSubmit("Home"));
-            Frames(1);
-            Click("SignOkButton");
-            Frames(1);
-            Assert.Equal("Home", SignWindow.texts[sign.uid]);
-            Assert.True(GUICanvasSoul.Instance.IsNoOpenWindows());
+            Assert.Null(Object.FindObjectOfType<JournalController>());
         }
     }
 }

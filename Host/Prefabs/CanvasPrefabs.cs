@@ -1,5 +1,5 @@
 // The prefabs GUICanvasSoul's fields hold for its messages: stat bars over actors, the death screen, the save-error
-// window, thought and speech bubbles, pop-ups, the target-lock icon, the skip-tutorial window.
+// window, thought and speech bubbles, pop-ups, the target-lock icon, the skip-tutorial window, the results at an ending.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -7,7 +7,7 @@ namespace Host
 {
     public static class CanvasPrefabs
     {
-        static GameObject s_StatBar, s_Death, s_Exception, s_Mind, s_Bubble, s_PopUpWorld, s_ItemPopUp, s_LockOn, s_SkipTutorial, s_OtherPlayer;
+        static GameObject s_StatBar, s_Death, s_Exception, s_Mind, s_Bubble, s_PopUpWorld, s_ItemPopUp, s_LockOn, s_SkipTutorial, s_OtherPlayer, s_Results;
 
         public static void Build()
         {
@@ -21,6 +21,7 @@ namespace Host
             s_LockOn = Root("LockOnIcon", typeof(Image), typeof(LockOnIcon));
             s_SkipTutorial = SkipTutorialWindow();
             s_OtherPlayer = OtherPlayerConnecting();
+            s_Results = Results();
         }
 
         /// <summary>Sets the prefab fields of the scene's GUICanvasSoul.</summary>
@@ -36,6 +37,7 @@ namespace Host
             soul.lockOnIconObject = s_LockOn;
             soul.skipTutorialWindowObject = s_SkipTutorial;
             soul.otherPlayerConnectingMessageObject = s_OtherPlayer;
+            soul.resultsObject = s_Results;
         }
 
         static GameObject Root(string name, params System.Type[] components)
@@ -142,6 +144,39 @@ namespace Host
             Text text = message.UI<Text>("Text");
             Image image = message.UI<Image>("Image");
             message.AddComponent<OtherPlayerConnectingMessage>().Set("_text", text).Set("_image", image);
+            return root;
+        }
+
+        /// <summary>The results at an ending: its counters, one row per player (escaped or left behind), OpenGameButton and ResultsQuitButton.</summary>
+        static GameObject Results()
+        {
+            GameObject root = Root("ResultsWindow", typeof(CanvasGroup));
+            var window = root.AddComponent<ResultsWindow>();
+            window.reachedEnding = root.UI<Text>("ReachedEnding");
+            window.endingDesc = root.UI<Text>("EndingDescription");
+            window.sideQuestsCount = root.UI<Text>("SideQuests");
+            window.radiostationsCount = root.UI<Text>("Radiostations");
+            window.warehousesCount = root.UI<Text>("Warehouses");
+            window.anomaliesCount = root.UI<Text>("Anomalies");
+            window.timeAmount = root.UI<Text>("Time");
+            window.escapedPlayersBay = root.UI("EscapedPlayers").GetComponent<RectTransform>();
+            window.leftBehindPlayersBay = root.UI("LeftBehindPlayers").GetComponent<RectTransform>();
+            window.openGameButton = root.Button("OpenGameButton", window.ButtonOpenGame);
+            window.openGameButtonText = window.openGameButton.gameObject.UI<Text>("Text");
+            window.openGameDesc = root.UI<Text>("OpenGameDescription");
+            window.openGameDesc.gameObject.SetActive(false);
+            root.Button("ResultsQuitButton", window.ButtonQuit);
+
+            GameObject row = Root("ResultsPlayer");
+            var player = row.AddComponent<ResultsPlayer>();
+            player.rankText = row.UI<Text>("Rank");
+            player.characterIcon = row.UI<Image>("Character");
+            player.nameText = row.UI<Text>("Name");
+            player.daysText = row.UI<Text>("Days");
+            player.deathsText = row.UI<Text>("Deaths");
+            player.totalDaysText = row.UI<Text>("TotalDays");
+            player.skillsText = row.UI<Text>("Skills");
+            window.resultsPlayer = player;
             return root;
         }
     }
