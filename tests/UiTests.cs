@@ -220,6 +220,29 @@ namespace Tests
         }
 
         [Fact]
+        public void UiWorkshopWindowListsTheRecipesOfATabAndCraftsTheChosenOne()
+        {
+            Player player = StartGame();
+            player.inventory.Add(new Item("Wood", 1));
+            OpenBuilding(player, Host.BuildingPrefabs.Workshop);
+            Frames(2);
+            // The first tab's first recipe is chosen, with its ingredient counted against the inventory.
+            var window = Object.FindObjectOfType<WorkshopWindow>();
+            Assert.Equal("Stick", window.currentRecipe.id);
+            Assert.Equal("1 / 1", window.recipeIcons[0].count.text);
+            Click("CraftButton");
+            Frames(60);
+            Assert.Equal(0, player.inventory.Count("Wood"));
+            Assert.Equal(2, player.inventory.Count("Stick"));
+            Assert.True(TutorialHintSystem.Instance.CraftStickStep.IsComplete);
+            Click("WeaponsTab");
+            Frames(3);
+            Assert.Equal("StoneAxe", window.currentRecipe.id);
+            Assert.Equal("2 / 2", window.recipeIcons[0].count.text);
+            Assert.Equal("0 / 3", window.recipeIcons[1].count.text);
+        }
+
+        [Fact]
         public void UiTutorialStepCompletesOnItsActionAndSkipEndsIt()
         {
             StartGame();

@@ -82,7 +82,7 @@ namespace Host
             return root;
         }
 
-        /// <summary>Every player stat from DamageMin to StaminaMax (as Player.Reset makes them), with the prefab's values.</summary>
+        /// <summary>Every player stat from DamageMin to StaminaMax (as Player.Reset makes them), with the prefab's values, and the material stores.</summary>
         static List<Stat> Stats()
         {
             var values = new Dictionary<StatType, float>
@@ -102,6 +102,11 @@ namespace Host
                 var stat = new Stat(type);
                 stat.value = values.TryGetValue(type, out float v) ? v : 0;
                 stats.Add(stat);
+            }
+            // The extra room for materials that skills give (Item.max reads them for wood, stone, ...).
+            for (var type = StatType.WoodStore; type <= StatType.SteelStore; type++)
+            {
+                stats.Add(new Stat(type));
             }
             return stats;
         }
