@@ -26,7 +26,8 @@ public class WakeWindow : MonoBehaviour
 
     private void Update()
     {
-        if (sleeping && MultiplayerManager.instance == null && DayNightControl.Instance != null)
+        // Single player: no manager, or the room-less one that hosts a single-player game.
+        if (sleeping && (MultiplayerManager.instance == null || MultiplayerManager.instance.roomName == null) && DayNightControl.Instance != null)
         {
             DayNightControl.Instance.time += Time.deltaTime * (sleepTimeScale - 1f);
         }

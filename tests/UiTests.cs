@@ -243,6 +243,28 @@ namespace Tests
         }
 
         [Fact]
+        public void UiShelterWindowShowsItsStorageAndSkillRowsAndSleepsUntilWoken()
+        {
+            Player player = StartGame();
+            player.shelterInventory.AddRange(new Item[] { new Item("Carrot", 4), null });
+            OpenBuilding(player, Host.BuildingPrefabs.Shelter);
+            var window = Object.FindObjectOfType<ShelterWindow>();
+            Assert.Equal("4", TextOf(window.inventoryUI.slotList[0], "Amount"));
+            Assert.Equal(5, window.GetComponentsInChildren<BranchRow>().Length);
+            // Sleeping hides the shelter and runs the day faster (single player) until WakeButton.
+            float time = DayNightControl.Instance.time;
+            Click("SleepButton");
+            Frames(60);
+            Assert.True(GUICanvasSoul.Instance.isSleeping);
+            Assert.Equal(0f, window.myCanvasGroup.alpha);
+            Assert.InRange(DayNightControl.Instance.time - time, 9f, 11f);
+            Click("WakeButton");
+            Frames(1);
+            Assert.False(GUICanvasSoul.Instance.isSleeping);
+            Assert.Equal(1f, window.myCanvasGroup.alpha);
+        }
+
+        [Fact]
         public void UiTutorialStepCompletesOnItsActionAndSkipEndsIt()
         {
             StartGame();

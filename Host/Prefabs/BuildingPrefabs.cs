@@ -1,4 +1,5 @@
-// The buildings whose windows show their contents: the chest (its storage), the sign (its text) and the workshop (its recipes), each with its window prefab.
+// The buildings whose windows show their contents: the chest (its storage), the sign (its text), the workshop (its recipes)
+// and the shelter (its storage, skill rows and sleep), each with its window prefab.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,12 +13,14 @@ namespace Host
         public static Building Chest { get; private set; }
         public static Building Sign { get; private set; }
         public static Building Workshop { get; private set; }
+        public static Building Shelter { get; private set; }
 
         public static void Build()
         {
             Chest = Building("Chest", 8, ChestWindow());
             Sign = Building("Sign", 0, SignWindow());
             Workshop = Building("Workshop", 0, WorkshopWindow());
+            Shelter = Building("Shelter", 2, ShelterWindow());
         }
 
         /// <summary>A building of one level: its model (Level1) under the root, the storage and the use that opens its window.</summary>
@@ -53,14 +56,18 @@ namespace Host
             GameObject root = Window("ChestWindow");
             GameObject slots = root.UI("Slots");
 
-            GameObject slot = Window("ChestSlot");
+            Storage(slots);
+            return root.AddComponent<global::ChestWindow>();
+        }
+
+        static BuildingInventoryUI Storage(GameObject slots)
+        {
+            GameObject slot = Window("StorageSlot");
             Image icon = slot.UI<Image>("Icon");
             Text amount = slot.UI<Text>("Amount");
             GameObject selected = slot.UI("Selected").Inactive();
             var item = slot.AddComponent<InventoryItem>().Set("icon", icon).Set("amount", amount).Set("selectedFrame", selected);
-
-            slots.AddComponent<BuildingInventoryUI>().Set("slotPrefab", item).Set("slotsParent", slots.GetComponent<RectTransform>());
-            return root.AddComponent<global::ChestWindow>();
+            return slots.AddComponent<BuildingInventoryUI>().Set("slotPrefab", item).Set("slotsParent", slots.GetComponent<RectTransform>());
         }
 
         /// <summary>The sign's text field and SignOkButton, which writes the text on the sign.</summary>
@@ -131,6 +138,47 @@ namespace Host
             window.upgradeButton = root.Button("UpgradeButton", window.Upgrade);
             window.upgradeProgress = window.upgradeButton.gameObject.UI<Image>("Progress");
             window.packupButton = root.Button("PackupButton", window.Packup);
+            return window;
+        }
+
+        /// <summary>The shelter: its storage, one row per skill branch, SleepButton (WakeButton on the HUD ends the sleep), UpgradeButton, PackupButton.</summary>
+        static BuildingWindow ShelterWindow()
+        {
+            GameObject root = Window("ShelterWindow");
+            var window = root.AddComponent<global::ShelterWindow>();
+            window.myCanvasGroup = root.AddComponent<CanvasGroup>();
+            window.buildingPicture = root.UI<Image>("Picture");
+            window.levelText = root.UI<Text>("Level");
+            window.upgradeButton = root.Button("UpgradeButton", window.Upgrade);
+            window.upgradeButton.gameObject.UI<Image>("Progress");
+            root.Button("PackupButton", window.Packup);
+            window.sleepButton = PersistentCall.Button(root, "SleepButton", window, "SetSleeping", 1);
+            window.inventoryUI = Storage(root.UI("Storage"));
+            window.categoriesRect = root.UI("Categories").GetComponent<RectTransform>();
+            GameObject rows = root.UI("SkillRows");
+            for (int i = 0; i < window.skillRows.Length; i++)
+            {
+                window.skillRows[i] = rows.UI("Row" + i).GetComponent<RectTransform>();
+            }
+
+            GameObject skill = Window("SkillIcon");
+            skill.UI("Unlearned", typeof(Image), typeof(Button));
+            skill.UI("Learned", typeof(Image), typeof(Button));
+            skill.UI<Image>("Icon");
+            skill.UI<Image>("Learning");
+            skill.UI<Image>("Line");
+            skill.UI("Progress").UI<Image>("State");
+            skill.UI<Text>("Level");
+            skill.AddComponent<PopUpController>();
+            var skillIcon = skill.AddComponent<SkillIcon>();
+
+            GameObject branch = Window("BranchRow");
+            var row = branch.AddComponent<BranchRow>();
+            row.iconPrefab = skillIcon;
+            row.icon = branch.UI<Image>("Icon");
+            row.progress = branch.UI<Image>("Progress");
+            row.points = branch.UI<Text>("Points");
+            window.branchPrefab = row;
             return window;
         }
     }

@@ -85,8 +85,9 @@ namespace Host
 
         public void Invoke()
         {
-            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(int) }, null)
-                .Invoke(target, new object[] { argument });
+            // The argument is an int, or a bool as 0 or 1 (SetSleeping(true)).
+            MethodInfo call = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            call.Invoke(target, new[] { Convert.ChangeType(argument, call.GetParameters()[0].ParameterType) });
         }
 
         /// <summary>A button that calls target.method(argument).</summary>
