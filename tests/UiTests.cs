@@ -159,6 +159,7 @@ namespace Tests
             InventoryItem first = hud.InventoryUI.slotList[0];
             Assert.Equal("Carrot", first.ItemId);
             Assert.Equal("5", TextOf(first, "Amount"));
+            Assert.Equal("J", hud.WindowIconsController.GetJournalIcon.myKey.text);
             Transform arrow = hud.Compas.transform.Find("Arrow");
             EngineLoop.PressKey(KeyCode.Q);
             Frames(120);
