@@ -212,6 +212,40 @@ namespace Tests
             Assert.True(Vector3.Distance(there, Player.local.transform.position) < 1f);
         }
 
+        // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
+        [Fact]
+        public void MindTriggersShowTheirThoughtOrSpeechFromTheMindsDataOnceAndTheSaveKeepsThatTheyWereShown()
+        {
+            HostGame();
+            Collider player = Player.local.GetComponent<Collider>();
+            var thought = new GameObject("WolfTrigger", typeof(BoxCollider));
+            thought.AddComponent<MindTrigger>().m_MindID = "MeetWolf";
+            var speech = new GameObject("AlarmTrigger", typeof(BoxCollider));
+            speech.AddComponent<SpeechTrigger>().m_SpeechID = "S11Alarm";
+
+            thought.SendMessage("OnTriggerEnter", player);
+            Frames(1);
+            var bubble = Object.FindObjectOfType<MindObjectController>();
+            Assert.Equal("Mind:MeetWolf".T(), ((UnityEngine.UI.Text)Get(bubble, "mindText")).text);
+            Assert.False(thought.GetComponent<Collider>().enabled);
+
+            speech.SendMessage("OnTriggerEnter", player);
+            Frames(2);
+            bubble = Object.FindObjectOfType<MindObjectController>();
+            Assert.Equal("Speech:S11Alarm".T(), ((UnityEngine.UI.Text)Get(bubble, "speechText")).text);
+
+            MindSystem.Think("MeetWolf", Player.local);
+            Frames(1);
+            Assert.Equal("", ((UnityEngine.UI.Text)Get(Object.FindObjectOfType<MindObjectController>(), "mindText")).text);
+
+            var stream = new MemoryStream();
+            MindSystem.Seriazize(new BinaryWriter(stream));
+            MindSystem.Unload();
+            MindSystem.Deserialize(new BinaryReader(new MemoryStream(stream.ToArray())), Save.latestFormatVersion);
+            Assert.True(MindSystem.thinks["MeetWolf"].used && MindSystem.speeches["S11Alarm"].used);
+            Assert.False(MindSystem.thinks["MeetBear"].used);
+        }
+
         [Fact]
         public void ADoorOpensFromItsTerminalOnce()
         {
