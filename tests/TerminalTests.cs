@@ -160,6 +160,29 @@ namespace Tests
 
         static object Get(object target, string field) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
+        /// <summary>The line's cart, as its station tile holds it: doors, pass holder and trigger, sounds, colliders.</summary>
+        static Usable BuildCart()
+        {
+            var cartGo = new GameObject("Cart");
+            cartGo.SetActive(false);
+            var cart = (Usable)cartGo.AddComponent(Wire.GameType("Cart"));
+            cart.Set("parentTransform", cartGo.transform).Set("cartDoors", cartGo.AddComponent<Animator>())
+                .Set("passHolder", cartGo.Child("PassHolder").transform).Set("doorSound", cartGo.AddComponent<Sound>())
+                .Set("wagonSound", cartGo.Child("Wagon", typeof(Sound)).GetComponent<Sound>())
+                .Set("doorCollider", cartGo.AddComponent<BoxCollider>()).Set("KillerCollider", cartGo.Child("Killer", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            cart.Set("current", Destinations.Nowhere).Set("destination", Destinations.Nowhere);
+            cartGo.Child("PassTrigger", typeof(BoxCollider), Wire.GameType("PassTrigger"));
+            cartGo.SetActive(true);
+            return cart;
+        }
+
+        static Ticket PlaceStation(Destinations location, TerminalState state) => Place<Ticket>("StationTerminal", t =>
+        {
+            t.Set("m_State", state).currentLocation = location;
+            t.vokzalMesh = t.gameObject.AddComponent<MeshRenderer>();
+            t.vokzalMesh.materials = new Material[4];
+        });
+
         class Ticket : Hub.StationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
 
         /// <summary>Two stations on loaded tiles (the first where the player stands), the cart with its pass trigger, the line's post.</summary>
@@ -177,25 +200,10 @@ namespace Tests
                 (d.isActive, d.startPoint, d.endPoint, d.leavePoint) = (true, at - new Vector3(0, 0, 10), at, at + new Vector3(0, 0, 10));
             }
 
-            var cartGo = new GameObject("Cart");
-            cartGo.SetActive(false);
-            var cart = (Usable)cartGo.AddComponent(Wire.GameType("Cart"));
-            cart.Set("parentTransform", cartGo.transform).Set("cartDoors", cartGo.AddComponent<Animator>())
-                .Set("passHolder", cartGo.Child("PassHolder").transform).Set("doorSound", cartGo.AddComponent<Sound>())
-                .Set("wagonSound", cartGo.Child("Wagon", typeof(Sound)).GetComponent<Sound>())
-                .Set("doorCollider", cartGo.AddComponent<BoxCollider>()).Set("KillerCollider", cartGo.Child("Killer", typeof(BoxCollider)).GetComponent<BoxCollider>());
-            cart.Set("current", Destinations.Nowhere).Set("destination", Destinations.Nowhere);
-            GameObject passTrigger = cartGo.Child("PassTrigger", typeof(BoxCollider), Wire.GameType("PassTrigger"));
-            cartGo.SetActive(true);
+            Usable cart = BuildCart();
+            GameObject cartGo = cart.gameObject, passTrigger = cartGo.transform.Find("PassTrigger").gameObject;
             new GameObject("Transit").AddComponent(Wire.GameType("Transit"));
-            Place<Ticket>("StationTerminal", t =>
-            {
-                t.Set("m_State", TerminalState.Active).currentLocation = Destinations.Hub;
-                t.vokzalMesh = t.gameObject.AddComponent<MeshRenderer>();
-                t.vokzalMesh.materials = new Material[4];
-            });
-
-            Assert.True(Object.FindObjectOfType<Ticket>().Use(Player.local));
+            Assert.True(PlaceStation(Destinations.Hub, TerminalState.Active).Use(Player.local));
             Frames(2);
             Assert.False(Object.FindObjectOfType<TransitWindow>().destinationButtons[(int)Destinations.Bridge1].interactable);
             Assert.True(EventSystem.HostClick("HarringtonButton"));
@@ -210,6 +218,38 @@ namespace Tests
             Assert.Equal(Destinations.Harrington, Get(cart, "current"));
             Assert.Equal(there, cartGo.transform.position);
             Assert.True(Vector3.Distance(there, Player.local.transform.position) < 1f);
+        }
+
+        class Generator : Hub.StationGeneratorTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        [Fact]
+        public void AStationGeneratorTakesAGeneratorAndPowersItsStationAndDestination()
+        {
+            HostGame();
+            BuildCart();
+            Ticket station = PlaceStation(Destinations.Hub, TerminalState.NonActive);
+            Generator generator = Place<Generator>("StationGenerator", t =>
+            {
+                t.Set("m_State", TerminalState.NonActive).stationTerminal = station;
+                t.thisDestination = Destinations.Hydra1;
+                t.light = t.gameObject.AddComponent<Light>();
+                t.lever = t.gameObject.AddComponent<Animator>();
+                t.slot = new GameObject("Slot");
+                t.slot.SetActive(false);
+            });
+            var transit = (List<TransitDestination>)Get(Object.FindObjectOfType(Wire.GameType("TransitSystem")), "destinations");
+
+            Assert.True(generator.Use(Player.local));
+            Assert.Equal(TerminalState.NonActive, station.State);
+
+            QuestSystem.GetInstance().AddQuestItem(new Item("Generator"));
+            Frames(130);
+            Assert.True(generator.Use(Player.local));
+            Frames(1);
+            Assert.Equal((TerminalState.Active, TerminalState.Active, Destinations.Hydra1), (generator.State, station.State, station.currentLocation));
+            Assert.True(transit.Find(d => d.id == Destinations.Hydra1).isActive);
+            Assert.True(generator.light.enabled && generator.slot.activeSelf && generator.lever.GetBool("Action"));
+            Assert.False(QuestSystem.GetInstance().CheckQuestItem("Generator"));
         }
 
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
