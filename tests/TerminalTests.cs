@@ -252,6 +252,42 @@ namespace Tests
             Assert.False(QuestSystem.GetInstance().CheckQuestItem("Generator"));
         }
 
+        class TurretConsole : SideQuest1.TurretControllerTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        // Physics finds nothing: the turret and its targets are the inspector's and the detection trigger's; animation events are called.
+        [Fact]
+        public void ThePrisonTurretTurnsToATargetItsDetectionMetFiresSixShotsAndStandsDown()
+        {
+            HostGame();
+            var mount = new GameObject("TurretMount", typeof(Animator));
+            mount.transform.position = Player.local.transform.position + new Vector3(0, 0, 5);
+            var events = mount.AddComponent<SideQuest1.TurretEvents>();
+            GameObject head = mount.Child("Turret");
+            var turret = head.AddComponent<SideQuest1.Turret>();
+            (turret.m_Animator, turret.m_LeftBulletPoint, turret.m_RightBulletPoint) = (mount.GetComponent<Animator>(), head.transform, head.transform);
+            (turret.m_LeftParts, turret.m_RightParts) = (head.AddComponent<ParticleSystem>(), head.AddComponent<ParticleSystem>());
+            (turret.m_LeftLight, turret.m_RightLight) = (head.AddComponent<Light>(), head.AddComponent<Light>());
+            events.m_Turret = turret;
+            head.Child("Detection", typeof(SphereCollider), Wire.GameType("TurretDetection")).Inactive().GetComponent(Wire.GameType("TurretDetection"))
+                .Set("tags", new List<string> { "Enemy" }).gameObject.SetActive(true);
+            TurretConsole console = Place<TurretConsole>("TurretTerminal", t => (t.Set("m_State", TerminalState.Active).m_Turret, t.m_TurretAnimator) = (turret, mount.GetComponent<Animator>()));
+            turret.m_Terminal = console;
+            var target = new GameObject("Target", typeof(BoxCollider)) { tag = "Enemy" };
+            target.transform.position = mount.transform.position + new Vector3(8, 0, 0);
+
+            Assert.True(console.Use(Player.local));
+            Assert.True(mount.GetComponent<Animator>().GetBool("Activating"));
+            events.Activating();
+            Frames(60);
+            head.transform.Find("Detection").SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
+            Frames(360);
+            Assert.True(Vector3.Angle(head.transform.forward, Vector3.right) < 1f);
+            Assert.Equal(6, ObjectData.All.Count(o => o.id == "Bullet"));
+            Assert.True(mount.GetComponent<Animator>().GetBool("Deactivating"));
+            events.Deactivating();
+            Assert.False(console.m_Flag);
+        }
+
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
         [Fact]
         public void MindTriggersShowTheirThoughtOrSpeechFromTheMindsDataOnceAndTheSaveKeepsThatTheyWereShown()
