@@ -1,0 +1,223 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using WildMap;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class WorldTests : GameTest
+    {
+        readonly ITestOutputHelper output;
+
+        public WorldTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Reset();
+            World.seed = 7;
+        }
+
+        /// <summary>The game's statics that outlive a scene: the prefab and tile caches, the map, the garden, the save.</summary>
+        void Reset(bool keepSave = false)
+        {
+            Save.path = System.IO.Path.Combine(DataPath, "Saves") + System.IO.Path.DirectorySeparatorChar;
+            if (!keepSave)
+                Save.Clear();
+            Save.lastSave = false;
+            Singleton<WildMap.MapController>.ShutDown();
+            Garden.instance.Unload();
+            Player.Players.Clear();
+            Player.local = null;
+            // The prefab and tile-template lookups cache the prefabs of the engine they were first read in.
+            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
+                typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>Starts a single-player game from the main menu as the new-game path does: a MultiplayerManager hosts alone and loads the world.</summary>
+        void StartGame()
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
+            MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
+            manager.CreateSingleGame();
+            for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
+                Frames(1);
+            Assert.Equal(WorldState.ReadyAndLoaded, World.current.state);
+            Assert.NotNull(Player.local);
+        }
+
+        void Dump()
+        {
+            foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
+        }
+
+        /// <summary>Saves the game through Save.Saving, then loads that save into a fresh engine as the load-game list does.</summary>
+        void SaveAndLoad()
+        {
+            bool saved = false;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
+            for (int i = 0; i < 600 && !saved; i++)
+                Frames(1);
+            Dump();
+            Assert.True(saved);
+            Save.Load(Save.current.name);
+            World.seed = Save.current.seed;
+            Host.Boot.Init(DataPath);
+            Reset(keepSave: true);
+            StartGame();
+        }
+
+        static string Layout() => string.Join(" ", World.current.Select(t => t.id + t.index + t.direction));
+
+        [Fact]
+        public void TheWorldIsGeneratedFromItsDataAndSeedAndLoadsTilesAroundThePlayer()
+        {
+            StartGame();
+            World world = World.current;
+            Index center = WorldData.instance.firstWorldCenter;
+            Tile start = world[center];
+            Assert.Equal(("StartCamp", "Hub-1", "HomeTutorial"), (start.id, world[center + new Index(2, 0)].id, world[center + new Index(0, 2)].id));
+            Assert.Equal(world.GetPlayerStartPosition(), Player.local.transform.position);
+
+            // The start tile's objects stand where its template places them, loaded with the tile.
+            Assert.Equal(TileState.Loaded, start.state);
+            Assert.Equal(start.template.objects.Select(o => start.position + start.rotation * o.localPosition), start.objects.Select(o => o.position));
+            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+
+            // Walking away loads the tiles ahead and unloads the start tile, its objects back in the pool.
+            Index far = new Index(0, 0);
+            Player.local.transform.position = Tile.GetPosition(far);
+            Frames(120);
+            Assert.Equal(TileState.Loaded, world[far].state);
+            Assert.Equal(TileState.Unloaded, start.state);
+            Assert.All(start.objects, o => Assert.Null(o.model));
+
+            // The same seed gives the same world.
+            string layout = Layout();
+            Host.Boot.Init(DataPath);
+            Reset();
+            StartGame();
+            Assert.Equal(layout, Layout());
+        }
+    
+        [Fact]
+        public void ObjectsChangedOnATileSurviveASaveAndLoad()
+        {
+            StartGame();
+            Tile start = World.current[WorldData.instance.firstWorldCenter];
+            ObjectData damaged = start.objects[0], removed = start.objects[1];
+            damaged.health = 3;
+            removed.Remove();
+            var placed = new ObjectData("Rock", start.position + new Vector3(1, 0, 2), new Vector3(0, 90, 0), PlayerCharacter.None, 0, null, true);
+
+            SaveAndLoad();
+            start = World.current[WorldData.instance.firstWorldCenter];
+            Assert.Equal(3, ObjectData.Get(damaged.uid).health);
+            Assert.Null(ObjectData.Get(removed.uid));
+            ObjectData loaded = ObjectData.Get(placed.uid);
+            Assert.Equal((placed.position, placed.eulerAngles), (loaded.position, loaded.eulerAngles));
+            Assert.Equal(new[] { damaged.uid, placed.uid }, start.objects.Select(o => o.uid).OrderBy(u => u));
+            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+        }
+    
+        /// <summary>A right click on a map object, as the input module delivers it.</summary>
+        static void RightClick(GameObject target, Vector2 position)
+        {
+            var click = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Right, position = position };
+            ExecuteEvents.Execute(target, click, ExecuteEvents.pointerClickHandler);
+        }
+
+        [Fact]
+        public void WalkingRevealsTilesOnTheMapAndMarkersAndTheMapSurviveASave()
+        {
+            StartGame();
+            var map = Singleton<MapController>.GetInstance();
+            Index start = WorldData.instance.firstWorldCenter, hub = start + new Index(2, 0);
+            Player.local.AddSkill("Map");
+            Player.local.transform.position = Tile.GetPosition(hub);
+            Frames(150);
+            Func<Index, MapTile> cell = i => MapCreator.instance.gameMap[i.x, i.y];
+            Assert.True(cell(start).is_Opened);
+            Assert.True(cell(hub).is_Opened);
+            Assert.Equal(World.current[hub].template.map, cell(hub).image.sprite);
+            Assert.False(cell(new Index(0, 0)).is_Opened);
+
+            // The map key opens the map (its HUD button stays hidden through the tutorial); a right click on it places the player's marker; a right click on the marker removes it.
+            // TODO(host): the map prefab's marker sprites, one per character.
+            if (MapCreator.instance.MarkerSprites == null || MapCreator.instance.MarkerSprites.Length == 0)
+                MapCreator.instance.MarkerSprites = Enum.GetNames(typeof(PlayerCharacter)).Skip(1).Select(n => Host.Wire.Art<Sprite>("Marker" + n)).ToArray();
+            EngineLoop.PressKey(KeyCode.M);
+            Frames(2);
+            Assert.True(map.isMapOpen);
+            Transform viewport = MapCreator.instance.MapFocus.transform.Find("Viewport");
+            RightClick(viewport.gameObject, new Vector2(30, 40));
+            Assert.True(map.TryGetLocalMarker(out Vector2 marker));
+            Frames(2);
+            MarkerButton button = viewport.GetComponentInChildren<MarkerButton>();
+            RightClick(button.gameObject, marker);
+            Assert.False(map.TryGetLocalMarker(out _));
+            RightClick(viewport.gameObject, new Vector2(30, 40));
+
+            SaveAndLoad();
+            Frames(60);
+            Assert.True(Singleton<MapController>.GetInstance().TryGetLocalMarker(out Vector2 loaded));
+            Assert.Equal(marker, loaded);
+            Assert.True(cell(start).is_Opened && cell(hub).is_Opened);
+            Assert.False(cell(new Index(0, 0)).is_Opened);
+        }
+    
+        /// <summary>The clips of the ambient sounds playing now.</summary>
+        static string[] Ambients() => BackgroundSound.instance.GetComponentsInChildren<Ambient>()
+            .Select(a => a.GetComponent<AudioSource>()).Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).OrderBy(n => n).ToArray();
+
+        static void RunUntil(Func<bool> done, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+                Frames(1);
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void DayAndNightPassOnTheClockAndABlizzardComesAndGoesWithItsFog()
+        {
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            WeatherController weather = WeatherController.instance;
+            var fog = CameraMovement.instance.GetComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+            const float stormFog = 413f, clearFog = 479f; // the controller's fog start distances
+            // A short day (a scene value), so that a blizzard of 10 to 20 in-game hours lasts seconds.
+            clock.dayCycleLength = 144;
+
+            // Dusk turns to night on the clock and the night ambient takes over from the day's.
+            clock.time = 0.7f * clock.dayCycleLength - 0.5f;
+            Frames(60);
+            Assert.Equal(DayNightControl.DayPhase.Night, clock.currentPhase);
+            Frames(120);
+            Assert.Equal(new[] { "ambient_night" }, Ambients());
+
+            // Midnight counts a day and dawn brings the day ambient back.
+            int day = clock.DayCount;
+            clock.time = clock.dayCycleLength - 0.5f;
+            Frames(180);
+            Assert.Equal((day + 1, DayNightControl.DayPhase.Dawn), (clock.DayCount, clock.currentPhase));
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+
+            // Each in-game hour rolls the weather (a failed roll waits a while): with the chance made
+            // certain (a scene value), a blizzard starts, and its fog, cold and storm sound stay until it ends.
+            Host.Wire.Set(weather, "chance", 1f);
+            RunUntil(() => weather.CurrentWeather == WeatherController.WeatherState.Blizzard, 2400);
+            RunUntil(() => fog.startDistance == stormFog, 1200);
+            Assert.Contains(Player.local.effects, e => e.id == "Blizzard");
+            Assert.Equal(new[] { "ambient_day", "winter_storm" }, Ambients());
+
+            RunUntil(() => weather.CurrentWeather == WeatherController.WeatherState.Clear, 2000);
+            Assert.DoesNotContain(Player.local.effects, e => e.id == "Blizzard");
+            RunUntil(() => fog.startDistance == clearFog, 1200);
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+        }
+    }
+}
