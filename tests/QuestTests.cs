@@ -248,7 +248,7 @@ namespace Tests
             terminal.m_DependencyTypes = new[] { D.QuestEvent };
             terminal.Perform();
             Assert.True(Quests.IsQuestCompleted("IRIS816Flight"));
-            Assert.Equal(new[] { "Fetch" }, Quests.nonActiveQuests.Select(q => q.id));
+            Assert.Equal(new[] { "S11TheDoor", "Fetch" }, Quests.nonActiveQuests.Select(q => q.id));
             Frames(2);
             NoErrors();
         }

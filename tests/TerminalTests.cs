@@ -20,9 +20,6 @@ namespace Tests
             Save.Clear();
             Singleton<QuestSystem>.ShutDown();
             MindSystem.Unload();
-            // Prefab keeps its lookups for the whole run, as prefabs live as long as the game; each test's engine builds new ones.
-            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
-                typeof(Prefab).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
 
         /// <summary>New game from the main menu, classic mode, until the local player is in the ready world.</summary>

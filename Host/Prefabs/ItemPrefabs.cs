@@ -30,6 +30,10 @@ namespace Host
             ("EnergyBar", ItemType.Consumable, 10),
             ("HumanMeat", ItemType.Consumable, 10),
             ("Bandage", ItemType.Consumable, 10),
+            ("Crowbar", ItemType.Tool, 1),
+            ("Bullet", ItemType.Throwing, 20),
+            ("Generator", ItemType.Quest, 1),
+            ("HUBKey1", ItemType.Quest, 1),
         };
 
         public static void Build()

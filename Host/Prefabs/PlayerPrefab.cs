@@ -66,6 +66,7 @@ namespace Host
                 .Set("incorrectPrefab", Indicator("Incorrect"));
             root.AddComponent<PlayerPicker>().Set("playerName", name);
             root.AddComponent<Transport>();
+            root.AddComponent<WorldSync>();
             root.AddComponent<AnimationSerializer>();
             root.AddComponent<StatSynchronization>();
             root.AddComponent<PlayerRotationSerializer>();

@@ -40,7 +40,6 @@ namespace Host
             AddTransit();
 
             // Scene objects of the network: the server spawns them when the host starts or the scene changes.
-            Networked<WorldSync>("WorldSync");
             Networked<CreatureManager>("CreatureManager");
             Networked<SyncChecker>("SyncChecker");
             new GameObject("WorldBridge").AddComponent<WorldBridge>();
@@ -177,6 +176,7 @@ namespace Host
                 .Set("m_BlackScreen", go.UI<Image>("BlackScreen"))
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
+            TerminalWindows.SetInto(soul);
         }
     }
 }
