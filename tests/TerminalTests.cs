@@ -20,6 +20,8 @@ namespace Tests
             Save.Clear();
             Singleton<QuestSystem>.ShutDown();
             MindSystem.Unload();
+            SteamAchievements.ResetCountersAndTriggers();
+            WorldSync.resultWindowOpened = false;
         }
 
         /// <summary>New game from the main menu, classic mode, until the local player is in the ready world.</summary>
@@ -283,6 +285,33 @@ namespace Tests
             Assert.True(mount.GetComponent<Animator>().GetBool("Deactivating"));
             events.Deactivating();
             Assert.False(console.m_Flag);
+        }
+
+        /// <summary>The fourth ending's hall, as its tile holds it: the roof and signal lights, the players' places, the camera's blur.</summary>
+        [Fact]
+        public void TheFourthEndingRunsItsSequenceToTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            var hall = new GameObject("EndingFour", typeof(Animator));
+            hall.SetActive(false);
+            var ending = hall.AddComponent<EndingFour>();
+            ending.places = new List<Transform> { hall.Child("Place0").transform };
+            ending.blur = Camera.main.gameObject.AddComponent<Colorful.GaussianBlur>();
+            ending.RoofLights = new[] { hall.AddComponent<Light>() };
+            ending.Signalka = Enumerable.Range(0, 5).Select(i => hall.Child("Signal" + i, typeof(Light)).GetComponent<Light>()).ToArray();
+            ending.places[0].position = Player.local.transform.position + new Vector3(2, 0, 0);
+            hall.SetActive(true);
+            Frames(1);
+            Assert.True(SteamAchievements.Ending4);
+            // The teleported player meets the hall's trigger (Physics finds nothing: its handler is called as the engine would).
+            hall.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.Equal(ending.places[0].position, Player.local.transform.position);
+
+            Frames(60 * 26);
+            Assert.False(Object.FindObjectOfType<ResultsWindow>());
+            Frames(60 * 2);
+            Assert.True(Object.FindObjectOfType<ResultsWindow>());
+            Assert.True(GUICanvasSoul.Instance.isEnding);
         }
 
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
