@@ -314,6 +314,19 @@ namespace Tests
             Assert.True(GUICanvasSoul.Instance.isEnding);
         }
 
+        [Fact]
+        public void TheFirstEndingFloatsThePlayerInSpaceUntilTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            Ending1 ending = Place<Ending1>("SpaceTrigger");
+            ending.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.True(Player.local.control.Cutscene);
+            Frames(60 * 26);
+            Assert.False(SteamAchievements.Ending1);
+            Frames(60 * 2);
+            Assert.True(SteamAchievements.Ending1 && Object.FindObjectOfType<ResultsWindow>());
+        }
+
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
         [Fact]
         public void MindTriggersShowTheirThoughtOrSpeechFromTheMindsDataOnceAndTheSaveKeepsThatTheyWereShown()
