@@ -296,7 +296,7 @@ namespace Tests
             hall.SetActive(false);
             var ending = hall.AddComponent<EndingFour>();
             ending.places = new List<Transform> { hall.Child("Place0").transform };
-            ending.blur = Camera.main.gameObject.AddComponent<Colorful.GaussianBlur>();
+            ending.blur = Camera.main.GetComponent<Colorful.GaussianBlur>();
             ending.RoofLights = new[] { hall.AddComponent<Light>() };
             ending.Signalka = Enumerable.Range(0, 5).Select(i => hall.Child("Signal" + i, typeof(Light)).GetComponent<Light>()).ToArray();
             ending.places[0].position = Player.local.transform.position + new Vector3(2, 0, 0);
@@ -325,6 +325,19 @@ namespace Tests
             Assert.False(SteamAchievements.Ending1);
             Frames(60 * 2);
             Assert.True(SteamAchievements.Ending1 && Object.FindObjectOfType<ResultsWindow>());
+        }
+
+        [Fact]
+        public void TheThirdEndingPlaysTheFatherAndSonSceneUntilTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            Ending3 ending = Place<Ending3>("FatherAndSon", t => (t.sonAndFather, t.cameraHolder) = (t.gameObject.AddComponent<Animator>(), t.gameObject.Child("CameraHolder").transform));
+            ending.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.True(ending.sonAndFather.GetBool("Start") && CameraMovement.instance.targetTransform == ending.cameraHolder);
+            Frames(60 * 47);
+            Assert.False(SteamAchievements.Ending3);
+            Frames(60 * 3);
+            Assert.True(SteamAchievements.Ending3 && Object.FindObjectOfType<ResultsWindow>());
         }
 
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.

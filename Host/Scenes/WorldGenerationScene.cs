@@ -71,6 +71,7 @@ namespace Host
             go.AddComponent<Noise>();
             go.AddComponent<VignetteAndChromaticAberration>().enabled = false;
             go.AddComponent<BlurOptimized>().enabled = false;
+            go.AddComponent<GaussianBlur>();
             go.AddComponent<CameraMovement>();
         }
 
