@@ -340,6 +340,29 @@ namespace Tests
             Assert.True(SteamAchievements.Ending3 && Object.FindObjectOfType<ResultsWindow>());
         }
 
+        // Physics finds nothing, so Terminal.CanBeUsedBy's line-of-sight ray never hits: Use's own handler, Perform, is called.
+        [Fact]
+        public void TheSecondEndingOpensTheTowerDoorAndRunsToTheResultsRecordingItsAchievement()
+        {
+            HostGame();
+            var go = new GameObject("EndingTwoTerminal");
+            go.SetActive(false);
+            var terminal = (Terminal)go.AddComponent(Wire.GameType("EndingTwoTerminal"));
+            terminal.Set("m_State", TerminalState.Active).Set("doorAnimator", go.AddComponent<Animator>()).Set("walkCollider", go.AddComponent<BoxCollider>())
+                .Set("Distorion", go.AddComponent<ParticleSystem>()).Set("Smoke", go.Child("Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>())
+                .Set("towerLights", new[] { go.AddComponent<Light>() }).Set("violetLight", go.Child("Violet", typeof(Light)).GetComponent<Light>())
+                .Set("cameraHolder", go.Child("CameraHolder", typeof(Animator)).Inactive().transform).Set("blur", Camera.main.GetComponent<Colorful.GaussianBlur>());
+            go.SetActive(true);
+            Frames(1);
+            Assert.True(terminal.Perform());
+            Frames(1);
+            Assert.True(SteamAchievements.Ending2 && go.GetComponent<Animator>().GetBool("Open") && go.GetComponent<BoxCollider>().enabled);
+            Frames(60 * 21);
+            Assert.False(Object.FindObjectOfType<ResultsWindow>());
+            Frames(60 * 3);
+            Assert.True(Object.FindObjectOfType<ResultsWindow>());
+        }
+
         // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
         [Fact]
         public void MindTriggersShowTheirThoughtOrSpeechFromTheMindsDataOnceAndTheSaveKeepsThatTheyWereShown()
