@@ -24,6 +24,13 @@ namespace Tests
             WorldSync.resultWindowOpened = false;
         }
 
+        // Steam keeps achievements for the whole run: the endings' ones are taken back, so later tests start without them.
+        public override void Dispose()
+        {
+            ((HashSet<string>)typeof(Steamworks.SteamUserStats).GetField("s_Achieved", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            base.Dispose();
+        }
+
         /// <summary>New game from the main menu, classic mode, until the local player is in the ready world.</summary>
         static void HostGame()
         {
@@ -159,7 +166,7 @@ namespace Tests
 
         static object Get(object target, string field) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
-        /// <summary>The line's cart, as its station tile holds it: doors, pass holder and trigger, sounds, colliders.</summary>
+        /// <summary>The line's cart, as its station tile holds it.</summary>
         static Usable BuildCart()
         {
             var cartGo = new GameObject("Cart");
@@ -184,7 +191,6 @@ namespace Tests
 
         class Ticket : Hub.StationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
 
-        /// <summary>Two stations on loaded tiles (the first where the player stands), the cart with its pass trigger, the line's post.</summary>
         [Fact]
         public void ChoosingADestinationInTheTransitWindowBringsTheCartThatTakesThePlayerThere()
         {
@@ -210,7 +216,7 @@ namespace Tests
             Assert.Equal(here, cartGo.transform.position);
             Assert.True(cartGo.GetComponent<Animator>().GetBool("Open"));
 
-            // The pass trigger's collider meets the player's (Physics finds nothing: its handler is called as the engine would).
+            // The player meets the pass trigger: its handler is called, as Physics finds nothing.
             passTrigger.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
             Assert.True(cart.Use(Player.local));
             Frames(400);
@@ -287,7 +293,6 @@ namespace Tests
             Assert.False(console.m_Flag);
         }
 
-        /// <summary>The fourth ending's hall, as its tile holds it: the roof and signal lights, the players' places, the camera's blur.</summary>
         [Fact]
         public void TheFourthEndingRunsItsSequenceToTheResultsAndRecordsItsAchievement()
         {
@@ -303,7 +308,7 @@ namespace Tests
             hall.SetActive(true);
             Frames(1);
             Assert.True(SteamAchievements.Ending4);
-            // The teleported player meets the hall's trigger (Physics finds nothing: its handler is called as the engine would).
+            // The teleported player meets the hall's trigger: its handler is called, as Physics finds nothing.
             hall.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
             Assert.Equal(ending.places[0].position, Player.local.transform.position);
 
