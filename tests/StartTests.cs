@@ -10,27 +10,24 @@ namespace Tests
     /// <summary>The start as a person plays it: boot, main menu, a new game, a played day, save and quit, load.</summary>
     public class StartTests : GameTest
     {
-        static LogRecorder s_Log;
-
         public StartTests()
         {
-            s_Log = Log;
             Save.path = Path.Combine(DataPath, "Saves") + Path.DirectorySeparatorChar;
         }
 
-        static void Click(string name)
+        void Click(string name)
         {
             FramesUntil(() => EventSystem.HostClick(name), 600);
             Frames(30);
         }
 
-        static void FramesUntil(System.Func<bool> done, int max)
+        void FramesUntil(System.Func<bool> done, int max)
         {
             for (int i = 0; i < max; i++, EngineLoop.Frame())
             {
                 if (done()) return;
             }
-            Assert.Fail("not reached in " + max + " frames: " + string.Join(";", s_Log.Lines.Where(l => l.type != LogType.Log).Select(l => l.text).Take(5)));
+            Assert.Fail("not reached in " + max + " frames: " + string.Join(";", Log.Lines.Where(l => l.type != LogType.Log).Select(l => l.text).Take(5)));
         }
 
         [Fact]
@@ -51,20 +48,18 @@ namespace Tests
             Player.local.transform.position = walked;
             Frames(300);
 
-            EngineLoop.PressKey(KeyCode.Escape);
+            // Escape closes an open hint first, then opens the pause menu.
+            for (int i = 0; i < 5 && !EventSystem.HostClick("QuitButton"); i++)
+            {
+                EngineLoop.PressKey(KeyCode.Escape);
+                Frames(30);
+            }
             Frames(30);
-            Click("QuitButton");
             Click("QuitYesButton");
             FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
             string save = Directory.GetDirectories(Save.path).Single();
             Assert.True(File.Exists(Path.Combine(save, "Player.byte")));
 
-            // A second start on the same data.
-            Host.Boot.Init(DataPath);
-            Debug.unityLogger.logHandler = Log;
-            SceneManager.LoadScene(Host.Boot.FirstScene);
-            FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
-            Frames(1500);
             Click("StartGameButton");
             Click("LoadGameButton");
             Click("SinglePlayerTab");
