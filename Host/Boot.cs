@@ -38,6 +38,7 @@ namespace Host
             // The game keeps its saves under the user's Documents folder, as on a desktop.
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents"));
             Init(persistentDataPath);
+            SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("Scene " + scene.name + " is active");
             SceneManager.LoadScene(FirstScene);
         }
 
