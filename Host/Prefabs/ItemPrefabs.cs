@@ -1,4 +1,4 @@
-// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats.
+// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats, its body and the usable that picks it up.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -37,7 +37,10 @@ namespace Host
             foreach (var (id, type, max) in Items)
             {
                 GameObject root = EngineLoop.NewPrefab(id);
+                root.tag = "Usable";
+                root.AddComponent<Rigidbody>();
                 var model = root.AddComponent<ItemModel>();
+                root.AddComponent<ItemUsable>();
                 model.id = id;
                 model.type = type;
                 model.max = max;

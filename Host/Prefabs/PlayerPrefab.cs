@@ -82,7 +82,7 @@ namespace Host
             return root;
         }
 
-        /// <summary>Every player stat from DamageMin to StaminaMax (as Player.Reset makes them), with the prefab's values.</summary>
+        /// <summary>Every player stat from DamageMin to SteelStore (Player.Reset makes those to StaminaMax; Item.max reads the store stats), with the prefab's values.</summary>
         static List<Stat> Stats()
         {
             var values = new Dictionary<StatType, float>
@@ -97,7 +97,7 @@ namespace Host
                 { StatType.Stamina, 100 }, { StatType.StaminaRecovery, 10 }, { StatType.StaminaMax, 100 },
             };
             var stats = new List<Stat>();
-            for (var type = StatType.DamageMin; type <= StatType.StaminaMax; type++)
+            for (var type = StatType.DamageMin; type <= StatType.SteelStore; type++)
             {
                 var stat = new Stat(type);
                 stat.value = values.TryGetValue(type, out float v) ? v : 0;

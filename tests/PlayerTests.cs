@@ -1,0 +1,176 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class PlayerTests : GameTest
+    {
+        readonly ITestOutputHelper output;
+
+        public PlayerTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Player.local = null;
+            Player.Players.Clear();
+            // Caches of prefabs from an earlier test's engine.
+            ClearStatics(typeof(Prefab), "ids", "prefabs", "models", "groups");
+            ClearStatics(typeof(TileTemplate), "tiles");
+            ClearStatics(typeof(Item), "ids");
+            MultiplayerManager.instance = null;
+        }
+
+        static void ClearStatics(Type type, params string[] fields)
+        {
+            foreach (string field in fields)
+                type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        }
+
+        public override void Dispose()
+        {
+            foreach (var l in Log.Lines) if (!l.text.StartsWith("Item ")) output.WriteLine(l.type + ": " + l.text.Split('\n')[0]);
+            base.Dispose();
+        }
+
+        void StartGame()
+        {
+            MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
+            manager.StartHost();
+            manager.LaunchGame();
+            for (int i = 0; i < 1200 && !(World.current != null && World.current.state == WorldState.ReadyAndLoaded && Player.local && Player.local.control.standed); i++)
+                Frames(1);
+        }
+
+        [Fact]
+        public void ColdStacksLowersWarmthOverItsDurationAndEnds()
+        {
+            StartGame();
+            Player player = Player.local;
+            float warm = player.warm.value;
+            player.AddEffect("Cold");
+            Frames(60 * 5);
+            float afterCold = player.warm.value;
+            Assert.InRange(afterCold, warm - 11, warm - 9);
+            player.AddEffect("Cold");
+            Assert.Contains(player.effects, e => e.id == "Cold2");
+            Assert.DoesNotContain(player.effects, e => e.id == "Cold");
+            Frames(60 * 5);
+            Assert.InRange(player.warm.value, afterCold - 21, afterCold - 19);
+            Frames(60 * 16);
+            Assert.DoesNotContain(player.effects, e => e.baseId == "Cold");
+            float ended = player.warm.value;
+            Frames(60);
+            Assert.Equal(ended, player.warm.value);
+        }
+
+        // Physics finds nothing here: the trigger handlers are called as the sphere's enter and exit events would.
+        [Fact]
+        public void AWarmingAuraHoldsColdOffWarmsToCozyAndLeavesItsLeaveEffect()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.warm.value = 90;
+            player.AddEffect("Cold");
+            player.AddAura("Warming", 3, AuraTarget.Player);
+            EffectAura aura = player.auras.Single();
+            var body = player.GetComponent<Collider>();
+            aura.OnTriggerEnter(body);
+            Frames(30);
+            Assert.False(player.effects.Single(e => e.id == "Cold").active);
+            float recovery = player.Get(StatType.StaminaRecovery).value;
+            Frames(60 * 5);
+            Assert.Equal(100, player.warm.value);
+            Assert.Contains(player.effects, e => e.id == "Cozy");
+            Assert.Equal(recovery + 5, player.Get(StatType.StaminaRecovery).value);
+            aura.SendMessage("OnTriggerExit", body);
+            Frames(30);
+            Assert.DoesNotContain(player.effects, e => e.id == "Warming");
+            Assert.Contains(player.effects, e => e.id == "WarmingLeave");
+            Assert.True(player.effects.Single(e => e.id == "Cold").active);
+        }
+
+        ItemModel DropInWorld(Player player, string id, int count)
+        {
+            player.Drop(new Item(id, count));
+            Frames(2);
+            return UnityEngine.Object.FindObjectsOfType<ItemModel>().Last(m => m.id == id);
+        }
+
+        // A click on an item calls its usable as the selection would (that needs a raycast here);
+        // the throw is the handler of the "Throw" animation event.
+        [Fact]
+        public void ItemsArePickedUpStackedEatenAndThrownAndAFullInventoryRefuses()
+        {
+            StartGame();
+            Player player = Player.local;
+            PlayerInventory inventory = player.inventory;
+            ItemModel berries = DropInWorld(player, "Berries", 3);
+            Assert.True(berries.GetComponent<ItemUsable>().Use(player));
+            Frames(2);
+            Assert.Equal(3, inventory.Count("Berries"));
+            Assert.True(berries.inPool);
+
+            Assert.Equal(0, inventory.Add(new Item("Berries", 9)));
+            Assert.Equal(new[] { 10, 2 }, inventory.slots.Where(i => i != null && i.id == "Berries").Select(i => (int)i.count));
+
+            inventory.activeSlot = inventory.slots.FindIndex(i => i != null && i.id == "Berries");
+            float satiety = player.satiety.value;
+            player.Use(player.gameObject);
+            Frames(5);
+            Assert.Equal(11, inventory.Count("Berries"));
+            Assert.InRange(player.satiety.value, satiety + 4.5f, satiety + 5);
+
+            player.ThrowCurrentActiveItem();
+            Frames(2);
+            Assert.Equal(10, inventory.Count("Berries"));
+            Assert.Equal(1, (int)UnityEngine.Object.FindObjectsOfType<ItemModel>().Single(m => m.id == "Berries").item.count);
+
+            while (inventory.Add(new Item("Stone", 20)) == 0) { }
+            ItemModel meat = DropInWorld(player, "Meat", 1);
+            meat.GetComponent<ItemUsable>().Use(player);
+            Frames(2);
+            Assert.False(meat.inPool);
+            Assert.False(inventory.Contains("Meat"));
+        }
+
+        static void UseFromInventory(Player player, string id)
+        {
+            player.inventory.activeSlot = player.inventory.slots.FindIndex(i => i != null && i.id == id);
+            player.Use(player.gameObject);
+            Frames(2);
+        }
+
+        // The equipment window's drag out of a slot pops the item and puts it in the inventory.
+        [Fact]
+        public void EquippingArmourAndWeaponsMovesThemOutOfTheInventoryAndTheStatsFollow()
+        {
+            StartGame();
+            Player player = Player.local;
+            PlayerInventory inventory = player.inventory;
+            foreach (string id in new[] { "LeatherArmor", "StoneAxe", "Spear" })
+                inventory.Add(new Item(id));
+
+            UseFromInventory(player, "LeatherArmor");
+            Assert.Equal("LeatherArmor", player.equipment.GetItem(ItemType.Armor).id);
+            Assert.False(inventory.Contains("LeatherArmor"));
+            Assert.Equal(10, player.Get(StatType.Armor).value);
+            Assert.Equal(12, inventory.size);
+
+            UseFromInventory(player, "StoneAxe");
+            Assert.Equal(5, player.equipment.WeaponData.min);
+            UseFromInventory(player, "Spear");
+            Assert.Equal("Spear", player.equipment.EquipedWeapon.id);
+            Assert.Equal(WeaponHit.Spear, player.equipment.WeaponData.hit);
+            Assert.True(inventory.Contains("StoneAxe"));
+
+            inventory.Add(player.equipment.Pop(ItemType.Armor));
+            Frames(2);
+            Assert.Null(player.equipment.GetItem(ItemType.Armor));
+            Assert.Equal(0, player.Get(StatType.Armor).value);
+            Assert.Equal(8, inventory.size);
+            Assert.True(inventory.Contains("LeatherArmor"));
+        }
+    }
+}
