@@ -15,17 +15,7 @@ namespace Tests
             this.output = output;
             Player.local = null;
             Player.Players.Clear();
-            // Caches of prefabs from an earlier test's engine.
-            ClearStatics(typeof(Prefab), "ids", "prefabs", "models", "groups");
-            ClearStatics(typeof(TileTemplate), "tiles");
-            ClearStatics(typeof(Item), "ids");
             MultiplayerManager.instance = null;
-        }
-
-        static void ClearStatics(Type type, params string[] fields)
-        {
-            foreach (string field in fields)
-                type.GetField(field, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         }
 
         public override void Dispose()
@@ -127,6 +117,11 @@ namespace Tests
             Assert.Equal(10, inventory.Count("Berries"));
             Assert.Equal(1, (int)UnityEngine.Object.FindObjectsOfType<ItemModel>().Single(m => m.id == "Berries").item.count);
 
+            inventory.Add(new Item("RoastedMeat"));
+            UseFromInventory(player, "RoastedMeat");
+            Assert.InRange(player.satiety.value, 99, 100);
+            Assert.Contains(player.effects, e => e.id == "TastyFood");
+
             while (inventory.Add(new Item("Stone", 20)) == 0) { }
             ItemModel meat = DropInWorld(player, "Meat", 1);
             meat.GetComponent<ItemUsable>().Use(player);
@@ -171,6 +166,63 @@ namespace Tests
             Assert.Equal(0, player.Get(StatType.Armor).value);
             Assert.Equal(8, inventory.size);
             Assert.True(inventory.Contains("LeatherArmor"));
+        }
+
+        // The swing's trigger calls Hit when it touches the rock, the throw's and the arrow's trigger call
+        // their handler (Physics finds nothing here); the throw and the shot are the animation events'
+        // handlers. No creature prefab exists: the rock, tagged as a creature is, takes the thrown hits.
+        [Fact]
+        public void MeleeThrowAndShotDealWeaponDamageWithCritsAndAStrongAttackSpendsStamina()
+        {
+            StartGame();
+            Player player = Player.local;
+            ObjectModel rock = UnityEngine.Object.FindObjectsOfType<ObjectModel>().First(m => m.id == "Rock");
+            rock.tag = "Enemy";
+            rock.healthMax.value = 1000;
+            rock.health.value = 1000;
+            foreach (string id in new[] { "StoneAxe", "Bow", "Arrow" })
+                player.inventory.Add(new Item(id, id == "Arrow" ? 5 : 1));
+            UseFromInventory(player, "StoneAxe");
+            Item axe = player.equipment.EquipedWeapon;
+            Stat crit = player.Get(StatType.CritChance);
+            crit.value = 0;
+
+            float damage = player.Hit(rock, rock.position);
+            Assert.InRange(damage, 1 + 5, 3 + 10);
+            Assert.Equal(1000 - damage, rock.health.value, 3);
+            Assert.Equal(99, axe.health);
+            Assert.Equal(damage, (float)player.experiences[ExperienceType.Attack].value, 3);
+            crit.value = 100;
+            Assert.InRange(player.Hit(rock, rock.position), 6 * 1.5f, 13 * 1.5f);
+            crit.value = 0;
+
+            float stamina = player.stamina.value;
+            EngineLoop.HoldKey(KeyCode.Mouse1, true);
+            Frames(180);
+            EngineLoop.HoldKey(KeyCode.Mouse1, false);
+            Frames(2);
+            Assert.Equal(stamina - 40, player.stamina.value, 0); // the axe's model sets no cost: the default 40
+            Assert.InRange(player.Hit(rock, rock.position, true, true), 6 * 1.5f, 13 * 2.5f);
+
+            float health = rock.health.value;
+            player.ThrowCurrentWeapon();
+            Frames(2);
+            Assert.Null(player.equipment.EquipedWeapon);
+            ItemModel thrown = UnityEngine.Object.FindObjectsOfType<ItemModel>().Single(m => m.id == "StoneAxe" && m.GetComponent<ThrowTrigger>());
+            thrown.GetComponent<ThrowTrigger>().OnTriggerEnter(rock.GetComponent<Collider>());
+            Assert.InRange(health - rock.health.value, 10, 20);
+
+            Frames(60); // the strong hit's attack state ends on its timer
+            UseFromInventory(player, "Bow");
+            UseFromInventory(player, "Arrow");
+            health = rock.health.value;
+            player.control.CanShoot();
+            player.Shoot();
+            Frames(2);
+            Assert.Equal(4, (int)player.equipment.GetItem(ItemType.Arrow).count);
+            ItemModel arrow = UnityEngine.Object.FindObjectsOfType<ItemModel>().Single(m => m.id == "Arrow" && m.GetComponent<ThrowTrigger>());
+            arrow.GetComponent<ThrowTrigger>().OnTriggerEnter(rock.GetComponent<Collider>());
+            Assert.InRange(health - rock.health.value, 8, 14);
         }
     }
 }
