@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -15,6 +17,9 @@ namespace Tests
             this.output = output;
             Player.local = null;
             Player.Players.Clear();
+            Save.path = System.IO.Path.Combine(DataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
+            Save.Clear();
+            Save.lastSave = false;
             MultiplayerManager.instance = null;
         }
 
@@ -24,13 +29,28 @@ namespace Tests
             base.Dispose();
         }
 
-        void StartGame()
+        /// <summary>A new classic game from the main menu (or the loaded save), until the local player stands in the ready world.</summary>
+        void StartGame(bool loadSave = false)
         {
-            MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
-            manager.StartHost();
-            manager.LaunchGame();
+            SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
+            if (loadSave)
+            {
+                // What the load window's line does for a single-player save.
+                World.seed = Save.current.seed;
+                MainMenuCanvasSoul.Instance.StartSingleGame();
+            }
+            else
+            {
+                foreach (string button in new[] { "StartGameButton", "NewGameButton", "ClassicModeButton" })
+                {
+                    Assert.True(EventSystem.HostClick(button), button);
+                    Frames(1);
+                }
+            }
             for (int i = 0; i < 1200 && !(World.current != null && World.current.state == WorldState.ReadyAndLoaded && Player.local && Player.local.control.standed); i++)
                 Frames(1);
+            Assert.True(Player.local && Player.local.control.standed);
         }
 
         [Fact]
@@ -223,6 +243,67 @@ namespace Tests
             ItemModel arrow = UnityEngine.Object.FindObjectsOfType<ItemModel>().Single(m => m.id == "Arrow" && m.GetComponent<ThrowTrigger>());
             arrow.GetComponent<ThrowTrigger>().OnTriggerEnter(rock.GetComponent<Collider>());
             Assert.InRange(health - rock.health.value, 8, 14);
+        }
+
+        // No creature prefab exists: the blow is the GetHit a creature's Hit calls on the player. The skill
+        // window's Learn spends the point and calls AddSkill.
+        [Fact]
+        public void HitsRaiseTheAttackLevelAndTheLearnedRageSkillAngersTheHitPlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            ObjectModel rock = UnityEngine.Object.FindObjectsOfType<ObjectModel>().First(m => m.id == "Rock");
+            rock.healthMax.value = 1000;
+            rock.health.value = 1000;
+            Experience attack = player.experiences[ExperienceType.Attack];
+            for (int i = 0; i < 100 && attack.level == 0; i++)
+                player.Hit(rock, rock.position);
+            Assert.Equal(1, (int)attack.level);
+            Assert.Equal(1, (int)attack.points);
+            Assert.InRange((float)attack.value, 0, 250);
+
+            player.AddSkill("Rage");
+            Assert.Contains("Rage", player.abilities);
+            float modifier = player.damageModifer.value;
+            player.GetHit(rock, player.position, 5, false);
+            Frames(2);
+            Assert.DoesNotContain(player.effects, e => e.id == "Rage");
+            player.GetHit(rock, player.position, 10, false);
+            Frames(2);
+            Assert.Contains(player.effects, e => e.id == "Rage");
+            Assert.Equal(modifier + 50, player.damageModifer.value);
+            Assert.Equal(85, player.health.value);
+        }
+
+        [Fact]
+        public void ThePlayersStatsInventoryEquipmentAndSkillsSurviveASaveAndLoad()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("Stone", 7));
+            player.inventory.Add(new Item("LeatherArmor"));
+            UseFromInventory(player, "LeatherArmor");
+            player.AddSkill("Sprint");
+            player.experiences[ExperienceType.Hunt].value = 120;
+            player.health.value = 60;
+            bool saved = false;
+            player.StartCoroutine(Save.Saving(() => saved = true, null, false));
+            Frames(10);
+            Assert.True(saved);
+
+            string name = Save.current.name;
+            Host.Boot.Init(DataPath);
+            Player.local = null;
+            MultiplayerManager.instance = null;
+            Save.Load(name);
+            StartGame(true);
+            player = Player.local;
+            Assert.Equal(7, player.inventory.Count("Stone"));
+            Assert.Equal("LeatherArmor", player.equipment.GetItem(ItemType.Armor).id);
+            Assert.Equal(10, player.Get(StatType.Armor).value);
+            Assert.Contains("Sprint", player.abilities);
+            Assert.Equal(1, (int)player.experiences[ExperienceType.Hunt].level);
+            Assert.Equal(60, player.health.value);
         }
     }
 }
