@@ -4,29 +4,19 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class PlayerTests : GameTest
     {
-        readonly ITestOutputHelper output;
-
-        public PlayerTests(ITestOutputHelper output)
+        public PlayerTests()
         {
-            this.output = output;
             Player.local = null;
             Player.Players.Clear();
             Save.path = System.IO.Path.Combine(DataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
             Save.Clear();
             Save.lastSave = false;
             MultiplayerManager.instance = null;
-        }
-
-        public override void Dispose()
-        {
-            foreach (var l in Log.Lines) if (!l.text.StartsWith("Item ")) output.WriteLine(l.type + ": " + l.text.Split('\n')[0]);
-            base.Dispose();
         }
 
         /// <summary>A new classic game from the main menu (or the loaded save), until the local player stands in the ready world.</summary>
@@ -304,6 +294,84 @@ namespace Tests
             Assert.Contains("Sprint", player.abilities);
             Assert.Equal(1, (int)player.experiences[ExperienceType.Hunt].level);
             Assert.Equal(60, player.health.value);
+        }
+
+        [Fact]
+        public void EachEffectTypeKeepsItsStackingRule()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.AddEffect("Warming");
+            player.AddEffect("Warming");
+            Assert.Single(player.effects, e => e.id == "Warming");
+            player.AddEffect("Meat");
+            player.AddEffect("Meat");
+            Assert.Equal(2, player.effects.Count(e => e.id == "Meat"));
+            foreach (int i in new[] { 1, 2, 3, 4 })
+                player.AddEffect("Cold");
+            Assert.Single(player.effects, e => e.baseId == "Cold");
+            Assert.Equal("Cold3", player.effects.Single(e => e.baseId == "Cold").id);
+            player.AddEffect("Bleeding");
+            player.AddEffect("Bandage");
+            Frames(2);
+            Assert.DoesNotContain(player.effects, e => e.id == "Bleeding");
+            Assert.Null(player.AddEffect("NoSuchEffect"));
+        }
+
+        // The Hub's workbench opens the window when used; the builder records a finished workshop as below.
+        [Fact]
+        public void TheWorkbenchCraftsARecipeOfItsLevelFromItsIngredientsAndRefusesWithoutThem()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.buildings.Build(new BuildingInfo { uid = 7, id = "Workshop", level = 1 });
+            player.inventory.Add(new Item("Stick", 2));
+            player.inventory.Add(new Item("Stone", 3));
+            GUICanvasSoul.Instance.InstWorkbenchWindow();
+            Frames(2);
+            Assert.True(EventSystem.HostClick("WeaponsTab"));
+            Frames(5);
+            WorkbenchWindow window = UnityEngine.Object.FindObjectOfType<WorkbenchWindow>();
+            Assert.True(window.GetComponentsInChildren<CraftListLine>().Single(l => l.receipt.id == "Spear").blocked);
+            Assert.Equal("StoneAxe", window.currentRecipe.id);
+
+            Assert.True(EventSystem.HostClick("CraftButton"));
+            Frames(90);
+            Assert.Equal(1, player.inventory.Count("StoneAxe"));
+            Assert.False(player.inventory.Contains("Stick"));
+            Assert.False(player.inventory.Contains("Stone"));
+            Assert.False(window.isEnoughIngredients);
+            EventSystem.HostClick("CraftButton");
+            Frames(90);
+            Assert.Equal(1, player.inventory.Count("StoneAxe"));
+        }
+
+        // The kitchen terminal opens the auto-kitchen when used; a click on a recipe line goes to its handler.
+        [Fact]
+        public void TheAutoKitchenCooksAKitchenRecipeOverItsTimeAndNotWithoutItsIngredients()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("Meat"));
+            player.inventory.Add(new Item("Berries"));
+            GUICanvasSoul.Instance.InstAutoKitchen();
+            Frames(2);
+            AutoKitchen kitchen = UnityEngine.Object.FindObjectOfType<AutoKitchen>();
+            Assert.Equal("RoastedMeat", kitchen.currentRecipe.id);
+            Assert.True(EventSystem.HostClick("CraftButton"));
+            Frames(60 * 4);
+            Assert.False(player.inventory.Contains("RoastedMeat"));
+            Frames(60 * 2);
+            Assert.Equal(1, player.inventory.Count("RoastedMeat"));
+            Assert.False(player.inventory.Contains("Meat"));
+
+            KitchenListLine salad = kitchen.GetComponentsInChildren<KitchenListLine>().Single(l => l.myRecipe.id == "Salad");
+            ExecuteEvents.Execute(salad.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EventSystem.HostClick("CraftButton");
+            Frames(60 * 3);
+            Assert.Equal("Salad", kitchen.currentRecipe.id);
+            Assert.False(player.inventory.Contains("Salad"));
+            Assert.Equal(1, player.inventory.Count("Berries"));
         }
     }
 }

@@ -12,6 +12,7 @@ namespace Host
             MenuWindows.Build();
             HudPrefabs.Build();
             CanvasPrefabs.Build();
+            CraftWindows.Build();
         }
     }
 }

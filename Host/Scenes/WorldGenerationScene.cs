@@ -177,6 +177,7 @@ namespace Host
                 .Set("m_BlackScreen", go.UI<Image>("BlackScreen"))
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
+            CraftWindows.SetInto(soul);
         }
     }
 }
