@@ -13,6 +13,7 @@ namespace Host
             HudPrefabs.Build();
             CanvasPrefabs.Build();
             TerminalWindows.Build();
+            CraftWindows.Build();
         }
     }
 }

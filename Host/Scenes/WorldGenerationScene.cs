@@ -178,6 +178,7 @@ namespace Host
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
             TerminalWindows.SetInto(soul);
+            CraftWindows.SetInto(soul);
         }
     }
 }
