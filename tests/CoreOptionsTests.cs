@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -72,6 +74,29 @@ namespace Tests
             Assert.Equal("1920x1080", Video<ScreenResolutionOption>().SelectedName);
             Assert.True(Screen.fullScreen);
             Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        }
+
+        [Fact]
+        public void TheWindowKeepsEditsPendingUntilApplyAndResetReloadsTheStoredValues()
+        {
+            CoreUi.OpenOptions();
+            Button apply = GameObject.Find("ApplyButton").GetComponent<Button>();
+            Text vSync = CoreUi.Line("Vertical sync").transform.Find("Value").GetComponent<Text>();
+            Assert.False(apply.interactable);
+            CoreUi.Click(CoreUi.Line("Vertical sync").transform.Find("Next").gameObject);
+            Assert.Equal("OFF", vSync.text);
+            Assert.True(apply.interactable);
+            Assert.Equal(1, QualitySettings.vSyncCount);
+
+            EventSystem.HostClick("ResetButton");
+            Assert.Equal("ON", vSync.text);
+            Assert.False(apply.interactable);
+            Assert.False(PlayerPrefs.HasKey("vSync"));
+
+            CoreUi.Click(CoreUi.Line("Vertical sync").transform.Find("Next").gameObject);
+            EventSystem.HostClick("ApplyButton");
+            Assert.Equal(0, QualitySettings.vSyncCount);
+            Assert.Equal(0, PlayerPrefs.GetInt("vSync", -1));
         }
 
         [Fact]

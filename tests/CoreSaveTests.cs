@@ -1,6 +1,10 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Tests
@@ -64,6 +68,32 @@ namespace Tests
             Assert.True(Log.Has(LogType.Log, "save 2023-01-01-10-00-00 Cut broken"));
             Assert.True(Log.Has(LogType.Log, "save 2024-01-01-10-00-00 Empty broken"));
         }
+
+        [Fact]
+        public void TheLoadGameScreenListsSavesNewestFirstAndDeletesTheChosenOne()
+        {
+            WriteConfig("2020-01-01-10-00-00 Alice", 0.96f);
+            WriteConfig("2021-05-01-10-00-00 Bob", 0.96f);
+            WriteConfig("Broken", 0.96f);
+            SceneManager.LoadScene("MainMenu");
+            Frames(600);
+            EventSystem.HostClick("StartGameButton");
+            Frames(2);
+            EventSystem.HostClick("LoadGameButton");
+            Frames(2);
+            Assert.Equal(new[] { "2021-05-01-10-00-00", "2020-01-01-10-00-00" }, Dates());
+            Assert.Equal("7", GameObject.Find("Days").GetComponent<Text>().text);
+
+            EventSystem.HostClick("DeleteButton");
+            Frames(1);
+            EventSystem.HostClick("YesButton");
+            Frames(1);
+            Assert.Equal(new[] { "2020-01-01-10-00-00" }, Dates());
+            Assert.False(Directory.Exists(Save.path + "2021-05-01-10-00-00 Bob"));
+            Assert.True(Directory.Exists(Save.path + "Broken"));
+        }
+
+        static string[] Dates() => Object.FindObjectsOfType<LoadGameSave>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.myDate).ToArray();
 
         [Fact]
         public void LoadOpensTheSavesFilesAndSetsItsGameModeAndDeleteRemovesIt()

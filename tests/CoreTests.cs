@@ -1,7 +1,11 @@
 using System;
 using System.Reflection;
 using Craft;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -27,6 +31,8 @@ namespace Tests
             Weapon.Unload();
             MindSystem.Unload();
             QuestSystem.ShutDown();
+            SpritesCollection.ShutDown();
+            Diary.System.ShutDown();
         }
 
         /// <summary>Starts the engine again on the same persistent data, as the next run of the game does.</summary>
@@ -38,15 +44,46 @@ namespace Tests
         }
 
         [Fact]
-        public void TextAnswersInTheChosenLanguageAndSwitchingRaisesTheEvent()
+        public void SystemLoaderPublishesTheSystemAssetsAndLoadsTheGameData()
+        {
+            SceneManager.LoadScene(Host.Boot.FirstScene);
+            Frames(1);
+            Assert.Same(Resources.Load<PrefabStorage>("Data/PrefabStorage"), PrefabStorage.instance);
+            Assert.Equal("Shelter", SkillSystem.instance.trees[0].id);
+            Assert.Same(Resources.Load<WorldData>("Data/WorldData"), WorldData.instance);
+            Assert.Same(Resources.Load<RespawnData>("Data/RespawnData"), RespawnData.Instance);
+            Assert.Same(Resources.Load<AchievementData>("Data/AchievementData"), AchievementData.Instance);
+            Assert.True(AudioSystem.IsInstance() && ColorSystem.IsInstance() && CraftSystem.IsInstance());
+            Assert.True(Effect.Has("Starvation"));
+            Assert.False(Singleton<InitializeScene>.IsInstance());
+        }
+
+        [Fact]
+        public void TheGameSceneLoadsItsSystemsFromResources()
+        {
+            SceneManager.LoadScene(Host.WorldGenerationScene.Name);
+            Frames(1);
+            Assert.True(Singleton<InitializeScene>.IsInstance());
+            Assert.True(Weapon.Has("StoneAxe"));
+            Assert.True(MindSystem.thinks.ContainsKey("Build"));
+            Assert.True(QuestSystem.IsInstance() && SpritesCollection.IsInstance() && Diary.System.IsInstance());
+        }
+
+        [Fact]
+        public void TextAnswersInTheLanguageChosenInTheOptionsAndSwitchingRaisesTheEvent()
         {
             Assert.Equal("On", "Simple:On".T());
+            CoreUi.OpenOptions();
+            EventSystem.HostClick("NextTabButton");
+            Frames(1);
             int raised = 0;
             LocalizationSystem.GetInstance().LanguageChangedEvent += () => raised++;
-            LocalizationSystem.GetInstance().ChangeLanguage(1);
+            CoreUi.Click(CoreUi.Line("Language").transform.Find("Next").gameObject);
+            Assert.Equal(0, raised);
+            EventSystem.HostClick("ApplyButton");
             Assert.Equal(1, raised);
             Assert.Equal("Activé", "Simple:On".T());
-            Assert.Equal("Vidéo", "Options:Head:Video".T());
+            Assert.NotNull(CoreUi.Line("Langue"));
         }
 
         [Fact]
@@ -67,12 +104,17 @@ namespace Tests
         [Fact]
         public void AKeyReboundInTheControlsTabDrivesTheActionAndSurvivesARestart()
         {
-            var option = new KeyOption(InputAction.Map);
-            option.Selected = KeyCode.K;
-            option.Dispose();
+            CoreUi.OpenOptions();
+            EventSystem.HostClick("NextTabButton");
+            EventSystem.HostClick("NextTabButton");
+            Frames(1);
+            CoreUi.Click(CoreUi.Line("Map"));
+            Frames(2);
+            EngineLoop.PressKey(KeyCode.K);
+            Frames(3);
+            Assert.Equal("K", CoreUi.Line("Map").transform.Find("KeyCode").GetComponent<Text>().text);
 
             Restart();
-            Assert.Equal(KeyCode.K, new KeyOption(InputAction.Map).Selected);
             var input = new GameObject("Input").AddComponent<PlayerKeyboardInput>();
             int maps = 0;
             input.OnMap += () => maps++;
@@ -91,5 +133,28 @@ namespace Tests
             Assert.Equal(KeyCode.J, KeyBindManager.Instance.GetDefaultKeyCode(InputAction.Map));
             Assert.Equal(KeyCode.M, KeyBindManager.Instance.GetDefaultKeyCode(InputAction.Journal));
         }
+    }
+
+    /// <summary>The main menu's options window, reached as a player does.</summary>
+    static class CoreUi
+    {
+        public static void OpenOptions()
+        {
+            SceneManager.LoadScene("MainMenu");
+            Frames(600);
+            Assert.True(EventSystem.HostClick("OptionsButton"));
+            Frames(2);
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) EngineLoop.Frame();
+        }
+
+        public static void Click(GameObject go) => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+        /// <summary>The options row whose name shows this text.</summary>
+        public static GameObject Line(string name) =>
+            UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == "Name" && t.text == name && t.gameObject.activeInHierarchy).transform.parent.gameObject;
     }
 }
