@@ -559,14 +559,14 @@ public class ConsoleObjectController : MonoBehaviour {
 
         /// <summary>
         /// Scans the whole world, x first and then y, and returns the first tile whose id matches.
-        /// x and y are 0 when nothing is found.
+        /// Empty cells are skipped. x and y are Width and Height when nothing is found.
         /// </summary>
         bool TryFindCoordinates(string id, out int x, out int y) {
             x = y = 0;
             World world = World.current;
             for (; x < world.Width; x++) {
                 for (y = 0; y < world.Height; y++) {
-                    if (world[new Index(x, y)].id == id) {
+                    if (world[new Index(x, y)]?.id == id) {
                         return true;
                     }
                 }

@@ -32,6 +32,11 @@ public enum StatType
 	CraftCost,
 	WoodExtraction,
 	StoneExtraction,
+	WoodStore,
+	StoneStore,
+	IronStore,
+	LeatherStore,
+	SteelStore,
 	Slots,
 	Health,
 	HealthMax,
@@ -42,10 +47,5 @@ public enum StatType
 	Stamina,
 	StaminaRecovery,
 	StaminaMax,
-	Experience,
-	WoodStore,
-	StoneStore,
-	IronStore,
-	LeatherStore,
-	SteelStore
+	Experience
 }

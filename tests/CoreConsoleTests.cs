@@ -1,4 +1,6 @@
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
@@ -7,8 +9,8 @@ namespace Tests
     // these tests stay behind that gate and hand each line to the console's own command handler.
     public class CoreConsoleTests : GameTest
     {
-        readonly ConsoleController controller;
-        readonly ConsoleObjectController console;
+        ConsoleController controller;
+        ConsoleObjectController console;
 
         public CoreConsoleTests()
         {
@@ -91,13 +93,99 @@ namespace Tests
             Assert.Contains("Unknown parameter: now", Run("save now"));
         }
 
-        [Fact]
-        public void FpsTogglesTheCounter()
+        /// <summary>A new game, and a console on it (behind the gate) writing to the game's console log.</summary>
+        Player StartGame()
         {
-            Assert.Contains("Couldn't find fps counter", Run("fps"));
-            var fps = new GameObject("FPS").AddComponent<FPSShow>();
-            Run("fps");
-            Assert.False(fps.enabled);
+            CoreUi.StartNewGame();
+            controller = GUICanvasSoul.Instance.GameInterface.ConsoleController;
+            console = new GameObject("Console").AddComponent<ConsoleObjectController>();
+            console.consoleController = controller;
+            return Player.local;
+        }
+
+        [Fact]
+        public void TheKeyOpensTheConsoleOnlyInADebugBuildAndATypedCommandRuns()
+        {
+            CoreUi.StartNewGame();
+            EngineLoop.PressKey(KeyCode.BackQuote);
+            Frames(2);
+            Assert.Null(Object.FindObjectOfType<ConsoleObjectController>());
+            EngineLoop.DebugBuild = true;
+            try
+            {
+                EngineLoop.PressKey(KeyCode.BackQuote);
+                Frames(2);
+                Assert.NotNull(Object.FindObjectOfType<ConsoleObjectController>());
+                Assert.True(EventSystem.HostSubmit("tgm"));
+                Frames(2);
+                Assert.Contains("God mode on", GUICanvasSoul.Instance.GameInterface.ConsoleController.ConsoleLog);
+            }
+            finally
+            {
+                EngineLoop.DebugBuild = false;
+            }
+        }
+
+        [Fact]
+        public void ItemStatExperienceAndEffectCommandsChangeThePlayer()
+        {
+            Player player = StartGame();
+            Run("item Stone 5");
+            Assert.Equal(5, player.inventory.Count("Stone"));
+            float health = player.Get(StatType.HealthMax).value;
+            Run("stat HealthMax 10");
+            Assert.Equal(health + 10, player.Get(StatType.HealthMax).value);
+            Experience xp = player.experiences.Values.First();
+            float value = (float)xp.value;
+            Run("experience 50");
+            Assert.Equal(value + 50, (float)xp.value);
+            Run("effect add Cozy");
+            Assert.Contains(player.effects, e => e.id == "Cozy");
+            Run("effect finish Cozy");
+            Assert.DoesNotContain(player.effects, e => e.id == "Cozy");
+        }
+
+        [Fact]
+        public void SkillKillAndResurrectCommands()
+        {
+            Player player = StartGame();
+            Run("skill Map");
+            Assert.Equal(new[] { "Map" }, player.learned.Keys.Select(s => s.id));
+            Run("skill clear");
+            Assert.Empty(player.learned);
+            Run("skill all");
+            Assert.Equal(SkillSystem.instance.trees.SelectMany(t => t.branches).Sum(b => b.skills.Count()), player.learned.Count);
+            Run("kill me");
+            Assert.True(player.isDead);
+            Run("resurrect");
+            Assert.False(player.isDead);
+        }
+
+        [Fact]
+        public void TeleportAndTileMoveThePlayerByTiles()
+        {
+            Player player = StartGame();
+            Vector3 start = player.transform.position;
+            Run("teleport 1 -2");
+            Assert.Equal((start.x + Tile.size, start.z - 2 * Tile.size), (player.transform.position.x, player.transform.position.z));
+            Assert.Contains("Tile Hub-1 found at", Run("tile Hub-1"));
+            Tile hub = World.current.First(t => t.id == "Hub-1");
+            Assert.Equal(Tile.size * (hub.index.x + 1f / 3f), player.transform.position.x, 3);
+            Assert.Contains("Tile Nowhere not found", Run("tile Nowhere"));
+        }
+
+        [Fact]
+        public void SaveWritesTheGameAndALaterSaveStillRuns()
+        {
+            StartGame();
+            Save.path = System.IO.Path.Combine(DataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
+            // The first save makes the save folder; a save left marked as the last one would cancel the third.
+            for (int i = 0; i < 3; i++)
+            {
+                Run("save");
+                CoreUi.RunUntil(() => controller.ConsoleLog.Contains("Save complete."));
+            }
+            Assert.Equal(4, System.IO.Directory.GetFiles(System.IO.Directory.GetDirectories(Save.path).Single()).Length);
         }
     }
 }

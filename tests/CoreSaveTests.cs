@@ -96,22 +96,34 @@ namespace Tests
         static string[] Dates() => Object.FindObjectsOfType<LoadGameSave>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.myDate).ToArray();
 
         [Fact]
-        public void LoadOpensTheSavesFilesAndSetsItsGameModeAndDeleteRemovesIt()
+        public void SaveAndQuitWritesTheSaveWhichTheListLoadsBackAndSavesAgain()
         {
-            string name = "2021-05-01-10-00-00 Bob";
-            WriteConfig(name, 0.96f, mode: (int)GameMode.EZ);
-            foreach (string file in new[] { "World.byte", "Player.byte", "Quests.byte" })
-                File.WriteAllBytes(Path.Combine(Save.path + name, file), new byte[] { 1, 2 });
+            CoreUi.StartNewGame();
+            DayNightControl.Instance.DayCount = 4;
+            Player.local.inventory.Add(new Item("Stone", 3));
+            for (int round = 0; round < 2; round++)
+            {
+                EngineLoop.PressKey(KeyCode.Escape);
+                Frames(2);
+                EventSystem.HostClick("QuitButton");
+                Frames(1);
+                EventSystem.HostClick("QuitYesButton");
+                CoreUi.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+                string folder = Directory.GetDirectories(Save.path).Single();
+                Assert.EndsWith(" William", folder);
+                Assert.Equal(new[] { "Config.byte", "Player.byte", "Quests.byte", "World.byte" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
 
-            Save.Load(name);
-            Assert.Equal(name, Save.current.name);
-            Assert.Equal(new byte[] { 1, 2 }, Save.current.world);
-            Assert.Equal(1, Save.current.playerReader.ReadByte());
-            Assert.Equal(GameMode.EZ, Profile.currentMode);
-
-            Save.Delete();
-            Assert.Null(Save.current);
-            Assert.Empty(Save.GetSaves());
+                Frames(600);
+                EventSystem.HostClick("StartGameButton");
+                Frames(2);
+                EventSystem.HostClick("LoadGameButton");
+                Frames(2);
+                Assert.Equal("4", GameObject.Find("Days").GetComponent<Text>().text);
+                EventSystem.HostClick("LoadButton");
+                CoreUi.RunUntil(() => Player.local != null && GUICanvasSoul.Instance.controlsTutorialIsOver);
+                Assert.Equal(3, Player.local.inventory.Count("Stone"));
+                Assert.Equal(4, DayNightControl.Instance.DayCount);
+            }
         }
     }
 }

@@ -33,6 +33,11 @@ namespace Tests
             QuestSystem.ShutDown();
             SpritesCollection.ShutDown();
             Diary.System.ShutDown();
+            Singleton<WildMap.MapController>.ShutDown();
+            Garden.instance.Unload();
+            Player.Players.Clear();
+            Save.Clear();
+            Save.lastSave = false;
         }
 
         /// <summary>Starts the engine again on the same persistent data, as the next run of the game does.</summary>
@@ -144,6 +149,25 @@ namespace Tests
             Frames(600);
             Assert.True(EventSystem.HostClick("OptionsButton"));
             Frames(2);
+        }
+
+        /// <summary>A new classic game from the main menu, run until the player stands and takes input.</summary>
+        public static void StartNewGame()
+        {
+            SceneManager.LoadScene("MainMenu");
+            Frames(600);
+            EventSystem.HostClick("StartGameButton");
+            Frames(2);
+            EventSystem.HostClick("NewGameButton");
+            Frames(2);
+            EventSystem.HostClick("ClassicModeButton");
+            RunUntil(() => Player.local != null && GUICanvasSoul.Instance.controlsTutorialIsOver);
+        }
+
+        public static void RunUntil(System.Func<bool> done)
+        {
+            for (int i = 0; i < 2000 && !done(); i++) EngineLoop.Frame();
+            Assert.True(done());
         }
 
         public static void Frames(int count)
