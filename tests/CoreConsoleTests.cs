@@ -146,13 +146,16 @@ namespace Tests
         }
 
         [Fact]
-        public void SkillKillAndResurrectCommands()
+        public void SkillMapRespawnKillAndResurrectCommands()
         {
             Player player = StartGame();
             Run("skill Map");
             Assert.Equal(new[] { "Map" }, player.learned.Keys.Select(s => s.id));
             Run("skill clear");
             Assert.Empty(player.learned);
+            Run("map");
+            Assert.True(player.HasSkill("Map"));
+            Assert.Contains("Respawning at tile", Run("respawn 0 0"));
             Run("skill all");
             Assert.Equal(SkillSystem.instance.trees.SelectMany(t => t.branches).Sum(b => b.skills.Count()), player.learned.Count);
             Run("kill me");

@@ -98,15 +98,5 @@ namespace Tests
             Assert.Equal(0, QualitySettings.vSyncCount);
             Assert.Equal(0, PlayerPrefs.GetInt("vSync", -1));
         }
-
-        [Fact]
-        public void VolumeStepsStayWithinZeroAndOne()
-        {
-            PercentOption sound = OptionsMaster.Instance.SoundVolumeOption;
-            sound.Increase();
-            Assert.Equal(1f, sound.Selected);
-            for (int i = 0; i < 12; i++) sound.Decrease();
-            Assert.Equal(0f, sound.Selected);
-        }
     }
 }

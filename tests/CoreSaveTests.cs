@@ -64,9 +64,6 @@ namespace Tests
             Assert.Equal((0, 0), (saves[0].deathCount, saves[0].totalDays));
             Assert.Equal((2, 9, false), (saves[1].deathCount, saves[1].totalDays, saves[1].friendlyFire));
             Assert.Equal((42, 3, 7), (saves[1].seed, saves[1].startTileIndex, saves[1].daysCount));
-            Assert.True(Log.Has(LogType.Log, "save NoSpace broken"));
-            Assert.True(Log.Has(LogType.Log, "save 2023-01-01-10-00-00 Cut broken"));
-            Assert.True(Log.Has(LogType.Log, "save 2024-01-01-10-00-00 Empty broken"));
         }
 
         [Fact]

@@ -1,7 +1,6 @@
-using System;
+using System.Linq;
 using System.Reflection;
 using Craft;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
