@@ -93,7 +93,7 @@ namespace Tests
             Assert.Contains("Unknown parameter: now", Run("save now"));
         }
 
-        /// <summary>A new game, and a console on it (behind the gate) writing to the game's console log.</summary>
+        /// <summary>A new game with a console (behind the gate) on the game's console log.</summary>
         Player StartGame()
         {
             CoreUi.StartNewGame();
@@ -178,11 +178,15 @@ namespace Tests
         }
 
         [Fact]
-        public void SaveWritesTheGameAndALaterSaveStillRuns()
+        public void SaveWritesTheGameOrShowsTheSaveErrorAndLaterSavesStillRun()
         {
             StartGame();
             Save.path = System.IO.Path.Combine(DataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
-            // The first save makes the save folder; a save left marked as the last one would cancel the third.
+            Run("save fail");
+            Run("save");
+            CoreUi.RunUntil(() => Object.FindObjectOfType<SaveExceptionMessage>() != null);
+            Run("save fail");
+            // A save left marked as the last one would cancel the later ones.
             for (int i = 0; i < 3; i++)
             {
                 Run("save");

@@ -22,7 +22,7 @@ namespace Tests
             Profile.SetGameMode(GameMode.Norm);
         }
 
-        /// <summary>A Config.byte as an older (or the current) game version wrote it; cut short after the version when truncate is set.</summary>
+        /// <summary>A Config.byte as a game of that version wrote it (cut after the version if truncate).</summary>
         void WriteConfig(string save, float version, bool truncate = false, int mode = 0)
         {
             Directory.CreateDirectory(Save.path + save);
