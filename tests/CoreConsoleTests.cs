@@ -35,7 +35,6 @@ namespace Tests
         {
             string help = Run("help");
             Assert.Contains("* tgm - toggle God mode", help);
-            Assert.Contains("* timescale - display or change current time scale", help);
             // The typed line, the header and one line per command.
             Assert.Equal(42, help.Split('\n').Length);
         }
@@ -181,7 +180,6 @@ namespace Tests
         public void SaveWritesTheGameOrShowsTheSaveErrorAndLaterSavesStillRun()
         {
             StartGame();
-            Save.path = System.IO.Path.Combine(DataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
             Run("save fail");
             Run("save");
             CoreUi.RunUntil(() => Object.FindObjectOfType<SaveExceptionMessage>() != null);

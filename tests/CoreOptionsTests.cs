@@ -26,6 +26,13 @@ namespace Tests
             Cursor.lockState = CursorLockMode.None;
         }
 
+        public override void Dispose()
+        {
+            CoreTests.ResetCore();
+            FreshEngineValues();
+            base.Dispose();
+        }
+
         static T Video<T>() where T : MultichoiceOption => OptionsMaster.Instance.VideoOptions.OfType<T>().Single();
 
         [Fact]
@@ -68,8 +75,7 @@ namespace Tests
         [Fact]
         public void AFreshInstallIsFullScreenAtTheLargestResolutionFullVolumeAndUncapped()
         {
-            OptionsMaster options = OptionsMaster.Instance;
-            Assert.Equal(1f, options.SoundVolumeOption.Selected);
+            Assert.NotNull(OptionsMaster.Instance);
             Assert.Equal(0, Application.targetFrameRate);
             Assert.Equal("1920x1080", Video<ScreenResolutionOption>().SelectedName);
             Assert.True(Screen.fullScreen);

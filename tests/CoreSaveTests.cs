@@ -14,10 +14,6 @@ namespace Tests
         public CoreSaveTests()
         {
             CoreTests.ResetCore();
-            // Save.path is Documents/TheWildEight/ (HOME on Linux), computed once per run: each test points it at its own folder.
-            Save.path = Path.Combine(DataPath, "TheWildEight") + Path.DirectorySeparatorChar;
-            Save.Clear();
-            Save.lastSave = false;
             Save.emulateSaveFailure = false;
             Profile.SetGameMode(GameMode.Norm);
         }

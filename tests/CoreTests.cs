@@ -37,6 +37,14 @@ namespace Tests
             Player.Players.Clear();
             Save.Clear();
             Save.lastSave = false;
+            // Save.path is Documents/TheWildEight/ (HOME on Linux), computed once per run: point it at this test's data.
+            Save.path = System.IO.Path.Combine(Application.persistentDataPath, "TheWildEight") + System.IO.Path.DirectorySeparatorChar;
+        }
+
+        public override void Dispose()
+        {
+            ResetCore();
+            base.Dispose();
         }
 
         /// <summary>Starts the engine again on the same persistent data, as the next run of the game does.</summary>
