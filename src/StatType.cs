@@ -32,11 +32,6 @@ public enum StatType
 	CraftCost,
 	WoodExtraction,
 	StoneExtraction,
-	WoodStore,
-	StoneStore,
-	IronStore,
-	LeatherStore,
-	SteelStore,
 	Slots,
 	Health,
 	HealthMax,
@@ -47,5 +42,10 @@ public enum StatType
 	Stamina,
 	StaminaRecovery,
 	StaminaMax,
-	Experience
+	Experience,
+	WoodStore,
+	StoneStore,
+	IronStore,
+	LeatherStore,
+	SteelStore
 }
