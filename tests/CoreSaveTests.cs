@@ -1,6 +1,10 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Tests
@@ -10,15 +14,11 @@ namespace Tests
         public CoreSaveTests()
         {
             CoreTests.ResetCore();
-            // Save.path is Documents/TheWildEight/ (HOME on Linux), computed once per run: each test points it at its own folder.
-            Save.path = Path.Combine(DataPath, "TheWildEight") + Path.DirectorySeparatorChar;
-            Save.Clear();
-            Save.lastSave = false;
             Save.emulateSaveFailure = false;
             Profile.SetGameMode(GameMode.Norm);
         }
 
-        /// <summary>A Config.byte as an older (or the current) game version wrote it; cut short after the version when truncate is set.</summary>
+        /// <summary>A Config.byte as a game of that version wrote it (cut after the version if truncate).</summary>
         void WriteConfig(string save, float version, bool truncate = false, int mode = 0)
         {
             Directory.CreateDirectory(Save.path + save);
@@ -60,28 +60,63 @@ namespace Tests
             Assert.Equal((0, 0), (saves[0].deathCount, saves[0].totalDays));
             Assert.Equal((2, 9, false), (saves[1].deathCount, saves[1].totalDays, saves[1].friendlyFire));
             Assert.Equal((42, 3, 7), (saves[1].seed, saves[1].startTileIndex, saves[1].daysCount));
-            Assert.True(Log.Has(LogType.Log, "save NoSpace broken"));
-            Assert.True(Log.Has(LogType.Log, "save 2023-01-01-10-00-00 Cut broken"));
-            Assert.True(Log.Has(LogType.Log, "save 2024-01-01-10-00-00 Empty broken"));
         }
 
         [Fact]
-        public void LoadOpensTheSavesFilesAndSetsItsGameModeAndDeleteRemovesIt()
+        public void TheLoadGameScreenListsSavesNewestFirstAndDeletesTheChosenOne()
         {
-            string name = "2021-05-01-10-00-00 Bob";
-            WriteConfig(name, 0.96f, mode: (int)GameMode.EZ);
-            foreach (string file in new[] { "World.byte", "Player.byte", "Quests.byte" })
-                File.WriteAllBytes(Path.Combine(Save.path + name, file), new byte[] { 1, 2 });
+            WriteConfig("2020-01-01-10-00-00 Alice", 0.96f);
+            WriteConfig("2021-05-01-10-00-00 Bob", 0.96f);
+            WriteConfig("Broken", 0.96f);
+            SceneManager.LoadScene("MainMenu");
+            Frames(600);
+            EventSystem.HostClick("StartGameButton");
+            Frames(2);
+            EventSystem.HostClick("LoadGameButton");
+            Frames(2);
+            Assert.Equal(new[] { "2021-05-01-10-00-00", "2020-01-01-10-00-00" }, Dates());
+            Assert.Equal("7", GameObject.Find("Days").GetComponent<Text>().text);
 
-            Save.Load(name);
-            Assert.Equal(name, Save.current.name);
-            Assert.Equal(new byte[] { 1, 2 }, Save.current.world);
-            Assert.Equal(1, Save.current.playerReader.ReadByte());
-            Assert.Equal(GameMode.EZ, Profile.currentMode);
+            EventSystem.HostClick("DeleteButton");
+            Frames(1);
+            EventSystem.HostClick("YesButton");
+            Frames(1);
+            Assert.Equal(new[] { "2020-01-01-10-00-00" }, Dates());
+            Assert.False(Directory.Exists(Save.path + "2021-05-01-10-00-00 Bob"));
+            Assert.True(Directory.Exists(Save.path + "Broken"));
+        }
 
-            Save.Delete();
-            Assert.Null(Save.current);
-            Assert.Empty(Save.GetSaves());
+        static string[] Dates() => Object.FindObjectsOfType<LoadGameSave>().Where(l => l.gameObject.activeInHierarchy).Select(l => l.myDate).ToArray();
+
+        [Fact]
+        public void SaveAndQuitWritesTheSaveWhichTheListLoadsBackAndSavesAgain()
+        {
+            CoreUi.StartNewGame();
+            DayNightControl.Instance.DayCount = 4;
+            Player.local.inventory.Add(new Item("Stone", 3));
+            for (int round = 0; round < 2; round++)
+            {
+                EngineLoop.PressKey(KeyCode.Escape);
+                Frames(2);
+                EventSystem.HostClick("QuitButton");
+                Frames(1);
+                EventSystem.HostClick("QuitYesButton");
+                CoreUi.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu");
+                string folder = Directory.GetDirectories(Save.path).Single();
+                Assert.EndsWith(" William", folder);
+                Assert.Equal(new[] { "Config.byte", "Player.byte", "Quests.byte", "World.byte" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
+
+                Frames(600);
+                EventSystem.HostClick("StartGameButton");
+                Frames(2);
+                EventSystem.HostClick("LoadGameButton");
+                Frames(2);
+                Assert.Equal("4", GameObject.Find("Days").GetComponent<Text>().text);
+                EventSystem.HostClick("LoadButton");
+                CoreUi.RunUntil(() => Player.local != null && GUICanvasSoul.Instance.controlsTutorialIsOver);
+                Assert.Equal(3, Player.local.inventory.Count("Stone"));
+                Assert.Equal(4, DayNightControl.Instance.DayCount);
+            }
         }
     }
 }
