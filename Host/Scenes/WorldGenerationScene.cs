@@ -40,7 +40,6 @@ namespace Host
             AddTransit();
 
             // Scene objects of the network: the server spawns them when the host starts or the scene changes.
-            Networked<WorldSync>("WorldSync");
             Networked<CreatureManager>("CreatureManager");
             Networked<SyncChecker>("SyncChecker");
             new GameObject("WorldBridge").AddComponent<WorldBridge>();
@@ -72,6 +71,7 @@ namespace Host
             go.AddComponent<Noise>();
             go.AddComponent<VignetteAndChromaticAberration>().enabled = false;
             go.AddComponent<BlurOptimized>().enabled = false;
+            go.AddComponent<GaussianBlur>();
             go.AddComponent<CameraMovement>();
         }
 
@@ -177,6 +177,8 @@ namespace Host
                 .Set("m_BlackScreen", go.UI<Image>("BlackScreen"))
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
+            TerminalWindows.SetInto(soul);
+            CraftWindows.SetInto(soul);
         }
     }
 }
