@@ -121,6 +121,7 @@ namespace Tests
             Frames(1);
             Click("CloseMapButton");
             Frames(1);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
             Assert.NotNull(Object.FindObjectOfType<SaveExceptionMessage>());
             Escape();
             Assert.Null(Object.FindObjectOfType<SaveExceptionMessage>());
