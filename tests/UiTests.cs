@@ -304,13 +304,18 @@ namespace Tests
             Frames(60);
             Assert.True(EventSystem.HostClick("RestartButton"));
 
-            // An ending opens the results over it (endings start them through the world sync).
+            // An ending opens the results over it (endings start them through the world sync), with another
+            // player's result as the world sync brings it: rows rank by fewer days, escaped players apart.
+            GUICanvasSoul.Instance.playersResultInfo.Add(new ResultsPlayerInfo { character = "Cole", name = "Cole", daysCount = 3, endReached = true });
             WorldSync.CallResultsWindow();
             Frames(2);
-            ResultsPlayer row = Object.FindObjectOfType<ResultsPlayer>();
+            var results = Object.FindObjectOfType<ResultsWindow>();
+            ResultsPlayer row = results.leftBehindPlayersBay.GetComponentInChildren<ResultsPlayer>();
+            Assert.Equal("1.", row.rankText.text);
             Assert.Equal("0", row.daysText.text);
             Assert.Equal("1", row.deathsText.text);
             Assert.Equal("1", row.skillsText.text);
+            Assert.Equal("2.", results.escapedPlayersBay.GetComponentInChildren<ResultsPlayer>().rankText.text);
             Assert.Equal(0f, death.GetComponent<CanvasGroup>().alpha);
         }
 
