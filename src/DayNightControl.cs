@@ -59,6 +59,7 @@ public class DayNightControl : MonoBehaviour
 	private readonly List<Action<float>> dayTimeCallbacks = new List<Action<float>>();
 	private int lastDay;
 	private int lastHour;
+	private bool? ambientNight;
 
 	/// <summary>
 	/// Seconds since the start of the current day.
@@ -110,10 +111,8 @@ public class DayNightControl : MonoBehaviour
 
 		if (!InBunker && !InSummer)
 		{
-			DayPhase phase = PhaseAt(currentCycleTime);
-			if (phase != currentPhase)
-				ChangeAmbient(currentPhase, phase);
-			currentPhase = phase;
+			currentPhase = PhaseAt(currentCycleTime);
+			FollowAmbient();
 		}
 
 		float cycleTime = currentCycleTime;
@@ -141,15 +140,17 @@ public class DayNightControl : MonoBehaviour
 
 	/// <summary>
 	/// Night has its own ambient; every other phase plays the day one, as LightingController does.
+	/// The first frame of the world starts the ambient of its phase.
 	/// </summary>
-	private void ChangeAmbient(DayPhase from, DayPhase to)
+	private void FollowAmbient()
 	{
-		bool wasNight = from == DayPhase.Night;
-		bool isNight = to == DayPhase.Night;
-		if (wasNight == isNight || BackgroundSound.instance == null)
+		bool isNight = currentPhase == DayPhase.Night;
+		if (ambientNight == isNight || BackgroundSound.instance == null)
 			return;
-		BackgroundSound.instance.StopAmbient(wasNight ? "night" : "day", true, 1.5f);
+		if (ambientNight.HasValue)
+			BackgroundSound.instance.StopAmbient(ambientNight.Value ? "night" : "day", true, 1.5f);
 		BackgroundSound.instance.PlayAmbient(isNight ? "night" : "day", true, 1.5f, false);
+		ambientNight = isNight;
 	}
 
 	/// <summary>

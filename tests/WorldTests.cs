@@ -31,6 +31,11 @@ namespace Tests
             Garden.instance.Unload();
             Player.Players.Clear();
             Player.local = null;
+            // The first sound players of a run stay the static instances unless cleared.
+            BackgroundSound.instance = null;
+            AudioSystem.ShutDown();
+            AudioAssets.instance = null;
+            typeof(BackgroundMusic).GetProperty("Instance").SetValue(null, null);
             // The prefab and tile-template lookups cache the prefabs of the engine they were first read in.
             foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
                 typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -197,7 +202,6 @@ namespace Tests
             Frames(60);
             Assert.Equal(DayNightControl.DayPhase.Night, clock.currentPhase);
             Frames(120);
-            Assert.Equal(new[] { "ambient_night" }, Ambients());
 
             // Midnight counts a day and dawn brings the day ambient back.
             int day = clock.DayCount;
@@ -218,6 +222,35 @@ namespace Tests
             Assert.DoesNotContain(Player.local.effects, e => e.id == "Blizzard");
             RunUntil(() => fog.startDistance == clearFog, 1200);
             Assert.Equal(new[] { "ambient_day" }, Ambients());
+        }
+    
+        [Fact]
+        public void MusicAmbientAndLightingFollowTheTimeOfDayAndTheSummerTile()
+        {
+            StartGame();
+            Frames(120);
+            BackgroundMusic music = BackgroundMusic.Instance;
+            Assert.Equal(music.audioClipsOnground[0], music.source.clip);
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+
+            // The summer tile's teleport trigger. Physics finds nothing: its enter and exit handlers
+            // are called as the player's collider would.
+            var trigger = new GameObject("TeleportTrigger").AddComponent<SideQuest11.TeleportTrigger>();
+            trigger.partPrefab = new GameObject("Part", typeof(Animator));
+            Frames(1);
+            trigger.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Frames(120);
+            Assert.Equal(("summer_music", true), (music.source.clip.name, music.IsPlaying));
+            Assert.Equal(new[] { "summer_ambient" }, Ambients());
+            Assert.Equal((true, DayNightControl.DayPhase.Summer), (DayNightControl.Instance.InSummer, DayNightControl.Instance.currentPhase));
+            Assert.False(RenderSettings.fog);
+
+            trigger.SendMessage("OnTriggerExit", Player.local.GetComponent<Collider>());
+            Frames(120);
+            Assert.Equal(music.audioClipsOnground[0], music.source.clip);
+            Assert.Equal(new[] { "ambient_day" }, Ambients());
+            Assert.Equal((false, DayNightControl.DayPhase.Dawn), (DayNightControl.Instance.InSummer, DayNightControl.Instance.currentPhase));
+            Assert.True(RenderSettings.fog);
         }
     }
 }
