@@ -152,9 +152,6 @@ namespace Tests
             Assert.False(cell(new Index(0, 0)).is_Opened);
 
             // The map key opens the map (its HUD button stays hidden through the tutorial); a right click on it places the player's marker; a right click on the marker removes it.
-            // TODO(host): the map prefab's marker sprites, one per character.
-            if (MapCreator.instance.MarkerSprites == null || MapCreator.instance.MarkerSprites.Length == 0)
-                MapCreator.instance.MarkerSprites = Enum.GetNames(typeof(PlayerCharacter)).Skip(1).Select(n => Host.Wire.Art<Sprite>("Marker" + n)).ToArray();
             EngineLoop.PressKey(KeyCode.M);
             Frames(2);
             Assert.True(map.isMapOpen);

@@ -201,6 +201,8 @@ namespace Host
             map.AddComponent<PositionIcons>();
             var creator = map.AddComponent<MapCreator>();
             creator.Set("tilesContainer", tiles);
+            // One marker sprite per character (None excluded), as MapController indexes them.
+            creator.MarkerSprites = System.Array.ConvertAll(System.Enum.GetNames(typeof(PlayerCharacter)), n => Wire.Art<Sprite>("Marker" + n))[1..];
             map.Button("CloseMapButton", creator.CloseWindowButton);
         }
 
