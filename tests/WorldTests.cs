@@ -249,5 +249,37 @@ namespace Tests
             Assert.Equal((false, DayNightControl.DayPhase.Dawn), (DayNightControl.Instance.InSummer, DayNightControl.Instance.currentPhase));
             Assert.True(RenderSettings.fog);
         }
+    
+        [Fact]
+        public void FootstepsFollowTheGround()
+        {
+            StartGame();
+            FootSteps steps = Player.local.GetComponentInChildren<FootSteps>();
+            Transform foot = steps.feet[0];
+            // The animation lifts and sets down a foot (a plain Animator moves nothing, so the test does).
+            Action step = () =>
+            {
+                foot.localPosition += Vector3.up * 0.1f;
+                Frames(1);
+                foot.localPosition -= Vector3.up * 0.1f;
+                Frames(1);
+            };
+            Func<int> splashes = () => UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name.StartsWith("Water("));
+
+            // A stream's ground toggler. Physics finds nothing: its enter and exit handlers are called
+            // as the player's collider would.
+            var stream = new GameObject("Stream").AddComponent<StepToggler>();
+            stream.type = StepType.Water;
+            Collider body = Player.local.GetComponent<Collider>();
+            stream.SendMessage("OnTriggerEnter", body);
+            Assert.Equal(StepType.Water, steps.type);
+            step();
+            Assert.Equal(1, splashes());
+
+            stream.SendMessage("OnTriggerExit", body);
+            Assert.Equal(StepType.Snow, steps.type);
+            step();
+            Assert.Equal(1, splashes());
+        }
     }
 }

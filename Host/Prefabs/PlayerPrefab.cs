@@ -31,7 +31,15 @@ namespace Host
             root.layer = LayerMask.NameToLayer("Player");
 
             // Children first (a prefab's children stay asleep), then the components.
-            root.Child("Model", typeof(Animator));
+            GameObject model = root.Child("Model", typeof(Animator));
+            // The foot bones FootSteps watches (named with "Platform"), each stepping small prints.
+            var steps = model.AddComponent<FootSteps>();
+            foreach (string foot in new[] { "LeftFootPlatform", "RightFootPlatform" })
+            {
+                steps.feet.Add(model.Child(foot).transform);
+                steps.isStepped.Add(true);
+                steps.forms.Add(StepForm.Small);
+            }
             root.Child("Dihanie", typeof(ParticleSystem));
             GameObject detection = root.Child("Detection", typeof(SphereCollider));
             detection.AddComponent<PlayerDetection>();
