@@ -4,7 +4,7 @@ using System.IO;
 /// <summary>
 /// Planted garden plots by place id. A plot is grown once dayCount (GardenSystem) day cycles have
 /// passed on the DayNightControl clock since planting; Plants poll GetStatus and are told of
-/// plantings, harvests and resets through OnChange.
+/// plantings and harvests through OnChange.
 /// </summary>
 public class Garden
 {
@@ -78,12 +78,13 @@ public class Garden
 	}
 
 	/// <summary>
-	/// Empties the plot after its harvest, so it can be planted again.
+	/// Empties the plot after its harvest, so it can be planted again. The plot's plant is not told:
+	/// its change handler shows vegetables, of which an empty plot has none; it sees the reset through
+	/// GetStatus.
 	/// </summary>
 	public void ResetStatus(string placeId, bool sync)
 	{
 		vegetables.Remove(placeId);
-		Changed(placeId);
 		if (sync && WorldSync.sync)
 		{
 			WorldSync.sync.CallCmd_GarderReset(placeId);

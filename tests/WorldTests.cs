@@ -281,5 +281,40 @@ namespace Tests
             step();
             Assert.Equal(1, splashes());
         }
+    
+        [Fact]
+        public void APlantedVegetableGrowsThroughItsStagesAndIsHarvested()
+        {
+            StartGame();
+            Index hub = WorldData.instance.firstWorldCenter + new Index(2, 0);
+            Player.local.transform.position = Tile.GetPosition(hub);
+            Frames(60);
+            GameObject bed = World.current[hub].model.transform.Find("Garden").gameObject;
+            Usable gardener = bed.GetComponent<Usable>();
+            Usable plot = bed.transform.Find("Plants/Plot0").GetComponent<Usable>();
+            Func<string> stage = () => plot.GetComponentsInChildren<Transform>(false).Select(t => t.name).ElementAtOrDefault(1);
+            Assert.Equal(("PlantedEarth", VegetableStatus.NotPlanted), (stage(), Garden.instance.GetStatus("Carrot0")));
+
+            // Planting takes the seed and sows every plot of the bed.
+            Player.local.transform.position = bed.transform.position;
+            Singleton<QuestSystem>.GetInstance().AddQuestItem(new Item("SeedCarrot", 1));
+            Assert.True(gardener.Use(Player.local));
+            Assert.False(Singleton<QuestSystem>.GetInstance().CheckQuestItem("SeedCarrot"));
+            Assert.Equal(VegetableStatus.Growing, Garden.instance.GetStatus("Carrot1"));
+            Frames(2);
+            Assert.Equal("Seedling", stage());
+
+            // Three days from the planting pass on the clock (the console's skip to dawn, then a moment); the plot shows the grown plant with its vegetables.
+            for (int i = 0; i < 3; i++) // the carrot's growUpTime in Data/Kitchen
+                DayNightControl.Instance.SetDawn();
+            Frames(150);
+            Assert.Equal(VegetableStatus.Growed, Garden.instance.GetStatus("Carrot0"));
+            Assert.Equal(new[] { "Grown", "Carrot0", "Carrot1", "Carrot2" }, plot.GetComponentsInChildren<Transform>(false).Skip(1).Select(t => t.name));
+
+            // The harvest fills the inventory and leaves the plot to be planted again.
+            Assert.True(plot.Use(Player.local));
+            Assert.Equal(3, Player.local.inventory.Count("Carrot"));
+            Assert.Equal(("PlantedEarth", VegetableStatus.NotPlanted), (stage(), Garden.instance.GetStatus("Carrot0")));
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace Host
             ("Iron", ItemType.Resource, 20),
             ("Stick", ItemType.Ingridient, 20),
             ("Carrot", ItemType.Consumable, 10),
+            ("SeedCarrot", ItemType.Quest, 10),
             ("StoneAxe", ItemType.Weapon, 1),
             ("Spear", ItemType.Weapon, 1),
             ("HandStone", ItemType.Throwing, 10),

@@ -11,7 +11,7 @@ namespace Host
             ObjectModel rock = Object("Rock", 10);
 
             Tile("StartCamp", TileType.Custom, 0, new Vector3(5, 0, 5), new Vector3(-5, 0, 5));
-            Tile("Hub-1", TileType.Custom, 0);
+            Garden(Tile("Hub-1", TileType.Custom, 0).gameObject);
             Tile("HomeTutorial", TileType.Custom, 0);
             Tile("Radio-1", TileType.Radiostation, 1).mapIcon = Wire.Art<Sprite>("Radio-1");
             Tile("Forest-1", TileType.Simple, 1, new Vector3(0, 0, 10));
@@ -38,6 +38,29 @@ namespace Host
             }
             EngineLoop.RegisterResource("Prefabs/Tiles/" + id, template);
             return template;
+        }
+
+        /// <summary>The hub's garden bed (Gardener, "Carrot" seeds) and its plots (Plants): each shows dug earth, a seedling
+        /// or the grown plant with one object per vegetable left. The bed's first collider takes seeds, the second a planted bed.</summary>
+        static void Garden(GameObject tile)
+        {
+            GameObject bed = tile.Child("Garden", typeof(BoxCollider), typeof(BoxCollider), typeof(DialogCreator));
+            bed.transform.localPosition = new Vector3(10, 0, 10);
+            GameObject holder = bed.Child("Plants");
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject plot = holder.Child("Plot" + i);
+                var states = new List<GameObject> { plot.Child("PlantedEarth"), plot.Child("Seedling"), plot.Child("Grown") };
+                var vegetables = new List<GameObject>();
+                for (int j = 0; j < 3; j++)
+                {
+                    vegetables.Add(states[2].Child("Carrot" + j));
+                }
+                plot.AddComponent(Wire.GameType("Plants")).Set("vegetableId", "Carrot").Set("plantStates", states).Set("GrowedItems", vegetables);
+            }
+            BoxCollider[] colliders = bed.GetComponents<BoxCollider>();
+            bed.AddComponent(Wire.GameType("Gardener")).Set("VegetableId", "Carrot").Set("plantsHolder", holder)
+                .Set("polivalka", bed.Child("Sprinkler")).Set("fCollider", colliders[0]).Set("sCollider", colliders[1]);
         }
 
         static ObjectModel Object(string id, float health)
