@@ -5,17 +5,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using WildMap;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class WorldTests : GameTest
     {
-        readonly ITestOutputHelper output;
-
-        public WorldTests(ITestOutputHelper output)
+        public WorldTests()
         {
-            this.output = output;
             Reset();
             World.seed = 7;
         }
@@ -42,32 +38,25 @@ namespace Tests
             typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        /// <summary>Starts a single-player game from the main menu as the new-game path does: a MultiplayerManager hosts alone and loads the world.</summary>
+        /// <summary>Starts a single-player game from the main menu as a new game or a chosen save does: a MultiplayerManager hosts alone and loads the world.</summary>
         void StartGame()
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
             Frames(2);
-            MultiplayerManager manager = UnityEngine.Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
-            manager.CreateSingleGame();
+            MainMenuCanvasSoul.Instance.StartSingleGame();
             for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
                 Frames(1);
             Assert.Equal(WorldState.ReadyAndLoaded, World.current.state);
             Assert.NotNull(Player.local);
         }
 
-        void Dump()
-        {
-            foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
-        }
-
         /// <summary>Saves the game through Save.Saving, then loads that save into a fresh engine as the load-game list does.</summary>
         void SaveAndLoad()
         {
             bool saved = false;
-            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
+            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => throw new AggregateException(errors)));
             for (int i = 0; i < 600 && !saved; i++)
                 Frames(1);
-            Dump();
             Assert.True(saved);
             Save.Load(Save.current.name);
             World.seed = Save.current.seed;
