@@ -118,6 +118,19 @@ namespace Tests
             Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
         }
     
+        [Fact]
+        public void APlayerFallenOutOfEveryTileIsBroughtBackToTheStart()
+        {
+            StartGame();
+            Vector3 start = World.current.GetPlayerStartPosition();
+            Player.local.transform.position = start + new Vector3(0, -30, 0);
+            Frames(20);
+            Assert.Equal(start + new Vector3(0, -30, 0), Player.local.transform.position);
+            RunUntil(() => Player.local.transform.position == start, 180);
+            Assert.True(GUICanvasSoul.Instance.blackScreen.color.a > 0);
+            RunUntil(() => GUICanvasSoul.Instance.blackScreen.color.a == 0, 120);
+        }
+
         /// <summary>A right click on a map object, as the input module delivers it.</summary>
         static void RightClick(GameObject target, Vector2 position)
         {
