@@ -174,6 +174,23 @@ namespace Tests
             Assert.False(cell(new Index(0, 0)).is_Opened);
         }
     
+        [Fact]
+        public void EnteringARadioStationTileCountsItOnceAndTheCountIsSaved()
+        {
+            StartGame();
+            Index radio = World.current.FindTileById("Radio-1").Value, start = WorldData.instance.firstWorldCenter;
+            Func<int> counted = () => Singleton<MapController>.GetInstance().m_tileOpenedCounter.radiostations;
+            foreach (Index i in new[] { radio, start, radio, start })
+            {
+                Player.local.transform.position = Tile.GetPosition(i);
+                Frames(40);
+            }
+            Assert.Equal(1, counted());
+
+            SaveAndLoad();
+            Assert.Equal(1, counted());
+        }
+
         /// <summary>The clips of the ambient sounds playing now.</summary>
         static string[] Ambients() => BackgroundSound.instance.GetComponentsInChildren<Ambient>()
             .Select(a => a.GetComponent<AudioSource>()).Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).OrderBy(n => n).ToArray();
