@@ -270,6 +270,20 @@ namespace Tests
         }
     
         [Fact]
+        public void BattleMusicFadesInAndBackOutAtFullVolume()
+        {
+            StartGame();
+            BackgroundMusic music = BackgroundMusic.Instance;
+            BackgroundSound.instance.PlayBattle();
+            Frames(90);
+            Assert.Equal(("fight_music", true, 1f), (music.source.clip.name, music.source.loop, music.source.volume));
+
+            BackgroundSound.instance.StopBattle();
+            Frames(90);
+            Assert.Equal((music.audioClipsOnground[0], 1f), (music.source.clip, music.source.volume));
+        }
+
+        [Fact]
         public void FootstepsFollowTheGround()
         {
             StartGame();
