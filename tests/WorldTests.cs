@@ -349,5 +349,28 @@ namespace Tests
             Assert.Equal(3, Player.local.inventory.Count("Carrot"));
             Assert.Equal(("PlantedEarth", VegetableStatus.NotPlanted), (stage(), Garden.instance.GetStatus("Carrot0")));
         }
+    
+        [Fact]
+        public void ThePlantedGardenAndTheNightSurviveASave()
+        {
+            StartGame();
+            Index hub = WorldData.instance.firstWorldCenter + new Index(2, 0);
+            Player.local.transform.position = Tile.GetPosition(hub);
+            Frames(60);
+            Transform bed = World.current[hub].model.transform.Find("Garden");
+            Player.local.transform.position = bed.position;
+            Singleton<QuestSystem>.GetInstance().AddQuestItem(new Item("SeedCarrot", 1));
+            bed.GetComponent<Usable>().Use(Player.local);
+            float planted = Garden.instance.GetTime("Carrot0");
+            DayNightControl.Instance.SetNight();
+            float time = DayNightControl.Instance.time;
+
+            SaveAndLoad();
+            Assert.Equal((VegetableStatus.Growing, planted), (Garden.instance.GetStatus("Carrot0"), Garden.instance.GetTime("Carrot0")));
+            Assert.InRange(DayNightControl.Instance.time, time, time + 10);
+            Frames(120);
+            Assert.Equal(DayNightControl.DayPhase.Night, DayNightControl.Instance.currentPhase);
+            Assert.Equal(new[] { "ambient_night" }, Ambients());
+        }
     }
 }
