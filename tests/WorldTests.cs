@@ -97,7 +97,7 @@ namespace Tests
             StartGame();
             Assert.Equal(layout, Layout());
         }
-    
+
         [Fact]
         public void ObjectsChangedOnATileSurviveASaveAndLoad()
         {
@@ -117,7 +117,7 @@ namespace Tests
             Assert.Equal(new[] { damaged.uid, placed.uid }, start.objects.Select(o => o.uid).OrderBy(u => u));
             Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
         }
-    
+
         [Fact]
         public void APlayerFallenOutOfEveryTileIsBroughtBackToTheStart()
         {
@@ -173,7 +173,7 @@ namespace Tests
             Assert.True(cell(start).is_Opened && cell(hub).is_Opened);
             Assert.False(cell(new Index(0, 0)).is_Opened);
         }
-    
+
         [Fact]
         public void EnteringARadioStationTileCountsItOnceAndTheCountIsSaved()
         {
@@ -239,7 +239,7 @@ namespace Tests
             RunUntil(() => fog.startDistance == clearFog, 1200);
             Assert.Equal(new[] { "ambient_day" }, Ambients());
         }
-    
+
         [Fact]
         public void MusicAmbientAndLightingFollowTheTimeOfDayAndTheSummerTile()
         {
@@ -268,7 +268,7 @@ namespace Tests
             Assert.Equal((false, DayNightControl.DayPhase.Dawn), (DayNightControl.Instance.InSummer, DayNightControl.Instance.currentPhase));
             Assert.True(RenderSettings.fog);
         }
-    
+
         [Fact]
         public void BattleMusicFadesInAndBackOutAtFullVolume()
         {
@@ -314,7 +314,7 @@ namespace Tests
             step();
             Assert.Equal(1, splashes());
         }
-    
+
         [Fact]
         public void APlantedVegetableGrowsThroughItsStagesAndIsHarvested()
         {
@@ -349,7 +349,7 @@ namespace Tests
             Assert.Equal(3, Player.local.inventory.Count("Carrot"));
             Assert.Equal(("PlantedEarth", VegetableStatus.NotPlanted), (stage(), Garden.instance.GetStatus("Carrot0")));
         }
-    
+
         [Fact]
         public void ThePlantedGardenAndTheNightSurviveASave()
         {
