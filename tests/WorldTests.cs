@@ -119,6 +119,36 @@ namespace Tests
         }
 
         [Fact]
+        public void RemovedObjectsGrowBackOnTilesNoPlayerIsNear()
+        {
+            StartGame();
+            Tile start = World.current[WorldData.instance.firstWorldCenter];
+            Vector3[] spots = start.objects.Select(o => o.position).ToArray();
+            uint[] removed = start.objects.Select(o => o.uid).ToArray();
+            foreach (ObjectData rock in start.objects.ToArray())
+                rock.Remove();
+            // Each new day gives each missing rock its daily chance (RespawnData) to grow back in its
+            // spot, unless a player is near its tile.
+            UnityEngine.Random.InitState(1);
+            Action days = () =>
+            {
+                for (int day = 0; day < 12; day++)
+                {
+                    DayNightControl.Instance.SetDawn();
+                    Frames(2);
+                }
+            };
+            days();
+            Assert.Empty(start.objects);
+
+            Player.local.transform.position = Tile.GetPosition(new Index(0, 0));
+            Frames(60);
+            days();
+            Assert.Equal(spots, start.objects.Select(o => o.position).OrderBy(p => Array.IndexOf(spots, p)));
+            Assert.DoesNotContain(start.objects, o => removed.Contains(o.uid));
+        }
+
+        [Fact]
         public void APlayerFallenOutOfEveryTileIsBroughtBackToTheStart()
         {
             StartGame();
