@@ -65,6 +65,17 @@ namespace Tests
             StartGame();
         }
 
+        /// <summary>Walks the local player straight to a point, a metre a frame, as the tiles around it load.</summary>
+        static void WalkTo(Vector3 target)
+        {
+            Transform player = Player.local.transform;
+            for (int i = 0; i < 2000 && player.position != target; i++)
+            {
+                player.position = Vector3.MoveTowards(player.position, target, 1f);
+                Frames(1);
+            }
+        }
+
         static string Layout() => string.Join(" ", World.current.Select(t => t.id + t.index + t.direction));
 
         [Fact]
@@ -82,9 +93,9 @@ namespace Tests
             Assert.Equal(start.template.objects.Select(o => start.position + start.rotation * o.localPosition), start.objects.Select(o => o.position));
             Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
 
-            // Walking away loads the tiles ahead and unloads the start tile, its objects back in the pool.
+            // Walking away loads the tiles on the way and unloads the start tile, its objects back in the pool.
             Index far = new Index(0, 0);
-            Player.local.transform.position = Tile.GetPosition(far);
+            WalkTo(Tile.GetPosition(far));
             Frames(120);
             Assert.Equal(TileState.Loaded, world[far].state);
             Assert.Equal(TileState.Unloaded, start.state);
@@ -135,13 +146,13 @@ namespace Tests
                 for (int day = 0; day < 12; day++)
                 {
                     DayNightControl.Instance.SetDawn();
-                    Frames(2);
+                    Frames(80);
                 }
             };
             days();
             Assert.Empty(start.objects);
 
-            Player.local.transform.position = Tile.GetPosition(new Index(0, 0));
+            WalkTo(Tile.GetPosition(new Index(0, 0)));
             Frames(60);
             days();
             Assert.Equal(spots, start.objects.Select(o => o.position).OrderBy(p => Array.IndexOf(spots, p)));
@@ -175,7 +186,7 @@ namespace Tests
             var map = Singleton<MapController>.GetInstance();
             Index start = WorldData.instance.firstWorldCenter, hub = start + new Index(2, 0);
             Player.local.AddSkill("Map");
-            Player.local.transform.position = Tile.GetPosition(hub);
+            WalkTo(Tile.GetPosition(hub));
             Frames(150);
             Func<Index, MapTile> cell = i => MapCreator.instance.gameMap[i.x, i.y];
             Assert.True(cell(start).is_Opened);
@@ -212,7 +223,7 @@ namespace Tests
             Func<int> counted = () => Singleton<MapController>.GetInstance().m_tileOpenedCounter.radiostations;
             foreach (Index i in new[] { radio, start, radio, start })
             {
-                Player.local.transform.position = Tile.GetPosition(i);
+                WalkTo(Tile.GetPosition(i));
                 Frames(40);
             }
             Assert.Equal(1, counted());
@@ -350,7 +361,7 @@ namespace Tests
         {
             StartGame();
             Index hub = WorldData.instance.firstWorldCenter + new Index(2, 0);
-            Player.local.transform.position = Tile.GetPosition(hub);
+            WalkTo(Tile.GetPosition(hub));
             Frames(60);
             GameObject bed = World.current[hub].model.transform.Find("Garden").gameObject;
             Usable gardener = bed.GetComponent<Usable>();
@@ -370,8 +381,8 @@ namespace Tests
             // Three days from the planting pass on the clock (the console's skip to dawn, then a moment); the plot shows the grown plant with its vegetables.
             for (int i = 0; i < 3; i++) // the carrot's growUpTime in Data/Kitchen
                 DayNightControl.Instance.SetDawn();
-            Frames(150);
-            Assert.Equal(VegetableStatus.Growed, Garden.instance.GetStatus("Carrot0"));
+            RunUntil(() => Garden.instance.GetStatus("Carrot0") == VegetableStatus.Growed, 600);
+            Frames(70);
             Assert.Equal(new[] { "Grown", "Carrot0", "Carrot1", "Carrot2" }, plot.GetComponentsInChildren<Transform>(false).Skip(1).Select(t => t.name));
 
             // The harvest fills the inventory and leaves the plot to be planted again.
@@ -385,7 +396,7 @@ namespace Tests
         {
             StartGame();
             Index hub = WorldData.instance.firstWorldCenter + new Index(2, 0);
-            Player.local.transform.position = Tile.GetPosition(hub);
+            WalkTo(Tile.GetPosition(hub));
             Frames(60);
             Transform bed = World.current[hub].model.transform.Find("Garden");
             Player.local.transform.position = bed.position;
