@@ -194,7 +194,8 @@ namespace Tests
             Assert.Equal(World.current[hub].template.map, cell(hub).image.sprite);
             Assert.False(cell(new Index(0, 0)).is_Opened);
 
-            // The map key opens the map (its HUD button stays hidden through the tutorial); a right click on it places the player's marker; a right click on the marker removes it.
+            // Once the controls tutorial is over, the map key opens the map (its HUD button stays hidden
+            // through the tutorial); a right click on it places the player's marker, one on the marker removes it.
             EngineLoop.PressKey(KeyCode.M);
             Frames(2);
             Assert.True(map.isMapOpen);
