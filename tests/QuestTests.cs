@@ -119,5 +119,37 @@ namespace Tests
             Frames(2);
             NoErrors();
         }
+
+        static string Chat() => GUICanvasSoul.Instance.GameInterface.GameChat.GetComponentsInChildren<Text>(true).Select(t => t.text).FirstOrDefault(t => t.Contains("<color")) ?? "";
+
+        [Fact]
+        public void ThePanelShowsThePriorityTaskTheJournalListsTheQuestsAndANewQuestIsAnnounced()
+        {
+            StartGame();
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:TUTORIAL:PICKUPSTONES_INFO" }, Shown());
+
+            // What QuestGiverTerminal.Use raises on an active giver: the new quest takes the panel and the chat.
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Frames(1);
+            Assert.Equal("QUEST:FETCH_TITLE", Shown()[0]);
+            Assert.Contains("New quest: QUEST:FETCH_TITLE", Chat());
+            // A new task of another quest only counts on the journal icon.
+            Player.local.Pickup(new Item("Stone"));
+            Player.local.Pickup(new Item("Stone"));
+            Frames(1);
+            JournalIcon icon = GUICanvasSoul.Instance.GameInterface.WindowIconsController.GetJournalIcon;
+            Assert.Equal("1", icon.notifText.text);
+
+            Frames(150);
+            EngineLoop.PressKey(KeyCode.J);
+            Frames(2);
+            // The journal lists the active quests, then the secondary ones not started; the priority quest is chosen.
+            var journal = Object.FindObjectOfType<JournalController>();
+            string[] Texts<T>() where T : Component => journal.GetComponentsInChildren<T>().Select(c => c.GetComponentInChildren<Text>().text).ToArray();
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "QUEST:S11THEDOOR_TITLE" }, Texts<QuestListLine>());
+            Assert.Equal(new[] { "QUEST:FETCH:FETCHITEMS_INFO" }, Texts<ObjectiveListLine>().Where(t => t != ""));
+            Assert.Equal("0", icon.notifText.text);
+            NoErrors();
+        }
     }
 }
