@@ -62,6 +62,7 @@ namespace Tests
             Save.Load(Save.current.name);
             World.seed = Save.current.seed;
             Host.Boot.Init(DataPath);
+            Debug.unityLogger.logHandler = Log;
             Reset(keepSave: true);
             StartGame();
         }
@@ -149,6 +150,70 @@ namespace Tests
             Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "QUEST:S11THEDOOR_TITLE" }, Texts<QuestListLine>());
             Assert.Equal(new[] { "QUEST:FETCH:FETCHITEMS_INFO" }, Texts<ObjectiveListLine>().Where(t => t != ""));
             Assert.Equal("0", icon.notifText.text);
+            NoErrors();
+        }
+
+        [Fact]
+        public void QuestAndTaskStatesSurviveASaveAndLoad()
+        {
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            Player.local.Pickup(new Item("Stone"));
+            Player.local.Pickup(new Item("Stone"));
+            Reach("HomeTutorial");
+            Player.local.Pickup(new Item("Generator"));
+            clock.time = 300.5f;
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest"); // the fetch task starts at 0:05 of the day
+            clock.time = 700f;
+            SaveAndLoad();
+
+            Assert.True(Quests.IsQuestCompleted("Tutorial"));
+            Assert.True(Quests.IsTaskCompleted("IRIS816Flight", "TryToFind"));
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
+            Assert.True(Quests.CheckQuestItem("Generator"));
+            Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
+            Assert.Equal("Wood", TaskOf("Fetch", "FetchItems").CompleteDependency.Value);
+            // The loaded completions are not announced again: the panel shows the main quest's task.
+            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:ACTIVATETHEHYDRARADIOSTATION_INFO" }, Shown());
+            Assert.DoesNotContain("Quest completed", Chat());
+
+            // The time-limited task still closes the next day at the time it began.
+            DayNightControl.Instance.time = 1440f + 298f;
+            Frames(60);
+            Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
+            Frames(90);
+            Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
+            NoErrors();
+        }
+
+        [Fact]
+        public void APeriodicQuestResetsAfterItsDaysAndItsTimeLimitedTaskClosesWhenItsDayRunsOut()
+        {
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            int items = Object.FindObjectsOfType<ItemModel>().Length;
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Quest fetch = Quests.GetQuestById("Fetch");
+            Task task = TaskOf("Fetch", "FetchItems");
+            Assert.Equal(Task.State.Active, task.state);
+
+            // A day later, at the time it began, the task closes: the code completes it, and the quest, with no reward.
+            Frames(1);
+            clock.SetDawn();
+            Frames(150);
+            Assert.Equal(Task.State.Complete, task.state);
+            Assert.Equal(Quest.State.Complete, fetch.state);
+            Assert.Equal(items, Object.FindObjectsOfType<ItemModel>().Length);
+
+            // The second day ends the period: the quest starts over and can be asked for again.
+            clock.SetDawn();
+            Frames(2);
+            Assert.Equal(Quest.State.None, fetch.state);
+            Assert.Equal(Task.State.None, task.state);
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Assert.Equal(Task.State.Active, task.state);
+            Frames(60); // past the completion banner
+            Assert.Equal(new[] { "QUEST:FETCH_TITLE", "QUEST:FETCH:FETCHITEMS_INFO" }, Shown());
             NoErrors();
         }
     }

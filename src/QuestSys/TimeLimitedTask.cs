@@ -75,6 +75,9 @@ namespace QuestSys
 
         private void OnInGameDayTimeUpdate(float currentInGameDayTime)
         {
+            // A loading world sets the clock from its save; until then its time is not the game's.
+            if (World.current == null || World.current.state != WorldState.ReadyAndLoaded)
+                return;
             // A new day is counted when the current time passes the start daytime after being
             // below it, or after a wrap of the day cycle skipped over it.
             if (currentInGameDayTime > StartCycleTime)
