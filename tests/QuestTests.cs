@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -214,6 +215,53 @@ namespace Tests
             Assert.Equal(Task.State.Active, task.state);
             Frames(60); // past the completion banner
             Assert.Equal(new[] { "QUEST:FETCH_TITLE", "QUEST:FETCH:FETCHITEMS_INFO" }, Shown());
+            NoErrors();
+        }
+
+        static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+
+        [Fact]
+        public void AFetchTerminalTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
+        {
+            StartGame();
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            // A fetch terminal on the player's tile (the Host builds none): a one-slot building that takes the items,
+            // linked to the reward giver beside it.
+            Tile tile = World.current[Tile.GetIndex(Player.local.transform.position)];
+            var go = new GameObject("FetchTerminal");
+            go.SetActive(false);
+            go.transform.SetParent(tile.model.transform, false);
+            new GameObject("Model", typeof(MeshRenderer)).transform.SetParent(go.transform, false);
+            go.AddComponent<Inventory>();
+            go.AddComponent<Building>().slots = 1;
+            var taker = go.AddComponent<QuestSys.TaskItemTakerTerminal>();
+            foreach (var (field, value) in new[] { ("QuestId", "Fetch"), ("TaskId", "FetchItems"), ("OkMessageKey", "Ok"), ("WrongMessageKey", "Wrong"), ("NotEnoughMessageKey", "NotEnough") })
+                Set(taker, field, value);
+            go.AddComponent<QuestSys.ItemTakerItemGiverLink>();
+            var giver = new GameObject("Giver").AddComponent<QuestSys.QuestRewardGiver>();
+            giver.transform.SetParent(go.transform, false);
+            Set(giver, "taskId", "FetchItems");
+            go.SetActive(true);
+            Frames(1);
+
+            // What the fetch window does: the player's items go into the terminal's slot, and OK checks and takes them.
+            var checker = (QuestSys.IBuildingInventoryChecker)taker;
+            Inventory slot = go.GetComponent<Inventory>();
+            Assert.Equal("Interface:Fetch:Wood", checker.GetRequiredItemTypeKey());
+            var answers = new[] { new Item("Stone", 20), new Item("Wood", 5), new Item("Wood", 20) }.Select(item =>
+            {
+                slot.slots[0] = item;
+                bool ok = checker.CheckInventory(slot, out string key, out var tiers);
+                return (ok, key, tiers[0]);
+            }).ToArray();
+            Assert.Equal(new[] { (false, "Wrong", (ushort)0), (false, "NotEnough", (ushort)0), (true, "Ok", (ushort)0) }, answers);
+            checker.ProcessInventory(slot, new List<ushort> { 0 });
+            Frames(5);
+            Assert.Null(slot.slots[0]);
+            Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
+            ItemModel reward = Object.FindObjectsOfType<ItemModel>().Single(m => Vector3.Distance(m.transform.position, giver.transform.position) < 2);
+            Assert.Contains(reward.id, new[] { "Stone", "StoneAxe" });
             NoErrors();
         }
     }
