@@ -53,13 +53,16 @@ namespace Tests
         }
 
         /// <summary>Saves through Save.Saving, then loads that save into a fresh engine as the load-game list does.</summary>
-        void SaveAndLoad()
+        void SaveAndLoad(System.Action<BinaryWriter> quests = null)
         {
             bool saved = false;
             World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
             for (int i = 0; i < 600 && !saved; i++)
                 Frames(1);
             Assert.True(saved);
+            if (quests != null)
+                using (var w = new BinaryWriter(File.Create(Path.Combine(Save.pathToSave, "Quests.byte"))))
+                    quests(w);
             Save.Load(Save.current.name);
             World.seed = Save.current.seed;
             Host.Boot.Init(DataPath);
@@ -263,6 +266,38 @@ namespace Tests
             ItemModel reward = Object.FindObjectsOfType<ItemModel>().Single(m => Vector3.Distance(m.transform.position, giver.transform.position) < 2);
             Assert.Contains(reward.id, new[] { "Stone", "StoneAxe" });
             NoErrors();
+        }
+
+        [Fact]
+        public void AQuestOfTheSaveThatTheListNoLongerHasIsSkippedAndTheRestStillLoads()
+        {
+            StartGame();
+            SaveAndLoad(w =>
+            {
+                w.Write(2);
+                w.Write("Removed"); w.Write(false);
+                w.Write(1); w.Write("Gone"); w.Write(true); w.Write((ushort)1); w.Write(7u); w.Write(true); w.Write("Wood"); w.Write((ushort)3);
+                w.Write(0);
+                w.Write("Tutorial"); w.Write(false);
+                w.Write(1); w.Write("PickUpStones"); w.Write(false); w.Write(false); w.Write((ushort)1);
+                w.Write(0);
+                w.Write(0);
+                w.Write(0);
+            });
+            Assert.True(Log.Has(LogType.Error, "Quest id Removed not found!"));
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
+            Player.local.Pickup(new Item("Stone"));
+            Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
+        }
+
+        [Fact]
+        public void TheRewardLeansToTheTierOfTheDeliveredItems()
+        {
+            QuestSys.IReward reward = TaskOf("Fetch", "FetchItems").Reward;
+            int Axes(ushort tier) => Enumerable.Range(0, 400).Count(_ => reward.GetRewardItemId(tier) == "StoneAxe");
+            // Weights p0=3, p1=1 by distance from the delivered tier: an axe one time in four for wood, three for sticks.
+            Assert.InRange(Axes(0), 60, 140);
+            Assert.InRange(Axes(1), 260, 340);
         }
     }
 }
