@@ -100,6 +100,7 @@ namespace Tests
             // The HUD's quest panel raised the start event: the tutorial is on.
             Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
 
+            // Player.Pickup: where a picked-up item ends, after ItemUsable.Use and the host's pickup reply.
             Player.local.Pickup(new Item("Stone"));
             Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
             Player.local.Pickup(new Item("Stone"));
@@ -259,7 +260,8 @@ namespace Tests
                 return (ok, key, tiers[0]);
             }).ToArray();
             Assert.Equal(new[] { (false, "Wrong", (ushort)0), (false, "NotEnough", (ushort)0), (true, "Ok", (ushort)0) }, answers);
-            checker.ProcessInventory(slot, new List<ushort> { 0 });
+            checker.CheckInventory(slot, out _, out List<ushort> taken);
+            checker.ProcessInventory(slot, taken);
             Frames(5);
             Assert.Null(slot.slots[0]);
             Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
@@ -272,6 +274,7 @@ namespace Tests
         public void AQuestOfTheSaveThatTheListNoLongerHasIsSkippedAndTheRestStillLoads()
         {
             StartGame();
+            // The save's Quests file: an active quest the list lost (its task with every optional field), then the tutorial.
             SaveAndLoad(w =>
             {
                 w.Write(2);
