@@ -20,9 +20,15 @@ namespace Tests
             Save.Clear();
             Singleton<QuestSystem>.ShutDown();
             MindSystem.Unload();
-            // Prefab keeps its lookups for the whole run, as prefabs live as long as the game; each test's engine builds new ones.
-            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
-                typeof(Prefab).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            SteamAchievements.ResetCountersAndTriggers();
+            WorldSync.resultWindowOpened = false;
+        }
+
+        // Steam keeps achievements for the whole run: the endings' ones are taken back, so later tests start without them.
+        public override void Dispose()
+        {
+            ((HashSet<string>)typeof(Steamworks.SteamUserStats).GetField("s_Achieved", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+            base.Dispose();
         }
 
         /// <summary>New game from the main menu, classic mode, until the local player is in the ready world.</summary>
@@ -160,9 +166,31 @@ namespace Tests
 
         static object Get(object target, string field) => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
+        /// <summary>The line's cart, as its station tile holds it.</summary>
+        static Usable BuildCart()
+        {
+            var cartGo = new GameObject("Cart");
+            cartGo.SetActive(false);
+            var cart = (Usable)cartGo.AddComponent(Wire.GameType("Cart"));
+            cart.Set("parentTransform", cartGo.transform).Set("cartDoors", cartGo.AddComponent<Animator>())
+                .Set("passHolder", cartGo.Child("PassHolder").transform).Set("doorSound", cartGo.AddComponent<Sound>())
+                .Set("wagonSound", cartGo.Child("Wagon", typeof(Sound)).GetComponent<Sound>())
+                .Set("doorCollider", cartGo.AddComponent<BoxCollider>()).Set("KillerCollider", cartGo.Child("Killer", typeof(BoxCollider)).GetComponent<BoxCollider>());
+            cart.Set("current", Destinations.Nowhere).Set("destination", Destinations.Nowhere);
+            cartGo.Child("PassTrigger", typeof(BoxCollider), Wire.GameType("PassTrigger"));
+            cartGo.SetActive(true);
+            return cart;
+        }
+
+        static Ticket PlaceStation(Destinations location, TerminalState state) => Place<Ticket>("StationTerminal", t =>
+        {
+            t.Set("m_State", state).currentLocation = location;
+            t.vokzalMesh = t.gameObject.AddComponent<MeshRenderer>();
+            t.vokzalMesh.materials = new Material[4];
+        });
+
         class Ticket : Hub.StationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
 
-        /// <summary>Two stations on loaded tiles (the first where the player stands), the cart with its pass trigger, the line's post.</summary>
         [Fact]
         public void ChoosingADestinationInTheTransitWindowBringsTheCartThatTakesThePlayerThere()
         {
@@ -177,25 +205,10 @@ namespace Tests
                 (d.isActive, d.startPoint, d.endPoint, d.leavePoint) = (true, at - new Vector3(0, 0, 10), at, at + new Vector3(0, 0, 10));
             }
 
-            var cartGo = new GameObject("Cart");
-            cartGo.SetActive(false);
-            var cart = (Usable)cartGo.AddComponent(Wire.GameType("Cart"));
-            cart.Set("parentTransform", cartGo.transform).Set("cartDoors", cartGo.AddComponent<Animator>())
-                .Set("passHolder", cartGo.Child("PassHolder").transform).Set("doorSound", cartGo.AddComponent<Sound>())
-                .Set("wagonSound", cartGo.Child("Wagon", typeof(Sound)).GetComponent<Sound>())
-                .Set("doorCollider", cartGo.AddComponent<BoxCollider>()).Set("KillerCollider", cartGo.Child("Killer", typeof(BoxCollider)).GetComponent<BoxCollider>());
-            cart.Set("current", Destinations.Nowhere).Set("destination", Destinations.Nowhere);
-            GameObject passTrigger = cartGo.Child("PassTrigger", typeof(BoxCollider), Wire.GameType("PassTrigger"));
-            cartGo.SetActive(true);
+            Usable cart = BuildCart();
+            GameObject cartGo = cart.gameObject, passTrigger = cartGo.transform.Find("PassTrigger").gameObject;
             new GameObject("Transit").AddComponent(Wire.GameType("Transit"));
-            Place<Ticket>("StationTerminal", t =>
-            {
-                t.Set("m_State", TerminalState.Active).currentLocation = Destinations.Hub;
-                t.vokzalMesh = t.gameObject.AddComponent<MeshRenderer>();
-                t.vokzalMesh.materials = new Material[4];
-            });
-
-            Assert.True(Object.FindObjectOfType<Ticket>().Use(Player.local));
+            Assert.True(PlaceStation(Destinations.Hub, TerminalState.Active).Use(Player.local));
             Frames(2);
             Assert.False(Object.FindObjectOfType<TransitWindow>().destinationButtons[(int)Destinations.Bridge1].interactable);
             Assert.True(EventSystem.HostClick("HarringtonButton"));
@@ -203,13 +216,190 @@ namespace Tests
             Assert.Equal(here, cartGo.transform.position);
             Assert.True(cartGo.GetComponent<Animator>().GetBool("Open"));
 
-            // The pass trigger's collider meets the player's (Physics finds nothing: its handler is called as the engine would).
+            // The player meets the pass trigger: its handler is called, as Physics finds nothing.
             passTrigger.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
             Assert.True(cart.Use(Player.local));
             Frames(400);
             Assert.Equal(Destinations.Harrington, Get(cart, "current"));
             Assert.Equal(there, cartGo.transform.position);
             Assert.True(Vector3.Distance(there, Player.local.transform.position) < 1f);
+        }
+
+        class Generator : Hub.StationGeneratorTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        [Fact]
+        public void AStationGeneratorTakesAGeneratorAndPowersItsStationAndDestination()
+        {
+            HostGame();
+            BuildCart();
+            Ticket station = PlaceStation(Destinations.Hub, TerminalState.NonActive);
+            Generator generator = Place<Generator>("StationGenerator", t =>
+            {
+                t.Set("m_State", TerminalState.NonActive).stationTerminal = station;
+                t.thisDestination = Destinations.Hydra1;
+                t.light = t.gameObject.AddComponent<Light>();
+                t.lever = t.gameObject.AddComponent<Animator>();
+                t.slot = new GameObject("Slot");
+                t.slot.SetActive(false);
+            });
+            var transit = (List<TransitDestination>)Get(Object.FindObjectOfType(Wire.GameType("TransitSystem")), "destinations");
+
+            Assert.True(generator.Use(Player.local));
+            Assert.Equal(TerminalState.NonActive, station.State);
+
+            QuestSystem.GetInstance().AddQuestItem(new Item("Generator"));
+            Frames(130);
+            Assert.True(generator.Use(Player.local));
+            Frames(1);
+            Assert.Equal((TerminalState.Active, TerminalState.Active, Destinations.Hydra1), (generator.State, station.State, station.currentLocation));
+            Assert.True(transit.Find(d => d.id == Destinations.Hydra1).isActive);
+            Assert.True(generator.light.enabled && generator.slot.activeSelf && generator.lever.GetBool("Action"));
+            Assert.False(QuestSystem.GetInstance().CheckQuestItem("Generator"));
+        }
+
+        class TurretConsole : SideQuest1.TurretControllerTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        // Physics finds nothing: the turret and its targets are the inspector's and the detection trigger's; animation events are called.
+        [Fact]
+        public void ThePrisonTurretTurnsToATargetItsDetectionMetFiresSixShotsAndStandsDown()
+        {
+            HostGame();
+            var mount = new GameObject("TurretMount", typeof(Animator));
+            mount.transform.position = Player.local.transform.position + new Vector3(0, 0, 5);
+            var events = mount.AddComponent<SideQuest1.TurretEvents>();
+            GameObject head = mount.Child("Turret");
+            var turret = head.AddComponent<SideQuest1.Turret>();
+            (turret.m_Animator, turret.m_LeftBulletPoint, turret.m_RightBulletPoint) = (mount.GetComponent<Animator>(), head.transform, head.transform);
+            (turret.m_LeftParts, turret.m_RightParts) = (head.AddComponent<ParticleSystem>(), head.AddComponent<ParticleSystem>());
+            (turret.m_LeftLight, turret.m_RightLight) = (head.AddComponent<Light>(), head.AddComponent<Light>());
+            events.m_Turret = turret;
+            head.Child("Detection", typeof(SphereCollider), Wire.GameType("TurretDetection")).Inactive().GetComponent(Wire.GameType("TurretDetection"))
+                .Set("tags", new List<string> { "Enemy" }).gameObject.SetActive(true);
+            TurretConsole console = Place<TurretConsole>("TurretTerminal", t => (t.Set("m_State", TerminalState.Active).m_Turret, t.m_TurretAnimator) = (turret, mount.GetComponent<Animator>()));
+            turret.m_Terminal = console;
+            var target = new GameObject("Target", typeof(BoxCollider)) { tag = "Enemy" };
+            target.transform.position = mount.transform.position + new Vector3(8, 0, 0);
+
+            Assert.True(console.Use(Player.local));
+            Assert.True(mount.GetComponent<Animator>().GetBool("Activating"));
+            events.Activating();
+            Frames(60);
+            head.transform.Find("Detection").SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
+            Frames(360);
+            Assert.True(Vector3.Angle(head.transform.forward, Vector3.right) < 1f);
+            Assert.Equal(6, ObjectData.All.Count(o => o.id == "Bullet"));
+            Assert.True(mount.GetComponent<Animator>().GetBool("Deactivating"));
+            events.Deactivating();
+            Assert.False(console.m_Flag);
+        }
+
+        [Fact]
+        public void TheFourthEndingRunsItsSequenceToTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            var hall = new GameObject("EndingFour", typeof(Animator));
+            hall.SetActive(false);
+            var ending = hall.AddComponent<EndingFour>();
+            ending.places = new List<Transform> { hall.Child("Place0").transform };
+            ending.blur = Camera.main.GetComponent<Colorful.GaussianBlur>();
+            ending.RoofLights = new[] { hall.AddComponent<Light>() };
+            ending.Signalka = Enumerable.Range(0, 5).Select(i => hall.Child("Signal" + i, typeof(Light)).GetComponent<Light>()).ToArray();
+            ending.places[0].position = Player.local.transform.position + new Vector3(2, 0, 0);
+            hall.SetActive(true);
+            Frames(1);
+            Assert.True(SteamAchievements.Ending4);
+            // The teleported player meets the hall's trigger: its handler is called, as Physics finds nothing.
+            hall.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.Equal(ending.places[0].position, Player.local.transform.position);
+
+            Frames(60 * 26);
+            Assert.False(Object.FindObjectOfType<ResultsWindow>());
+            Frames(60 * 2);
+            Assert.True(Object.FindObjectOfType<ResultsWindow>());
+            Assert.True(GUICanvasSoul.Instance.isEnding);
+        }
+
+        [Fact]
+        public void TheFirstEndingFloatsThePlayerInSpaceUntilTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            Ending1 ending = Place<Ending1>("SpaceTrigger");
+            ending.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.True(Player.local.control.Cutscene);
+            Frames(60 * 26);
+            Assert.False(SteamAchievements.Ending1);
+            Frames(60 * 2);
+            Assert.True(SteamAchievements.Ending1 && Object.FindObjectOfType<ResultsWindow>());
+        }
+
+        [Fact]
+        public void TheThirdEndingPlaysTheFatherAndSonSceneUntilTheResultsAndRecordsItsAchievement()
+        {
+            HostGame();
+            Ending3 ending = Place<Ending3>("FatherAndSon", t => (t.sonAndFather, t.cameraHolder) = (t.gameObject.AddComponent<Animator>(), t.gameObject.Child("CameraHolder").transform));
+            ending.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+            Assert.True(ending.sonAndFather.GetBool("Start") && CameraMovement.instance.targetTransform == ending.cameraHolder);
+            Frames(60 * 47);
+            Assert.False(SteamAchievements.Ending3);
+            Frames(60 * 3);
+            Assert.True(SteamAchievements.Ending3 && Object.FindObjectOfType<ResultsWindow>());
+        }
+
+        // Physics finds nothing, so Terminal.CanBeUsedBy's line-of-sight ray never hits: Use's own handler, Perform, is called.
+        [Fact]
+        public void TheSecondEndingOpensTheTowerDoorAndRunsToTheResultsRecordingItsAchievement()
+        {
+            HostGame();
+            var go = new GameObject("EndingTwoTerminal");
+            go.SetActive(false);
+            var terminal = (Terminal)go.AddComponent(Wire.GameType("EndingTwoTerminal"));
+            terminal.Set("m_State", TerminalState.Active).Set("doorAnimator", go.AddComponent<Animator>()).Set("walkCollider", go.AddComponent<BoxCollider>())
+                .Set("Distorion", go.AddComponent<ParticleSystem>()).Set("Smoke", go.Child("Smoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>())
+                .Set("towerLights", new[] { go.AddComponent<Light>() }).Set("violetLight", go.Child("Violet", typeof(Light)).GetComponent<Light>())
+                .Set("cameraHolder", go.Child("CameraHolder", typeof(Animator)).Inactive().transform).Set("blur", Camera.main.GetComponent<Colorful.GaussianBlur>());
+            go.SetActive(true);
+            Frames(1);
+            Assert.True(terminal.Perform());
+            Frames(1);
+            Assert.True(SteamAchievements.Ending2 && go.GetComponent<Animator>().GetBool("Open") && go.GetComponent<BoxCollider>().enabled);
+            Frames(60 * 21);
+            Assert.False(Object.FindObjectOfType<ResultsWindow>());
+            Frames(60 * 3);
+            Assert.True(Object.FindObjectOfType<ResultsWindow>());
+        }
+
+        // A trigger's collider meets the player's: Physics finds nothing, so its handler is called as the engine would.
+        [Fact]
+        public void MindTriggersShowTheirThoughtOrSpeechFromTheMindsDataOnceAndTheSaveKeepsThatTheyWereShown()
+        {
+            HostGame();
+            Collider player = Player.local.GetComponent<Collider>();
+            var thought = new GameObject("WolfTrigger", typeof(BoxCollider));
+            thought.AddComponent<MindTrigger>().m_MindID = "MeetWolf";
+            var speech = new GameObject("AlarmTrigger", typeof(BoxCollider));
+            speech.AddComponent<SpeechTrigger>().m_SpeechID = "S11Alarm";
+
+            thought.SendMessage("OnTriggerEnter", player);
+            Frames(1);
+            var bubble = Object.FindObjectOfType<MindObjectController>();
+            Assert.Equal("Mind:MeetWolf".T(), ((UnityEngine.UI.Text)Get(bubble, "mindText")).text);
+            Assert.False(thought.GetComponent<Collider>().enabled);
+
+            speech.SendMessage("OnTriggerEnter", player);
+            Frames(2);
+            bubble = Object.FindObjectOfType<MindObjectController>();
+            Assert.Equal("Speech:S11Alarm".T(), ((UnityEngine.UI.Text)Get(bubble, "speechText")).text);
+
+            MindSystem.Think("MeetWolf", Player.local);
+            Frames(1);
+            Assert.Equal("", ((UnityEngine.UI.Text)Get(Object.FindObjectOfType<MindObjectController>(), "mindText")).text);
+
+            var stream = new MemoryStream();
+            MindSystem.Seriazize(new BinaryWriter(stream));
+            MindSystem.Unload();
+            MindSystem.Deserialize(new BinaryReader(new MemoryStream(stream.ToArray())), Save.latestFormatVersion);
+            Assert.True(MindSystem.thinks["MeetWolf"].used && MindSystem.speeches["S11Alarm"].used);
+            Assert.False(MindSystem.thinks["MeetBear"].used);
         }
 
         [Fact]

@@ -66,6 +66,7 @@ namespace Host
                 .Set("incorrectPrefab", Indicator("Incorrect"));
             root.AddComponent<PlayerPicker>().Set("playerName", name);
             root.AddComponent<Transport>();
+            root.AddComponent<WorldSync>();
             root.AddComponent<AnimationSerializer>();
             root.AddComponent<StatSynchronization>();
             root.AddComponent<PlayerRotationSerializer>();
@@ -82,13 +83,13 @@ namespace Host
             return root;
         }
 
-        /// <summary>Every player stat from DamageMin to StaminaMax (as Player.Reset makes them), with the prefab's values.</summary>
+        /// <summary>Every player stat from DamageMin to SteelStore (Player.Reset makes those to StaminaMax; Item.max reads the store stats), with the prefab's values.</summary>
         static List<Stat> Stats()
         {
             var values = new Dictionary<StatType, float>
             {
-                { StatType.DamageMin, 1 }, { StatType.DamageMax, 3 }, { StatType.DamageModifier, 1 }, { StatType.CritChance, 5 },
-                { StatType.CritModifier, 1.5f }, { StatType.AttackRange, 1.5f }, { StatType.RangeModifier, 1 }, { StatType.Detection, 10 },
+                { StatType.DamageMin, 1 }, { StatType.DamageMax, 3 }, { StatType.DamageModifier, 100 }, { StatType.CritChance, 5 },
+                { StatType.CritModifier, 150 }, { StatType.AttackRange, 1.5f }, { StatType.RangeModifier, 100 }, { StatType.Detection, 10 },
                 { StatType.Speed, 100 }, { StatType.SprintRange, 5 }, { StatType.SprintStamina, 10 }, { StatType.StrongAttackStaminaCharge, 20 },
                 { StatType.StrongAttackStaminaCost, 30 }, { StatType.TargetLockDistance, 10 }, { StatType.SkillLearning, 100 },
                 { StatType.ItemDurability, 100 }, { StatType.BuildCost, 100 }, { StatType.CraftCost, 100 }, { StatType.WoodExtraction, 1 },
@@ -97,7 +98,7 @@ namespace Host
                 { StatType.Stamina, 100 }, { StatType.StaminaRecovery, 10 }, { StatType.StaminaMax, 100 },
             };
             var stats = new List<Stat>();
-            for (var type = StatType.DamageMin; type <= StatType.StaminaMax; type++)
+            for (var type = StatType.DamageMin; type <= StatType.SteelStore; type++)
             {
                 var stat = new Stat(type);
                 stat.value = values.TryGetValue(type, out float v) ? v : 0;

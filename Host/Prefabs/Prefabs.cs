@@ -12,6 +12,8 @@ namespace Host
             MenuWindows.Build();
             HudPrefabs.Build();
             CanvasPrefabs.Build();
+            TerminalWindows.Build();
+            CraftWindows.Build();
         }
     }
 }
