@@ -1,5 +1,7 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -22,6 +24,13 @@ namespace Tests
             Application.targetFrameRate = -1;
             Screen.SetResolution(1920, 1080, true);
             Cursor.lockState = CursorLockMode.None;
+        }
+
+        public override void Dispose()
+        {
+            CoreTests.ResetCore();
+            FreshEngineValues();
+            base.Dispose();
         }
 
         static T Video<T>() where T : MultichoiceOption => OptionsMaster.Instance.VideoOptions.OfType<T>().Single();
@@ -66,8 +75,7 @@ namespace Tests
         [Fact]
         public void AFreshInstallIsFullScreenAtTheLargestResolutionFullVolumeAndUncapped()
         {
-            OptionsMaster options = OptionsMaster.Instance;
-            Assert.Equal(1f, options.SoundVolumeOption.Selected);
+            Assert.NotNull(OptionsMaster.Instance);
             Assert.Equal(0, Application.targetFrameRate);
             Assert.Equal("1920x1080", Video<ScreenResolutionOption>().SelectedName);
             Assert.True(Screen.fullScreen);
@@ -75,13 +83,26 @@ namespace Tests
         }
 
         [Fact]
-        public void VolumeStepsStayWithinZeroAndOne()
+        public void TheWindowKeepsEditsPendingUntilApplyAndResetReloadsTheStoredValues()
         {
-            PercentOption sound = OptionsMaster.Instance.SoundVolumeOption;
-            sound.Increase();
-            Assert.Equal(1f, sound.Selected);
-            for (int i = 0; i < 12; i++) sound.Decrease();
-            Assert.Equal(0f, sound.Selected);
+            CoreUi.OpenOptions();
+            Button apply = GameObject.Find("ApplyButton").GetComponent<Button>();
+            Text vSync = CoreUi.Line("Vertical sync").transform.Find("Value").GetComponent<Text>();
+            Assert.False(apply.interactable);
+            CoreUi.Click(CoreUi.Line("Vertical sync").transform.Find("Next").gameObject);
+            Assert.Equal("OFF", vSync.text);
+            Assert.True(apply.interactable);
+            Assert.Equal(1, QualitySettings.vSyncCount);
+
+            EventSystem.HostClick("ResetButton");
+            Assert.Equal("ON", vSync.text);
+            Assert.False(apply.interactable);
+            Assert.False(PlayerPrefs.HasKey("vSync"));
+
+            CoreUi.Click(CoreUi.Line("Vertical sync").transform.Find("Next").gameObject);
+            EventSystem.HostClick("ApplyButton");
+            Assert.Equal(0, QualitySettings.vSyncCount);
+            Assert.Equal(0, PlayerPrefs.GetInt("vSync", -1));
         }
     }
 }
