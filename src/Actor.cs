@@ -210,7 +210,7 @@ public class Actor : ObjectModel
         while(items.Count > 0)
         {
             var force = new Vector3(Random.Range(-0.25f, 0.25f), 0, Random.Range(-0.25f, 0.25f));
-            ItemModel.Throw(items[items.Count - 1], dropPosition, force,this);
+            ItemModel.Throw(items[items.Count - 1], dropPosition, force, this, false, true);
             items.RemoveAt(items.Count - 1);
             yield return waitDrop;
         }

@@ -37,6 +37,8 @@ namespace Host
             foreach (var (id, type, max) in Items)
             {
                 GameObject root = EngineLoop.NewPrefab(id);
+                // A dropped or thrown item falls by its body (ItemModel freezes and frees it).
+                root.AddComponent<Rigidbody>();
                 var model = root.AddComponent<ItemModel>();
                 model.id = id;
                 model.type = type;

@@ -87,8 +87,8 @@ namespace Host
         {
             var values = new Dictionary<StatType, float>
             {
-                { StatType.DamageMin, 1 }, { StatType.DamageMax, 3 }, { StatType.DamageModifier, 1 }, { StatType.CritChance, 5 },
-                { StatType.CritModifier, 1.5f }, { StatType.AttackRange, 1.5f }, { StatType.RangeModifier, 1 }, { StatType.Detection, 10 },
+                { StatType.DamageMin, 1 }, { StatType.DamageMax, 3 }, { StatType.DamageModifier, 100 }, { StatType.CritChance, 5 },
+                { StatType.CritModifier, 1.5f }, { StatType.AttackRange, 1.5f }, { StatType.RangeModifier, 100 }, { StatType.Detection, 10 },
                 { StatType.Speed, 100 }, { StatType.SprintRange, 5 }, { StatType.SprintStamina, 10 }, { StatType.StrongAttackStaminaCharge, 20 },
                 { StatType.StrongAttackStaminaCost, 30 }, { StatType.TargetLockDistance, 10 }, { StatType.SkillLearning, 100 },
                 { StatType.ItemDurability, 100 }, { StatType.BuildCost, 100 }, { StatType.CraftCost, 100 }, { StatType.WoodExtraction, 1 },

@@ -9,6 +9,7 @@ namespace Host
             TilePrefabs.Build();
             UiPrefabs.Build();
             PlayerPrefab.Build();
+            CreaturePrefabs.Build();
             MenuWindows.Build();
             HudPrefabs.Build();
             CanvasPrefabs.Build();

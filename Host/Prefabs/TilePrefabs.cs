@@ -32,6 +32,8 @@ namespace Host
             template.count = count;
             template.minZone = 0;
             template.maxZone = 8;
+            // Where the zone's creatures stand (the zones of WorldData say how many).
+            template.creaturesPositions = new List<Vector3> { new Vector3(10, 0, 10) };
             foreach (Vector3 position in rocks)
             {
                 template.objects.Add(new ObjectTemplate { id = "Rock", localPosition = position });

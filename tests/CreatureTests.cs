@@ -1,0 +1,168 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class CreatureTests : GameTest
+    {
+        readonly ITestOutputHelper output;
+
+        public CreatureTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Reset();
+            World.seed = 7;
+        }
+
+        /// <summary>The game's statics that outlive a scene, as WorldTests resets them.</summary>
+        void Reset(bool keepSave = false)
+        {
+            Save.path = System.IO.Path.Combine(DataPath, "Saves") + System.IO.Path.DirectorySeparatorChar;
+            if (!keepSave)
+                Save.Clear();
+            Save.lastSave = false;
+            Singleton<WildMap.MapController>.ShutDown();
+            Singleton<QuestSystem>.ShutDown();
+            Garden.instance.Unload();
+            Player.Players.Clear();
+            Player.local = null;
+            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
+                typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>A single-player game started as the menu's new-game path starts it.</summary>
+        void StartGame()
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
+            Object.Instantiate(Host.PlayerPrefab.MultiplayerManager).CreateSingleGame();
+            for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
+                Frames(1);
+            Assert.NotNull(Player.local);
+            Frames(70);
+        }
+
+        void Dump()
+        {
+            foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
+        }
+
+        /// <summary>A creature put on the player's tile as Tile.AddCreatures puts one, and loaded as the active tile loads its objects.</summary>
+        static Creature Spawn(string id, Vector3 offset)
+        {
+            Vector3 at = Player.local.position + offset;
+            World.current.TryGetTile(Tile.GetIndex(at), out Tile tile);
+            var data = new ObjectData(id, at, Vector3.zero, tile);
+            data.Load();
+            // The walker checks once a second whether it is on the player's grid, and is active (runs its AI) from then on.
+            Frames(70);
+            return (Creature)data.model;
+        }
+
+        /// <summary>Physics finds nothing here: what the detection trigger's OnTriggerEnter would do when the player walks in.</summary>
+        static void Sees(Creature creature, ObjectModel target) =>
+            creature.GetComponentInChildren<AIDetection>().AddAttractorToDetection(target.GetComponent<Attractor>());
+
+        static string State(Creature creature) => creature.DebugDesc.Split('|')[0];
+
+        [Fact]
+        public void ACreatureSeesThePlayerHuntsHimAlongTheSeekersPathAttacksAndFleesWhenWounded()
+        {
+            StartGame();
+            Creature wolf = Spawn("Wolf", new Vector3(8, 0, 0));
+            Assert.True(wolf.active);
+            Assert.Equal("Idle", State(wolf));
+            for (int i = 0; i < 900 && State(wolf) != "Patrol"; i++)
+                Frames(1);
+            Assert.Equal("Patrol", State(wolf));
+
+            wolf.transform.position = Player.local.position + new Vector3(6, 0, 0);
+            Sees(wolf, Player.local);
+            Frames(10);
+            Assert.Equal("Hunt", State(wolf));
+            for (int i = 0; i < 300 && wolf.control.CanAttack; i++)
+                Frames(1);
+            Assert.False(wolf.control.CanAttack);
+            Assert.True(Vector3.Distance(wolf.position, Player.local.position) < 2, "attacks within its AttackRange");
+            // The attack animation's AttackState would end the attack when the clip ends.
+            wolf.control.EndOfAttackState();
+            Assert.True(wolf.control.CanAttack);
+
+            wolf.health.value = 1;
+            Frames(10);
+            Assert.Equal("RandomEscape", State(wolf));
+            Vector3 from = wolf.position;
+            Frames(120);
+            Assert.True(Vector3.Distance(wolf.position, from) > 2, "runs off");
+        }
+
+        [Fact]
+        public void TheCreaturesHitHurtsThePlayerAndThePlayersHitsKillItAndItDropsItsMeat()
+        {
+            StartGame();
+            Creature wolf = Spawn("Wolf", new Vector3(1.5f, 0, 0));
+            Player player = Player.local;
+            // A new game starts with the player lying; he stands up once the controls tutorial shows.
+            for (int i = 0; i < 300 && !player.control.standed; i++)
+                Frames(1);
+            float health = player.health.value;
+            // Physics finds nothing: the wolf's AttackTrigger would make this hit when the player walks into it.
+            wolf.Hit(player, player.position);
+            Assert.Equal(health - 5, player.health.value, 1);
+
+            for (int i = 0; i < 100 && !wolf.isDead; i++)
+                player.Hit(wolf, wolf.position);
+            Assert.True(wolf.isDead);
+            Frames(60);
+            Assert.Contains(ObjectData.All, d => d.id == "Meat" && Vector3.Distance(d.position, wolf.position) < 5);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
+        public void ADeadCreatureComesBackOnItsTileEveryRespawnIntervalOfDaysAndTheSaveKeepsTheCount()
+        {
+            StartGame();
+            // A neighbouring tile far enough from the player, where the world generator puts the zone's creature.
+            Tile tile = World.current.First(t => t != null && t.state == TileState.Loaded && Vector3.Distance(t.position, Player.local.position) > 40);
+            tile.AddCreatures(Resources.Load<SystemStorage>("Data/SystemStorage").worldData.zones[0].creatures, 1);
+            ObjectData wolf = tile.objects.Single(o => o.id == "Wolf");
+            wolf.Load();
+            Frames(2);
+            wolf.model.Die();
+            NextDay();
+            SaveAndLoad();
+            tile = World.current[tile.index];
+            NextDay();
+            Assert.DoesNotContain(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+            NextDay();
+            Assert.Contains(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+        }
+
+        static void NextDay()
+        {
+            // Set to just before midnight; the clock's own Update then starts the next day.
+            DayNightControl clock = DayNightControl.Instance;
+            clock.time = (Mathf.Floor(clock.time / clock.dayCycleLength) + 1) * clock.dayCycleLength - 0.001f;
+            Frames(3);
+        }
+
+        void SaveAndLoad()
+        {
+            bool saved = false;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
+            for (int i = 0; i < 600 && !saved; i++)
+                Frames(1);
+            Assert.True(saved);
+            Save.Load(Save.current.name);
+            World.seed = Save.current.seed;
+            Host.Boot.Init(DataPath);
+            Debug.unityLogger.logHandler = Log;
+            Reset(keepSave: true);
+            StartGame();
+        }
+    }
+}
