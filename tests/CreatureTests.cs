@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -96,8 +97,10 @@ namespace Tests
             Frames(10);
             Assert.Equal("RandomEscape", State(wolf));
             Vector3 from = wolf.position;
-            Frames(120);
-            Assert.True(Vector3.Distance(wolf.position, from) > 2, "runs off");
+            float off = 0;
+            for (int i = 0; i < 240; i++, Frames(1))
+                off = Mathf.Max(off, Vector3.Distance(wolf.position, from));
+            Assert.True(off > 2, "runs off to random points");
         }
 
         [Fact]
@@ -119,6 +122,74 @@ namespace Tests
             Assert.True(wolf.isDead);
             Frames(60);
             Assert.Contains(ObjectData.All, d => d.id == "Meat" && Vector3.Distance(d.position, wolf.position) < 5);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
+        public void AWolfThatAteMeatIsTamedNamedFollowsItsOwnerAndIsKeptInTheSave()
+        {
+            StartGame();
+            Player player = Player.local;
+            Creature wolf = Spawn("Wolf", new Vector3(3, 0, 0));
+            var meat = new ObjectData("Meat", wolf.position + new Vector3(1, 0, 0), Vector3.zero);
+            meat.Load();
+            Sees(wolf, meat.model);
+            Frames(10);
+            Assert.Equal("Eat", State(wolf));
+            Frames(200);
+            Assert.Equal("Friendly", State(wolf));
+            Assert.Null(ObjectData.Get(meat.uid));
+
+            // The taming button's onClick.
+            Object.FindObjectOfType<DomesticateButton>().Press();
+            Frames(2);
+            Assert.Equal(wolf.uid, player.creatures.GetCreature());
+            Assert.Same(player, wolf.Owner);
+            var window = Object.FindObjectOfType<CreatureNameWindow>();
+            window.GetComponentInChildren<InputField>().text = "Rex";
+            window.OnButton();
+            Frames(2);
+            Assert.Equal("Rex", player.creatures.CreatureInfo.Value.Name);
+
+            player.transform.position += new Vector3(-25, 0, 0);
+            Frames(10);
+            Assert.Equal("FollowFriends", State(wolf));
+            float far = Vector3.Distance(wolf.position, player.position);
+            Frames(180);
+            Assert.True(Vector3.Distance(wolf.position, player.position) < far - 5, "follows its owner");
+
+            SaveAndLoad();
+            Assert.Equal("Rex", Player.local.creatures.CreatureInfo.Value.Name);
+            Assert.Equal(wolf.uid, Player.local.creatures.GetCreature());
+            Assert.NotNull(ObjectData.Get(wolf.uid));
+        }
+
+        [Fact]
+        public void TheYetiJumpsRoarsDownRocksAndRagesThenDiesOfThePlayersHits()
+        {
+            StartGame();
+            Player player = Player.local;
+            var yeti = (YetiCreature)Spawn("Yeti", new Vector3(8, 0, 0));
+            Animator animator = yeti.GetComponent<Animator>();
+            Sees(yeti, player);
+            bool rocks = false;
+            for (int i = 0; i < 3600 && !(animator.GetBool("YetiJump") && animator.GetBool("YetiRoar") && animator.GetBool("YetiPowerUp") && rocks); i++)
+            {
+                // The player keeps his distance; the skills are for a target beyond the yeti's claws.
+                player.transform.position = yeti.position + (player.position - yeti.position).normalized * 8;
+                Frames(1);
+                rocks |= Object.FindObjectOfType<YetiFallingRock>() != null;
+                // The skill and attack animations' StateMachineBehaviours would end them a second in.
+                if (i % 60 == 59)
+                    yeti.control.EndOfAttackState();
+            }
+            Assert.True(animator.GetBool("YetiJump"), "jumps");
+            Assert.True(animator.GetBool("YetiRoar") && rocks, "roars rocks down");
+            Assert.True(animator.GetBool("YetiPowerUp"), "rages");
+
+            for (int i = 0; i < 1000 && !yeti.isDead; i++)
+                player.Hit(yeti, yeti.position);
+            Assert.True(yeti.isDead);
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 

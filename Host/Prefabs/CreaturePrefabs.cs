@@ -3,28 +3,69 @@
 using System.Collections.Generic;
 using Pathfinding;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
     public static class CreaturePrefabs
     {
+        static GameObject s_DomesticateButton, s_NameWindow;
+
         public static void Build()
         {
-            Creature("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
+            Creature<global::Creature, CreatureControl>("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
+            Creature<YetiCreature, YetiCreatureControl>("Yeti", 300, new[] { ("Leather", 100) }).YetiRock = YetiRock();
             var attractor = PlayerPrefab.Player.AddComponent<Attractor>();
             attractor.Set("Enemies", new List<AttractorEnemy>
             {
                 new AttractorEnemy { ID = "Wolf", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
+                new AttractorEnemy { ID = "Yeti", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
             });
+            // Meat is food that tames: a wolf that eats it offers to be tamed.
+            var meat = Resources.Load<GameObject>("Prefabs/Items/Meat").AddComponent<Attractor>();
+            meat.Domesticate = meat.CanBeEaten = true;
+            meat.Set("Enemies", new List<AttractorEnemy>
+            {
+                new AttractorEnemy { ID = "Wolf", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
+            });
+            BuildTaming();
         }
 
-        static global::Creature Creature(string id, float health, (string Id, int Chance)[] drops)
+        /// <summary>The taming button over a friendly creature, the pet naming window and the pet's name label.</summary>
+        static void BuildTaming()
+        {
+            s_DomesticateButton = EngineLoop.NewPrefab("DomesticateButton");
+            s_DomesticateButton.AddComponent<RectTransform>();
+            s_DomesticateButton.AddComponent<Image>();
+            s_DomesticateButton.AddComponent<Button>();
+            s_DomesticateButton.AddComponent<DomesticateButton>();
+
+            s_NameWindow = EngineLoop.NewPrefab("CreatureNameWindow");
+            s_NameWindow.AddComponent<RectTransform>();
+            var input = s_NameWindow.UI<InputField>("Input");
+            input.characterLimit = 20;
+            s_NameWindow.AddComponent<CreatureNameWindow>().Set("_characterCount", s_NameWindow.UI<Text>("Count")).Set("_inputField", input);
+
+            GameObject label = EngineLoop.NewPrefab("CreatureNameTextMesh");
+            label.AddComponent<TextMesh>();
+            EngineLoop.RegisterResource("Prefabs/UI/Pet/CreatureNameTextMesh", label);
+        }
+
+        public static void SetInto(GUICanvasSoul soul)
+        {
+            soul.domesticateButtonObject = s_DomesticateButton;
+            soul.creatureNameWindowObject = s_NameWindow;
+        }
+
+        static T Creature<T, TControl>(string id, float health, (string Id, int Chance)[] drops) where T : global::Creature where TControl : CreatureControl
         {
             GameObject root = EngineLoop.NewPrefab(id);
             root.tag = "Enemy";
             root.layer = 14;
             // Vision first: the creature reads its detection in Awake.
             root.Child("Detection", typeof(SphereCollider), typeof(AIDetection));
+            // The body: its material is tinted (the yeti's rage) and its dust plays (the yeti's landing).
+            root.Child("Model", typeof(MeshRenderer), typeof(ParticleSystem));
             root.AddComponent<Animator>();
             root.AddComponent<CapsuleCollider>();
             root.AddComponent<BoxCollider>();
@@ -32,9 +73,9 @@ namespace Host
             root.AddComponent<Seeker>();
             root.AddComponent<SimpleSmoothModifier>();
             root.AddComponent<Ragdoll>();
-            root.AddComponent<CreatureControl>();
+            root.AddComponent<TControl>();
             root.AddComponent<Attractor>().Set("Enemies", new List<AttractorEnemy>());
-            var creature = root.AddComponent<global::Creature>();
+            var creature = root.AddComponent<T>();
             creature.id = id;
             creature.stats = new List<Stat>
             {
@@ -49,6 +90,21 @@ namespace Host
             }
             EngineLoop.RegisterResource("Prefabs/Creatures/" + id, creature);
             return creature;
+        }
+
+        /// <summary>A rock the yeti's roar drops from the sky: it falls onto its shadow and hurts by its aura.</summary>
+        static GameObject YetiRock()
+        {
+            GameObject shadow = EngineLoop.NewPrefab("RockShadow");
+            shadow.AddComponent<Projector>();
+            shadow.AddComponent<YetiFallingRockShadow>();
+            GameObject rock = EngineLoop.NewPrefab("YetiRock");
+            rock.AddComponent<AudioSource>();
+            rock.AddComponent<SphereCollider>();
+            rock.AddComponent<EffectAura>();
+            rock.AddComponent<Animator>();
+            rock.AddComponent<YetiFallingRock>().RockShadow = shadow;
+            return rock;
         }
 
         static Stat Value(StatType type, float value) => new Stat(type) { value = value };

@@ -73,6 +73,7 @@ namespace Host
             go.AddComponent<VignetteAndChromaticAberration>().enabled = false;
             go.AddComponent<BlurOptimized>().enabled = false;
             go.AddComponent<CameraMovement>();
+            go.AddComponent<CameraShake>();
         }
 
         /// <summary>The world with one start position per start tile (World.Awake activates the chosen one).</summary>
@@ -177,6 +178,7 @@ namespace Host
                 .Set("m_BlackScreen", go.UI<Image>("BlackScreen"))
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
+            CreaturePrefabs.SetInto(soul);
         }
     }
 }
