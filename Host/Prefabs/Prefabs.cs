@@ -13,6 +13,8 @@ namespace Host
             MenuWindows.Build();
             HudPrefabs.Build();
             CanvasPrefabs.Build();
+            TerminalWindows.Build();
+            CraftWindows.Build();
         }
     }
 }
