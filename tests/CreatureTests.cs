@@ -194,6 +194,37 @@ namespace Tests
         }
 
         [Fact]
+        public void TheSentinelShrugsOffBlowsThrowsBlobsAndDiesOfTheSecondElectricShock()
+        {
+            StartGame();
+            Player player = Player.local;
+            var sentinel = (SentinelCreature)Spawn("Sentinel", new Vector3(8, 0, 0));
+            player.Hit(sentinel, sentinel.position);
+            Assert.Equal(500, sentinel.health.value);
+
+            Sees(sentinel, player);
+            for (int i = 0; i < 900 && Object.FindObjectOfType<SentinelBlobScript>() == null; i++)
+            {
+                Frames(1);
+                // Its attack animation's StateMachineBehaviour would end each attack a second in.
+                if (i % 60 == 59)
+                    sentinel.control.EndOfAttackState();
+            }
+            Assert.NotNull(Object.FindObjectOfType<SentinelBlobScript>());
+
+            // What the twilight zone's SentinelTrigger calls when its electricity strikes.
+            sentinel.SentinelPain();
+            Frames(60);
+            Assert.True(sentinel.GetComponent<Animator>().GetBool("Pain"));
+            Assert.False(sentinel.isDead);
+            sentinel.SentinelPain();
+            Frames(300);
+            Assert.True(sentinel.isDead);
+            Assert.NotNull(Object.FindObjectOfType<GhoulmannScript>());
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
         public void ADeadCreatureComesBackOnItsTileEveryRespawnIntervalOfDaysAndTheSaveKeepsTheCount()
         {
             StartGame();

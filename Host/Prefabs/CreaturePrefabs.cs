@@ -15,11 +15,13 @@ namespace Host
         {
             Creature<global::Creature, CreatureControl>("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
             Creature<YetiCreature, YetiCreatureControl>("Yeti", 300, new[] { ("Leather", 100) }).YetiRock = YetiRock();
+            Sentinel();
             var attractor = PlayerPrefab.Player.AddComponent<Attractor>();
             attractor.Set("Enemies", new List<AttractorEnemy>
             {
                 new AttractorEnemy { ID = "Wolf", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
                 new AttractorEnemy { ID = "Yeti", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
+                new AttractorEnemy { ID = "Sentinel", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
             });
             // Meat is food that tames: a wolf that eats it offers to be tamed.
             var meat = Resources.Load<GameObject>("Prefabs/Items/Meat").AddComponent<Attractor>();
@@ -105,6 +107,44 @@ namespace Host
             rock.AddComponent<Animator>();
             rock.AddComponent<YetiFallingRock>().RockShadow = shadow;
             return rock;
+        }
+
+        /// <summary>The sentinel: arms it throws acid blobs from, and the sparks, summon and death particles its control plays.</summary>
+        static void Sentinel()
+        {
+            var sentinel = Creature<SentinelCreature, SentinelCreatureControl>("Sentinel", 500, new (string, int)[0]);
+            GameObject root = sentinel.gameObject;
+            sentinel.RArm = root.Child("RArm").transform;
+            sentinel.LArm = root.Child("LArm").transform;
+            var control = root.GetComponent<SentinelCreatureControl>();
+            control.RightArm = sentinel.RArm;
+            control.LefttArm = sentinel.LArm;
+            sentinel.groundSlam = control.GroundSlam = root.Child("GroundSlam", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            control.Electricity = root.Child("Electricity", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            control.DeathParticle = root.Child("DeathParticle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            control.Summon = root.Child("Summon", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+
+            GameObject blob = EngineLoop.NewPrefab("SentinelBlob");
+            var start = blob.Child("StartParticle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            var death = blob.Child("DeathParticle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            blob.AddComponent<Rigidbody>();
+            blob.AddComponent<SphereCollider>();
+            blob.AddComponent<AudioSource>();
+            blob.AddComponent<Sound>();
+            var script = blob.AddComponent<SentinelBlobScript>();
+            script.StartParticle = start;
+            script.DeathParticle = death;
+            script.effectId = "Acid";
+            sentinel.SentinelBlob = blob;
+
+            // What is left of the sentinel: the ghoul, a terminal that speaks its last words.
+            GameObject ghoul = EngineLoop.NewPrefab("Ghoul");
+            ghoul.AddComponent<Rigidbody>().isKinematic = true;
+            ghoul.AddComponent<BoxCollider>();
+            ghoul.AddComponent<Animator>();
+            ghoul.AddComponent<Ragdoll>();
+            ghoul.AddComponent<GhoulmannScript>();
+            control.Ghoul = ghoul;
         }
 
         static Stat Value(StatType type, float value) => new Stat(type) { value = value };
