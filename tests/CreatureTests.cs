@@ -225,6 +225,33 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHubMutantThrowsAnAcidBlobThatHatchesCrabsAndDiesOfThePlayersHits()
+        {
+            StartGame();
+            Player player = Player.local;
+            var mutant = (HubMutantCreature)Spawn("HubMutant", new Vector3(8, 0, 0));
+            Sees(mutant, player);
+            for (int i = 0; i < 900 && Object.FindObjectOfType<HubMutantBlobScript>() == null; i++)
+            {
+                Frames(1);
+                // Its attack animation's StateMachineBehaviour would end each attack a second in.
+                if (i % 60 == 59)
+                    mutant.control.EndOfAttackState();
+            }
+            Assert.NotNull(Object.FindObjectOfType<HubMutantBlobScript>());
+            Frames(300);
+            Assert.Equal(2, ObjectData.All.Count(d => d.id == "MutantCrab"));
+
+            float health = mutant.health.value;
+            player.Hit(mutant, mutant.position);
+            Assert.True(mutant.health.value < health);
+            for (int i = 0; i < 1000 && !mutant.isDead; i++)
+                player.Hit(mutant, mutant.position);
+            Assert.True(mutant.isDead);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
         public void ADeadCreatureComesBackOnItsTileEveryRespawnIntervalOfDaysAndTheSaveKeepsTheCount()
         {
             StartGame();

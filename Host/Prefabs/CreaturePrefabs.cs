@@ -16,12 +16,15 @@ namespace Host
             Creature<global::Creature, CreatureControl>("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
             Creature<YetiCreature, YetiCreatureControl>("Yeti", 300, new[] { ("Leather", 100) }).YetiRock = YetiRock();
             Sentinel();
+            HubMutant();
+            Creature<CrabDeath, CreatureControl>("MutantCrab", 10, new (string, int)[0]);
             var attractor = PlayerPrefab.Player.AddComponent<Attractor>();
             attractor.Set("Enemies", new List<AttractorEnemy>
             {
                 new AttractorEnemy { ID = "Wolf", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
                 new AttractorEnemy { ID = "Yeti", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "Sentinel", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
+                new AttractorEnemy { ID = "HubMutant", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
             });
             // Meat is food that tames: a wolf that eats it offers to be tamed.
             var meat = Resources.Load<GameObject>("Prefabs/Items/Meat").AddComponent<Attractor>();
@@ -145,6 +148,27 @@ namespace Host
             ghoul.AddComponent<Ragdoll>();
             ghoul.AddComponent<GhoulmannScript>();
             control.Ghoul = ghoul;
+        }
+
+        /// <summary>The hub mutant: an acid blob grows on its ribs, moves to its arm and is thrown (its copy flies, bursts and hatches crabs).</summary>
+        static void HubMutant()
+        {
+            var mutant = Creature<HubMutantCreature, HubMutantCreatureControl>("HubMutant", 200, new (string, int)[0]);
+            GameObject root = mutant.gameObject;
+            var control = root.GetComponent<HubMutantCreatureControl>();
+            mutant.Arm = control.Arm = root.Child("Arm").transform;
+            control.Rib = root.Child("Rib").transform;
+            control.Rib.gameObject.Child("Blob", typeof(HubMutantBlobStaticScript));
+
+            GameObject blob = EngineLoop.NewPrefab("HubMutantBlob");
+            blob.Child("Burst", typeof(ParticleSystem));
+            blob.AddComponent<Rigidbody>();
+            blob.AddComponent<SphereCollider>();
+            blob.AddComponent<MeshRenderer>();
+            blob.AddComponent<AudioSource>();
+            blob.AddComponent<Sound>();
+            blob.AddComponent<HubMutantBlobScript>();
+            mutant.HubMutantBlob = blob;
         }
 
         static Stat Value(StatType type, float value) => new Stat(type) { value = value };
