@@ -47,11 +47,6 @@ namespace Tests
             Frames(70);
         }
 
-        void Dump()
-        {
-            foreach (var l in Log.Lines) output.WriteLine(l.type + ": " + l.text);
-        }
-
         /// <summary>A creature put on the player's tile as Tile.AddCreatures puts one, and loaded as the active tile loads its objects.</summary>
         static Creature Spawn(string id, Vector3 offset)
         {
