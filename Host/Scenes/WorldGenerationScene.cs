@@ -73,6 +73,7 @@ namespace Host
             go.AddComponent<BlurOptimized>().enabled = false;
             go.AddComponent<GaussianBlur>();
             go.AddComponent<CameraMovement>();
+            go.AddComponent<CameraShake>();
         }
 
         /// <summary>The world with one start position per start tile (World.Awake activates the chosen one).</summary>
@@ -179,6 +180,7 @@ namespace Host
             CanvasPrefabs.SetInto(soul);
             TerminalWindows.SetInto(soul);
             CraftWindows.SetInto(soul);
+            CreaturePrefabs.SetInto(soul);
         }
     }
 }
