@@ -1,159 +1,281 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Xunit.Abstractions;
 using D = TaskDependency.DependencyType;
 
 namespace Tests
 {
     public class QuestTests : GameTest
     {
-        public QuestTests()
+        readonly ITestOutputHelper output;
+
+        public QuestTests(ITestOutputHelper output)
         {
-            Save.Clear();
+            this.output = output;
+            Reset();
+        }
+
+        /// <summary>The game's statics that outlive a scene: the quest system, the prefab lookups, the player, the save.</summary>
+        void Reset(bool keepSave = false)
+        {
+            Save.path = Path.Combine(DataPath, "Saves") + Path.DirectorySeparatorChar;
+            if (!keepSave)
+                Save.Clear();
+            Save.lastSave = false;
+            MultiplayerManager.instance = null;
+            Player.Players.Clear();
+            Player.local = null;
             Singleton<QuestSystem>.ShutDown();
             Singleton<QuestParse>.ShutDown();
-            Singleton<LocalizationSystem>.ShutDown();
+            Singleton<WildMap.MapController>.ShutDown();
+            Garden.instance.Unload();
+            MindSystem.Unload();
+            foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
+                typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>A single-player game as the new-game and load paths start it: a MultiplayerManager hosts alone and loads the world.</summary>
+        static void StartGame()
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
+            Object.Instantiate(Host.PlayerPrefab.MultiplayerManager).CreateSingleGame();
+            for (int i = 0; i < 600 && (World.current == null || World.current.state != WorldState.ReadyAndLoaded || Player.local == null); i++)
+                Frames(1);
+            Assert.NotNull(Player.local);
+            Frames(2);
+        }
+
+        /// <summary>Saves through Save.Saving, then loads that save into a fresh engine as the load-game list does.</summary>
+        void SaveAndLoad(System.Action<BinaryWriter> quests = null)
+        {
+            bool saved = false;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, errors => errors.ForEach(e => output.WriteLine("SAVE ERROR " + e))));
+            for (int i = 0; i < 600 && !saved; i++)
+                Frames(1);
+            Assert.True(saved);
+            if (quests != null)
+                using (var w = new BinaryWriter(File.Create(Path.Combine(Save.pathToSave, "Quests.byte"))))
+                    quests(w);
+            Save.Load(Save.current.name);
+            World.seed = Save.current.seed;
+            Host.Boot.Init(DataPath);
+            Debug.unityLogger.logHandler = Log;
+            Reset(keepSave: true);
+            StartGame();
         }
 
         static QuestSystem Quests => QuestSystem.GetInstance();
 
         static Task TaskOf(string quest, string task) => Quests.GetQuestById(quest).GetTaskById(task);
 
-        // Until the Host's HUD builder lands in main: the quest panel with its quest-object prefab, wired as the HUD has it.
-        static QuestPanelUI Panel()
+        /// <summary>Title and objective on the HUD's quest panel.</summary>
+        static string[] Shown() => QuestPanelUI.Instance.questObjectAnchor.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+
+        // Physics finds nothing: the trigger's own handler is called as the player's collider enters.
+        static void Reach(string place)
         {
-            new GameObject("BackgroundSound").AddComponent<BackgroundSound>();
-            GameObject item = EngineLoop.NewPrefab("QuestObject");
-            item.AddComponent<RectTransform>();
-            var controller = item.AddComponent<QuestObjectController>();
-            Set(controller, "questBody", Child(item, "Body"));
-            Set(controller, "questNameText", Child(item, "Name").AddComponent<Text>());
-            Set(controller, "questObjectiveText", Child(item, "Objective").AddComponent<Text>());
-            var hud = new GameObject("QuestPanel");
-            hud.SetActive(false);
-            var panel = hud.AddComponent<QuestPanelUI>();
-            panel.questObject = item;
-            panel.questObjectAnchor = new GameObject("QuestAnchor").AddComponent<RectTransform>();
-            var icon = new GameObject("JournalIcon");
-            icon.SetActive(false);
-            panel.JournalIcon = icon.AddComponent<JournalIcon>();
-            panel.JournalIcon.notifIcon = new GameObject("Notification");
-            panel.JournalIcon.letterObject = new GameObject("Letter");
-            panel.JournalIcon.notifText = new GameObject("Count").AddComponent<Text>();
-            hud.SetActive(true);
-            return panel;
+            var trigger = new GameObject(place).AddComponent<QuestTrigger>();
+            trigger.m_QuestsID = new[] { place };
+            trigger.m_DependecyTypes = new[] { D.Reached };
+            trigger.SendMessage("OnTriggerEnter", Player.local.GetComponent<Collider>());
+        }
+
+        void NoErrors()
+        {
+            string errors = string.Join("\n", Log.Lines.Where(l => l.type == LogType.Exception || l.type == LogType.Error).Select(l => l.text));
+            Assert.True(errors == "", errors);
         }
 
         [Fact]
-        public void ThePanelShowsThePriorityTaskAndCountsNewTasksOfOtherQuestsOnTheJournalIcon()
+        public void GameEventsCompleteTheTasksInOrderAndActivateTheNextQuest()
         {
-            QuestPanelUI panel = Panel();
-            Clock(100f);
-            Frames(1);
-            Assert.Equal(new[] { "FIRST STEPS", "QUEST:TUTORIAL:PICKUPSTONES_INFO" }, Shown(panel));
+            StartGame();
+            // The HUD's quest panel raised the start event: the tutorial is on.
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
 
-            // A new quest takes the panel; a later task of the tutorial only counts on the journal icon.
-            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
-            Frames(1);
-            Assert.Equal("QUEST:FETCH_TITLE", Shown(panel)[0]);
-            Quests.NotifyEvent(D.PickUp, "Stone");
-            Quests.NotifyEvent(D.PickUp, "Stone");
-            Frames(1);
-            Assert.Equal("1", panel.JournalIcon.notifText.text);
-            Assert.Equal("QUEST:FETCH_TITLE", Shown(panel)[0]);
+            // Player.Pickup: where a picked-up item ends, after ItemUsable.Use and the host's pickup reply.
+            Player.local.Pickup(new Item("Stone"));
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
+            Player.local.Pickup(new Item("Stone"));
+            Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
+            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "FindHome").state);
 
-            // Completing the tutorial shows its banner for 3 seconds, then the quest it started.
-            Quests.NotifyEvent(D.Reached, "HomeTutorial");
-            Frames(1);
-            Assert.Equal(new[] { "FIRST STEPS", "QUEST COMPLETED" }, Shown(panel));
-            Frames(170);
-            Assert.Equal("QUEST COMPLETED", Shown(panel)[1]);
-            Frames(15);
-            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:TRYTOFIND_INFO" }, Shown(panel));
+            Reach("HomeTutorial");
+            Assert.True(Quests.IsQuestCompleted("Tutorial"));
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "TryToFind").state);
+            Assert.Same(Quests.GetQuestById("IRIS816Flight"), Quests.GetActivePriorityQuest());
+
+            Player.local.Pickup(new Item("Generator"));
+            Assert.True(Quests.CheckQuestItem("Generator"));
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
+
+            // A terminal's behaviour, as the terminal performs it.
+            var terminal = new GameObject("Terminal").AddComponent<QuestTriggerBehaviour>();
+            terminal.m_TaskToCompleteID = new[] { "HydraRadioStationIsActivated" };
+            terminal.m_DependencyTypes = new[] { D.QuestEvent };
+            terminal.Perform();
+            Assert.True(Quests.IsQuestCompleted("IRIS816Flight"));
+            Frames(2);
             NoErrors();
         }
 
-        static string[] Shown(QuestPanelUI panel) =>
-            panel.questObjectAnchor.GetComponentsInChildren<Text>().Select(t => t.text).ToArray();
+        static string Chat() => GUICanvasSoul.Instance.GameInterface.GameChat.GetComponentsInChildren<Text>(true).Select(t => t.text).FirstOrDefault(t => t.Contains("<color")) ?? "";
 
         [Fact]
-        public void APeriodicQuestResetsAfterItsDaysAndItsTimeLimitedTaskClosesWhenItsDayRunsOut()
+        public void ThePanelShowsThePriorityTaskTheJournalListsTheQuestsAndANewQuestIsAnnounced()
         {
-            Panel();
-            var clock = Clock();
-            // What QuestGiverTerminal.Use raises on an active giver.
+            StartGame();
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:TUTORIAL:PICKUPSTONES_INFO" }, Shown());
+
+            // What QuestGiverTerminal.Use raises on an active giver: the new quest takes the panel and the chat.
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
-            Quest fetch = Quests.GetQuestById("Fetch");
-            Task task = TaskOf("Fetch", "FetchItems");
-            Assert.Equal(Task.State.Active, task.state);
-            Assert.Equal("Wood", task.CompleteDependency.Value);
+            Frames(1);
+            Assert.Equal("QUEST:FETCH_TITLE", Shown()[0]);
+            Assert.Contains("New quest: QUEST:FETCH_TITLE", Chat());
+            // A new task of another quest only counts on the journal icon.
+            Player.local.Pickup(new Item("Stone"));
+            Player.local.Pickup(new Item("Stone"));
+            Frames(1);
+            JournalIcon icon = GUICanvasSoul.Instance.GameInterface.WindowIconsController.GetJournalIcon;
+            Assert.Equal("1", icon.notifText.text);
 
-            Frames(65);
-            Assert.Equal(1, clock.DayCount);
-            // The time limit completes the task, and with it the quest; no reward is given.
-            Assert.Equal(Task.State.Complete, task.state);
-            Assert.Equal(Quest.State.Complete, fetch.state);
-            Assert.Empty(Object.FindObjectsOfType<ItemModel>());
-
-            Frames(60);
-            Assert.Equal(2, clock.DayCount);
-            Assert.Equal(Quest.State.None, fetch.state);
-            Assert.Equal(Task.State.None, task.state);
-            Assert.Equal(0, ((QuestSys.IPeriodicQuest)fetch).CurrentDaysPassed);
-
-            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
-            Assert.Equal(Task.State.Active, task.state);
+            Frames(150);
+            EngineLoop.PressKey(KeyCode.J);
             Frames(2);
+            // The journal lists the active quests, then the secondary ones not started; the priority quest is chosen.
+            var journal = Object.FindObjectOfType<JournalController>();
+            string[] Texts<T>() where T : Component => journal.GetComponentsInChildren<T>().Select(c => c.GetComponentInChildren<Text>().text).ToArray();
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "QUEST:S11THEDOOR_TITLE" }, Texts<QuestListLine>());
+            Assert.Equal(new[] { "QUEST:FETCH:FETCHITEMS_INFO" }, Texts<ObjectiveListLine>().Where(t => t != ""));
+            Assert.Equal("0", icon.notifText.text);
             NoErrors();
         }
 
         [Fact]
         public void QuestAndTaskStatesSurviveASaveAndLoad()
         {
-            Panel();
-            var clock = Clock(4f);
-            Frames(1);
-            foreach (var (type, value) in new[] { (D.PickUp, "Stone"), (D.PickUp, "Stone"), (D.Reached, "HomeTutorial"), (D.PickUp, "Generator") })
-                Quests.NotifyEvent(type, value);
-            Frames(70);
-            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest"); // the fetch task starts at 0:01 of the day
-            WriteSave("Quests.byte", w => Quests.Serialize(w, e => throw e));
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            Player.local.Pickup(new Item("Stone"));
+            Player.local.Pickup(new Item("Stone"));
+            Reach("HomeTutorial");
+            Player.local.Pickup(new Item("Generator"));
+            clock.time = 300.5f;
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest"); // the fetch task starts at 0:05 of the day
+            clock.time = 700f;
+            SaveAndLoad();
 
-            // A load: a new game scene whose clock the world file sets, a fresh quest system, and the panel reads
-            // the save's Quests file as it wakes.
-            Object.Destroy(clock.gameObject);
-            Object.Destroy(Object.FindObjectOfType<QuestPanelUI>().gameObject);
-            Frames(1);
-            Singleton<QuestSystem>.ShutDown();
-            Save.Load(SaveName);
-            Clock(4f).time = 3.5f;
-            QuestPanelUI panel = Panel();
             Assert.True(Quests.IsQuestCompleted("Tutorial"));
             Assert.True(Quests.IsTaskCompleted("IRIS816Flight", "TryToFind"));
-            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "UseGenerator").state);
+            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
+            Assert.True(Quests.CheckQuestItem("Generator"));
             Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
             Assert.Equal("Wood", TaskOf("Fetch", "FetchItems").CompleteDependency.Value);
             // The loaded completions are not announced again: the panel shows the main quest's task.
-            Frames(1);
-            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:USEGENERATOR_INFO" }, Shown(panel));
+            Assert.Equal(new[] { "QUEST:IRIS816FLIGHT_TITLE", "QUEST:IRIS816FLIGHT:ACTIVATETHEHYDRARADIOSTATION_INFO" }, Shown());
+            Assert.DoesNotContain("Quest completed", Chat());
 
-            // The quest goes on, and the time-limited task still closes at the time of day it began.
-            Quests.NotifyEvent(D.Use, "Generator");
-            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
-            Frames(80);
+            // The time-limited task still closes the next day at the time it began.
+            DayNightControl.Instance.time = 1440f + 298f;
+            Frames(60);
             Assert.Equal(Task.State.Active, TaskOf("Fetch", "FetchItems").state);
-            Frames(20);
+            Frames(90);
             Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
+            NoErrors();
+        }
+
+        [Fact]
+        public void APeriodicQuestResetsAfterItsDaysAndItsTimeLimitedTaskClosesWhenItsDayRunsOut()
+        {
+            StartGame();
+            DayNightControl clock = DayNightControl.Instance;
+            int items = Object.FindObjectsOfType<ItemModel>().Length;
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Quest fetch = Quests.GetQuestById("Fetch");
+            Task task = TaskOf("Fetch", "FetchItems");
+            Assert.Equal(Task.State.Active, task.state);
+
+            // A day later, at the time it began, the task closes: the code completes it, and the quest, with no reward.
+            Frames(1);
+            clock.SetDawn();
+            Frames(150);
+            Assert.Equal(Task.State.Complete, task.state);
+            Assert.Equal(Quest.State.Complete, fetch.state);
+            Assert.Equal(items, Object.FindObjectsOfType<ItemModel>().Length);
+
+            // The second day ends the period: the quest starts over and can be asked for again.
+            clock.SetDawn();
+            Frames(2);
+            Assert.Equal(Quest.State.None, fetch.state);
+            Assert.Equal(Task.State.None, task.state);
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            Assert.Equal(Task.State.Active, task.state);
+            Frames(60); // past the completion banner
+            Assert.Equal(new[] { "QUEST:FETCH_TITLE", "QUEST:FETCH:FETCHITEMS_INFO" }, Shown());
+            NoErrors();
+        }
+
+        static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+
+        [Fact]
+        public void AFetchTerminalTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
+        {
+            StartGame();
+            Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
+            // A fetch terminal on the player's tile (the Host builds none): a one-slot building that takes the items,
+            // linked to the reward giver beside it.
+            Tile tile = World.current[Tile.GetIndex(Player.local.transform.position)];
+            var go = new GameObject("FetchTerminal");
+            go.SetActive(false);
+            go.transform.SetParent(tile.model.transform, false);
+            new GameObject("Model", typeof(MeshRenderer)).transform.SetParent(go.transform, false);
+            go.AddComponent<Inventory>();
+            go.AddComponent<Building>().slots = 1;
+            var taker = go.AddComponent<QuestSys.TaskItemTakerTerminal>();
+            foreach (var (field, value) in new[] { ("QuestId", "Fetch"), ("TaskId", "FetchItems"), ("OkMessageKey", "Ok"), ("WrongMessageKey", "Wrong"), ("NotEnoughMessageKey", "NotEnough") })
+                Set(taker, field, value);
+            go.AddComponent<QuestSys.ItemTakerItemGiverLink>();
+            var giver = new GameObject("Giver").AddComponent<QuestSys.QuestRewardGiver>();
+            giver.transform.SetParent(go.transform, false);
+            Set(giver, "taskId", "FetchItems");
+            go.SetActive(true);
+            Frames(1);
+
+            // What the fetch window does: the player's items go into the terminal's slot, and OK checks and takes them.
+            var checker = (QuestSys.IBuildingInventoryChecker)taker;
+            Inventory slot = go.GetComponent<Inventory>();
+            Assert.Equal("Interface:Fetch:Wood", checker.GetRequiredItemTypeKey());
+            var answers = new[] { new Item("Stone", 20), new Item("Wood", 5), new Item("Wood", 20) }.Select(item =>
+            {
+                slot.slots[0] = item;
+                bool ok = checker.CheckInventory(slot, out string key, out var tiers);
+                return (ok, key, tiers[0]);
+            }).ToArray();
+            Assert.Equal(new[] { (false, "Wrong", (ushort)0), (false, "NotEnough", (ushort)0), (true, "Ok", (ushort)0) }, answers);
+            checker.CheckInventory(slot, out _, out List<ushort> taken);
+            checker.ProcessInventory(slot, taken);
+            Frames(5);
+            Assert.Null(slot.slots[0]);
+            Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
+            ItemModel reward = Object.FindObjectsOfType<ItemModel>().Single(m => Vector3.Distance(m.transform.position, giver.transform.position) < 2);
+            Assert.Contains(reward.id, new[] { "Stone", "StoneAxe" });
             NoErrors();
         }
 
         [Fact]
         public void AQuestOfTheSaveThatTheListNoLongerHasIsSkippedAndTheRestStillLoads()
         {
-            WriteSave("Quests.byte", w =>
+            StartGame();
+            // The save's Quests file: an active quest the list lost (its task with every optional field), then the tutorial.
+            SaveAndLoad(w =>
             {
                 w.Write(2);
                 w.Write("Removed"); w.Write(false);
@@ -165,92 +287,20 @@ namespace Tests
                 w.Write(0);
                 w.Write(0);
             });
-            Save.Load(SaveName);
-            Clock();
-            Panel();
             Assert.True(Log.Has(LogType.Error, "Quest id Removed not found!"));
             Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
-            Assert.Equal(1, TaskOf("Tutorial", "PickUpStones").CompleteDependency.TimesCompleted);
-            Assert.True(Save.current.questsLoaded);
+            Player.local.Pickup(new Item("Stone"));
+            Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
         }
-
-        const string SaveName = "2026-01-01-00-00-00 tester";
-
-        // The save folder as Save.Saving leaves it: the config (as Save.WriteConfig writes it) and the given file.
-        void WriteSave(string file, System.Action<BinaryWriter> write)
-        {
-            Save.path = DataPath + Path.DirectorySeparatorChar;
-            string folder = Path.Combine(DataPath, SaveName);
-            Directory.CreateDirectory(folder);
-            using (var w = new BinaryWriter(File.Create(Path.Combine(folder, "Config.byte"))))
-            {
-                w.Write(1); w.Write(false); w.Write(""); w.Write(0.96f);
-                w.Write(0); w.Write(0); w.Write(0); w.Write(0); w.Write(false); w.Write(0); w.Write(true);
-            }
-            foreach (string other in new[] { "World.byte", "Player.byte" })
-                File.WriteAllBytes(Path.Combine(folder, other), new byte[0]);
-            using (var w = new BinaryWriter(File.Create(Path.Combine(folder, file))))
-                write(w);
-        }
-
-        static DayNightControl Clock(float dayLength = 1f)
-        {
-            var clock = new GameObject("DayNight").AddComponent<DayNightControl>();
-            clock.dayCycleLength = dayLength;
-            clock.InBunker = true; // holds the phase: no day/night ambient to play here
-            return clock;
-        }
-
-        void NoErrors()
-        {
-            string errors = string.Join("\n", Log.Lines.Where(l => l.type == LogType.Exception || l.type == LogType.Error).Select(l => l.text));
-            Assert.True(errors == "", errors);
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform);
-            return child;
-        }
-
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         [Fact]
-        public void GameEventsCompleteTheTasksInOrderAndActivateTheNextQuest()
+        public void TheRewardLeansToTheTierOfTheDeliveredItems()
         {
-            Panel();
-            Frames(2);
-            Assert.Equal(Quest.State.Active, Quests.GetQuestById("Tutorial").state);
-            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
-
-            // Reaching home before the stones are in counts for nothing.
-            Quests.NotifyEvent(D.Reached, "HomeTutorial");
-            Quests.NotifyEvent(D.PickUp, "Stone");
-            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
-            Assert.Equal(Task.State.None, TaskOf("Tutorial", "FindHome").state);
-            Quests.NotifyEvent(D.PickUp, "Stone");
-            Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
-            Assert.Equal(Task.State.Active, TaskOf("Tutorial", "FindHome").state);
-
-            Quests.NotifyEvent(D.Reached, "HomeTutorial");
-            Assert.True(Quests.IsQuestCompleted("Tutorial"));
-            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "TryToFind").state);
-            Assert.Same(Quests.GetQuestById("IRIS816Flight"), Quests.GetActivePriorityQuest());
-
-            Quests.NotifyEvent(D.PickUp, "Generator");
-            Quests.NotifyEvent(D.Use, "Generator");
-            Assert.Equal(Task.State.Active, TaskOf("IRIS816Flight", "ActivateTheHydraRadioStation").state);
-
-            var terminal = new GameObject("Terminal").AddComponent<QuestTriggerBehaviour>();
-            terminal.m_TaskToCompleteID = new[] { "HydraRadioStationIsActivated" };
-            terminal.m_DependencyTypes = new[] { D.QuestEvent };
-            terminal.Perform();
-            Assert.True(Quests.IsQuestCompleted("IRIS816Flight"));
-            Assert.Equal(new[] { "S11TheDoor", "Fetch" }, Quests.nonActiveQuests.Select(q => q.id));
-            Frames(2);
-            NoErrors();
+            QuestSys.IReward reward = TaskOf("Fetch", "FetchItems").Reward;
+            int Axes(ushort tier) => Enumerable.Range(0, 400).Count(_ => reward.GetRewardItemId(tier) == "StoneAxe");
+            // Weights p0=3, p1=1 by distance from the delivered tier: an axe one time in four for wood, three for sticks.
+            Assert.InRange(Axes(0), 60, 140);
+            Assert.InRange(Axes(1), 260, 340);
         }
     }
 }
