@@ -16,6 +16,7 @@ namespace Tests
         protected GameTest()
         {
             Host.Boot.Init(DataPath);
+            UnityEngine.Random.InitState(1);
             Debug.unityLogger.logHandler = Log;
         }
 
