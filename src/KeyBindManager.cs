@@ -116,11 +116,6 @@ public class KeyBindManager
 		return Input.GetKey(GetDefaultKeyCode(action));
 	}
 
-	public bool GetKeyDown(InputAction action)
-	{
-		return Input.GetKeyDown(GetDefaultKeyCode(action));
-	}
-
 	public bool GetKeyUp(InputAction action)
 	{
 		return Input.GetKeyUp(GetDefaultKeyCode(action));
