@@ -373,5 +373,62 @@ namespace Tests
             Assert.False(player.inventory.Contains("Salad"));
             Assert.Equal(1, player.inventory.Count("Berries"));
         }
+    
+
+        // The build menu's button calls Builder.Build when CanBuild allows. The builder's Update finds the spot by
+        // Physics.Raycast (nothing here): the test does what its hit feeds, puts the preview there and lights the
+        // correct indicator; the left click then builds. The workshop's window upgrades and packs it.
+        [Fact]
+        public void AWorkshopIsBuiltAndUpgradedForItsCostPackedAndUnpackedFreeAndRefusedWithoutResources()
+        {
+            StartGame();
+            Player player = Player.local;
+            Builder builder = player.builder;
+            player.inventory.Add(new Item("Wood", 9));
+            Assert.False(builder.CanBuild("Workshop"));
+            player.inventory.Add(new Item("Wood", 1));
+            player.inventory.Add(new Item("Stone", 5));
+            Assert.True(builder.CanBuild("Workshop"));
+            Building workshop = Place(player, "Workshop");
+            Assert.False(player.inventory.Contains("Wood"));
+            Assert.False(player.inventory.Contains("Stone"));
+            Assert.False(builder.CanBuild("Workshop"));
+            Assert.Equal(1, player.buildings.GetWorkshop().level);
+
+            Assert.True(workshop.GetComponent<BuildingUsable>().Use(player));
+            Frames(2);
+            Assert.False(UnityEngine.Object.FindObjectOfType<WorkshopWindow>().upgradeButton.interactable);
+            player.inventory.Add(new Item("Wood", 10));
+            player.inventory.Add(new Item("Stone", 5));
+            Frames(2);
+            Assert.True(EventSystem.HostClick("UpgradeButton"));
+            Frames(90);
+            Assert.Equal(2, workshop.level);
+            Assert.Equal(2, player.buildings.GetWorkshop().level);
+            Assert.False(player.inventory.Contains("Wood"));
+            Assert.False(player.inventory.Contains("Stone"));
+
+            Assert.True(EventSystem.HostClick("PackupButton"));
+            Frames(2);
+            Assert.True(player.buildings.GetWorkshop().isPacked);
+            Assert.True(builder.CanBuild("Workshop"));
+            Assert.Equal(2, Place(player, "Workshop").level);
+            Assert.False(player.buildings.GetWorkshop().isPacked);
+        }
+
+        static Building Place(Player player, string id)
+        {
+            player.builder.Build(id);
+            Frames(1);
+            Building preview = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.id == id && b.transform.Find("Correct(Clone)"));
+            preview.transform.position = player.position + Vector3.forward * 2;
+            preview.transform.Find("Correct(Clone)").gameObject.SetActive(true);
+            EngineLoop.HoldKey(KeyCode.Mouse0, true);
+            Frames(2);
+            EngineLoop.HoldKey(KeyCode.Mouse0, false);
+            Frames(60);
+            Assert.True(player.builder.canBuild);
+            return preview;
+        }
     }
 }

@@ -1,6 +1,7 @@
 // The buildings whose windows show their contents: the chest (its storage), the sign (its text), the workshop (its recipes)
 // and the shelter (its storage, skill rows and sleep), each with its window prefab.
 using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,25 +18,32 @@ namespace Host
 
         public static void Build()
         {
-            Chest = Building("Chest", 8, ChestWindow());
-            Sign = Building("Sign", 0, SignWindow());
-            Workshop = Building("Workshop", 0, WorkshopWindow());
-            Shelter = Building("Shelter", 2, ShelterWindow());
+            Chest = Building("Chest", 8, ChestWindow(), Cost(8, 0));
+            Sign = Building("Sign", 0, SignWindow(), Cost(2, 0));
+            Workshop = Building("Workshop", 0, WorkshopWindow(), Cost(10, 5), Cost(10, 5));
+            Shelter = Building("Shelter", 2, ShelterWindow(), Cost(15, 5), Cost(20, 10));
         }
 
-        /// <summary>A building of one level: its model (Level1) under the root, the storage and the use that opens its window.</summary>
-        static Building Building(string id, int slots, BuildingWindow window)
+        static Cost Cost(int wood, int stone) => new Cost().Set("wood", (ObscuredInt)wood).Set("stone", (ObscuredInt)stone);
+
+        /// <summary>A building of one level per cost: its models (Level1, Level2...) under the root, the storage and the use that opens its window.</summary>
+        static Building Building(string id, int slots, BuildingWindow window, params Cost[] costs)
         {
             GameObject root = EngineLoop.NewPrefab(id);
             root.layer = LayerMask.NameToLayer("Building");
-            root.Child("Level1", typeof(Animator), typeof(MeshRenderer));
+            var images = new Sprite[costs.Length];
+            for (int i = 0; i < costs.Length; i++)
+            {
+                root.Child("Level" + (i + 1), typeof(Animator), typeof(MeshRenderer));
+                images[i] = Wire.Art<Sprite>(id);
+            }
             root.AddComponent<CapsuleCollider>();
             root.AddComponent<Inventory>();
             var building = root.AddComponent<global::Building>();
             building.id = id;
             building.slots = slots;
-            building.costs = new Cost[0];
-            building.images = new[] { Wire.Art<Sprite>(id) };
+            building.costs = costs;
+            building.images = images;
             building.windowPrefab = window;
             building.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
             root.AddComponent<BuildingUsable>();
