@@ -91,17 +91,6 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
-        // Host: submit on the selected object (ISubmitHandler.OnSubmit), at once.
-        public static bool HostKeySubmit()
-        {
-            EventSystem es = Existing;
-            if (es == null || !es.sendNavigationEvents || es.m_CurrentSelected == null)
-            {
-                return false;
-            }
-            return ExecuteEvents.Execute(es.m_CurrentSelected, new BaseEventData(es), ExecuteEvents.submitHandler);
-        }
-
         // The standalone input module's keyboard part: a focused InputField takes the keys (typed text,
         // Enter, Escape); otherwise arrow keys move and Enter submits on the selected object.
         void Update()

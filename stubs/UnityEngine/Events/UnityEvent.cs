@@ -25,11 +25,6 @@ namespace UnityEngine.Events
             m_Calls.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
-        }
-
         // For Instantiate: the clone gets its own listener list, and a listener on an object of the
         // original is moved to that object's copy (Unity remaps persistent calls the same way).
         internal UnityEventBase CloneFor(Func<object, object> remap)

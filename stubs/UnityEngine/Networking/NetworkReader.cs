@@ -62,8 +62,6 @@ namespace UnityEngine.Networking
 
         public float ReadSingle() => new FloatBits { intValue = (uint)ReadRaw(4) }.floatValue;
 
-        public double ReadDouble() => new FloatBits { longValue = ReadRaw(8) }.doubleValue;
-
         public string ReadString()
         {
             ushort numBytes = ReadUInt16();

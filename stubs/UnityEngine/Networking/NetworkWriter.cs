@@ -102,19 +102,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void WritePackedUInt64(ulong value)
-        {
-            if (value <= 16777215)
-            {
-                WritePackedUInt32((uint)value);
-                return;
-            }
-            int count = 4;
-            while (count < 8 && value >> (8 * count) != 0) count++;
-            Write((byte)(247 + count));
-            WriteRaw(value, count);
-        }
-
         public void Write(NetworkInstanceId value) => WritePackedUInt32(value.Value);
 
         public void Write(byte value) => WriteRaw(value, 1);

@@ -23,21 +23,9 @@ namespace UnityEngine.SceneManagement
 
         public string name => SceneManager.Data(m_Handle)?.Name;
 
-        public int buildIndex => SceneManager.Data(m_Handle)?.BuildIndex ?? -1;
-
         public bool isLoaded => SceneManager.Data(m_Handle)?.Loaded ?? false;
 
         public bool IsValid() => SceneManager.Data(m_Handle) != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.AllGameObjects)
-            {
-                if (go && go.m_Transform.m_Parent == null && !go.m_IsAsset && go.m_Scene == m_Handle) list.Add(go);
-            }
-            return list.ToArray();
-        }
 
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
 
@@ -77,8 +65,6 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCount => s_Scenes.FindAll(s => s.Loaded && s.Handle != DontDestroyHandle).Count;
 
         internal static int CreationHandle => s_Building != 0 ? s_Building : s_Active;
 

@@ -106,8 +106,6 @@ namespace UnityEngine
 
         public static void TypeText(string text) => Input.QueueText(text);
 
-        public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
-
         public static void Frame()
         {
             InFrame = true;

@@ -118,22 +118,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 p = ParentSize();
-            if (axis == Axis.Horizontal) m_SizeDelta = new Vector2(size - p.x * (m_AnchorMax.x - m_AnchorMin.x), m_SizeDelta.y);
-            else m_SizeDelta = new Vector2(m_SizeDelta.x, size - p.y * (m_AnchorMax.y - m_AnchorMin.y));
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.x, r.y, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.x, r.y + r.height, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.x + r.width, r.y + r.height, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.x + r.width, r.y, 0f));
-        }
-
         Vector2 ParentSize()
         {
             if (!(m_Parent is RectTransform p)) return new Vector2(0f, 0f);

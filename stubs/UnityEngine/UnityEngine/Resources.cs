@@ -120,7 +120,5 @@ namespace UnityEngine
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object =>
             new ResourceRequest { asset = Load<T>(path), isDone = true, progress = 1f };
-
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1f };
     }
 }

@@ -17,11 +17,7 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
 
-        public static int frameCount => EngineLoop.FrameCount;
-
         public static float realtimeSinceStartup => unscaledTime;
-
-        public static float timeSinceLevelLoad => time - s_LevelLoadTime;
 
         internal static void Advance(float dt)
         {
