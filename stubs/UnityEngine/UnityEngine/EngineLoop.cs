@@ -157,11 +157,26 @@ namespace UnityEngine
                 s_StartQueue.Clear();
                 foreach (MonoBehaviour mb in batch)
                 {
-                    if (!mb || mb.m_Started || !mb.m_EnableCalled) continue;
+                    if (!mb || mb.m_Started || !mb.m_EnableCalled || DestroyDue(mb)) continue;
                     mb.m_Started = true;
                     if (Lifecycle.Call(mb, "Start") is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
                 }
             }
+        }
+
+        // A behaviour destroyed before its first frame never starts: Destroy(mb), or of its object or a parent, already due.
+        static bool DestroyDue(MonoBehaviour mb)
+        {
+            foreach (Timed t in s_Destroys)
+            {
+                if (t.Time > Time.time) continue;
+                if (t.Target == mb) return true;
+                for (Transform p = mb.transform; p != null; p = p.parent)
+                {
+                    if (t.Target == p.gameObject) return true;
+                }
+            }
+            return false;
         }
 
         static void CallAll(string message)
