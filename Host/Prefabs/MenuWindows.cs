@@ -37,10 +37,10 @@ namespace Host
 
             GameObject start = root.UI("StartScreen").Inactive();
             Field(start, "NewGameButton", StartGameField.StartGameOption.SingleGame);
+            Field(start, "MultiplayerButton", StartGameField.StartGameOption.Multiplayer);
             Field(start, "LoadGameButton", StartGameField.StartGameOption.LoadGame);
 
-            // The multiplayer screen (server browser, host tab, lobby) is not built: with no matchmaker it can only fail.
-            GameObject multiplayer = root.UI("MultiplayerScreen", typeof(MultiplayerScreen)).Inactive();
+            GameObject multiplayer = MultiplayerWindows.BuildScreen(root);
 
             window.Set("labelText", label.GetComponent<Text>())
                 .Set("escBackObject", back)

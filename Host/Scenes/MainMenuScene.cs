@@ -29,6 +29,13 @@ namespace Host
                 .Set("optionsWindowHolder", Holder<OptionsWindowHolder>(canvas, MenuWindows.Options))
                 .Set("music", canvas.Child("Music", typeof(AudioSource)).GetComponent<AudioSource>());
 
+            // Why the last network game ended (host quit, kicked, timeout): its window shows until MessageBreakOKButton.
+            GameObject notice = canvas.UI("MessageBreakWindow");
+            var breakWindow = notice.AddComponent<MessageBreakWindow>();
+            GameObject window = notice.UI("Window").Inactive();
+            window.Button("MessageBreakOKButton", breakWindow.PressOK);
+            breakWindow.Set("window", window).Set("messageText", window.UI<Text>("Text"));
+
             // The intro over the menu: logos fade, then the menu fades in and takes input.
             var intro = new GameObject("MainMenuLogo", typeof(RectTransform), typeof(Canvas));
             MainMenuLogo logo = intro.AddComponent<MainMenuLogo>();

@@ -82,12 +82,14 @@ namespace Host
         public MonoBehaviour target;
         public string method;
         public int argument;
+        public string text;
 
         public void Invoke()
         {
-            // The argument is an int, or a bool as 0 or 1 (SetSleeping(true)).
+            // The argument is an int, a bool as 0 or 1 (SetSleeping(true)), or the text (PressNewTab("hostserver")).
             MethodInfo call = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            call.Invoke(target, new[] { Convert.ChangeType(argument, call.GetParameters()[0].ParameterType) });
+            Type type = call.GetParameters()[0].ParameterType;
+            call.Invoke(target, new[] { type == typeof(string) ? text : Convert.ChangeType(argument, type) });
         }
 
         /// <summary>A button that calls target.method(argument).</summary>
@@ -101,6 +103,14 @@ namespace Host
             go.AddComponent<Image>();
             var button = go.AddComponent<Button>();
             button.onClick.AddListener(call.Invoke);
+            return button;
+        }
+
+        /// <summary>A button that calls target.method(text).</summary>
+        public static Button Button(GameObject parent, string name, MonoBehaviour target, string method, string text)
+        {
+            Button button = Button(parent, name, target, method, 0);
+            button.GetComponent<PersistentCall>().text = text;
             return button;
         }
     }
