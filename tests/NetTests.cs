@@ -12,6 +12,7 @@ namespace Tests
     public class NetTests : GameTest
     {
         readonly string savePath;
+        readonly string netNick = Profile.netNick;
 
         public NetTests()
         {
@@ -21,6 +22,8 @@ namespace Tests
             MultiplayerManager.instance = null;
             MessageBreakWindow.CurrentType = MessageBreakType.None;
             Player.local = null;
+            // The menu's intro plays once per profile; a test from the logo scene plays it.
+            Singleton<Profile>.GetInstance().loaded = false;
         }
 
         public override void Dispose()
@@ -28,6 +31,8 @@ namespace Tests
             MultiplayerManager.instance = null;
             MessageBreakWindow.CurrentType = MessageBreakType.None;
             Save.path = savePath;
+            Profile.netNick = netNick;
+            Singleton<Profile>.GetInstance().loaded = false;
             base.Dispose();
         }
 
@@ -148,18 +153,72 @@ namespace Tests
             Assert.Equal(new[] { (300, "Hallo, Welt") }, heard);
         }
 
+        // The address is this machine's, as the manager's setting gives it; no game is hosted there.
         [Fact]
         public void JoiningAnAddressWithNoGameEndsInTheTimeoutMessage()
         {
+            SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
+            Frames(2);
             MultiplayerManager manager = Object.Instantiate(Host.PlayerPrefab.MultiplayerManager);
             var answers = new List<bool>();
-            manager.JoinGame(new ConnInfo { EXIP = "192.0.2.1", roomName = "Nobody" }, answers.Add);
+            manager.JoinGame(new ConnInfo { EXIP = manager.externalIP, roomName = "Nobody" }, answers.Add);
             Assert.True(NetworkClient.active);
             Frames(3);
             Assert.Equal(MessageBreakType.Timeout, MessageBreakWindow.CurrentType);
             Assert.Empty(answers);
             Assert.False(MultiplayerManager.instance);
             Assert.False(NetworkClient.active);
+            Text message = Object.FindObjectOfType<MessageBreakWindow>().GetComponentsInChildren<Text>().Single();
+            Assert.Equal("MainMenu:Multiplayer:Message:Timeout".T().ToUpper(), message.text);
+            Assert.True(EventSystem.HostClick("MessageBreakOKButton"));
+            Assert.Equal(MessageBreakType.None, MessageBreakWindow.CurrentType);
+        }
+
+        // From the menu's multiplayer screen: the nickname is asked first, then a game hosted by its name opens its lobby, is
+        // listed under that name (the lookup the server browser makes) and starts on the host's StartButton.
+        [Fact]
+        public void AGameHostedFromTheMultiplayerScreenIsListedByItsNameAndStarts()
+        {
+            SceneManager.LoadScene(Host.Boot.FirstScene);
+            for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != Scenes.MainMenu; i++) Frames(1);
+            Frames(1500);
+            foreach (string name in new[] { "StartGameButton", "MultiplayerButton" })
+            {
+                Assert.True(EventSystem.HostClick(name), name);
+                Frames(5);
+            }
+            Assert.True(EventSystem.HostSubmit("ab"));
+            Frames(2);
+            Assert.False(EventSystem.HostClick("NicknameOKButton"));
+            Assert.True(EventSystem.HostSubmit("Tester"));
+            Frames(2);
+            Assert.Equal("Tester", Profile.netNick);
+
+            foreach (string name in new[] { "HostServerTab", "ServerNameInput" })
+            {
+                Assert.True(EventSystem.HostClick(name), name);
+                Frames(2);
+            }
+            Assert.True(EventSystem.HostSubmit("Bunker"));
+            Frames(2);
+            Assert.True(EventSystem.HostClick("CreateButton"));
+            Frames(5);
+            MultiplayerManager manager = MultiplayerManager.instance;
+            Assert.True(manager.isHost && NetworkServer.active);
+            Assert.True(Object.FindObjectOfType<MultiplayerScreen>().isLobby);
+
+            var lobbies = new List<SteamLobbyInfo>();
+            manager.searchByLobbyName = "Bunker";
+            manager.RequestSteamLobbyList(lobbies.AddRange);
+            Frames(2);
+            SteamLobbyInfo lobby = Assert.Single(lobbies);
+            Assert.Equal(("Bunker", manager.natHelper.guid), (lobby.RN, lobby.Guid));
+
+            Assert.True(EventSystem.HostClick("StartButton"));
+            for (int i = 0; i < 600 && !Player.local; i++) Frames(1);
+            Assert.Equal(Scenes.WorldGeneration, SceneManager.GetActiveScene().name);
+            Assert.True(Player.local && manager.HostGameStarted);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
     }
 }

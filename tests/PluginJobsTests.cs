@@ -3,9 +3,7 @@ using System.Linq;
 using Pathfinding;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.Networking.Match;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Host;
 using Xunit;
 using Kind = SteamAchievements.AchievementEnum;
@@ -125,48 +123,18 @@ namespace Tests
             SceneManager.LoadScene(Boot.FirstScene);
             Frames(120);
             Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
-            var manager = new GameObject("MultiplayerManager").AddComponent<MultiplayerManager>();
+            MainMenuCanvasSoul.Instance.OpenMultiplayerScreen(null);
+            MultiplayerManager manager = MultiplayerManager.instance;
             manager.CreateGame("Camp", "", null, 1, true);
-            Frames(2);
-            // The matchmaker is a remote server that fails here; the lobby opens on its success answer, given by hand.
-            manager.OnMatchCreate(true, "", new MatchInfo());
-            Frames(2);
+            Frames(4);
 
-            MultiplayerServerBrowser browser = ServerBrowser();
+            MultiplayerServerBrowser browser = Object.FindObjectOfType<MultiplayerServerBrowser>();
             browser.CheckForServers();
             Frames(70);
             MultiplayerServerBrowserLine line = browser.GetComponentsInChildren<MultiplayerServerBrowserLine>().Single(l => l.serverName == "Camp");
             Assert.Equal(Application.version, line.serverVersion);
             Assert.Equal(manager.natHelper.guid, line.ConnInfo.Guid);
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
-        }
-
-        // The server browser tab of the multiplayer screen with its row prefab (the host builds no multiplayer screen).
-        static MultiplayerServerBrowser ServerBrowser()
-        {
-            GameObject row = EngineLoop.NewPrefab("ServerListLine");
-            row.AddComponent<RectTransform>();
-            row.AddComponent<MultiplayerServerBrowserLine>()
-                .Set("serverNameText", row.UI<Text>("Name"))
-                .Set("modeText", row.UI<Text>("Mode"))
-                .Set("pingText", row.UI<Text>("Ping"))
-                .Set("playersText", row.UI<Text>("Players"))
-                .Set("passwordIcon", row.UI<Image>("Password"))
-                .Set("pingIcon", row.UI<Image>("PingIcon"));
-
-            var screen = new GameObject("MultiplayerScreen", typeof(RectTransform)).AddComponent<MultiplayerScreen>();
-            screen.SB_RegionMenuNameText = screen.gameObject.UI<Text>("RegionName");
-            GameObject go = screen.gameObject.UI("ServerBrowser").Inactive();
-            var browser = go.AddComponent<MultiplayerServerBrowser>()
-                .Set("scrollbar", go.UI<Scrollbar>("Scrollbar"))
-                .Set("listRect", go.UI("List").GetComponent<RectTransform>())
-                .Set("searchInput", go.UI<InputField>("Search"))
-                .Set("serverListLine", row);
-            browser.serverRefreshLayoutRect = go.UI("Refresh").GetComponent<RectTransform>();
-            browser.searchRect = go.UI("SearchBox").GetComponent<RectTransform>();
-            browser.regionRect = go.UI("Region").GetComponent<RectTransform>();
-            go.SetActive(true);
-            return browser;
         }
     }
 }
