@@ -1,6 +1,7 @@
-// The start: runs the frame loop and hands each line of standard input to the game as a key, a click or typed text.
+// The start: runs the frame loop and hands each line of standard input to the game as a key (pressed or held), the pointer, a click or typed text.
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using UnityEngine;
@@ -10,7 +11,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "input: key <KeyCode> | click <object name> | type <text> | wait <frames> | quit";
+        const string Usage = "input: key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> | click <object name> | type <text> | wait <frames> | quit";
 
         public static int Main(string[] args)
         {
@@ -57,8 +58,17 @@ namespace Host
             switch (verb)
             {
                 case "key":
-                    if (Enum.TryParse(rest, true, out KeyCode key)) EngineLoop.PressKey(key);
-                    else Console.WriteLine("no such key: " + rest);
+                case "hold":
+                case "release":
+                    if (!Enum.TryParse(rest, true, out KeyCode key)) Console.WriteLine("no such key: " + rest);
+                    else if (verb == "key") EngineLoop.PressKey(key);
+                    else EngineLoop.HoldKey(key, verb == "hold");
+                    return 0;
+                case "mouse":
+                    string[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                        && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y)) EngineLoop.MoveMouse(x, y);
+                    else Console.WriteLine("mouse needs x and y: " + rest);
                     return 0;
                 case "click":
                     if (!EventSystem.HostClick(rest)) Console.WriteLine("nothing to click named: " + rest);

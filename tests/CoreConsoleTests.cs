@@ -118,6 +118,11 @@ namespace Tests
                 Assert.True(EventSystem.HostSubmit("tgm"));
                 Frames(2);
                 Assert.Contains("God mode on", GUICanvasSoul.Instance.GameInterface.ConsoleController.ConsoleLog);
+                // The focused input marks text entry, so Up brings the command back.
+                Assert.True(GUICanvasSoul.Instance.textInput);
+                EngineLoop.PressKey(KeyCode.UpArrow);
+                Frames(1);
+                Assert.Equal("tgm", Object.FindObjectOfType<ConsoleObjectController>().GetComponentInChildren<UnityEngine.UI.InputField>().text);
             }
             finally
             {

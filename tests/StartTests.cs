@@ -43,10 +43,17 @@ namespace Tests
             Assert.Equal(Scenes.WorldGeneration, SceneManager.GetActiveScene().name);
             Assert.True(Log.Has(LogType.Log, "World is generated"));
 
-            // Move the player away from the spawn point and play a moment.
-            Vector3 walked = Player.local.transform.position + new Vector3(3f, 0f, 4f);
-            Player.local.transform.position = walked;
+            // Once the player may move, walk away from the spawn point with the terminal's lines: on while W is held, stopped on release.
             Frames(300);
+            Vector3 spawn = Player.local.transform.position;
+            Host.Program.Hand("hold W");
+            Frames(120);
+            Host.Program.Hand("release W");
+            Frames(30);
+            Vector3 walked = Player.local.transform.position;
+            Frames(30);
+            Assert.True(Vector3.Distance(spawn, walked) > 1f, "walked from " + spawn + " to " + walked);
+            Assert.Equal(walked, Player.local.transform.position);
 
             // Escape closes an open hint first, then opens the pause menu.
             for (int i = 0; i < 5 && !EventSystem.HostClick("QuitButton"); i++)

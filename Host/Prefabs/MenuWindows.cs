@@ -146,7 +146,9 @@ namespace Host
             header.Set("itemPrefab", TabHeaderItem()).Set("itemsContainer", header.transform);
 
             var video = root.UI<OptionsVideoTab>("VideoTab");
-            video.Set("linePrefab", MultichoiceLine(EngineLoop.NewPrefab("OptionLine")));
+            GameObject videoLine = EngineLoop.NewPrefab("OptionLine");
+            videoLine.AddComponent<OptionLineName>();
+            video.Set("linePrefab", MultichoiceLine(videoLine));
 
             var game = root.UI<OptionsGameTab>("GameTab");
             game.Set("soundVolumeLine", PercentLine(game.gameObject.UI("SoundVolume")))
@@ -158,6 +160,7 @@ namespace Host
             key.AddComponent<RectTransform>();
             Text keyName = key.UI<Text>("Name");
             Text keyCode = key.UI<Text>("KeyCode");
+            key.AddComponent<OptionLineName>();
             control.Set("keyOptionLinePrefab", key.AddComponent<KeyOptionLine>().Set("nameText", keyName).Set("keyCodeText", keyCode))
                 .Set("list", control.gameObject.UI("List").transform);
 

@@ -104,6 +104,9 @@ namespace UnityEngine
         // Holds a key down (or releases it) from the next frame on.
         public static void HoldKey(KeyCode key, bool down) => Input.QueueHold(key, down);
 
+        // Puts the pointer at this screen position (pixels from the bottom left).
+        public static void MoveMouse(float x, float y) => Input.mousePosition = new Vector3(x, y, 0f);
+
         public static void TypeText(string text) => Input.QueueText(text);
 
         public static void Frame()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: reads a key/mouse state the host sets through EngineLoop (PressKey, HoldKey, TypeText).
+// Stand-in for UnityEngine.Input: reads a key/mouse state the host sets through EngineLoop (PressKey, HoldKey, MoveMouse, TypeText).
 using System.Collections.Generic;
 
 namespace UnityEngine
