@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
@@ -226,19 +227,20 @@ namespace Tests
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         [Fact]
-        public void AFetchTerminalTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
+        public void AFetchTerminalsWindowTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
         {
             StartGame();
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
-            // A fetch terminal on the player's tile (the Host builds none): a one-slot building that takes the items,
-            // linked to the reward giver beside it.
+            // A fetch terminal on the player's tile (no tile the Host builds holds one), with the Host's fetch window:
+            // a one-slot building that takes the items, linked to the reward giver beside it.
             Tile tile = World.current[Tile.GetIndex(Player.local.transform.position)];
             var go = new GameObject("FetchTerminal");
             go.SetActive(false);
             go.transform.SetParent(tile.model.transform, false);
             new GameObject("Model", typeof(MeshRenderer)).transform.SetParent(go.transform, false);
             go.AddComponent<Inventory>();
-            go.AddComponent<Building>().slots = 1;
+            var building = go.AddComponent<Building>();
+            (building.slots, building.windowPrefab) = (1, Host.TerminalWindows.ItemTakerWindow);
             var taker = go.AddComponent<QuestSys.TaskItemTakerTerminal>();
             foreach (var (field, value) in new[] { ("QuestId", "Fetch"), ("TaskId", "FetchItems"), ("OkMessageKey", "Ok"), ("WrongMessageKey", "Wrong"), ("NotEnoughMessageKey", "NotEnough") })
                 Set(taker, field, value);
@@ -249,21 +251,26 @@ namespace Tests
             go.SetActive(true);
             Frames(1);
 
-            // What the fetch window does: the player's items go into the terminal's slot, and OK checks and takes them.
-            var checker = (QuestSys.IBuildingInventoryChecker)taker;
+            // Its use, one step below the line-of-sight ray (Physics finds nothing), opens the window; the player drags
+            // items from the bag into its slot and presses OK.
+            taker.m_Player = Player.local;
+            taker.Perform();
+            Frames(1);
+            var window = Object.FindObjectOfType<QuestSys.UI.TaskItemTakerWindow>();
+            Text Line(string name) => window.transform.Find(name).GetComponent<Text>();
+            Assert.EndsWith("Interface:Fetch:Wood".T().ToUpper(), Line("RequiredItem").text);
             Inventory slot = go.GetComponent<Inventory>();
-            Assert.Equal("Interface:Fetch:Wood", checker.GetRequiredItemTypeKey());
-            var answers = new[] { new Item("Stone", 20), new Item("Wood", 5), new Item("Wood", 20) }.Select(item =>
+            PlayerInventory bag = Player.local.inventory;
+            string Deliver(Item item)
             {
-                slot.slots[0] = item;
-                bool ok = checker.CheckInventory(slot, out string key, out var tiers);
-                return (ok, key, tiers[0]);
-            }).ToArray();
-            Assert.Equal(new[] { (false, "Wrong", (ushort)0), (false, "NotEnough", (ushort)0), (true, "Ok", (ushort)0) }, answers);
-            checker.CheckInventory(slot, out _, out List<ushort> taken);
-            checker.ProcessInventory(slot, taken);
+                bag.Add(item);
+                InventoryUI.Move(bag, bag.slots.FindIndex(i => i != null && i.id == item.id), slot, 0);
+                Assert.True(EventSystem.HostClick("OkButton"));
+                return Line("Description").text;
+            }
+            Assert.Equal(new[] { "Wrong", "NotEnough", "Ok" }.Select(key => key.T()), new[] { Deliver(new Item("Stone", 20)), Deliver(new Item("Wood", 5)), Deliver(new Item("Wood", 20)) });
             Frames(5);
-            Assert.Null(slot.slots[0]);
+            Assert.False(Object.FindObjectOfType<QuestSys.UI.TaskItemTakerWindow>() || slot.slots[0] != null);
             Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
             ItemModel reward = Object.FindObjectsOfType<ItemModel>().Single(m => Vector3.Distance(m.transform.position, giver.transform.position) < 2);
             Assert.Contains(reward.id, new[] { "Stone", "StoneAxe" });

@@ -320,7 +320,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstEndingFloatsThePlayerInSpaceUntilTheResultsAndRecordsItsAchievement()
+        public void TheFirstEndingFloatsThePlayerInSpaceUntilTheResultsRecordsItsAchievementAndQuitsToTheMenu()
         {
             HostGame();
             Ending1 ending = Place<Ending1>("SpaceTrigger");
@@ -330,6 +330,10 @@ namespace Tests
             Assert.False(SteamAchievements.Ending1);
             Frames(60 * 2);
             Assert.True(SteamAchievements.Ending1 && Object.FindObjectOfType<ResultsWindow>());
+            // Quitting from the results saves and goes back to the main menu.
+            Click("ResultsQuitButton");
+            Frames(120);
+            Assert.Equal(Scenes.MainMenu, SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -465,6 +469,178 @@ namespace Tests
             Assert.True(IsOpen(door));
             Assert.False(inventory.Contains("Crowbar"));
             Assert.Equal(TerminalState.NonActive, keyLock.State);
+        }
+
+        // The windows the terminals open (GUICanvasSoul's fields as the Host sets them). Physics finds nothing, so
+        // Terminal.CanBeUsedBy's line-of-sight ray never hits: the test's terminals see the player.
+        class Radio : MainQuest.HarringtonRadiostationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class Reactor : Hub.HubMainGeneratorTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class NavigationScreen : Hub.HubNavigationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class Trainer : Hub.TrainingTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class Car : Q14CarTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class LabDoor : TwilightZone.DoorLabTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class Laura : M4Lab.LauraTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+        class InstantCamera : SideQuest11.Lowpolyroid { public override bool CanBeUsedBy(Player sender) => true; }
+
+        static void Click(string path) => Assert.True(EventSystem.HostClick(path), "no " + path);
+
+        // Before its activation (NonActive) the station only shows its message; the activation's key card is another job.
+        [Fact]
+        public void ARadioStationsMessageShowsItsTextAndQuestItemAndTheControlsHintBlocksMovingUntilClosed()
+        {
+            HostGame();
+            Radio radio = Place<Radio>("HarringtonTerminal", t =>
+            {
+                t.Set("m_State", TerminalState.NonActive);
+                (t.m_MindTrigger, t.m_MindTriggerExitFromRoom, t.m_KeyCardPic) = (new GameObject("Mind"), new GameObject("MindExit"), Wire.Art<Sprite>("KeyCard"));
+            });
+            Assert.True(radio.Use(Player.local));
+            Frames(1);
+            var message = Object.FindObjectOfType<QuestMessageWindow>();
+            Assert.Equal("Dialog:M5Harrington:Msg3".T(), ((UnityEngine.UI.Text)Get(message, "mainText")).text);
+            Assert.Equal(radio.m_KeyCardPic, ((UnityEngine.UI.Image)Get(message, "questItemImage")).sprite);
+            Click("QuestMessageWindow(Clone)/CloseButton");
+            Frames(1);
+            Assert.False(Object.FindObjectOfType<QuestMessageWindow>());
+
+            // What the medical bed and the turret seat open (the bed is internal to the game, the seat needs the model's animation helper).
+            GUICanvasSoul.Instance.InstControlHintWindow(true);
+            Frames(1);
+            var hint = Object.FindObjectOfType<ControlHintWindow>();
+            Assert.Equal("Dialog:S12HomeSweetHome:StandUp".T().ToUpper(), hint.GetComponentsInChildren<UnityEngine.UI.Text>().Single().text);
+            Assert.True(GUICanvasSoul.Instance.moveBlocker);
+            Click("ControlHintWindow(Clone)/CloseButton");
+            Frames(1);
+            Assert.False(Object.FindObjectOfType<ControlHintWindow>() || GUICanvasSoul.Instance.moveBlocker);
+        }
+
+        [Fact]
+        public void TheHubReactorsWindowPowersTheHubWhoseMapShowsTheOpenRoomsAndTheTrainingTerminalShowsTheSkillRows()
+        {
+            HostGame();
+            Hub.HubRoomTerminal[] rooms = new[] { "Greenhouse", "Transit", "Fitness", "Recreation", "Cafeteria", "Administration" }
+                .Select(room => Place<Hub.HubRoomTerminal>(room + "Terminal")).ToArray();
+            NavigationScreen map = Place<NavigationScreen>("NavigationTerminal", t =>
+            {
+                t.gameObject.AddComponent<MeshRenderer>();
+                (t.greenhouse, t.transit, t.fitness, t.recreation, t.cafeteria, t.administation) = (rooms[0], rooms[1], rooms[2], rooms[3], rooms[4], rooms[5]);
+            });
+            Reactor reactor = Place<Reactor>("ReactorTerminal", t =>
+            {
+                (t.Set("m_State", TerminalState.Active).lights, t.roomTerminals, t.adminRoomTerminal) = (new Hub.HubLight[0], rooms.Take(5).ToArray(), rooms[5]);
+                (t.reactorSound, t.nvterm) = (new GameObject("ReactorSound"), map);
+                t.tv = Place<Hub.HubTV>("TV", tv => tv.noise = new GameObject("Noise"));
+                t.torchere = Place<Hub.HubTorchere>("Torchere", lamp => lamp.light = lamp.gameObject.AddComponent<MeshRenderer>().gameObject.AddComponent<Light>());
+            });
+
+            Assert.True(reactor.Use(Player.local));
+            Frames(2);
+            Click("ReactorWindow(Clone)/StartReactorButton");
+            Frames(1);
+            Assert.False(Object.FindObjectOfType<HUBReactorWindow>());
+            Assert.Equal((TerminalState.NonActive, TerminalState.Active, TerminalState.Active), (reactor.State, map.State, rooms[0].State));
+
+            rooms[0].State = TerminalState.NonActive; // its door opened
+            map.Use(Player.local);
+            Frames(1);
+            var window = Object.FindObjectOfType<NavigationTerminal>();
+            Assert.Equal((window.openColor, window.closedColor, 1f), (window.Greenhouse[0].color, window.Transit[0].color, window.mapCanvasGroup.alpha));
+            Assert.Equal(HubDayCounter.Instance.DaysText(), window.daysText.text);
+            Click("NavigationWindow(Clone)/CloseButton");
+
+            Assert.True(Place<Trainer>("TrainingTerminal").Use(Player.local));
+            Frames(1);
+            var training = Object.FindObjectOfType<TrainingProgressWindow>();
+            Assert.Equal(5, training.categoriesRect.GetComponentsInChildren<BranchRow>().Length);
+            Assert.Equal("BowMaster", training.skillRows[0].GetComponentInChildren<SkillIcon>().skill.id);
+            Assert.Equal("0", training.levelText.text);
+            Click("TrainingProgressWindow(Clone)/CloseButton");
+            Frames(1);
+            Assert.False(Object.FindObjectOfType<TrainingProgressWindow>() || Object.FindObjectOfType<NavigationTerminal>());
+        }
+
+        [Fact]
+        public void TheCarsAssembleWindowListsThePlayerAndStartsTheRideOnceTheyAreReady()
+        {
+            HostGame();
+            Car car = Place<Car>("CarTerminal", t =>
+            {
+                (t.Set("m_State", TerminalState.Active).lights, t.SecondJeep, t.destination) = (new Light[0], t.transform, t.transform);
+                t.gameObject.AddComponent<Animator>();
+            });
+            Assert.True(car.Use(Player.local));
+            Frames(2);
+            var window = Object.FindObjectOfType<AssembleWindow>();
+            AssembleWindowPlayer[] slots = window.gridRect.GetComponentsInChildren<AssembleWindowPlayer>();
+            Assert.Equal(4, slots.Length);
+            Assert.Equal(Profile.netNick, slots[0].myNickname);
+
+            Click("AssembleWindow(Clone)/StartButton");
+            Frames(2);
+            Assert.True(car.isReady);
+            Assert.Equal(TerminalState.Broken, car.State);
+            Assert.False(Object.FindObjectOfType<AssembleWindow>());
+            Assert.Equal(car.transform, CameraMovement.instance.targetTransform);
+        }
+
+        [Fact]
+        public void LaurasChatAnswersTheChosenReplyAndTheComplexEntranceWindowTakesThePlayerInside()
+        {
+            HostGame();
+            Laura laura = Place<Laura>("LauraTerminal", t => t.Set("m_State", TerminalState.Active));
+            laura.Use(Player.local);
+            // One line a second: the start's three and D1's, then D1's two replies.
+            Frames(60 * 5);
+            var chat = Object.FindObjectOfType<LauraChatWindow>();
+            Assert.Equal(2, chat.optionsRect.childCount);
+            Click("ChatOption(Clone)");
+            Frames(60 * 3);
+            Assert.Equal(new[] { "S", "D1" }, chat.chatLog.Take(2));
+            Assert.Equal(4, chat.chatLog.Count);
+            Click("LauraChatWindow(Clone)/CloseButton");
+            Frames(1);
+            Assert.False(Object.FindObjectOfType<LauraChatWindow>());
+            Assert.Equal(4, GUICanvasSoul.Instance.LauraChatlog.Count);
+
+            Assert.False(Place<LabDoor>("LabDoor").Use(Player.local));
+            Frames(1);
+            Click("ComplexEntranceWindow(Clone)/EnterButton");
+            Frames(2);
+            Assert.Equal(new Vector3(2320f, 5.5f, 2062f), Player.local.transform.position);
+            Assert.False(Object.FindObjectOfType<ComplexEntranceWindow>());
+        }
+
+        // Taking the photo (its sound and quest item) is data the game names elsewhere; here the camera opens and closes.
+        [Fact]
+        public void TheInstantCameraOpensItsWindowWithItsCameraOnAndClosingTurnsItOff()
+        {
+            HostGame();
+            InstantCamera camera = Place<InstantCamera>("Lowpolyroid", t => t.Set("m_State", TerminalState.Active).gameObject.Child("PolyCamera", typeof(Camera)));
+            var view = camera.GetComponentInChildren<Camera>();
+            Assert.True(camera.Use(Player.local));
+            Frames(1);
+            Assert.True(view.enabled && Object.FindObjectOfType<TheDoorLOWPOLYROID>().pictureButton.interactable);
+            Click("LowpolyroidWindow(Clone)/CloseButton");
+            Frames(1);
+            Assert.False(view.enabled || Object.FindObjectOfType<TheDoorLOWPOLYROID>() || WorldSync.isPolyOpened);
+        }
+
+        // The clone's music cue comes from the cut-scene's timeline (animation events never fire): it is called.
+        [Fact]
+        public void TheSentinelEndingShowsTheEndingTextAndTheConsolesEndCoversTheCanvasWithTheEndScreen()
+        {
+            HostGame();
+            var clone = new GameObject("PlayerClone", typeof(Light)).AddComponent<OldTerminal.PlayerClone>();
+            clone.gunLight = clone.GetComponent<Light>();
+            Frames(1);
+            clone.PlayMusic();
+            Frames(60 * 32);
+            Assert.Equal("EndingText(Clone)", GUICanvasSoul.Instance.GameInterface.Rect.GetChild(0).name);
+
+            var console = new GameObject("Console").AddComponent<ConsoleObjectController>();
+            console.consoleController = new GameObject("ConsoleController").AddComponent<ConsoleController>();
+            console.AddConsoleMessage("end");
+            Assert.True(GUICanvasSoul.Instance.transform.Find("EndScreen(Clone)"));
         }
     }
 }

@@ -13,9 +13,10 @@ namespace Host
             MenuWindows.Build();
             HudPrefabs.Build();
             CanvasPrefabs.Build();
-            TerminalWindows.Build();
             CraftWindows.Build();
             BuildingPrefabs.Build();
+            TerminalWindows.Build();
+            HubWindows.Build();
         }
     }
 }

@@ -1,5 +1,7 @@
-// The windows terminals and endings open (GUICanvasSoul's fields): the transit window, the door-code keypad, the results.
+// The windows terminals and endings open (GUICanvasSoul's fields): the transit window, the door-code keypad, the terminals'
+// messages, the seated controls hint, the instant camera, the ending text and the end screen; and the fetch terminal's window.
 using System;
+using QuestSys.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,20 +11,37 @@ namespace Host
     {
         static TransitWindow s_Transit;
         static TheDoorCombination s_Combination;
-        static GameObject s_Results;
+        static QuestMessageWindow s_QuestMessage;
+        static ControlHintWindow s_ControlHint;
+        static TheDoorLOWPOLYROID s_Photo;
+        static GameObject s_EndingText, s_EndScreen;
 
+        /// <summary>The fetch terminal's window, for the Building of a fetch terminal (TaskItemTakerTerminal).</summary>
+        public static BuildingWindow ItemTakerWindow { get; private set; }
+
+        /// <summary>After BuildingPrefabs: the fetch window takes the chest's slot row.</summary>
         public static void Build()
         {
             s_Transit = Transit();
             s_Combination = Combination();
-            s_Results = Results();
+            s_QuestMessage = QuestMessage();
+            s_ControlHint = ControlHint();
+            s_Photo = Photo();
+            // The ending text over the interface, and the end screen over the whole canvas: art only.
+            s_EndingText = Prefab("EndingText");
+            s_EndScreen = Prefab("EndScreen");
+            ItemTakerWindow = ItemTaker();
         }
 
         public static void SetInto(GUICanvasSoul soul)
         {
             soul.transitWindow = s_Transit;
             soul.combinationWindow = s_Combination;
-            soul.resultsObject = s_Results;
+            soul.questMessageWindow = s_QuestMessage;
+            soul.controlHintWindow = s_ControlHint;
+            soul.lowpolyroidWindow = s_Photo;
+            soul.endingObject = s_EndingText;
+            soul.Set("endScreen", s_EndScreen);
         }
 
         static GameObject Prefab(string name)
@@ -68,29 +87,73 @@ namespace Host
             return window;
         }
 
-        /// <summary>The end-of-game results: the ending reached, the counters, one row per player; OpenGameButton plays on.</summary>
-        static GameObject Results()
+        /// <summary>A terminal's message: its title (Name), the text, a picture or a quest item below it; CloseButton.</summary>
+        static QuestMessageWindow QuestMessage()
         {
-            GameObject row = Prefab("ResultsPlayer");
-            var player = row.AddComponent<ResultsPlayer>();
-            (player.rankText, player.nameText, player.daysText) = (row.UI<Text>("Rank"), row.UI<Text>("Name"), row.UI<Text>("Days"));
-            (player.deathsText, player.totalDaysText, player.skillsText) = (row.UI<Text>("Deaths"), row.UI<Text>("TotalDays"), row.UI<Text>("Skills"));
-            player.characterIcon = row.UI<Image>("Character");
+            GameObject root = Prefab("QuestMessageWindow");
+            root.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
+            GameObject label = root.UI("Label");
+            label.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 40);
+            GameObject background = root.UI("Background", typeof(Image));
+            background.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
+            Text text = background.UI<Text>("Text");
+            text.rectTransform.sizeDelta = new Vector2(560, 0);
+            GameObject item = background.UI("QuestItem").Inactive();
+            item.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
+            var window = root.AddComponent<QuestMessageWindow>()
+                .Set("mainText", text.gameObject.Inactive().GetComponent<Text>())
+                .Set("nameText", label.UI<Text>("Name"))
+                .Set("mainImage", background.UI<Image>("Image").gameObject.Inactive().GetComponent<Image>())
+                .Set("questItemImage", item.UI<Image>("Icon"))
+                .Set("questItemDisplay", item)
+                .Set("labelRect", label.GetComponent<RectTransform>())
+                .Set("bgRect", background.GetComponent<RectTransform>())
+                .Set("questItemDisplayRect", item.GetComponent<RectTransform>())
+                .Set("maxWindowWidth", 600f).Set("maxWindowHeight", 500f)
+                .Set("paddingLeft", 20f).Set("paddingRight", 20f).Set("paddingTop", 20f).Set("paddingBottom", 20f).Set("spacing", 10f);
+            root.Button("CloseButton", window.CloseWindowButton);
+            return window;
+        }
 
-            GameObject root = Prefab("ResultsWindow");
-            root.AddComponent<CanvasGroup>();
-            var window = root.AddComponent<ResultsWindow>();
-            (window.reachedEnding, window.endingDesc, window.sideQuestsCount) = (root.UI<Text>("ReachedEnding"), root.UI<Text>("EndingDescription"), root.UI<Text>("SideQuests"));
-            (window.radiostationsCount, window.warehousesCount, window.anomaliesCount) = (root.UI<Text>("Radiostations"), root.UI<Text>("Warehouses"), root.UI<Text>("Anomalies"));
-            window.timeAmount = root.UI<Text>("Time");
-            window.escapedPlayersBay = root.UI("EscapedPlayers").GetComponent<RectTransform>();
-            window.leftBehindPlayersBay = root.UI("LeftBehindPlayers").GetComponent<RectTransform>();
-            window.openGameButton = root.Button("OpenGameButton", window.ButtonOpenGame);
-            window.openGameButtonText = window.openGameButton.gameObject.UI<Text>("Text");
-            window.openGameDesc = root.UI<Text>("OpenGameDescription");
-            window.openGameDesc.gameObject.SetActive(false);
-            window.resultsPlayer = player;
-            return root;
+        /// <summary>The controls while seated (medical bed, turret): one line per hint from the Hint prefab; CloseButton stands up.</summary>
+        static ControlHintWindow ControlHint()
+        {
+            GameObject root = Prefab("ControlHintWindow");
+            var window = root.AddComponent<ControlHintWindow>();
+            window.hintObject = Prefab("Hint").AddComponent<Text>();
+            root.Button("CloseButton", window.CloseWindowButton);
+            return window;
+        }
+
+        /// <summary>The instant camera: the view, the photo it takes, the flash and PictureButton (takes it, then closes).</summary>
+        static TheDoorLOWPOLYROID Photo()
+        {
+            GameObject root = Prefab("LowpolyroidWindow");
+            var window = root.AddComponent<TheDoorLOWPOLYROID>();
+            window.screenshotView = root.UI<RawImage>("ScreenshotView");
+            window.finalPhoto = root.UI<RawImage>("FinalPhoto");
+            window.finalPhoto.enabled = false;
+            window.whiteFlash = root.UI<Image>("WhiteFlash");
+            window.whiteFlash.color = Color.clear;
+            window.infoText = root.UI<Text>("Info");
+            window.infoText.enabled = false;
+            window.pictureButton = root.Button("PictureButton", window.TakePicture);
+            window.buttonText = window.pictureButton.gameObject.UI<Text>("Text");
+            root.Button("CloseButton", window.CloseWindowButton);
+            return window;
+        }
+
+        /// <summary>The fetch terminal's window (its Building's windowPrefab): the slot for the asked items (the chest's slot row),
+        /// what it asks for, the answer line and OkButton, which hands them over.</summary>
+        static BuildingWindow ItemTaker()
+        {
+            GameObject root = Prefab("TaskItemTakerWindow");
+            GameObject slots = BuildingPrefabs.Chest.windowPrefab.transform.Find("Slots").gameObject;
+            UnityEngine.Object.Instantiate(slots, root.transform, false).name = "Slots";
+            var window = root.AddComponent<TaskItemTakerWindow>();
+            window.Set("RequiredItemDescription", root.UI<Text>("RequiredItem")).Set("Description", root.UI<Text>("Description"))
+                .Set("okButton", root.Button("OkButton", window.OnConfirm));
+            return window;
         }
     }
 

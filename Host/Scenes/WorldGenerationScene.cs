@@ -179,6 +179,7 @@ namespace Host
                 .Set("loadingControl", UiPrefabs.LoadingCanvas);
             CanvasPrefabs.SetInto(soul);
             TerminalWindows.SetInto(soul);
+            HubWindows.SetInto(soul);
             CraftWindows.SetInto(soul);
             CreaturePrefabs.SetInto(soul);
         }
