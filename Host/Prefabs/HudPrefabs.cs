@@ -123,6 +123,7 @@ namespace Host
             build.myCanvasGroup = buildGo.GetComponent<CanvasGroup>();
             build.myIcon = buildGo.GetComponent<Image>();
             build.myKey = buildGo.UI<Text>("Key");
+            build.buildWindow = BuildMenu();
             buildGo.GetComponent<Button>().onClick.AddListener(build.InstantiateBuild);
 
             GameObject backpackGo = region.UI("BackpackButton", typeof(Image));
@@ -140,6 +141,25 @@ namespace Host
                 .Set("buildIcon", build)
                 .Set("backpackIcon", backpack);
             return journal;
+        }
+
+        /// <summary>The build menu (B): one place per buildable, named by its id, where the menu puts a button (click "Shelter/BuildingButton(Clone)").</summary>
+        static GameObject BuildMenu()
+        {
+            GameObject root = EngineLoop.NewPrefab("BuildMenu");
+            root.AddComponent<RectTransform>();
+            foreach (string id in new[] { "Shelter", "Workshop", "Chest", "Sign" })
+            {
+                root.UI(id);
+            }
+            GameObject button = EngineLoop.NewPrefab("BuildingButton");
+            button.AddComponent<RectTransform>();
+            button.AddComponent<Image>();
+            button.UI<Image>("Icon");
+            var buildButton = button.AddComponent<BuildButton>();
+            button.AddComponent<Button>().onClick.AddListener(buildButton.Build);
+            root.AddComponent<global::BuildMenu>().buttonPrefab = buildButton;
+            return root;
         }
 
         static CanvasGroup Region(GameObject root, string name) => root.UI<CanvasGroup>(name);
