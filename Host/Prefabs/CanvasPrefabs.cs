@@ -8,6 +8,7 @@ namespace Host
     public static class CanvasPrefabs
     {
         static GameObject s_StatBar, s_Death, s_Exception, s_Mind, s_Bubble, s_PopUpWorld, s_ItemPopUp, s_LockOn, s_SkipTutorial, s_OtherPlayer, s_Results;
+        static PopUpUIWindow s_PopUpWindow;
 
         public static void Build()
         {
@@ -22,6 +23,7 @@ namespace Host
             s_SkipTutorial = SkipTutorialWindow();
             s_OtherPlayer = OtherPlayerConnecting();
             s_Results = Results();
+            s_PopUpWindow = PopUpWindow();
         }
 
         /// <summary>Sets the prefab fields of the scene's GUICanvasSoul.</summary>
@@ -38,6 +40,7 @@ namespace Host
             soul.skipTutorialWindowObject = s_SkipTutorial;
             soul.otherPlayerConnectingMessageObject = s_OtherPlayer;
             soul.resultsObject = s_Results;
+            soul.popUpWindow = s_PopUpWindow;
         }
 
         static GameObject Root(string name, params System.Type[] components)
@@ -125,6 +128,31 @@ namespace Host
             popUp.myIcon = animated.UI<Image>("Icon");
             popUp.resSprites = new[] { Wire.Art<Sprite>("res_wood"), Wire.Art<Sprite>("res_stone") };
             return root;
+        }
+
+        /// <summary>The tooltip a PopUpController opens over a hovered icon: the name, the description with its detail lines, the costs.</summary>
+        static PopUpUIWindow PopUpWindow()
+        {
+            GameObject root = Root("PopUpWindow");
+            var window = root.AddComponent<PopUpUIWindow>();
+            window.nameText = root.UI<Text>("Name");
+            GameObject info = root.UI("AdditionalInfo");
+            window.descText = info.UI<Text>("Description");
+            window.durabilityText = info.UI<Text>("Durability");
+            window.damageText = info.UI<Text>("Damage");
+            window.equipText = info.UI<Text>("Equip");
+            window.cookText = info.UI<Text>("Cook");
+            window.builtText = info.UI<Text>("Built");
+            window.reqShelterUpgradeText = info.UI<Text>("RequiresShelterUpgrade");
+            window.upgradeReqsText = info.UI<Text>("UpgradeRequirements");
+            window.usableText = info.UI<Text>("Usable");
+            window.placeableText = info.UI<Text>("Placeable");
+            GameObject resources = root.UI("Resources");
+            window.resWoodText = resources.UI<Text>("Wood");
+            window.resStoneText = resources.UI<Text>("Stone");
+            window.resLeatherText = resources.UI<Text>("Leather");
+            window.resIronText = resources.UI<Text>("Iron");
+            return window.Set("additionalInfoObject", info).Set("resourcesObject", resources).Set("fontRegular", Wire.Art<Font>("Regular"));
         }
 
         /// <summary>Asks whether to skip the tutorial: SkipTutorialButton or PlayTutorialButton.</summary>

@@ -169,6 +169,7 @@ namespace Host
             GameObject backpack = go.UI("Backpack");
 
             GameObject slot = Prefab("Slot");
+            slot.tag = "UI_Slot";
             Image icon = slot.UI<Image>("Icon");
             Text amount = slot.UI<Text>("Amount");
             GameObject selected = slot.UI("Selected").Inactive();
@@ -295,6 +296,8 @@ namespace Host
             }
             window.emptySprites = empty;
             window.secWeaponSlot = EquipmentSlot(root, "SecondWeaponSlot", EquipmentItem.SlotType.PrimaryWeapon, ItemType.Weapon);
+            // A weapon dropped on the second weapon's slot swaps the weapons.
+            window.secWeaponSlot.tag = "UI_SecWeapon";
             return root;
         }
 
@@ -307,12 +310,18 @@ namespace Host
             item.amount = itemGo.UI<Text>("Amount");
             item.slotID = slotType;
             item.Set("currentItemType", itemType);
+            itemGo.AddComponent<PopUpController>().Set("CurrentPopUpType", PopUpType("Equipment"));
+            go.tag = "UI_Slot";
             var slot = go.AddComponent<global::EquipmentSlot>();
             slot.thisImage = go.AddComponent<Image>();
             slot.BGSprite = new[] { Wire.Art<Sprite>("SlotBackground"), Wire.Art<Sprite>("SlotHighlighted") };
             slot.Set("currentItemType", itemType);
             return slot;
         }
+
+        /// <summary>A PopUpController's kind (its enum is private to it), as the inspector sets it.</summary>
+        static object PopUpType(string name) =>
+            System.Enum.Parse(typeof(PopUpController).GetNestedType("PopUpType", System.Reflection.BindingFlags.NonPublic), name);
 
         static Coordinate Coordinate(string name)
         {
