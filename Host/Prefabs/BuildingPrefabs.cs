@@ -71,6 +71,7 @@ namespace Host
         static BuildingInventoryUI Storage(GameObject slots)
         {
             GameObject slot = Window("StorageSlot");
+            slot.tag = "UI_Slot";
             Image icon = slot.UI<Image>("Icon");
             Text amount = slot.UI<Text>("Amount");
             GameObject selected = slot.UI("Selected").Inactive();
@@ -86,6 +87,7 @@ namespace Host
             field.characterLimit = 120;
             var window = root.AddComponent<global::SignWindow>();
             window.characterCount = root.UI<Text>("CharacterCount");
+            EditCall.OnValueChanged(field, window, "OnEdit");
             root.Button("SignOkButton", window.OnButton);
             return window;
         }
@@ -169,9 +171,10 @@ namespace Host
                 window.skillRows[i] = rows.UI("Row" + i).GetComponent<RectTransform>();
             }
 
+            // A skill the row has points for: click its Unlearned (or, for the next level, Learned) button.
             GameObject skill = Window("SkillIcon");
-            skill.UI("Unlearned", typeof(Image), typeof(Button));
-            skill.UI("Learned", typeof(Image), typeof(Button));
+            Button unlearned = skill.UI("Unlearned", typeof(Image), typeof(Button)).GetComponent<Button>();
+            Button learned = skill.UI("Learned", typeof(Image), typeof(Button)).GetComponent<Button>();
             skill.UI<Image>("Icon");
             skill.UI<Image>("Learning");
             skill.UI<Image>("Line");
@@ -179,6 +182,8 @@ namespace Host
             skill.UI<Text>("Level");
             skill.AddComponent<PopUpController>();
             var skillIcon = skill.AddComponent<SkillIcon>();
+            unlearned.onClick.AddListener(skillIcon.Learn);
+            learned.onClick.AddListener(skillIcon.Learn);
 
             GameObject branch = Window("BranchRow");
             var row = branch.AddComponent<BranchRow>();

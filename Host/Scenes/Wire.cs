@@ -104,4 +104,25 @@ namespace Host
             return button;
         }
     }
+
+    /// <summary>Stand-in for an inspector-set call without argument on a field's onValueChanged (OnEdit()).</summary>
+    public class EditCall : MonoBehaviour
+    {
+        public MonoBehaviour target;
+        public string method;
+
+        public void Invoke(string text)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+        }
+
+        /// <summary>Joins field's onValueChanged to target.method().</summary>
+        public static void OnValueChanged(InputField field, MonoBehaviour target, string method)
+        {
+            EditCall call = field.gameObject.AddComponent<EditCall>();
+            call.target = target;
+            call.method = method;
+            field.onValueChanged.AddListener(call.Invoke);
+        }
+    }
 }
