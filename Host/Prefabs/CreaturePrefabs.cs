@@ -36,20 +36,24 @@ namespace Host
             BuildTaming();
         }
 
-        /// <summary>The taming button over a friendly creature, the pet naming window and the pet's name label.</summary>
+        /// <summary>The taming button over a friendly creature (click "DomesticateButton(Clone)"), the pet naming window
+        /// (click PetNameInput, type the name, click PetNameOkButton or PetNameCloseButton) and the pet's name label.</summary>
         static void BuildTaming()
         {
             s_DomesticateButton = EngineLoop.NewPrefab("DomesticateButton");
             s_DomesticateButton.AddComponent<RectTransform>();
             s_DomesticateButton.AddComponent<Image>();
-            s_DomesticateButton.AddComponent<Button>();
-            s_DomesticateButton.AddComponent<DomesticateButton>();
+            var button = s_DomesticateButton.AddComponent<Button>();
+            button.onClick.AddListener(s_DomesticateButton.AddComponent<DomesticateButton>().Press);
 
             s_NameWindow = EngineLoop.NewPrefab("CreatureNameWindow");
             s_NameWindow.AddComponent<RectTransform>();
-            var input = s_NameWindow.UI<InputField>("Input");
+            var input = s_NameWindow.UI<InputField>("PetNameInput");
             input.characterLimit = 20;
-            s_NameWindow.AddComponent<CreatureNameWindow>().Set("_characterCount", s_NameWindow.UI<Text>("Count")).Set("_inputField", input);
+            var window = s_NameWindow.AddComponent<CreatureNameWindow>().Set("_characterCount", s_NameWindow.UI<Text>("Count")).Set("_inputField", input);
+            EditCall.OnValueChanged(input, window, "OnEdit");
+            s_NameWindow.Button("PetNameOkButton", window.OnButton);
+            s_NameWindow.Button("PetNameCloseButton", window.OnCloseButton);
 
             GameObject label = EngineLoop.NewPrefab("CreatureNameTextMesh");
             label.AddComponent<TextMesh>();
