@@ -10,7 +10,7 @@ namespace Host
         {
             ObjectModel rock = Object("Rock", 10);
 
-            Tile("StartCamp", TileType.Custom, 0, new Vector3(5, 0, 5), new Vector3(-5, 0, 5));
+            StartCamp(Tile("StartCamp", TileType.Custom, 0, new Vector3(5, 0, 5), new Vector3(-5, 0, 5)).gameObject);
             Garden(Tile("Hub-1", TileType.Custom, 0).gameObject);
             Tile("HomeTutorial", TileType.Custom, 0);
             Tile("Radio-1", TileType.Radiostation, 1).mapIcon = Wire.Art<Sprite>("Radio-1");
@@ -40,6 +40,26 @@ namespace Host
             }
             EngineLoop.RegisterResource("Prefabs/Tiles/" + id, template);
             return template;
+        }
+
+        /// <summary>The start camp's pick-ups, terminals that complete their tutorial step when used: the packed shelter
+        /// (GrabShelterStep, which brings the Build skill) and the map (PickUpMapStep, the Map skill).</summary>
+        static void StartCamp(GameObject tile)
+        {
+            PickUp(tile, "ShelterPickUp", "GrabShelterStep", "Terminal:ShelterKit", new Vector3(2, 0, 3));
+            PickUp(tile, "MapPickUp", "PickUpMapStep", "Terminal:OldMap", new Vector3(-2, 0, 3));
+        }
+
+        static void PickUp(GameObject tile, string name, string step, string message, Vector3 position)
+        {
+            GameObject go = tile.Child(name, typeof(BoxCollider));
+            go.layer = LayerMask.NameToLayer("Usable");
+            go.transform.localPosition = position;
+            var complete = go.AddComponent<CompleteTutorialStep>().Set("m_StepId", step);
+            var terminal = go.AddComponent<TerminalMessage>().Set("m_State", TerminalState.Active);
+            terminal.m_Type = TerminalMessage.MessageType.Bubble;
+            terminal.m_Active = new[] { message };
+            terminal.behaviours = new UsableBehaviors[] { complete };
         }
 
         /// <summary>The hub's garden bed (Gardener, "Carrot" seeds) and its plots (Plants): each shows dug earth, a seedling

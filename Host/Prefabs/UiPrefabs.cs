@@ -23,7 +23,10 @@ namespace Host
                     EngineLoop.RegisterResource("Prefabs/UI/HintWindows/" + step.Name, HintWindow(step.Name));
                 }
             }
-            EngineLoop.RegisterResource("Prefabs/UI/HintWindows/HintHighlight", HintWindow("HintHighlight"));
+            GameObject highlight = EngineLoop.NewPrefab("HintHighlight");
+            highlight.AddComponent<RectTransform>();
+            highlight.AddComponent<Image>();
+            EngineLoop.RegisterResource("Prefabs/UI/HintWindows/HintHighlight", highlight);
 
             EngineLoop.RegisterResource("Prefabs/UI/ShuteyeWindow", BuildShuteyeWindow());
 
@@ -47,11 +50,13 @@ namespace Host
             return root.AddComponent<LoadingController>().Set("canvasGroup", group).Set("progressBar", bar);
         }
 
+        /// <summary>A hint window: the controller writes its text ("Hint:" + id, rows split at |enter|) into the background.</summary>
         static GameObject HintWindow(string id)
         {
             GameObject root = EngineLoop.NewPrefab(id);
             root.AddComponent<RectTransform>();
-            root.UI<Text>("Text").text = id;
+            RectTransform background = root.UI("Background", typeof(Image)).GetComponent<RectTransform>();
+            root.AddComponent<HintWindowController>().Set("myID", "Hint:" + id).Set("bgRect", background).Set("myFont", Wire.Art<Font>("Regular")).Set("fontSize", 14);
             return root;
         }
 
