@@ -24,10 +24,10 @@ public class SteamMMScript : MonoBehaviour
 		m_LobbyInvite = Callback<GameLobbyJoinRequested_t>.Create(OnLobbyInvite);
 		m_RichPresenceInvite = Callback<GameRichPresenceJoinRequested_t>.Create(GameRichPresenceInvite);
 		OnLobbyEnterCallResult = CallResult<LobbyEnter_t>.Create(OnLobbyEnterResult);
-		// A non-empty third command-line argument is joined as a lobby at start-up. It must be a
-		// decimal 64-bit id, or Convert throws.
+		// Steam starts the game with "+connect_lobby <id>" to join that lobby at start-up. The id
+		// must be a decimal 64-bit id, or Convert throws.
 		commandLine = System.Environment.GetCommandLineArgs();
-		if (commandLine.Length > 2 && commandLine[2].Length > 0)
+		if (commandLine.Length > 2 && commandLine[1] == "+connect_lobby" && commandLine[2].Length > 0)
 		{
 			m_Lobby = new CSteamID(System.Convert.ToUInt64(commandLine[2]));
 			SteamAPICall_t steamAPICall;

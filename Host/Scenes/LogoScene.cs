@@ -13,11 +13,14 @@ namespace Host
             Common.SystemLoader();
             Common.EventSystem();
 
-            // Steam: the manager keeps its object across scenes, with the achievements on it.
+            // Steam: the manager keeps its object across scenes, with the achievements, the lobby invites (beside the
+            // SteamScript they require) and the auth check on it.
             var steam = new GameObject("SteamManager");
             steam.AddComponent<SteamManager>();
             steam.AddComponent<SteamAchievements>();
             steam.AddComponent<SteamScript>();
+            steam.AddComponent<SteamMMScript>();
+            steam.AddComponent<SteamAuthCheck>();
 
             // The splash canvas survives into the main menu, whose intro fades it out.
             var canvas = new GameObject("LogoCanvas", typeof(RectTransform), typeof(Canvas));
