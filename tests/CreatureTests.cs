@@ -135,14 +135,18 @@ namespace Tests
             Assert.Equal("Friendly", State(wolf));
             Assert.Null(ObjectData.Get(meat.uid));
 
-            // The taming button's onClick.
-            Object.FindObjectOfType<DomesticateButton>().Press();
+            // The taming button takes clicks within reach of the creature; the name window's field takes the name when clicked.
+            player.transform.position = wolf.position + Vector3.right;
+            Frames(1);
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("DomesticateButton(Clone)"));
             Frames(2);
             Assert.Equal(wolf.uid, player.creatures.GetCreature());
             Assert.Same(player, wolf.Owner);
-            var window = Object.FindObjectOfType<CreatureNameWindow>();
-            window.GetComponentInChildren<InputField>().text = "Rex";
-            window.OnButton();
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("PetNameInput"));
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostSubmit("Rex"));
+            Frames(1);
+            Assert.Equal("17", Object.FindObjectOfType<CreatureNameWindow>().transform.Find("Count").GetComponent<Text>().text);
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("PetNameOkButton"));
             Frames(2);
             Assert.Equal("Rex", player.creatures.CreatureInfo.Value.Name);
 

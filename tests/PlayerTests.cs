@@ -416,6 +416,44 @@ namespace Tests
             Assert.False(player.buildings.GetWorkshop().isPacked);
         }
 
+        // The camp's pick-ups are terminals the selector's click reaches by a ray (physics finds nothing here), so their
+        // Perform is called. The shelter brings the Build skill, whose menu (BuildButton or B) starts the shelter's build.
+        [Fact]
+        public void TheCampsPickUpsBringTheBuildSkillWhoseMenuBuildsTheShelterAndTheMapSkill()
+        {
+            StartGame();
+            Player player = Player.local;
+            TutorialHintSystem tutorial = TutorialHintSystem.Instance;
+            tutorial.HowToMoveStep.Complete();
+            tutorial.RotateCameraStep.Complete();
+            TerminalMessage PickUp(string name) => UnityEngine.Object.FindObjectsOfType<TerminalMessage>().Single(t => t.name == name);
+            Assert.True(PickUp("ShelterPickUp").Perform());
+            Assert.True(tutorial.GrabShelterStep.IsComplete);
+            Assert.Contains("Build", player.abilities);
+            Frames(20);
+            Assert.True(EventSystem.HostClick("BuildButton"));
+            Frames(1);
+            Assert.True(tutorial.OpenBuildMenuStep.IsComplete);
+            EngineLoop.PressKey(KeyCode.B);
+            Frames(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<BuildMenu>());
+            EngineLoop.PressKey(KeyCode.B);
+            Frames(2);
+            player.inventory.Add(new Item("Wood", 15));
+            player.inventory.Add(new Item("Stone", 5));
+            Assert.True(EventSystem.HostClick("Shelter/BuildingButton(Clone)"));
+            Frames(1);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<BuildMenu>());
+            // The click started the build, so Place's own Build call does nothing and it places that preview.
+            Place(player, "Shelter");
+            Assert.True(tutorial.BuildShelterStep.IsComplete);
+            Assert.False(player.inventory.Contains("Wood"));
+
+            Assert.True(PickUp("MapPickUp").Perform());
+            Assert.True(player.HasSkill("Map"));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
+        }
+
         static Building Place(Player player, string id)
         {
             player.builder.Build(id);

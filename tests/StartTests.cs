@@ -33,8 +33,11 @@ namespace Tests
         [Fact]
         public void ANewGameIsPlayedSavedAndLoadedWithThePlayerWhereTheyWere()
         {
+            Steamworks.SteamFriends.SetRichPresence("SteamAuthTicketResult", null);
             SceneManager.LoadScene(Host.Boot.FirstScene);
             FramesUntil(() => SceneManager.GetActiveScene().name == Scenes.MainMenu, 600);
+            // The Steam auth check publishes its session's result.
+            Assert.Equal("k_EBeginAuthSessionResultOK", Steamworks.SteamFriends.GetFriendRichPresence(Steamworks.SteamUser.GetSteamID(), "SteamAuthTicketResult"));
             Frames(1500);
             Click("StartGameButton");
             Click("NewGameButton");

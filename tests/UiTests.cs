@@ -179,7 +179,7 @@ namespace Tests
         }
 
         /// <summary>A drag from one slot onto another, through the slot's handlers as the input module calls them.</summary>
-        static void Drag(InventoryItem from, InventoryItem to)
+        static void Drag<T>(T from, Component to) where T : IBeginDragHandler, IEndDragHandler
         {
             var data = new PointerEventData(EventSystem.current) { pointerEnter = to.gameObject };
             from.OnBeginDrag(data);
@@ -215,6 +215,7 @@ namespace Tests
             Building sign = OpenBuilding(player, Host.BuildingPrefabs.Sign);
             Assert.True(EventSystem.HostSubmit("Home"));
             Frames(1);
+            Assert.Equal("116", Object.FindObjectOfType<SignWindow>().characterCount.text);
             Click("SignOkButton");
             Frames(1);
             Assert.Equal("Home", SignWindow.texts[sign.uid]);
@@ -267,6 +268,39 @@ namespace Tests
         }
 
         [Fact]
+        public void UiShelterSkillWithAPointIsLearnedByItsButton()
+        {
+            Player player = StartGame();
+            Experience mobility = player.experiences[ExperienceType.Mobility];
+            mobility.points = 1;
+            OpenBuilding(player, Host.BuildingPrefabs.Shelter);
+            // Only the skill of the row with a point takes the click.
+            Click("Unlearned");
+            Frames(70);
+            Assert.True(player.HasSkill("Sprint"));
+            Assert.Equal(0, (int)mobility.points);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
+        public void UiEquipmentWindowShowsTheWornPieceWhichADragTakesOffIntoTheBag()
+        {
+            Player player = StartGame();
+            player.equipment.EquipItem(new Item("LeatherHelmet"));
+            EngineLoop.PressKey(KeyCode.C);
+            Frames(2);
+            var window = Object.FindObjectOfType<EquipmentWindow>();
+            EquipmentItem helm = window.equipmentSlots[(int)EquipmentItem.SlotType.Helm].GetComponentInChildren<EquipmentItem>();
+            Assert.Equal("LeatherHelmet", helm.ItemID);
+            Drag(helm, GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[2]);
+            Frames(1);
+            Assert.Equal("LeatherHelmet", player.inventory.slots[2].id);
+            Assert.Null(player.equipment.GetItem(ItemType.Helm));
+            Assert.True(helm.empty);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
         public void UiTutorialStepCompletesOnItsActionAndSkipEndsIt()
         {
             StartGame();
@@ -274,6 +308,7 @@ namespace Tests
             Frames(1);
             RectTransform hints = GUICanvasSoul.Instance.GameInterface.TutorialHintsHolder;
             Assert.Equal("HowToMoveStep(Clone)", hints.Cast<Transform>().Single().name);
+            Assert.Equal("Hint:HowToMoveStep".T().ToUpper(), hints.GetComponentInChildren<Text>().text);
             EngineLoop.HoldKey(KeyCode.W, true);
             Frames(2);
             EngineLoop.HoldKey(KeyCode.W, false);
