@@ -76,9 +76,7 @@ namespace Host
             for (int i = 0; i < 6; i++)
             {
                 window.inputs[i] = root.UI<InputField>("Digit" + i);
-                var call = window.inputs[i].gameObject.AddComponent<CheckOnChange>();
-                call.window = window;
-                window.inputs[i].onValueChanged.AddListener(call.Changed);
+                EditCall.OnValueChanged(window.inputs[i], window, "CheckButton");
             }
             window.errorText = root.UI<Text>("Error");
             window.errorText.enabled = false;
@@ -155,13 +153,5 @@ namespace Host
                 .Set("okButton", root.Button("OkButton", window.OnConfirm));
             return window;
         }
-    }
-
-    /// <summary>Stand-in for the keypad fields' inspector-set onValueChanged call to TheDoorCombination.CheckButton().</summary>
-    public class CheckOnChange : MonoBehaviour
-    {
-        public TheDoorCombination window;
-
-        public void Changed(string text) => window.CheckButton();
     }
 }

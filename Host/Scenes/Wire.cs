@@ -105,7 +105,7 @@ namespace Host
         }
     }
 
-    /// <summary>Stand-in for an inspector-set call without argument on a field's onValueChanged (OnEdit()).</summary>
+    /// <summary>Stand-in for an inspector-set call without argument on a field's onValueChanged (OnEdit(), CheckButton()).</summary>
     public class EditCall : MonoBehaviour
     {
         public MonoBehaviour target;
