@@ -119,10 +119,11 @@ namespace Tests
 
             // A terminal's behaviour, as the terminal performs it.
             var terminal = new GameObject("Terminal").AddComponent<QuestTriggerBehaviour>();
-            terminal.m_TaskToCompleteID = new[] { "HydraRadioStationIsActivated" };
-            terminal.m_DependencyTypes = new[] { D.QuestEvent };
+            terminal.m_TaskToCompleteID = new[] { "RadioStationIsActivated", "HydraRadioStationIsActivated" };
+            terminal.m_DependencyTypes = new[] { D.QuestEvent, D.QuestEvent };
             terminal.Perform();
             Assert.True(Quests.IsQuestCompleted("IRIS816Flight"));
+            Assert.Equal(Task.State.Active, TaskOf("TwilightZone", "M3Purpose1").state);
             Frames(2);
             NoErrors();
         }
@@ -153,7 +154,8 @@ namespace Tests
             // The journal lists the active quests, then the secondary ones not started; the priority quest is chosen.
             var journal = Object.FindObjectOfType<JournalController>();
             string[] Texts<T>() where T : Component => journal.GetComponentsInChildren<T>().Select(c => c.GetComponentInChildren<Text>().text).ToArray();
-            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "QUEST:S11THEDOOR_TITLE" }, Texts<QuestListLine>());
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "PRISONERS" }, Texts<QuestListLine>().Take(3));
+            Assert.Equal(15, Texts<QuestListLine>().Length);
             Assert.Equal(new[] { "QUEST:FETCH:FETCHITEMS_INFO" }, Texts<ObjectiveListLine>().Where(t => t != ""));
             Assert.Equal("0", icon.notifText.text);
             NoErrors();
@@ -298,6 +300,28 @@ namespace Tests
             Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
             Player.local.Pickup(new Item("Stone"));
             Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
+        }
+
+        [Fact]
+        public void ASideQuestsOwnTerminalCompletesItAndTheResultsCountIt()
+        {
+            StartGame();
+            // S10's gate lock on the player's tile (the Host builds no quest tile); Use's line of sight finds nothing, so its Perform runs.
+            var go = new GameObject("GateLock");
+            go.SetActive(false);
+            var gateLock = go.AddComponent<SideQuest10.GateLock>();
+            Host.Wire.Set(gateLock, "m_State", TerminalState.Active);
+            (gateLock.sparks, gateLock.audio) = (go.AddComponent<ParticleSystem>(), go.AddComponent<AudioSource>());
+            (gateLock.doors, gateLock.lights, gateLock.updateArea) = (new Door[0], new Light[0], new BoxCollider[0]);
+            go.SetActive(true);
+            gateLock.Loaded(Tile.GetIndex(Player.local.transform.position));
+            Frames(1);
+            gateLock.Perform();
+            Assert.True(Quests.IsQuestCompleted("S10Treasures"));
+            // What the results window counts.
+            Assert.Equal(new[] { "S10Treasures" }, Quests.GetSecondaryCompletedQuests().Select(q => q.id));
+            Frames(2);
+            NoErrors();
         }
 
         [Fact]
