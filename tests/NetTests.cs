@@ -19,6 +19,7 @@ namespace Tests
             savePath = Save.path;
             Save.path = DataPath + System.IO.Path.DirectorySeparatorChar;
             Save.Clear();
+            Save.lastSave = false;
             MultiplayerManager.instance = null;
             MessageBreakWindow.CurrentType = MessageBreakType.None;
             Player.local = null;

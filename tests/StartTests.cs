@@ -13,6 +13,7 @@ namespace Tests
         public StartTests()
         {
             Save.path = Path.Combine(DataPath, "Saves") + Path.DirectorySeparatorChar;
+            Save.lastSave = false;
         }
 
         void Click(string name)
