@@ -466,7 +466,7 @@ public class ObjectData {
 			all.Clear();
 		}
 		all = new Dictionary<uint, ObjectData>();
-		Counter = CounterStart(MyNetworkId);
+		counters.Clear();
 	}
 
 	public static void Remove(uint uid) {

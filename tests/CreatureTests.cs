@@ -247,23 +247,43 @@ namespace Tests
         }
 
         [Fact]
+        public void ANewGameHasItsZonesCreaturesOnEveryTileAndAWolfThereHuntsThePlayer()
+        {
+            StartGame();
+            WorldData data = WorldData.instance;
+            foreach (Tile t in World.current)
+            {
+                ZoneData zone = data.zones[Mathf.Min(t.zone, data.zones.Length - 1)];
+                ObjectData creature = t.objects.Single(o => Prefab.GetIds("Creatures").Contains(o.id));
+                Assert.Contains(zone.creatures, c => c.id == creature.id);
+            }
+            Tile next = World.current.First(t => t.state == TileState.Loaded && t != World.current[data.firstWorldCenter]);
+            var wolf = (Creature)next.objects.Single(o => o.id == "Wolf").model;
+            // The player walks up to it.
+            Player.local.transform.position = wolf.position + new Vector3(6, 0, 0);
+            Frames(70);
+            Sees(wolf, Player.local);
+            Frames(10);
+            Assert.Equal("Hunt", State(wolf));
+        }
+
+        [Fact]
         public void ADeadCreatureComesBackOnItsTileEveryRespawnIntervalOfDaysAndTheSaveKeepsTheCount()
         {
             StartGame();
-            // A neighbouring tile far enough from the player, where the world generator puts the zone's creature.
+            // A neighbouring tile far enough from the player, with the wolf the world generator put there.
             Tile tile = World.current.First(t => t != null && t.state == TileState.Loaded && Vector3.Distance(t.position, Player.local.position) > 40);
-            tile.AddCreatures(Resources.Load<SystemStorage>("Data/SystemStorage").worldData.zones[0].creatures, 1);
             ObjectData wolf = tile.objects.Single(o => o.id == "Wolf");
-            wolf.Load();
-            Frames(2);
+            // Wolves of other tiles may wander onto this one.
+            uint[] known = ObjectData.All.Where(o => o.id == "Wolf").Select(o => o.uid).ToArray();
             wolf.model.Die();
             NextDay();
             SaveAndLoad();
             tile = World.current[tile.index];
             NextDay();
-            Assert.DoesNotContain(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+            Assert.DoesNotContain(tile.objects, o => o.id == "Wolf" && !known.Contains(o.uid));
             NextDay();
-            Assert.Contains(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+            Assert.Contains(tile.objects, o => o.id == "Wolf" && !known.Contains(o.uid));
         }
 
         static void NextDay()

@@ -47,6 +47,7 @@ namespace Tests
         [Fact]
         public void AnActorSoundWithoutAClipLogsAnError()
         {
+            UseResources("ClipMissing");
             Assert.Null(AudioSystem.GetInstance().Clip("Wolf", SoundType.Idle.ToString()));
             Assert.True(Log.Has(LogType.Error, "Can't find audio clip wolf_idle"));
         }

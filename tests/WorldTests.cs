@@ -76,6 +76,9 @@ namespace Tests
             }
         }
 
+        /// <summary>A tile's objects from its template (the rocks), without the zone's creatures.</summary>
+        static ObjectData[] Rocks(Tile tile) => tile.objects.Where(o => o.id == "Rock").ToArray();
+
         static string Layout() => string.Join(" ", World.current.Select(t => t.id + t.index + t.direction));
 
         [Fact]
@@ -90,8 +93,8 @@ namespace Tests
 
             // The start tile's objects stand where its template places them, loaded with the tile.
             Assert.Equal(TileState.Loaded, start.state);
-            Assert.Equal(start.template.objects.Select(o => start.position + start.rotation * o.localPosition), start.objects.Select(o => o.position));
-            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+            Assert.Equal(start.template.objects.Select(o => start.position + start.rotation * o.localPosition), Rocks(start).Select(o => o.position));
+            Assert.All(Rocks(start), o => Assert.Equal(o.position, o.model.transform.position));
 
             // Walking away loads the tiles on the way and unloads the start tile, its objects back in the pool.
             Index far = new Index(0, 0);
@@ -114,7 +117,7 @@ namespace Tests
         {
             StartGame();
             Tile start = World.current[WorldData.instance.firstWorldCenter];
-            ObjectData damaged = start.objects[0], removed = start.objects[1];
+            ObjectData damaged = Rocks(start)[0], removed = Rocks(start)[1];
             damaged.health = 3;
             removed.Remove();
             var placed = new ObjectData("Rock", start.position + new Vector3(1, 0, 2), new Vector3(0, 90, 0), PlayerCharacter.None, 0, null, true);
@@ -125,8 +128,8 @@ namespace Tests
             Assert.Null(ObjectData.Get(removed.uid));
             ObjectData loaded = ObjectData.Get(placed.uid);
             Assert.Equal((placed.position, placed.eulerAngles), (loaded.position, loaded.eulerAngles));
-            Assert.Equal(new[] { damaged.uid, placed.uid }, start.objects.Select(o => o.uid).OrderBy(u => u));
-            Assert.All(start.objects, o => Assert.Equal(o.position, o.model.transform.position));
+            Assert.Equal(new[] { damaged.uid, placed.uid }, Rocks(start).Select(o => o.uid).OrderBy(u => u));
+            Assert.All(Rocks(start), o => Assert.Equal(o.position, o.model.transform.position));
         }
 
         [Fact]
@@ -134,9 +137,9 @@ namespace Tests
         {
             StartGame();
             Tile start = World.current[WorldData.instance.firstWorldCenter];
-            Vector3[] spots = start.objects.Select(o => o.position).ToArray();
-            uint[] removed = start.objects.Select(o => o.uid).ToArray();
-            foreach (ObjectData rock in start.objects.ToArray())
+            Vector3[] spots = Rocks(start).Select(o => o.position).ToArray();
+            uint[] removed = Rocks(start).Select(o => o.uid).ToArray();
+            foreach (ObjectData rock in Rocks(start))
                 rock.Remove();
             // Each new day gives each missing rock its daily chance (RespawnData) to grow back in its
             // spot, unless a player is near its tile.
@@ -150,13 +153,13 @@ namespace Tests
                 }
             };
             days();
-            Assert.Empty(start.objects);
+            Assert.Empty(Rocks(start));
 
             WalkTo(Tile.GetPosition(new Index(0, 0)));
             Frames(60);
             days();
-            Assert.Equal(spots, start.objects.Select(o => o.position).OrderBy(p => Array.IndexOf(spots, p)));
-            Assert.DoesNotContain(start.objects, o => removed.Contains(o.uid));
+            Assert.Equal(spots, Rocks(start).Select(o => o.position).OrderBy(p => Array.IndexOf(spots, p)));
+            Assert.DoesNotContain(Rocks(start), o => removed.Contains(o.uid));
         }
 
         [Fact]

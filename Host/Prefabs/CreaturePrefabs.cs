@@ -16,6 +16,7 @@ namespace Host
             Creature<global::Creature, CreatureControl>("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
             Creature<YetiCreature, YetiCreatureControl>("Yeti", 300, new[] { ("Leather", 100) }).YetiRock = YetiRock();
             Sentinel();
+            Smokeguy();
             HubMutant();
             Creature<CrabDeath, CreatureControl>("MutantCrab", 10, new (string, int)[0]);
             var attractor = PlayerPrefab.Player.AddComponent<Attractor>();
@@ -25,6 +26,8 @@ namespace Host
                 new AttractorEnemy { ID = "Yeti", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "Sentinel", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "HubMutant", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
+                new AttractorEnemy { ID = "MutantCrab", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 10 },
+                new AttractorEnemy { ID = "Smokeguy", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
             });
             // Meat is food that tames: a wolf that eats it offers to be tamed.
             var meat = Resources.Load<GameObject>("Prefabs/Items/Meat").AddComponent<Attractor>();
@@ -97,7 +100,7 @@ namespace Host
             return creature;
         }
 
-        /// <summary>A rock the yeti's roar drops from the sky: it falls onto its shadow and hurts by its aura.</summary>
+        /// <summary>A rock the yeti's roar drops from the sky: it falls onto its shadow and hurts the player under it by its aura.</summary>
         static GameObject YetiRock()
         {
             GameObject shadow = EngineLoop.NewPrefab("RockShadow");
@@ -106,7 +109,9 @@ namespace Host
             GameObject rock = EngineLoop.NewPrefab("YetiRock");
             rock.AddComponent<AudioSource>();
             rock.AddComponent<SphereCollider>();
-            rock.AddComponent<EffectAura>();
+            var aura = rock.AddComponent<EffectAura>();
+            aura.effectId = "YetiRock";
+            aura.target = AuraTarget.Player;
             rock.AddComponent<Animator>();
             rock.AddComponent<YetiFallingRock>().RockShadow = shadow;
             return rock;
@@ -148,6 +153,15 @@ namespace Host
             ghoul.AddComponent<Ragdoll>();
             ghoul.AddComponent<GhoulmannScript>();
             control.Ghoul = ghoul;
+        }
+
+        /// <summary>The phantom the sentinel summons: a short-lived hunter whose smoke chills the player near it; it shrinks away on death.</summary>
+        static void Smokeguy()
+        {
+            var smokeguy = Creature<SmokeguyCreature, CreatureControl>("Smokeguy", 30, new (string, int)[0]);
+            smokeguy.mesh = smokeguy.transform.Find("Model");
+            smokeguy.death = smokeguy.gameObject.Child("Death", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            smokeguy.auraEffects.Add(new AuraEffect { id = "Smokeguy", range = 5, target = AuraTarget.Player });
         }
 
         /// <summary>The hub mutant: an acid blob grows on its ribs, moves to its arm and is thrown (its copy flies, bursts and hatches crabs).</summary>

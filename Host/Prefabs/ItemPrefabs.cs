@@ -35,23 +35,52 @@ namespace Host
             ("Bullet", ItemType.Throwing, 20),
             ("Generator", ItemType.Quest, 1),
             ("HUBKey1", ItemType.Quest, 1),
+            // What the terminals, quests, crafts and turret name.
+            ("HUBKey2", ItemType.Quest, 1),
+            ("HUBKey3", ItemType.Quest, 1),
+            ("HUBKey4", ItemType.Quest, 1),
+            ("HUBKey5", ItemType.Quest, 1),
+            ("HUBKey6", ItemType.Quest, 1),
+            ("KeyCardVapor3B", ItemType.Quest, 1),
+            ("KeyCardVapor3C", ItemType.Quest, 1),
+            ("WalkieTalkie", ItemType.Quest, 1),
+            ("PhotoMemory", ItemType.Quest, 1),
+            ("Floppydisk", ItemType.Quest, 1),
+            ("LauraDiskIntellect", ItemType.Quest, 1),
+            ("PortalCrystalSample", ItemType.Quest, 1),
+            ("BandageAnna", ItemType.Consumable, 10),
+            ("HealingSalveAnna", ItemType.Consumable, 10),
+            ("MultiRevTeleporter", ItemType.Chargable, 1),
+            ("RevolverAmmo", ItemType.Arrow, 20),
+            ("TurretBullet", ItemType.Throwing, 20),
         };
 
         public static void Build()
         {
             foreach (var (id, type, max) in Items)
             {
-                GameObject root = EngineLoop.NewPrefab(id);
-                root.tag = "Usable";
-                root.AddComponent<Rigidbody>();
-                var model = root.AddComponent<ItemModel>();
-                root.AddComponent<ItemUsable>();
-                model.id = id;
-                model.type = type;
-                model.max = max;
-                model.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
-                EngineLoop.RegisterResource("Prefabs/Items/" + id, model);
+                Item<ItemModel>(id, type, max);
             }
+            // The turret's rocket: it bursts with a flash of its light.
+            var missile = Item<SideQuest1.Missile>("Missile", ItemType.Throwing, 1);
+            missile.m_Light = missile.gameObject.Child("Light", typeof(Light)).GetComponent<Light>();
+            missile.m_Parts = missile.gameObject.Child("Burst", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            missile.m_Mesh = missile.gameObject.Child("Mesh", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        }
+
+        static T Item<T>(string id, ItemType type, int max) where T : ItemModel
+        {
+            GameObject root = EngineLoop.NewPrefab(id);
+            root.tag = "Usable";
+            root.AddComponent<Rigidbody>();
+            var model = root.AddComponent<T>();
+            root.AddComponent<ItemUsable>();
+            model.id = id;
+            model.type = type;
+            model.max = max;
+            model.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
+            EngineLoop.RegisterResource("Prefabs/Items/" + id, model);
+            return model;
         }
     }
 }
