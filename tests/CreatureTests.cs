@@ -27,6 +27,7 @@ namespace Tests
             Save.lastSave = false;
             Singleton<WildMap.MapController>.ShutDown();
             Singleton<QuestSystem>.ShutDown();
+            typeof(WorldSync).GetProperty("SentinelHit").SetValue(null, false);
             Garden.instance.Unload();
             Player.Players.Clear();
             Player.local = null;
@@ -140,6 +141,7 @@ namespace Tests
             Frames(2);
             Assert.Equal(wolf.uid, player.creatures.GetCreature());
             Assert.Same(player, wolf.Owner);
+            Assert.Contains(player.effects, e => e.id == "DomesticateCreature");
             var window = Object.FindObjectOfType<CreatureNameWindow>();
             window.GetComponentInChildren<InputField>().text = "Rex";
             window.OnButton();
@@ -217,6 +219,46 @@ namespace Tests
             Assert.True(sentinel.isDead);
             Assert.NotNull(Object.FindObjectOfType<GhoulmannScript>());
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
+        public void TheShockedSentinelSummonsASmokeguyThatHuntsThePlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            var sentinel = (SentinelCreature)Spawn("Sentinel", new Vector3(8, 0, 0));
+            sentinel.SentinelPain();
+            Sees(sentinel, player);
+            for (int i = 0; i < 1800 && !ObjectData.All.Any(d => d.id == "Smokeguy"); i++)
+            {
+                Frames(1);
+                // Its attack animation's StateMachineBehaviour would end each attack a second in.
+                if (i % 60 == 59)
+                    sentinel.control.EndOfAttackState();
+            }
+            var smokeguy = (SmokeguyCreature)ObjectData.All.First(d => d.id == "Smokeguy").model;
+            player.transform.position = smokeguy.position + new Vector3(6, 0, 0);
+            Frames(70);
+            Sees(smokeguy, player);
+            Frames(10);
+            Assert.Equal("Hunt", State(smokeguy));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        // Physics finds nothing: what the rock's aura trigger does when the rock lands on the player.
+        [Fact]
+        public void TheYetisFallingRockHurtsAndStunsThePlayerItLandsOn()
+        {
+            StartGame();
+            Player player = Player.local;
+            for (int i = 0; i < 300 && !player.control.standed; i++)
+                Frames(1);
+            GameObject rock = Object.Instantiate(Resources.Load<YetiCreature>("Prefabs/Creatures/Yeti").YetiRock, player.position, Quaternion.identity);
+            float health = player.health.value;
+            rock.GetComponent<EffectAura>().OnTriggerEnter(player.GetComponent<Collider>());
+            Frames(2);
+            Assert.Equal(new[] { "YetiRock" }, player.effects.Select(e => e.id).Intersect(new[] { "YetiRock", "Warming" }));
+            Assert.True(player.health.value < health);
         }
 
         [Fact]

@@ -65,6 +65,17 @@ namespace Tests
             Assert.Equal(ended, player.warm.value);
         }
 
+        // The mode window reads the mode's effects over the table: a Classic game after an Easy one in the same run is Classic again.
+        [Fact]
+        public void AClassicGameAfterAnEasyOneHasTheClassicColdAndStarvation()
+        {
+            Profile.SetGameMode(GameMode.EZ);
+            StartGame();
+            Effect cold = Player.local.AddEffect("Cold");
+            Assert.Equal((20f, -1f), (cold.duration, ((StatEffect)cold.behaviours[0]).delta));
+            Assert.Equal(-0.01f, ((StatEffect)Player.local.effects.Single(e => e.id == "Starvation").behaviours[0]).delta);
+        }
+
         // Physics finds nothing here: the trigger handlers are called as the sphere's enter and exit events would.
         [Fact]
         public void AWarmingAuraHoldsColdOffWarmsToCozyAndLeavesItsLeaveEffect()
@@ -372,6 +383,7 @@ namespace Tests
             Assert.Equal("Salad", kitchen.currentRecipe.id);
             Assert.False(player.inventory.Contains("Salad"));
             Assert.Equal(1, player.inventory.Count("Berries"));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
     
 
@@ -414,6 +426,30 @@ namespace Tests
             Assert.True(builder.CanBuild("Workshop"));
             Assert.Equal(2, Place(player, "Workshop").level);
             Assert.False(player.buildings.GetWorkshop().isPacked);
+        }
+
+        // The shelter's window reads as many skills of each branch as the shelter's level.
+        [Fact]
+        public void AShelterUpgradedToLevelTwoOffersTheSecondSkillOfEachBranch()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("Wood", 20));
+            player.inventory.Add(new Item("Wood", 15));
+            player.inventory.Add(new Item("Stone", 15));
+            Building shelter = Place(player, "Shelter");
+            Assert.True(shelter.GetComponent<BuildingUsable>().Use(player));
+            Frames(2);
+            Assert.True(EventSystem.HostClick("UpgradeButton"));
+            Frames(90);
+            Assert.Equal(2, player.buildings.GetShelter().level);
+            EngineLoop.PressKey(KeyCode.Escape);
+            Frames(2);
+            Assert.True(shelter.GetComponent<BuildingUsable>().Use(player));
+            Frames(2);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<ShelterWindow>());
+            Assert.All(SkillSystem.instance.trees[0].branches, b => Assert.Contains(b.skills[1], player.learned.Keys));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
         static Building Place(Player player, string id)

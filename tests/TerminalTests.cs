@@ -261,7 +261,7 @@ namespace Tests
 
         // Physics finds nothing: the turret and its targets are the inspector's and the detection trigger's; animation events are called.
         [Fact]
-        public void ThePrisonTurretTurnsToATargetItsDetectionMetFiresSixShotsAndStandsDown()
+        public void ThePrisonTurretTurnsToATargetItsDetectionMetFiresSixShotsAndAMissileAndStandsDown()
         {
             HostGame();
             var mount = new GameObject("TurretMount", typeof(Animator));
@@ -272,6 +272,7 @@ namespace Tests
             (turret.m_Animator, turret.m_LeftBulletPoint, turret.m_RightBulletPoint) = (mount.GetComponent<Animator>(), head.transform, head.transform);
             (turret.m_LeftParts, turret.m_RightParts) = (head.AddComponent<ParticleSystem>(), head.AddComponent<ParticleSystem>());
             (turret.m_LeftLight, turret.m_RightLight) = (head.AddComponent<Light>(), head.AddComponent<Light>());
+            (turret.Weapon, turret.m_MissileSpawn) = (SideQuest1.Turret.WeaponType.MachinegunWithMissile, head.transform);
             events.m_Turret = turret;
             head.Child("Detection", typeof(SphereCollider), Wire.GameType("TurretDetection")).Inactive().GetComponent(Wire.GameType("TurretDetection"))
                 .Set("tags", new List<string> { "Enemy" }).gameObject.SetActive(true);
@@ -285,12 +286,39 @@ namespace Tests
             events.Activating();
             Frames(60);
             head.transform.Find("Detection").SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
-            Frames(360);
+            Frames(400);
             Assert.True(Vector3.Angle(head.transform.forward, Vector3.right) < 1f);
             Assert.Equal(6, ObjectData.All.Count(o => o.id == "Bullet"));
+            Assert.Equal(1, ObjectData.All.Count(o => o.id == "Missile"));
             Assert.True(mount.GetComponent<Animator>().GetBool("Deactivating"));
             events.Deactivating();
             Assert.False(console.m_Flag);
+
+            // A shot of the seated player's fire input (manual mode).
+            turret.ManualShot(target.transform.position, true);
+            Frames(2);
+            Assert.Equal(1, ObjectData.All.Count(o => o.id == "TurretBullet"));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        // With the Harrington station's Vapor3C key card, the powered Hydra station is activated.
+        [Fact]
+        public void TheHarringtonKeyCardActivatesThePoweredHydraStation()
+        {
+            HostGame();
+            // What the Harrington station's Use hands over.
+            QuestSystem.GetInstance().AddQuestItem(new Item("KeyCardVapor3C", 1));
+
+            MainQuest.TerminalHydra hydra = Place<MainQuest.TerminalHydra>("HydraTerminal", t =>
+            {
+                t.Set("m_State", TerminalState.Active);
+                (t.m_Lights, t.m_StreetLamps, t.m_AudioSourceGenerators, t.m_Particles) = (new Light[0], new StreetLamp[0], new AudioSource[0], new ParticleSystem[0]);
+                t.m_GeneratorSlot = new GameObject("Slot");
+            });
+            Assert.True(hydra.Use(Player.local));
+            Frames(1);
+            Assert.True(MindSystem.thinks["M2HydraActivated"].used);
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
         [Fact]
