@@ -31,6 +31,7 @@ namespace Tests
             Singleton<WildMap.MapController>.ShutDown();
             TutorialHintSystem.Init();
             typeof(GUICanvasSoul).GetProperty("IsPause").SetValue(null, false);
+            WorldSync.resultWindowOpened = false;
             foreach (string field in new[] { "ids", "prefabs", "models", "groups" })
                 typeof(Prefab).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(TileTemplate).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
