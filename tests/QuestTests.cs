@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Xunit.Abstractions;
@@ -118,10 +119,11 @@ namespace Tests
 
             // A terminal's behaviour, as the terminal performs it.
             var terminal = new GameObject("Terminal").AddComponent<QuestTriggerBehaviour>();
-            terminal.m_TaskToCompleteID = new[] { "HydraRadioStationIsActivated" };
-            terminal.m_DependencyTypes = new[] { D.QuestEvent };
+            terminal.m_TaskToCompleteID = new[] { "RadioStationIsActivated", "HydraRadioStationIsActivated" };
+            terminal.m_DependencyTypes = new[] { D.QuestEvent, D.QuestEvent };
             terminal.Perform();
             Assert.True(Quests.IsQuestCompleted("IRIS816Flight"));
+            Assert.Equal(Task.State.Active, TaskOf("TwilightZone", "M3Purpose1").state);
             Frames(2);
             NoErrors();
         }
@@ -152,7 +154,8 @@ namespace Tests
             // The journal lists the active quests, then the secondary ones not started; the priority quest is chosen.
             var journal = Object.FindObjectOfType<JournalController>();
             string[] Texts<T>() where T : Component => journal.GetComponentsInChildren<T>().Select(c => c.GetComponentInChildren<Text>().text).ToArray();
-            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "QUEST:S11THEDOOR_TITLE" }, Texts<QuestListLine>());
+            Assert.Equal(new[] { "FIRST STEPS", "QUEST:FETCH_TITLE", "PRISONERS" }, Texts<QuestListLine>().Take(3));
+            Assert.Equal(15, Texts<QuestListLine>().Length);
             Assert.Equal(new[] { "QUEST:FETCH:FETCHITEMS_INFO" }, Texts<ObjectiveListLine>().Where(t => t != ""));
             Assert.Equal("0", icon.notifText.text);
             NoErrors();
@@ -226,19 +229,20 @@ namespace Tests
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         [Fact]
-        public void AFetchTerminalTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
+        public void AFetchTerminalsWindowTakesAFullStackOfTheAskedItemsAndItsRewardGiverDropsAReward()
         {
             StartGame();
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
-            // A fetch terminal on the player's tile (the Host builds none): a one-slot building that takes the items,
-            // linked to the reward giver beside it.
+            // A fetch terminal on the player's tile (no tile the Host builds holds one), with the Host's fetch window:
+            // a one-slot building that takes the items, linked to the reward giver beside it.
             Tile tile = World.current[Tile.GetIndex(Player.local.transform.position)];
             var go = new GameObject("FetchTerminal");
             go.SetActive(false);
             go.transform.SetParent(tile.model.transform, false);
             new GameObject("Model", typeof(MeshRenderer)).transform.SetParent(go.transform, false);
             go.AddComponent<Inventory>();
-            go.AddComponent<Building>().slots = 1;
+            var building = go.AddComponent<Building>();
+            (building.slots, building.windowPrefab) = (1, Host.TerminalWindows.ItemTakerWindow);
             var taker = go.AddComponent<QuestSys.TaskItemTakerTerminal>();
             foreach (var (field, value) in new[] { ("QuestId", "Fetch"), ("TaskId", "FetchItems"), ("OkMessageKey", "Ok"), ("WrongMessageKey", "Wrong"), ("NotEnoughMessageKey", "NotEnough") })
                 Set(taker, field, value);
@@ -249,21 +253,26 @@ namespace Tests
             go.SetActive(true);
             Frames(1);
 
-            // What the fetch window does: the player's items go into the terminal's slot, and OK checks and takes them.
-            var checker = (QuestSys.IBuildingInventoryChecker)taker;
+            // Its use, one step below the line-of-sight ray (Physics finds nothing), opens the window; the player drags
+            // items from the bag into its slot and presses OK.
+            taker.m_Player = Player.local;
+            taker.Perform();
+            Frames(1);
+            var window = Object.FindObjectOfType<QuestSys.UI.TaskItemTakerWindow>();
+            Text Line(string name) => window.transform.Find(name).GetComponent<Text>();
+            Assert.EndsWith("Interface:Fetch:Wood".T().ToUpper(), Line("RequiredItem").text);
             Inventory slot = go.GetComponent<Inventory>();
-            Assert.Equal("Interface:Fetch:Wood", checker.GetRequiredItemTypeKey());
-            var answers = new[] { new Item("Stone", 20), new Item("Wood", 5), new Item("Wood", 20) }.Select(item =>
+            PlayerInventory bag = Player.local.inventory;
+            string Deliver(Item item)
             {
-                slot.slots[0] = item;
-                bool ok = checker.CheckInventory(slot, out string key, out var tiers);
-                return (ok, key, tiers[0]);
-            }).ToArray();
-            Assert.Equal(new[] { (false, "Wrong", (ushort)0), (false, "NotEnough", (ushort)0), (true, "Ok", (ushort)0) }, answers);
-            checker.CheckInventory(slot, out _, out List<ushort> taken);
-            checker.ProcessInventory(slot, taken);
+                bag.Add(item);
+                InventoryUI.Move(bag, bag.slots.FindIndex(i => i != null && i.id == item.id), slot, 0);
+                Assert.True(EventSystem.HostClick("OkButton"));
+                return Line("Description").text;
+            }
+            Assert.Equal(new[] { "Wrong", "NotEnough", "Ok" }.Select(key => key.T()), new[] { Deliver(new Item("Stone", 20)), Deliver(new Item("Wood", 5)), Deliver(new Item("Wood", 20)) });
             Frames(5);
-            Assert.Null(slot.slots[0]);
+            Assert.False(Object.FindObjectOfType<QuestSys.UI.TaskItemTakerWindow>() || slot.slots[0] != null);
             Assert.Equal(Task.State.Complete, TaskOf("Fetch", "FetchItems").state);
             ItemModel reward = Object.FindObjectsOfType<ItemModel>().Single(m => Vector3.Distance(m.transform.position, giver.transform.position) < 2);
             Assert.Contains(reward.id, new[] { "Stone", "StoneAxe" });
@@ -291,6 +300,28 @@ namespace Tests
             Assert.Equal(Task.State.Active, TaskOf("Tutorial", "PickUpStones").state);
             Player.local.Pickup(new Item("Stone"));
             Assert.Equal(Task.State.Complete, TaskOf("Tutorial", "PickUpStones").state);
+        }
+
+        [Fact]
+        public void ASideQuestsOwnTerminalCompletesItAndTheResultsCountIt()
+        {
+            StartGame();
+            // S10's gate lock on the player's tile (the Host builds no quest tile); Use's line of sight finds nothing, so its Perform runs.
+            var go = new GameObject("GateLock");
+            go.SetActive(false);
+            var gateLock = go.AddComponent<SideQuest10.GateLock>();
+            Host.Wire.Set(gateLock, "m_State", TerminalState.Active);
+            (gateLock.sparks, gateLock.audio) = (go.AddComponent<ParticleSystem>(), go.AddComponent<AudioSource>());
+            (gateLock.doors, gateLock.lights, gateLock.updateArea) = (new Door[0], new Light[0], new BoxCollider[0]);
+            go.SetActive(true);
+            gateLock.Loaded(Tile.GetIndex(Player.local.transform.position));
+            Frames(1);
+            gateLock.Perform();
+            Assert.True(Quests.IsQuestCompleted("S10Treasures"));
+            // What the results window counts.
+            Assert.Equal(new[] { "S10Treasures" }, Quests.GetSecondaryCompletedQuests().Select(q => q.id));
+            Frames(2);
+            NoErrors();
         }
 
         [Fact]
