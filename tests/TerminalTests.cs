@@ -301,13 +301,17 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
-        // With the Harrington station's Vapor3C key card, the powered Hydra station is activated.
+        class Harrington : MainQuest.HarringtonRadiostationTerminal { public override bool CanBeUsedBy(Player sender) => true; }
+
+        // The Harrington station hands over the Vapor3C key card; with it the powered Hydra station is activated.
         [Fact]
         public void TheHarringtonKeyCardActivatesThePoweredHydraStation()
         {
             HostGame();
-            // What the Harrington station's Use hands over.
-            QuestSystem.GetInstance().AddQuestItem(new Item("KeyCardVapor3C", 1));
+            Harrington harrington = Place<Harrington>("HarringtonTerminal", t =>
+                (t.Set("m_State", TerminalState.Active).m_MindTrigger, t.m_MindTriggerExitFromRoom) = (new GameObject("Mind"), new GameObject("MindExit")));
+            Assert.True(harrington.Use(Player.local));
+            Assert.True(QuestSystem.GetInstance().CheckQuestItem("KeyCardVapor3C"));
 
             MainQuest.TerminalHydra hydra = Place<MainQuest.TerminalHydra>("HydraTerminal", t =>
             {
