@@ -27,6 +27,7 @@ namespace Tests
             Save.lastSave = false;
             Singleton<WildMap.MapController>.ShutDown();
             Singleton<QuestSystem>.ShutDown();
+            typeof(WorldSync).GetProperty("SentinelHit").SetValue(null, false);
             Garden.instance.Unload();
             Player.Players.Clear();
             Player.local = null;
@@ -142,6 +143,7 @@ namespace Tests
             Frames(2);
             Assert.Equal(wolf.uid, player.creatures.GetCreature());
             Assert.Same(player, wolf.Owner);
+            Assert.Contains(player.effects, e => e.id == "DomesticateCreature");
             Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("PetNameInput"));
             Assert.True(UnityEngine.EventSystems.EventSystem.HostSubmit("Rex"));
             Frames(1);
@@ -224,6 +226,46 @@ namespace Tests
         }
 
         [Fact]
+        public void TheShockedSentinelSummonsASmokeguyThatHuntsThePlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            var sentinel = (SentinelCreature)Spawn("Sentinel", new Vector3(8, 0, 0));
+            sentinel.SentinelPain();
+            Sees(sentinel, player);
+            for (int i = 0; i < 1800 && !ObjectData.All.Any(d => d.id == "Smokeguy"); i++)
+            {
+                Frames(1);
+                // Its attack animation's StateMachineBehaviour would end each attack a second in.
+                if (i % 60 == 59)
+                    sentinel.control.EndOfAttackState();
+            }
+            var smokeguy = (SmokeguyCreature)ObjectData.All.First(d => d.id == "Smokeguy").model;
+            player.transform.position = smokeguy.position + new Vector3(6, 0, 0);
+            Frames(70);
+            Sees(smokeguy, player);
+            Frames(10);
+            Assert.Equal("Hunt", State(smokeguy));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        // Physics finds nothing: what the rock's aura trigger does when the rock lands on the player.
+        [Fact]
+        public void TheYetisFallingRockHurtsAndStunsThePlayerItLandsOn()
+        {
+            StartGame();
+            Player player = Player.local;
+            for (int i = 0; i < 300 && !player.control.standed; i++)
+                Frames(1);
+            GameObject rock = Object.Instantiate(Resources.Load<YetiCreature>("Prefabs/Creatures/Yeti").YetiRock, player.position, Quaternion.identity);
+            float health = player.health.value;
+            rock.GetComponent<EffectAura>().OnTriggerEnter(player.GetComponent<Collider>());
+            Frames(2);
+            Assert.Equal(new[] { "YetiRock" }, player.effects.Select(e => e.id).Intersect(new[] { "YetiRock", "Warming" }));
+            Assert.True(player.health.value < health);
+        }
+
+        [Fact]
         public void TheHubMutantThrowsAnAcidBlobThatHatchesCrabsAndDiesOfThePlayersHits()
         {
             StartGame();
@@ -251,23 +293,43 @@ namespace Tests
         }
 
         [Fact]
+        public void ANewGameHasItsZonesCreaturesOnEveryTileAndAWolfThereHuntsThePlayer()
+        {
+            StartGame();
+            WorldData data = WorldData.instance;
+            foreach (Tile t in World.current)
+            {
+                ZoneData zone = data.zones[Mathf.Min(t.zone, data.zones.Length - 1)];
+                ObjectData creature = t.objects.Single(o => Prefab.GetIds("Creatures").Contains(o.id));
+                Assert.Contains(zone.creatures, c => c.id == creature.id);
+            }
+            Tile next = World.current.First(t => t.state == TileState.Loaded && t != World.current[data.firstWorldCenter]);
+            var wolf = (Creature)next.objects.Single(o => o.id == "Wolf").model;
+            // The player walks up to it.
+            Player.local.transform.position = wolf.position + new Vector3(6, 0, 0);
+            Frames(70);
+            Sees(wolf, Player.local);
+            Frames(10);
+            Assert.Equal("Hunt", State(wolf));
+        }
+
+        [Fact]
         public void ADeadCreatureComesBackOnItsTileEveryRespawnIntervalOfDaysAndTheSaveKeepsTheCount()
         {
             StartGame();
-            // A neighbouring tile far enough from the player, where the world generator puts the zone's creature.
+            // A neighbouring tile far enough from the player, with the wolf the world generator put there.
             Tile tile = World.current.First(t => t != null && t.state == TileState.Loaded && Vector3.Distance(t.position, Player.local.position) > 40);
-            tile.AddCreatures(Resources.Load<SystemStorage>("Data/SystemStorage").worldData.zones[0].creatures, 1);
             ObjectData wolf = tile.objects.Single(o => o.id == "Wolf");
-            wolf.Load();
-            Frames(2);
+            // Wolves of other tiles may wander onto this one.
+            uint[] known = ObjectData.All.Where(o => o.id == "Wolf").Select(o => o.uid).ToArray();
             wolf.model.Die();
             NextDay();
             SaveAndLoad();
             tile = World.current[tile.index];
             NextDay();
-            Assert.DoesNotContain(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+            Assert.DoesNotContain(tile.objects, o => o.id == "Wolf" && !known.Contains(o.uid));
             NextDay();
-            Assert.Contains(tile.objects, o => o.id == "Wolf" && o.uid != wolf.uid);
+            Assert.Contains(tile.objects, o => o.id == "Wolf" && !known.Contains(o.uid));
         }
 
         static void NextDay()
