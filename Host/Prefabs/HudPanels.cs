@@ -99,7 +99,7 @@ namespace Host
             console.Set("consoleInput", input).Set("consoleTextRect", text.rectTransform);
             input.onValueChanged.AddListener(console.ConsoleOnInput);
             input.onEndEdit.AddListener(console.ConsoleInputEnd);
-            input.gameObject.AddComponent<ConsoleInputEvents>().console = console;
+            SelectCalls.Join(input, console.OnInputSelect, console.OnInputDeselect);
             root.UI<ConsoleController>("ConsoleController").Set("consoleObject", window);
         }
 

@@ -1,8 +1,6 @@
 // The start window's multiplayer screen: its tabs (server browser, host server, lobby), the nickname prompt, and the message
 // window it puts over the menu.
 using UnityEngine;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -46,7 +44,7 @@ namespace Host
             GameObject refresh = go.UI("RefreshLayout");
             PersistentCall.Button(refresh, "RefreshButton", browser, "PressRefresh", 1);
             var search = go.UI<InputField>("SearchInput");
-            InputCalls(search, screen.SelectInput, screen.DeselectInput);
+            SelectCalls.Join(search, screen.SelectInput, screen.DeselectInput);
             go.Button("NameColumn", browser.NameFilter);
             go.Button("PingColumn", browser.LatencyFilter);
             go.Button("PlayersColumn", browser.PlayersFilter);
@@ -111,8 +109,8 @@ namespace Host
             var host = go.AddComponent<MultiplayerHostServer>();
             var name = go.UI<InputField>("ServerNameInput");
             var password = go.UI<InputField>("PasswordInput");
-            InputCalls(name, screen.SelectInput, screen.DeselectInput);
-            InputCalls(password, screen.SelectInput, screen.DeselectInput);
+            SelectCalls.Join(name, screen.SelectInput, screen.DeselectInput);
+            SelectCalls.Join(password, screen.SelectInput, screen.DeselectInput);
             Button mode = go.Button("ModeButton", host.PressMode);
             Button friendlyFire = go.Button("FriendlyFireButton", host.PressFriendlyFire);
             go.Button("CreateButton", host.PressCreate);
@@ -136,7 +134,7 @@ namespace Host
             var chat = go.UI<InputField>("ChatInput");
             chat.onValueChanged.AddListener(lobby.ChatOnInput);
             chat.onEndEdit.AddListener(lobby.ChatInputEnd);
-            InputCalls(chat, screen.SelectInput, screen.DeselectInput);
+            SelectCalls.Join(chat, screen.SelectInput, screen.DeselectInput);
             go.Button("ReadyButton", lobby.PressReady);
             go.Button("InviteButton", lobby.PressInvite);
             Button start = go.Button("StartButton", lobby.PressStart);
@@ -190,7 +188,7 @@ namespace Host
             password.gameObject.SetActive(false);
             password.onValueChanged.AddListener(window.InputPassword);
             password.onEndEdit.AddListener(window.InputPasswordEnd);
-            InputCalls(password, window.OnSelect, window.OnDeselect);
+            SelectCalls.Join(password, window.OnSelect, window.OnDeselect);
             Button left = root.Button("MessageLeftButton", window.LeftButtonAction);
             Button right = root.Button("MessageRightButton", window.RightButtonAction);
             window.Set("mainText", text)
@@ -209,23 +207,5 @@ namespace Host
                 .Set("leftButton", left);
             return root;
         }
-
-        static void InputCalls(InputField field, UnityAction select, UnityAction deselect)
-        {
-            var calls = field.gameObject.AddComponent<SelectCalls>();
-            calls.onSelect.AddListener(select);
-            calls.onDeselect.AddListener(deselect);
-        }
-    }
-
-    /// <summary>Stand-in for an input field's inspector-set EventTrigger: its Select and Deselect entries.</summary>
-    public class SelectCalls : MonoBehaviour, ISelectHandler, IDeselectHandler
-    {
-        public UnityEvent onSelect = new UnityEvent();
-        public UnityEvent onDeselect = new UnityEvent();
-
-        public void OnSelect(BaseEventData eventData) => onSelect.Invoke();
-
-        public void OnDeselect(BaseEventData eventData) => onDeselect.Invoke();
     }
 }

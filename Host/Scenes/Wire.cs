@@ -3,6 +3,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -133,6 +134,25 @@ namespace Host
             call.target = target;
             call.method = method;
             field.onValueChanged.AddListener(call.Invoke);
+        }
+    }
+
+    /// <summary>Stand-in for an input field's inspector-set EventTrigger: its Select and Deselect entries.</summary>
+    public class SelectCalls : MonoBehaviour, ISelectHandler, IDeselectHandler
+    {
+        public UnityEvent onSelect = new UnityEvent();
+        public UnityEvent onDeselect = new UnityEvent();
+
+        public void OnSelect(BaseEventData eventData) => onSelect.Invoke();
+
+        public void OnDeselect(BaseEventData eventData) => onDeselect.Invoke();
+
+        /// <summary>Joins field's select and deselect to these calls.</summary>
+        public static void Join(InputField field, UnityAction select, UnityAction deselect)
+        {
+            var calls = field.gameObject.AddComponent<SelectCalls>();
+            calls.onSelect.AddListener(select);
+            calls.onDeselect.AddListener(deselect);
         }
     }
 }
