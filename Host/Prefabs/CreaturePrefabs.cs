@@ -40,7 +40,7 @@ namespace Host
         }
 
         /// <summary>The taming button over a friendly creature (click "DomesticateButton(Clone)"), the pet naming window
-        /// (click PetNameInput, type the name, click PetNameOkButton or PetNameCloseButton) and the pet's name label.</summary>
+        /// (click PetNameInput, type the name, click PetNameOkButton or PetNameCloseButton).</summary>
         static void BuildTaming()
         {
             s_DomesticateButton = EngineLoop.NewPrefab("DomesticateButton");
@@ -57,10 +57,6 @@ namespace Host
             EditCall.OnValueChanged(input, window, "OnEdit");
             s_NameWindow.Button("PetNameOkButton", window.OnButton);
             s_NameWindow.Button("PetNameCloseButton", window.OnCloseButton);
-
-            GameObject label = EngineLoop.NewPrefab("CreatureNameTextMesh");
-            label.AddComponent<TextMesh>();
-            EngineLoop.RegisterResource("Prefabs/UI/Pet/CreatureNameTextMesh", label);
         }
 
         public static void SetInto(GUICanvasSoul soul)

@@ -31,7 +31,8 @@ namespace Host
             root.layer = LayerMask.NameToLayer("Player");
 
             // Children first (a prefab's children stay asleep), then the components.
-            GameObject model = root.Child("Model", typeof(Animator));
+            // The model: its Animator, and the helper that takes its animation events (hits, shots, throws, standing up).
+            GameObject model = root.Child("Model", typeof(Animator), typeof(AnimationHealper));
             // The foot bones FootSteps watches (named with "Platform"), each stepping small prints.
             var steps = model.AddComponent<FootSteps>();
             foreach (string foot in new[] { "LeftFootPlatform", "RightFootPlatform" })
