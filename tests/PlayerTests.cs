@@ -490,6 +490,36 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
+        // A player who dies with items in the shelter leaves them in a bag at the shelter. The bag is used as the selector's click
+        // would (physics finds nothing here), and its use drops them.
+        [Fact]
+        public void ADeadPlayersShelterItemsAreLeftInABagWhoseUseDropsThem()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("Wood", 15));
+            player.inventory.Add(new Item("Stone", 5));
+            Building shelter = Place(player, "Shelter");
+            player.shelterInventory.AddRange(new[] { new Item("Iron", 3), null, new Item("Salad", 2) });
+            player.health.value = 0;
+            Frames(2);
+            Assert.True(player.isDead);
+            Assert.All(player.shelterInventory, Assert.Null);
+            Bag bag = UnityEngine.Object.FindObjectsOfType<Bag>().Single();
+            uint uid = bag.uid;
+            Assert.Equal(shelter.position, bag.position);
+
+            player.Resurrect();
+            player.position = bag.position + Vector3.back;
+            Assert.True(bag.GetComponent<BagTerminal>().Use(player));
+            Frames(120);
+            var dropped = UnityEngine.Object.FindObjectsOfType<ItemModel>().Where(m => m.id == "Iron" || m.id == "Salad");
+            Assert.Equal(new[] { ("Iron", 3), ("Salad", 2) }, dropped.Select(m => (m.id, (int)m.item.count)).OrderBy(d => d.id));
+            Assert.Empty(World.current.shelterBags[uid]);
+            Assert.Null(ObjectData.Get(uid));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
+        }
+
         static Building Place(Player player, string id)
         {
             player.builder.Build(id);

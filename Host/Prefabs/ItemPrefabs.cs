@@ -1,4 +1,4 @@
-// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats, its body and the usable that picks it up.
+// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats, its body and the usable that picks it up (a bag's use opens it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -66,15 +66,27 @@ namespace Host
             missile.m_Light = missile.gameObject.Child("Light", typeof(Light)).GetComponent<Light>();
             missile.m_Parts = missile.gameObject.Child("Burst", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             missile.m_Mesh = missile.gameObject.Child("Mesh", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+
+            // What a dead player's shelter leaves (Player.ShelterResidues): a bag that its use opens once and that drops the stored items.
+            Bag residues = Model<Bag>("ShelterResidues", ItemType.None, 1).Set("m_isShelterResidues", true);
+            residues.stats = new List<Stat> { new Stat(StatType.Health) { value = 2 }, new Stat(StatType.HealthMax) { value = 2 } };
+            residues.gameObject.AddComponent<Animator>();
+            residues.gameObject.AddComponent<BagTerminal>().Set("m_State", TerminalState.Active);
         }
 
         static T Item<T>(string id, ItemType type, int max) where T : ItemModel
+        {
+            T model = Model<T>(id, type, max);
+            model.gameObject.AddComponent<ItemUsable>();
+            return model;
+        }
+
+        static T Model<T>(string id, ItemType type, int max) where T : ItemModel
         {
             GameObject root = EngineLoop.NewPrefab(id);
             root.tag = "Usable";
             root.AddComponent<Rigidbody>();
             var model = root.AddComponent<T>();
-            root.AddComponent<ItemUsable>();
             model.id = id;
             model.type = type;
             model.max = max;
