@@ -1,5 +1,6 @@
-// The buildings whose windows show their contents: the chest (its storage), the sign (its text), the workshop (its recipes)
-// and the shelter (its storage, skill rows and sleep), each with its window prefab.
+// The buildings whose windows show their contents: the chest (its storage), the sign (its text), the workshop (its recipes),
+// the shelter (its storage, skill rows and sleep) and the sleigh (a chest a tamed deer pulls), each with its window prefab;
+// and the turret's target.
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -22,33 +23,57 @@ namespace Host
             Sign = Building("Sign", 0, SignWindow(), Cost(2, 0));
             Workshop = Building("Workshop", 0, WorkshopWindow(), Cost(10, 5), Cost(10, 5));
             Shelter = Building("Shelter", 2, ShelterWindow(), Cost(15, 5), Cost(20, 10));
+            Sleigh();
+            // What the turret side quest's conveyor (SideQuest1.TargetConveyor) puts out for the turret to shoot.
+            Buildable<SideQuest1.Target>("Target", Cost(0, 0));
         }
 
         static Cost Cost(int wood, int stone) => new Cost().Set("wood", (ObscuredInt)wood).Set("stone", (ObscuredInt)stone);
 
         /// <summary>A building of one level per cost: its models (Level1, Level2...) under the root, the storage and the use that opens its window.</summary>
-        static Building Building(string id, int slots, BuildingWindow window, params Cost[] costs)
+        static T Building<T>(string id, int slots, BuildingWindow window, params Cost[] costs) where T : global::Building
+        {
+            var building = Buildable<T>(id, costs);
+            building.gameObject.AddComponent<Inventory>();
+            building.slots = slots;
+            building.images = System.Array.ConvertAll(costs, c => Wire.Art<Sprite>(id));
+            building.windowPrefab = window;
+            building.gameObject.AddComponent<BuildingUsable>();
+            return building;
+        }
+
+        static Building Building(string id, int slots, BuildingWindow window, params Cost[] costs) => Building<global::Building>(id, slots, window, costs);
+
+        /// <summary>A buildable of one level per cost: its models (Level1, Level2...) under the root and its area.</summary>
+        static T Buildable<T>(string id, params Cost[] costs) where T : Buildable
         {
             GameObject root = EngineLoop.NewPrefab(id);
             root.layer = LayerMask.NameToLayer("Building");
-            var images = new Sprite[costs.Length];
             for (int i = 0; i < costs.Length; i++)
             {
                 root.Child("Level" + (i + 1), typeof(Animator), typeof(MeshRenderer));
-                images[i] = Wire.Art<Sprite>(id);
             }
             root.AddComponent<CapsuleCollider>();
-            root.AddComponent<Inventory>();
-            var building = root.AddComponent<global::Building>();
-            building.id = id;
-            building.slots = slots;
-            building.costs = costs;
-            building.images = images;
-            building.windowPrefab = window;
-            building.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
-            root.AddComponent<BuildingUsable>();
-            EngineLoop.RegisterResource(Path + id, building);
-            return building;
+            var buildable = root.AddComponent<T>();
+            buildable.id = id;
+            buildable.costs = costs;
+            buildable.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
+            EngineLoop.RegisterResource(Path + id, buildable);
+            return buildable;
+        }
+
+        /// <summary>The sleigh (Player's use of "SleighCreator" on a tamed deer): a chest on runners, level 1 hitched, level 2 free,
+        /// its two ropes to the deer and the control that pulls it after the deer.</summary>
+        static void Sleigh()
+        {
+            var sleigh = Building<CreatureDirectFollower>("Sleigh", 8, Chest.windowPrefab, Cost(0, 0), Cost(0, 0));
+            sleigh.stats.Add(new Stat(StatType.Speed) { value = 100 });
+            foreach (string side in new[] { "Right", "Left" })
+            {
+                GameObject rope = sleigh.gameObject.Child(side + "Rope", typeof(LineRenderer));
+                sleigh.Set("m_" + side + "Rope", rope.AddComponent<FollowerRope>().Set("m_StartPosition", rope.transform));
+            }
+            sleigh.gameObject.AddComponent<CreatureDirectFollowerControl>().Set("m_CheckLayers", (LayerMask)LayerMask.GetMask("Ground", "Terrain"));
         }
 
         static GameObject Window(string name)

@@ -35,7 +35,7 @@ namespace Host
             ("Bullet", ItemType.Throwing, 20),
             ("Generator", ItemType.Quest, 1),
             ("HUBKey1", ItemType.Quest, 1),
-            // What the terminals, quests, crafts and turret name.
+            // What the terminals, quests, crafts, turret and sleigh name.
             ("HUBKey2", ItemType.Quest, 1),
             ("HUBKey3", ItemType.Quest, 1),
             ("HUBKey4", ItemType.Quest, 1),
@@ -53,6 +53,7 @@ namespace Host
             ("MultiRevTeleporter", ItemType.Chargable, 1),
             ("RevolverAmmo", ItemType.Arrow, 20),
             ("TurretBullet", ItemType.Throwing, 20),
+            ("SleighCreator", ItemType.AnimalTool, 1),
         };
 
         public static void Build()
