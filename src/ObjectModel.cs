@@ -183,7 +183,8 @@ public class ObjectModel : PoolObject
         data = new ObjectData(   id: id,
                                 position: transform.position,
                                 eulerAngles: transform.eulerAngles,
-                                owner: owner);
+                                owner: owner,
+                                model: this);
 
         isDead = false;
         Fix(false);

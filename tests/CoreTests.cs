@@ -77,7 +77,7 @@ namespace Tests
             Frames(1);
             Assert.True(Singleton<InitializeScene>.IsInstance());
             Assert.True(Weapon.Has("StoneAxe"));
-            Assert.True(MindSystem.thinks.ContainsKey("Build"));
+            Assert.True(MindSystem.thinks.ContainsKey("BuildShelter"));
             Assert.True(QuestSystem.IsInstance() && SpritesCollection.IsInstance() && Diary.System.IsInstance());
         }
 

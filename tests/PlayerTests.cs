@@ -532,6 +532,8 @@ namespace Tests
             EngineLoop.HoldKey(KeyCode.Mouse0, false);
             Frames(60);
             Assert.True(player.builder.canBuild);
+            // The placed model is the one its record holds: no second copy is loaded.
+            Assert.Same(preview, UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.id == id));
             return preview;
         }
     }
