@@ -76,17 +76,10 @@ namespace Host
             sleigh.gameObject.AddComponent<CreatureDirectFollowerControl>().Set("m_CheckLayers", (LayerMask)LayerMask.GetMask("Ground", "Terrain"));
         }
 
-        static GameObject Window(string name)
-        {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         /// <summary>The chest's slots (drag items between them and the quick bar).</summary>
         static BuildingWindow ChestWindow()
         {
-            GameObject root = Window("ChestWindow");
+            GameObject root = Wire.UIPrefab("ChestWindow");
             GameObject slots = root.UI("Slots");
 
             Storage(slots);
@@ -95,7 +88,7 @@ namespace Host
 
         static BuildingInventoryUI Storage(GameObject slots)
         {
-            GameObject slot = Window("StorageSlot");
+            GameObject slot = Wire.UIPrefab("StorageSlot");
             slot.tag = "UI_Slot";
             Image icon = slot.UI<Image>("Icon");
             Text amount = slot.UI<Text>("Amount");
@@ -107,7 +100,7 @@ namespace Host
         /// <summary>The sign's text field and SignOkButton, which writes the text on the sign.</summary>
         static BuildingWindow SignWindow()
         {
-            GameObject root = Window("SignWindow");
+            GameObject root = Wire.UIPrefab("SignWindow");
             var field = root.UI<InputField>("SignInput");
             field.characterLimit = 120;
             var window = root.AddComponent<global::SignWindow>();
@@ -120,7 +113,7 @@ namespace Host
         /// <summary>The workshop's recipe tabs (ToolsTab, WeaponsTab, ...), the recipe list of the chosen tab, the chosen recipe's ingredients and CraftButton.</summary>
         static BuildingWindow WorkshopWindow()
         {
-            GameObject root = Window("WorkshopWindow");
+            GameObject root = Wire.UIPrefab("WorkshopWindow");
             var window = root.AddComponent<global::WorkshopWindow>();
             var tabs = new List<CraftListType>();
             foreach (Craft.CraftType type in System.Enum.GetValues(typeof(Craft.CraftType)))
@@ -140,13 +133,13 @@ namespace Host
             window.listScrollbar = mask.UI<Scrollbar>("Scrollbar");
             window.listScrollbar.gameObject.AddComponent<CanvasGroup>();
 
-            GameObject line = Window("CraftListLine");
+            GameObject line = Wire.UIPrefab("CraftListLine");
             line.AddComponent<Image>();
             var listLine = line.AddComponent<CraftListLine>();
             listLine.receiptIcon = line.UI<Image>("Icon");
             listLine.nameText = line.UI<Text>("Name");
             window.listLineObject = line;
-            window.listLineLevel = Window("LevelLine").AddComponent<Text>();
+            window.listLineLevel = Wire.UIPrefab("LevelLine").AddComponent<Text>();
 
             GameObject ingredients = root.UI("Ingredients");
             for (int i = 0; i < window.recipeIcons.Length; i++)
@@ -179,7 +172,7 @@ namespace Host
         /// <summary>The shelter: its storage, one row per skill branch, SleepButton (WakeButton on the HUD ends the sleep), UpgradeButton, PackupButton.</summary>
         static BuildingWindow ShelterWindow()
         {
-            GameObject root = Window("ShelterWindow");
+            GameObject root = Wire.UIPrefab("ShelterWindow");
             var window = root.AddComponent<global::ShelterWindow>();
             window.myCanvasGroup = root.AddComponent<CanvasGroup>();
             window.buildingPicture = root.UI<Image>("Picture");
@@ -197,7 +190,7 @@ namespace Host
             }
 
             // A skill the row has points for: click its Unlearned (or, for the next level, Learned) button.
-            GameObject skill = Window("SkillIcon");
+            GameObject skill = Wire.UIPrefab("SkillIcon");
             Button unlearned = skill.UI("Unlearned", typeof(Image), typeof(Button)).GetComponent<Button>();
             Button learned = skill.UI("Learned", typeof(Image), typeof(Button)).GetComponent<Button>();
             skill.UI<Image>("Icon");
@@ -210,7 +203,7 @@ namespace Host
             unlearned.onClick.AddListener(skillIcon.Learn);
             learned.onClick.AddListener(skillIcon.Learn);
 
-            GameObject branch = Window("BranchRow");
+            GameObject branch = Wire.UIPrefab("BranchRow");
             var row = branch.AddComponent<BranchRow>();
             row.iconPrefab = skillIcon;
             row.icon = branch.UI<Image>("Icon");

@@ -45,8 +45,7 @@ namespace Host
 
         static GameObject Root(string name, params System.Type[] components)
         {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab(name);
             foreach (System.Type t in components)
             {
                 root.AddComponent(t);

@@ -22,20 +22,13 @@ namespace Host
             soul.kitchenWindow = s_Kitchen;
         }
 
-        static GameObject Prefab(string name)
-        {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         /// <summary>One tab per craft type (with its "Selected" mark), the recipe list, three ingredient slots and the craft button.</summary>
         static WorkbenchWindow Workbench()
         {
-            GameObject root = Prefab("WorkbenchWindow");
+            GameObject root = Wire.UIPrefab("WorkbenchWindow");
             var window = root.AddComponent<WorkbenchWindow>();
             window.listLineObject = CraftLine();
-            window.listLineLevel = Prefab("CraftListLevel").AddComponent<Text>();
+            window.listLineLevel = Wire.UIPrefab("CraftListLevel").AddComponent<Text>();
             string[] types = Enum.GetNames(typeof(Craft.CraftType));
             window.receiptTypes = new CraftListType[types.Length];
             for (int i = 0; i < types.Length; i++)
@@ -61,9 +54,9 @@ namespace Host
         /// <summary>The recipe list of Data/Kitchen, three ingredient slots, two spices and the cook button.</summary>
         static AutoKitchen Kitchen()
         {
-            GameObject root = Prefab("AutoKitchenWindow");
+            GameObject root = Wire.UIPrefab("AutoKitchenWindow");
             var window = root.AddComponent<AutoKitchen>();
-            GameObject line = Prefab("KitchenListLine");
+            GameObject line = Wire.UIPrefab("KitchenListLine");
             var kitchenLine = line.AddComponent<KitchenListLine>();
             kitchenLine.recipeIcon = line.UI<Image>("Icon");
             kitchenLine.nameText = line.UI<Text>("Name");
@@ -93,7 +86,7 @@ namespace Host
 
         static GameObject CraftLine()
         {
-            GameObject line = Prefab("CraftListLine");
+            GameObject line = Wire.UIPrefab("CraftListLine");
             line.AddComponent<Image>();
             var craftLine = line.AddComponent<CraftListLine>();
             craftLine.receiptIcon = line.UI<Image>("Icon");

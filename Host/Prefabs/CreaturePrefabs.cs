@@ -43,14 +43,12 @@ namespace Host
         /// (click PetNameInput, type the name, click PetNameOkButton or PetNameCloseButton).</summary>
         static void BuildTaming()
         {
-            s_DomesticateButton = EngineLoop.NewPrefab("DomesticateButton");
-            s_DomesticateButton.AddComponent<RectTransform>();
+            s_DomesticateButton = Wire.UIPrefab("DomesticateButton");
             s_DomesticateButton.AddComponent<Image>();
             var button = s_DomesticateButton.AddComponent<Button>();
             button.onClick.AddListener(s_DomesticateButton.AddComponent<DomesticateButton>().Press);
 
-            s_NameWindow = EngineLoop.NewPrefab("CreatureNameWindow");
-            s_NameWindow.AddComponent<RectTransform>();
+            s_NameWindow = Wire.UIPrefab("CreatureNameWindow");
             var input = s_NameWindow.UI<InputField>("PetNameInput");
             input.characterLimit = 20;
             var window = s_NameWindow.AddComponent<CreatureNameWindow>().Set("_characterCount", s_NameWindow.UI<Text>("Count")).Set("_inputField", input);

@@ -36,17 +36,10 @@ namespace Host
             soul.lauraChatWindow = s_LauraChat;
         }
 
-        static GameObject Prefab(string name)
-        {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         /// <summary>StartReactorButton (while the reactor waits) and CloseButton.</summary>
         static HUBReactorWindow Reactor()
         {
-            GameObject root = Prefab("ReactorWindow");
+            GameObject root = Wire.UIPrefab("ReactorWindow");
             var window = root.AddComponent<HUBReactorWindow>();
             window.Set("startButton", root.Button("StartReactorButton", window.StartReactor));
             root.Button("CloseButton", window.CloseButton);
@@ -56,7 +49,7 @@ namespace Host
         /// <summary>The hub's map: per room its tint, its status icon and a door (Storage follows Cafeteria), and the reactor's days bar.</summary>
         static NavigationTerminal Navigation()
         {
-            GameObject root = Prefab("NavigationWindow");
+            GameObject root = Wire.UIPrefab("NavigationWindow");
             var window = root.AddComponent<NavigationTerminal>();
             GameObject map = root.UI("Map", typeof(CanvasGroup));
             window.mapCanvasGroup = map.GetComponent<CanvasGroup>();
@@ -81,7 +74,7 @@ namespace Host
         /// <summary>The shelter's skill rows (its BranchRow) read-only at the shelter's level; CloseButton.</summary>
         static TrainingProgressWindow Training()
         {
-            GameObject root = Prefab("TrainingProgressWindow");
+            GameObject root = Wire.UIPrefab("TrainingProgressWindow");
             var window = root.AddComponent<TrainingProgressWindow>();
             window.branchPrefab = ((ShelterWindow)BuildingPrefabs.Shelter.windowPrefab).branchPrefab;
             window.categoriesRect = root.UI("Categories").GetComponent<RectTransform>();
@@ -98,7 +91,7 @@ namespace Host
         /// <summary>One slot per player (AssemblePlayer: portrait, ready mark), the countdown, StartButton (ready) and CloseButton.</summary>
         static AssembleWindow Assemble()
         {
-            GameObject slot = Prefab("AssemblePlayer");
+            GameObject slot = Wire.UIPrefab("AssemblePlayer");
             var player = slot.AddComponent<AssembleWindowPlayer>();
             player.playerIcon = slot.UI<Image>("Portrait");
             player.readyIcon = slot.UI<Image>("Ready");
@@ -110,7 +103,7 @@ namespace Host
             }
             (player.readySprite, player.notReadySprite) = (Wire.Art<Sprite>("ready"), Wire.Art<Sprite>("not_ready"));
 
-            GameObject root = Prefab("AssembleWindow");
+            GameObject root = Wire.UIPrefab("AssembleWindow");
             var window = root.AddComponent<AssembleWindow>();
             window.playerObject = player;
             window.windowName = root.UI<Text>("Name");
@@ -125,7 +118,7 @@ namespace Host
         /// <summary>EnterButton (into the complex), CloseButton and the note shown in multiplayer.</summary>
         static ComplexEntranceWindow ComplexEntrance()
         {
-            GameObject root = Prefab("ComplexEntranceWindow");
+            GameObject root = Wire.UIPrefab("ComplexEntranceWindow");
             var window = root.AddComponent<ComplexEntranceWindow>();
             window.mpText = root.UI("MultiplayerText", typeof(Text));
             root.Button("EnterButton", window.PressEnter);
@@ -137,12 +130,12 @@ namespace Host
         /// is the inspector's: each part id the window names, its lines localization ids ("Dialog:LauraChat:D1"; "S" has three).</summary>
         static LauraChatWindow LauraChat()
         {
-            GameObject option = Prefab("ChatOption");
+            GameObject option = Wire.UIPrefab("ChatOption");
             option.AddComponent<Image>();
             var chatOption = option.AddComponent<LauraChatOption>();
             chatOption.optionText = option.UI<Text>("Text");
 
-            GameObject root = Prefab("LauraChatWindow");
+            GameObject root = Wire.UIPrefab("LauraChatWindow");
             var window = root.AddComponent<LauraChatWindow>();
             window.chatOption = chatOption;
             GameObject texts = root.UI("ChatTexts");

@@ -21,13 +21,6 @@ namespace Host
             Map(root);
         }
 
-        static GameObject Prefab(string name)
-        {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         /// <summary>Quest objectives slide in here; the tutorial's panels are the panel's own children.</summary>
         static void QuestPanel(GameObject root, JournalIcon journalIcon)
         {
@@ -37,14 +30,14 @@ namespace Host
             panel.questNotifAnchor = go.UI("QuestNotificationAnchor").GetComponent<RectTransform>();
             panel.JournalIcon = journalIcon;
 
-            GameObject quest = Prefab("QuestObject");
+            GameObject quest = Wire.UIPrefab("QuestObject");
             GameObject body = quest.UI("Body");
             Text questName = body.UI<Text>("Name");
             Text objective = body.UI<Text>("Objective");
             quest.AddComponent<QuestObjectController>().Set("questBody", body).Set("questNameText", questName).Set("questObjectiveText", objective);
             panel.questObject = quest;
 
-            GameObject notification = Prefab("NewQuestNotification");
+            GameObject notification = Wire.UIPrefab("NewQuestNotification");
             GameObject animated = notification.UI("Animated");
             Text main = animated.UI<Text>("Text");
             Text fake = animated.UI<Text>("FakeText");
@@ -73,7 +66,7 @@ namespace Host
             field.onValueChanged.AddListener(chat.GameChatOnInput);
             field.onEndEdit.AddListener(chat.GameChatInputEnd);
 
-            GameObject line = Prefab("MessagesLine");
+            GameObject line = Wire.UIPrefab("MessagesLine");
             GameObject mainText = line.UI("Text", typeof(Text));
             GameObject nickname = line.UI("Nickname", typeof(Text)).Inactive();
             var lineController = line.AddComponent<MessagesLineController>().Set("mainTextObject", mainText).Set("nicknameTextObject", nickname);
@@ -91,7 +84,7 @@ namespace Host
         /// <summary>The developer console (opens only in editor or debug builds).</summary>
         static void Console(GameObject root)
         {
-            GameObject window = Prefab("Console");
+            GameObject window = Wire.UIPrefab("Console");
             var input = window.UI<InputField>("ConsoleInput");
             Text text = window.UI<Text>("ConsoleText");
             var console = window.AddComponent<ConsoleObjectController>();
@@ -110,7 +103,7 @@ namespace Host
             GameObject lines = go.UI("Lines");
             var list = go.AddComponent<PlayerListUI>();
 
-            GameObject line = Prefab("PlayerListLine");
+            GameObject line = Wire.UIPrefab("PlayerListLine");
             GameObject daysPing = line.UI("DaysPing");
             GameObject kick = line.UI("KickButton", typeof(Image), typeof(Button));
             GameObject kickCheck = line.UI("KickCheckButtons").Inactive();
@@ -154,7 +147,7 @@ namespace Host
         static void EquipmentCritical(GameObject root)
         {
             GameObject go = root.UI("EquipmentCritical", typeof(CanvasGroup));
-            GameObject item = Prefab("EquipmentCriticalItem");
+            GameObject item = Wire.UIPrefab("EquipmentCriticalItem");
             Image image = item.UI<Image>("Item");
             RectTransform bar = item.UI("Bar", typeof(Image)).GetComponent<RectTransform>();
             var critical = item.AddComponent<EquipmentCriticalItem>().Set("itemImage", image).Set("barRect", bar);
@@ -168,7 +161,7 @@ namespace Host
             GameObject quick = go.UI("QuickSlots");
             GameObject backpack = go.UI("Backpack");
 
-            GameObject slot = Prefab("Slot");
+            GameObject slot = Wire.UIPrefab("Slot");
             slot.tag = "UI_Slot";
             Image icon = slot.UI<Image>("Icon");
             Text amount = slot.UI<Text>("Amount");
@@ -211,7 +204,7 @@ namespace Host
         /// <summary>The journal window (J): tabs JournalTab1..4 (current, completed, items, stats), the quest list and the chosen quest's objectives.</summary>
         public static GameObject Journal()
         {
-            GameObject root = Prefab("Journal");
+            GameObject root = Wire.UIPrefab("Journal");
             var journal = root.AddComponent<JournalController>();
             var selectors = new GameObject[4];
             var texts = new Text[4];
@@ -231,19 +224,19 @@ namespace Host
             GameObject stats = root.UI("Stats").Inactive();
             root.Button("CloseJournalButton", journal.CloseWindowButton);
 
-            GameObject questLine = Prefab("QuestListLine");
+            GameObject questLine = Wire.UIPrefab("QuestListLine");
             questLine.AddComponent<Image>();
             questLine.AddComponent<Button>();
             Text questName = questLine.UI<Text>("Name");
             Image flag = questLine.UI<Image>("Priority");
             questLine.AddComponent<QuestListLine>().Set("questNameText", questName).Set("priorityFlag", flag);
 
-            GameObject objectiveLine = Prefab("ObjectiveListLine");
+            GameObject objectiveLine = Wire.UIPrefab("ObjectiveListLine");
             Image check = objectiveLine.UI<Image>("CheckBox");
             Text objectiveText = objectiveLine.UI<Text>("Text");
             objectiveLine.AddComponent<ObjectiveListLine>().Set("checkBox", check).Set("objectiveText", objectiveText);
 
-            GameObject questItem = Prefab("QuestItem");
+            GameObject questItem = Wire.UIPrefab("QuestItem");
             Image itemIcon = questItem.UI<Image>("Icon");
             Text count = questItem.UI<Text>("Count");
             questItem.AddComponent<PopUpController>();
@@ -279,7 +272,7 @@ namespace Host
         /// <summary>The equipment window (C): one slot per equipment type (helm, body, arrows, weapon, boots, tools) and the second weapon.</summary>
         public static GameObject EquipmentWindow()
         {
-            GameObject root = Prefab("EquipmentWindow");
+            GameObject root = Wire.UIPrefab("EquipmentWindow");
             var window = root.AddComponent<global::EquipmentWindow>();
             window.thisBG = root.AddComponent<Image>();
             window.thisLabel = root.UI<Image>("Label");
@@ -325,7 +318,7 @@ namespace Host
 
         static Coordinate Coordinate(string name)
         {
-            GameObject root = Prefab(name);
+            GameObject root = Wire.UIPrefab(name);
             root.UI<Text>("Text");
             return root.AddComponent<Coordinate>();
         }

@@ -18,8 +18,7 @@ namespace Host
 
         static GameInterface BuildGameInterface()
         {
-            GameObject root = EngineLoop.NewPrefab("GameInterface");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("GameInterface");
             root.AddComponent<CanvasGroup>();
 
             // Screen regions, each shown and hidden as a whole.
@@ -38,8 +37,7 @@ namespace Host
             Bar(topLeft.gameObject, "StaminaBar", StatType.Stamina);
 
             // The player's effects, one icon each (with its duration fill).
-            GameObject icon = EngineLoop.NewPrefab("EffectIcon");
-            icon.AddComponent<RectTransform>();
+            GameObject icon = Wire.UIPrefab("EffectIcon");
             icon.UI<Image>("Duration");
             icon.AddComponent<Image>();
             topLeft.gameObject.UI<EffectsPanel>("EffectsPanel").iconPrefab = icon.AddComponent<EffectIcon>();
@@ -146,14 +144,12 @@ namespace Host
         /// <summary>The build menu (B): one place per buildable, named by its id, where the menu puts a button (click "Shelter/BuildingButton(Clone)").</summary>
         static GameObject BuildMenu()
         {
-            GameObject root = EngineLoop.NewPrefab("BuildMenu");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("BuildMenu");
             foreach (string id in new[] { "Shelter", "Workshop", "Chest", "Sign" })
             {
                 root.UI(id);
             }
-            GameObject button = EngineLoop.NewPrefab("BuildingButton");
-            button.AddComponent<RectTransform>();
+            GameObject button = Wire.UIPrefab("BuildingButton");
             button.AddComponent<Image>();
             button.UI<Image>("Icon");
             var buildButton = button.AddComponent<BuildButton>();
@@ -175,8 +171,7 @@ namespace Host
         /// <summary>The pause menu: its lines are buttons named for `click` (QuitButton, then QuitYesButton saves and quits).</summary>
         static PauseUI BuildPauseUI()
         {
-            GameObject root = EngineLoop.NewPrefab("PauseUI");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("PauseUI");
             var holder = root.UI<OptionsWindowHolder>("OptionsWindowHolder");
             holder.Set("prefab", MenuWindows.Options);
             var pause = root.AddComponent<PauseUI>();

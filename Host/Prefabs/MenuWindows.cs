@@ -22,10 +22,7 @@ namespace Host
         /// <summary>A window prefab saved inactive: it sets itself up on its first Open.</summary>
         static GameObject Window(string name)
         {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            root.SetActive(false);
-            return root;
+            return Wire.UIPrefab(name).Inactive();
         }
 
         static StartGameWindow BuildStartGame()
@@ -87,8 +84,7 @@ namespace Host
         /// <summary>One save of the list: selected by the screen, loaded with LoadButton (or a double click).</summary>
         static GameObject BuildSaveLine()
         {
-            GameObject root = EngineLoop.NewPrefab("SaveLine");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("SaveLine");
             var line = root.AddComponent<LoadGameSave>();
             root.AddComponent<Image>();
             root.AddComponent<Button>();
@@ -103,8 +99,7 @@ namespace Host
 
         static GameObject BuildSaveDeleteWindow()
         {
-            GameObject root = EngineLoop.NewPrefab("SaveDeleteWindow");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("SaveDeleteWindow");
             var window = root.AddComponent<SaveDeleteWindow>();
             root.Button("YesButton", window.ButtonYes);
             root.Button("NoButton", window.ButtonNo);
@@ -156,8 +151,7 @@ namespace Host
                 .Set("languageLine", MultichoiceLine(game.gameObject.UI("Language")));
 
             var control = root.UI<OptionsControlTab>("ControlTab");
-            GameObject key = EngineLoop.NewPrefab("KeyOptionLine");
-            key.AddComponent<RectTransform>();
+            GameObject key = Wire.UIPrefab("KeyOptionLine");
             Text keyName = key.UI<Text>("Name");
             Text keyCode = key.UI<Text>("KeyCode");
             key.AddComponent<OptionLineName>();
@@ -176,8 +170,7 @@ namespace Host
 
         static TabHeaderItem TabHeaderItem()
         {
-            GameObject root = EngineLoop.NewPrefab("TabHeaderItem");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("TabHeaderItem");
             GameObject indicator = root.UI("Active");
             Text label = root.UI<Text>("Label");
             var item = root.AddComponent<TabHeaderItem>();

@@ -82,8 +82,7 @@ namespace Host
         /// <summary>One game of the list (click it twice to join).</summary>
         static GameObject ServerLine()
         {
-            GameObject root = EngineLoop.NewPrefab("ServerLine");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("ServerLine");
             root.AddComponent<Image>();
             root.AddComponent<Button>();
             root.AddComponent<MultiplayerServerBrowserLine>()
@@ -179,8 +178,8 @@ namespace Host
         /// <summary>The screen's message (connecting, timeout, password...): MessageLeftButton, MessageRightButton, its PasswordInput.</summary>
         static GameObject BuildMessageWindow()
         {
-            GameObject root = EngineLoop.NewPrefab("MultiplayerMessageWindow");
-            root.AddComponent<RectTransform>().sizeDelta = new Vector2(600f, 300f);
+            GameObject root = Wire.UIPrefab("MultiplayerMessageWindow");
+            root.GetComponent<RectTransform>().sizeDelta = new Vector2(600f, 300f);
             var window = root.AddComponent<MultiplayerMessageWindow>();
             Text text = root.UI<Text>("Text");
             GameObject icon = root.UI("Icon").Inactive();

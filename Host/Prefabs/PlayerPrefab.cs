@@ -119,8 +119,7 @@ namespace Host
         /// <summary>The builder's placement marks (it instantiates one of each).</summary>
         static GameObject Indicator(string name)
         {
-            GameObject go = EngineLoop.NewPrefab(name);
-            go.AddComponent<RectTransform>();
+            GameObject go = Wire.UIPrefab(name);
             return go;
         }
 

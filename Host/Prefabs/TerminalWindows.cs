@@ -28,8 +28,8 @@ namespace Host
             s_ControlHint = ControlHint();
             s_Photo = Photo();
             // The ending text over the interface, and the end screen over the whole canvas: art only.
-            s_EndingText = Prefab("EndingText");
-            s_EndScreen = Prefab("EndScreen");
+            s_EndingText = Wire.UIPrefab("EndingText");
+            s_EndScreen = Wire.UIPrefab("EndScreen");
             ItemTakerWindow = ItemTaker();
         }
 
@@ -44,17 +44,10 @@ namespace Host
             soul.Set("endScreen", s_EndScreen);
         }
 
-        static GameObject Prefab(string name)
-        {
-            GameObject root = EngineLoop.NewPrefab(name);
-            root.AddComponent<RectTransform>();
-            return root;
-        }
-
         /// <summary>One button per destination, in Destinations order, named after it ("HarringtonButton").</summary>
         static TransitWindow Transit()
         {
-            GameObject root = Prefab("TransitWindow");
+            GameObject root = Wire.UIPrefab("TransitWindow");
             var window = root.AddComponent<TransitWindow>();
             string[] names = Enum.GetNames(typeof(Destinations));
             window.destinationButtons = new Button[names.Length];
@@ -70,7 +63,7 @@ namespace Host
         /// <summary>Six digit fields (Digit0..Digit5), the check button and the error line.</summary>
         static TheDoorCombination Combination()
         {
-            GameObject root = Prefab("CombinationWindow");
+            GameObject root = Wire.UIPrefab("CombinationWindow");
             var window = root.AddComponent<TheDoorCombination>();
             window.inputs = new InputField[6];
             for (int i = 0; i < 6; i++)
@@ -88,7 +81,7 @@ namespace Host
         /// <summary>A terminal's message: its title (Name), the text, a picture or a quest item below it; CloseButton.</summary>
         static QuestMessageWindow QuestMessage()
         {
-            GameObject root = Prefab("QuestMessageWindow");
+            GameObject root = Wire.UIPrefab("QuestMessageWindow");
             root.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 0);
             GameObject label = root.UI("Label");
             label.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 40);
@@ -116,9 +109,9 @@ namespace Host
         /// <summary>The controls while seated (medical bed, turret): one line per hint from the Hint prefab; CloseButton stands up.</summary>
         static ControlHintWindow ControlHint()
         {
-            GameObject root = Prefab("ControlHintWindow");
+            GameObject root = Wire.UIPrefab("ControlHintWindow");
             var window = root.AddComponent<ControlHintWindow>();
-            window.hintObject = Prefab("Hint").AddComponent<Text>();
+            window.hintObject = Wire.UIPrefab("Hint").AddComponent<Text>();
             root.Button("CloseButton", window.CloseWindowButton);
             return window;
         }
@@ -126,7 +119,7 @@ namespace Host
         /// <summary>The instant camera: the view, the photo it takes, the flash and PictureButton (takes it, then closes).</summary>
         static TheDoorLOWPOLYROID Photo()
         {
-            GameObject root = Prefab("LowpolyroidWindow");
+            GameObject root = Wire.UIPrefab("LowpolyroidWindow");
             var window = root.AddComponent<TheDoorLOWPOLYROID>();
             window.screenshotView = root.UI<RawImage>("ScreenshotView");
             window.finalPhoto = root.UI<RawImage>("FinalPhoto");
@@ -145,7 +138,7 @@ namespace Host
         /// what it asks for, the answer line and OkButton, which hands them over.</summary>
         static BuildingWindow ItemTaker()
         {
-            GameObject root = Prefab("TaskItemTakerWindow");
+            GameObject root = Wire.UIPrefab("TaskItemTakerWindow");
             GameObject slots = BuildingPrefabs.Chest.windowPrefab.transform.Find("Slots").gameObject;
             UnityEngine.Object.Instantiate(slots, root.transform, false).name = "Slots";
             var window = root.AddComponent<TaskItemTakerWindow>();

@@ -23,8 +23,7 @@ namespace Host
                     EngineLoop.RegisterResource("Prefabs/UI/HintWindows/" + step.Name, HintWindow(step.Name));
                 }
             }
-            GameObject highlight = EngineLoop.NewPrefab("HintHighlight");
-            highlight.AddComponent<RectTransform>();
+            GameObject highlight = Wire.UIPrefab("HintHighlight");
             highlight.AddComponent<Image>();
             EngineLoop.RegisterResource("Prefabs/UI/HintWindows/HintHighlight", highlight);
 
@@ -42,8 +41,7 @@ namespace Host
 
         static LoadingController BuildLoadingCanvas()
         {
-            GameObject root = EngineLoop.NewPrefab("LoadingCanvas");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("LoadingCanvas");
             root.AddComponent<Canvas>();
             var group = root.AddComponent<CanvasGroup>();
             var bar = root.UI<Image>("ProgressBar");
@@ -53,8 +51,7 @@ namespace Host
         /// <summary>A hint window: the controller writes its text ("Hint:" + id, rows split at |enter|) into the background.</summary>
         static GameObject HintWindow(string id)
         {
-            GameObject root = EngineLoop.NewPrefab(id);
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab(id);
             RectTransform background = root.UI("Background", typeof(Image)).GetComponent<RectTransform>();
             root.AddComponent<HintWindowController>().Set("myID", "Hint:" + id).Set("bgRect", background).Set("myFont", Wire.Art<Font>("Regular")).Set("fontSize", 14);
             return root;
@@ -62,8 +59,7 @@ namespace Host
 
         static GameObject BuildShuteyeWindow()
         {
-            GameObject root = EngineLoop.NewPrefab("ShuteyeWindow");
-            root.AddComponent<RectTransform>();
+            GameObject root = Wire.UIPrefab("ShuteyeWindow");
             Text title = root.UI<Text>("Title");
             Text description = root.UI<Text>("Description");
             Text timer = root.UI<Text>("Timer");

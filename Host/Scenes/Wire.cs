@@ -42,6 +42,14 @@ namespace Host
             return go;
         }
 
+        /// <summary>A UI prefab root (a window, a line, a panel): a prefab with its RectTransform.</summary>
+        public static GameObject UIPrefab(string name)
+        {
+            GameObject root = EngineLoop.NewPrefab(name);
+            root.AddComponent<RectTransform>();
+            return root;
+        }
+
         /// <summary>A UI child: a RectTransform first, then the components.</summary>
         public static GameObject UI(this GameObject parent, string name, params Type[] components)
         {
