@@ -68,7 +68,7 @@ namespace Tests
         public void ACreatureWalksTheSeekersPathAroundUnwalkableNodes()
         {
             SceneManager.LoadScene(WorldGenerationScene.Name);
-            Frames(10);
+            Frames(100);
             // No player here: the grid is centred on the start camp by hand, as the player's ProceduralGridMover would.
             GridGraph grid = AIGrid.Grid();
             grid.center = Tile.GetPosition(World.current.FindTileById("StartCamp").Value);

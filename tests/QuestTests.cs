@@ -213,9 +213,12 @@ namespace Tests
             Assert.Equal(Quest.State.Complete, fetch.state);
             Assert.Equal(items, Object.FindObjectsOfType<ItemModel>().Length);
 
-            // The second day ends the period: the quest starts over and can be asked for again.
+            // The second day ends the period: the quest starts over and can be asked for again, which the walkie-talkie tells.
+            Player.local.Pickup(new Item("WalkieTalkie"));
             clock.SetDawn();
             Frames(2);
+            SubtitlesController subtitles = GUICanvasSoul.Instance.GameInterface.SubtitlesController;
+            Assert.Equal(("Quest:Fetch:Speaker".T() + ":", "Quest:Fetch:FetchReady".T()), (subtitles.speakerText.text, subtitles.subtitlesText.text));
             Assert.Equal(Quest.State.None, fetch.state);
             Assert.Equal(Task.State.None, task.state);
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");

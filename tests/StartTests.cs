@@ -43,9 +43,8 @@ namespace Tests
             Click("StartGameButton");
             Click("NewGameButton");
             Click("ClassicModeButton");
-            FramesUntil(() => Player.local != null, 600);
+            FramesUntil(() => Player.local != null && Log.Has(LogType.Log, "World is generated"), 600);
             Assert.Equal(Scenes.WorldGeneration, SceneManager.GetActiveScene().name);
-            Assert.True(Log.Has(LogType.Log, "World is generated"));
 
             // Once the player may move, walk away from the spawn point with the terminal's lines: on while W is held, stopped on release.
             Frames(300);

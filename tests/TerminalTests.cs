@@ -638,8 +638,11 @@ namespace Tests
             Frames(1);
             Click("ComplexEntranceWindow(Clone)/EnterButton");
             Frames(2);
-            Assert.Equal(new Vector3(2320f, 5.5f, 2062f), Player.local.transform.position);
             Assert.False(Object.FindObjectOfType<ComplexEntranceWindow>());
+            // The complex lies in the second world: its tile loads around the player, who stays there.
+            Frames(180);
+            Assert.Equal(new Vector3(2320f, 5.5f, 2062f), Player.local.transform.position);
+            Assert.Equal((new Index(46, 41), TileState.Loaded), (PlayerTile.index, PlayerTile.state));
         }
 
         // Taking the photo (its sound and quest item) is data the game names elsewhere; here the camera opens and closes.

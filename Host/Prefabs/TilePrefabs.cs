@@ -31,7 +31,8 @@ namespace Host
             template.type = type;
             template.count = count;
             template.minZone = 0;
-            template.maxZone = 8;
+            // Zone 8 lies outside both worlds (WorldData.GetZone): no tile is put there.
+            template.maxZone = 7;
             // Where the zone's creatures stand (the zones of WorldData say how many).
             template.creaturesPositions = new List<Vector3> { new Vector3(10, 0, 10) };
             foreach (Vector3 position in rocks)
