@@ -58,9 +58,13 @@ public class AIWalker : Actor {
     }
 
     /// <summary>
-    /// Reloading drops any target, busy node and route carried over from previous data.
+    /// Reloading drops any pretender registration, target, busy node and route carried over from
+    /// previous data; a pooled model is enabled, and registers, before it loads.
     /// </summary>
     public override void Load(ObjectData data) {
+        if(inPretenders)
+            WorldSync.RemovePretender(uid, isDead);
+        inPretenders = false;
         base.Load(data);
         target = null;
         m_BusyNode = null;

@@ -249,6 +249,33 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
+        [Fact]
+        public void ASmokeguyLoadedIntoThePooledModelOfAnExpiredOneHuntsThePlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            var sentinel = (SentinelCreature)Spawn("Sentinel", new Vector3(8, 0, 0));
+            sentinel.SentinelPain();
+            Sees(sentinel, player);
+            SmokeguyCreature first = null;
+            uint uid = 0;
+            // The first summon expires after 15 s and its model goes back to the pool; a later summon takes it.
+            for (int i = 0; i < 3600 && (first == null || first.uid == uid); i++)
+            {
+                Frames(1);
+                if (i % 60 == 59)
+                    sentinel.control.EndOfAttackState();
+                if (first == null && ObjectData.All.Any(d => d.id == "Smokeguy"))
+                    uid = (first = (SmokeguyCreature)ObjectData.All.First(d => d.id == "Smokeguy").model).uid;
+            }
+            Assert.NotEqual(uid, first.uid);
+            player.transform.position = first.position + new Vector3(6, 0, 0);
+            Frames(70);
+            Sees(first, player);
+            Frames(10);
+            Assert.Equal("Hunt", State(first));
+        }
+
         // Physics finds nothing: what the rock's aura trigger does when the rock lands on the player.
         [Fact]
         public void TheYetisFallingRockHurtsAndStunsThePlayerItLandsOn()
