@@ -165,6 +165,45 @@ namespace Tests
             Assert.NotNull(ObjectData.Get(wolf.uid));
         }
 
+        // The player's use of the sleigh maker on the deer comes by the click's ray (physics finds nothing): Player.Use is called.
+        [Fact]
+        public void ADeerThatAteACarrotIsTamedNamedAndPullsTheSleighBuiltOnIt()
+        {
+            StartGame();
+            Player player = Player.local;
+            Creature deer = Spawn("Deer", new Vector3(3, 0, 0));
+            var carrot = new ObjectData("Carrot", deer.position + new Vector3(1, 0, 0), Vector3.zero);
+            carrot.Load();
+            Sees(deer, carrot.model);
+            Frames(210);
+            Assert.Equal("Friendly", State(deer));
+            player.transform.position = deer.position + Vector3.right;
+            Frames(1);
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("DomesticateButton(Clone)"));
+            Frames(2);
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("PetNameInput"));
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostSubmit("Dasher"));
+            Frames(1);
+            Assert.True(UnityEngine.EventSystems.EventSystem.HostClick("PetNameOkButton"));
+            Frames(2);
+            Assert.Equal(("Deer", "Dasher"), (player.creatures.CreatureInfo.Value.id, player.creatures.CreatureInfo.Value.Name));
+
+            for (int i = 0; i < 300 && !player.control.standed; i++)
+                Frames(1);
+            player.inventory.Add(new Item("SleighCreator"));
+            player.inventory.activeSlot = player.inventory.slots.FindIndex(i => i != null && i.id == "SleighCreator");
+            player.Use(deer.gameObject);
+            Frames(2);
+            var sleigh = Object.FindObjectOfType<CreatureDirectFollower>();
+            Assert.Equal(sleigh.uid, deer.Follower.uid);
+            Assert.False(player.inventory.Contains("SleighCreator"));
+            Vector3 from = sleigh.position;
+            player.transform.position += new Vector3(-25, 0, 0);
+            Frames(240);
+            Assert.True(Vector3.Distance(sleigh.position, from) > 5 && Vector3.Distance(sleigh.position, deer.position) < 5, "pulled after the deer");
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
         [Fact]
         public void TheYetiJumpsRoarsDownRocksAndRagesThenDiesOfThePlayersHits()
         {
@@ -303,6 +342,7 @@ namespace Tests
                 ObjectData creature = t.objects.Single(o => Prefab.GetIds("Creatures").Contains(o.id));
                 Assert.Contains(zone.creatures, c => c.id == creature.id);
             }
+            Assert.Contains(World.current.SelectMany(t => t.objects), o => o.id == "Deer");
             Tile next = World.current.First(t => t.state == TileState.Loaded && t != World.current[data.firstWorldCenter]);
             var wolf = (Creature)next.objects.Single(o => o.id == "Wolf").model;
             // The player walks up to it.

@@ -14,6 +14,7 @@ namespace Host
         public static void Build()
         {
             Creature<global::Creature, CreatureControl>("Wolf", 30, new[] { ("Meat", 100), ("Leather", 50) });
+            Deer();
             Creature<YetiCreature, YetiCreatureControl>("Yeti", 300, new[] { ("Leather", 100) }).YetiRock = YetiRock();
             Sentinel();
             Smokeguy();
@@ -23,6 +24,7 @@ namespace Host
             attractor.Set("Enemies", new List<AttractorEnemy>
             {
                 new AttractorEnemy { ID = "Wolf", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
+                new AttractorEnemy { ID = "Deer", Type = TargetType.HardEnemy, VisionRadius = 10, SmellRadius = 15 },
                 new AttractorEnemy { ID = "Yeti", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "Sentinel", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "HubMutant", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
@@ -96,6 +98,18 @@ namespace Host
             }
             EngineLoop.RegisterResource("Prefabs/Creatures/" + id, creature);
             return creature;
+        }
+
+        /// <summary>The deer: it runs from the player; a carrot it eats makes it offer to be tamed (a tamed deer pulls the sleigh).</summary>
+        static void Deer()
+        {
+            Creature<global::Creature, CreatureControl>("Deer", 20, new[] { ("Meat", 100), ("Leather", 50) });
+            var carrot = Resources.Load<GameObject>("Prefabs/Items/Carrot").AddComponent<Attractor>();
+            carrot.Domesticate = carrot.CanBeEaten = true;
+            carrot.Set("Enemies", new List<AttractorEnemy>
+            {
+                new AttractorEnemy { ID = "Deer", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 15 },
+            });
         }
 
         /// <summary>A rock the yeti's roar drops from the sky: it falls onto its shadow and hurts the player under it by its aura.</summary>
