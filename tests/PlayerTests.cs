@@ -401,7 +401,7 @@ namespace Tests
             player.inventory.Add(new Item("Wood", 1));
             player.inventory.Add(new Item("Stone", 5));
             Assert.True(builder.CanBuild("Workshop"));
-            Building workshop = Place(player, "Workshop");
+            var workshop = Place(player, "Workshop");
             Assert.False(player.inventory.Contains("Wood"));
             Assert.False(player.inventory.Contains("Stone"));
             Assert.False(builder.CanBuild("Workshop"));
@@ -466,6 +466,33 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
         }
 
+        // A trap is placed from its item in the quick bar as a building from the menu (see Place). Physics finds nothing: the wolf's
+        // walking into it is the trap's OnTriggerEnter called.
+        [Fact]
+        public void ATrapPlacedFromItsItemArmsAndStrikesAWolfThatEntersIt()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("SimpleTrap"));
+            UseFromInventory(player, "SimpleTrap");
+            var trap = (Trap)Place(player, "SimpleTrapActive");
+            Assert.False(player.inventory.Contains("SimpleTrap"));
+            Assert.False(trap.enabled);
+            Frames(180);
+            Assert.True(trap.enabled);
+            var wolf = new ObjectData("Wolf", trap.position, Vector3.zero);
+            wolf.Load();
+            var creature = (Creature)wolf.model;
+            trap.SendMessage("OnTriggerEnter", creature.GetComponent<Collider>());
+            Frames(2);
+            Assert.Contains(creature.effects, e => e.id == "SimpleTrapActive");
+            Assert.True(creature.health.value < creature.healthMax.value);
+            Assert.False(trap.enabled);
+            Frames(180);
+            Assert.Null(ObjectData.Get(trap.uid));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
+        }
+
         // The shelter's window reads as many skills of each branch as the shelter's level.
         [Fact]
         public void AShelterUpgradedToLevelTwoOffersTheSecondSkillOfEachBranch()
@@ -475,7 +502,7 @@ namespace Tests
             player.inventory.Add(new Item("Wood", 20));
             player.inventory.Add(new Item("Wood", 15));
             player.inventory.Add(new Item("Stone", 15));
-            Building shelter = Place(player, "Shelter");
+            var shelter = Place(player, "Shelter");
             Assert.True(shelter.GetComponent<BuildingUsable>().Use(player));
             Frames(2);
             Assert.True(EventSystem.HostClick("UpgradeButton"));
@@ -499,7 +526,7 @@ namespace Tests
             Player player = Player.local;
             player.inventory.Add(new Item("Wood", 15));
             player.inventory.Add(new Item("Stone", 5));
-            Building shelter = Place(player, "Shelter");
+            var shelter = Place(player, "Shelter");
             player.shelterInventory.AddRange(new[] { new Item("Iron", 3), null, new Item("Salad", 2) });
             player.health.value = 0;
             Frames(2);
@@ -520,11 +547,11 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
         }
 
-        static Building Place(Player player, string id)
+        static Buildable Place(Player player, string id)
         {
             player.builder.Build(id);
             Frames(1);
-            Building preview = UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.id == id && b.transform.Find("Correct(Clone)"));
+            Buildable preview = UnityEngine.Object.FindObjectsOfType<Buildable>().Single(b => b.id == id && b.transform.Find("Correct(Clone)"));
             preview.transform.position = player.position + Vector3.forward * 2;
             preview.transform.Find("Correct(Clone)").gameObject.SetActive(true);
             EngineLoop.HoldKey(KeyCode.Mouse0, true);
@@ -533,7 +560,7 @@ namespace Tests
             Frames(60);
             Assert.True(player.builder.canBuild);
             // The placed model is the one its record holds: no second copy is loaded.
-            Assert.Same(preview, UnityEngine.Object.FindObjectsOfType<Building>().Single(b => b.id == id));
+            Assert.Same(preview, UnityEngine.Object.FindObjectsOfType<Buildable>().Single(b => b.id == id));
             return preview;
         }
     }

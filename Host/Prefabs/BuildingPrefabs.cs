@@ -24,6 +24,7 @@ namespace Host
             Workshop = Building("Workshop", 0, WorkshopWindow(), Cost(10, 5), Cost(10, 5));
             Shelter = Building("Shelter", 2, ShelterWindow(), Cost(15, 5), Cost(20, 10));
             Sleigh();
+            Trap();
             // What the turret side quest's conveyor (SideQuest1.TargetConveyor) puts out for the turret to shoot.
             Buildable<SideQuest1.Target>("Target", Cost(0, 0));
         }
@@ -57,6 +58,7 @@ namespace Host
             var buildable = root.AddComponent<T>();
             buildable.id = id;
             buildable.costs = costs;
+            buildable.prepareMaterial = Wire.Art<Material>("BuildPreview");
             buildable.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
             EngineLoop.RegisterResource(Path + id, buildable);
             return buildable;
@@ -74,6 +76,13 @@ namespace Host
                 sleigh.Set("m_" + side + "Rope", rope.AddComponent<FollowerRope>().Set("m_StartPosition", rope.transform));
             }
             sleigh.gameObject.AddComponent<CreatureDirectFollowerControl>().Set("m_CheckLayers", (LayerMask)LayerMask.GetMask("Ground", "Terrain"));
+        }
+
+        /// <summary>The trap the "SimpleTrap" item places (Builder.Build(Item) builds the item's id and "Active"): armed a while after it is built,
+        /// it strikes the first creature that walks into it with its own effect.</summary>
+        static void Trap()
+        {
+            Buildable<global::Trap>("SimpleTrapActive", Cost(0, 0)).GetComponent<CapsuleCollider>().isTrigger = true;
         }
 
         /// <summary>The chest's slots (drag items between them and the quick bar).</summary>

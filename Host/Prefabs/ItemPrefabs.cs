@@ -31,6 +31,7 @@ namespace Host
             ("EnergyBar", ItemType.Consumable, 10),
             ("HumanMeat", ItemType.Consumable, 10),
             ("Bandage", ItemType.Consumable, 10),
+            ("SimpleTrap", ItemType.Buildable, 5),
             ("Crowbar", ItemType.Tool, 1),
             ("Bullet", ItemType.Throwing, 20),
             ("Generator", ItemType.Quest, 1),
