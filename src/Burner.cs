@@ -5,7 +5,7 @@ using UnityEngine;
 /// A fire. While it burns, an item put on it roasts for its BurningSystem time and is then thrown
 /// out as "Roasted" + id. Fuel relights a fire that went out. The saved param is 1 while out.
 /// </summary>
-public class Burner : ObjectModel
+public class Burner : Building
 {
     private const string ROASTED_PREFIX = "Roasted";
 
@@ -21,8 +21,9 @@ public class Burner : ObjectModel
 
     public override void Load(ObjectData data)
     {
+        bool burning = data.param <= 0;
         base.Load(data);
-        SetBurning(data.param <= 0);
+        SetBurning(burning);
     }
 
     /// <summary>

@@ -466,6 +466,41 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
         }
 
+        // Player.Use puts the item in hand on a Bonfire-tagged fire; the scripts hand it no target but the player himself, so
+        // the test hands it the fire. The fire is put out as a frostguy puts it out.
+        [Fact]
+        public void ACampfireFromTheBuildMenuRoastsMeatAndWoodRelightsItOncePutOut()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.abilities.Add("Build");
+            player.inventory.Add(new Item("Wood", 6));
+            player.inventory.Add(new Item("Meat", 1));
+            Frames(20);
+            EngineLoop.PressKey(KeyCode.B);
+            Frames(2);
+            Assert.True(EventSystem.HostClick("Campfire/BuildingButton(Clone)"));
+            Frames(1);
+            var fire = (Burner)Place(player, "Campfire");
+            Assert.True(fire.IsBurning);
+            void Put(string id)
+            {
+                player.inventory.activeSlot = player.inventory.slots.FindIndex(i => i != null && i.id == id);
+                player.Use(fire.transform.Find("Fire").gameObject);
+            }
+            Put("Meat");
+            Assert.False(player.inventory.Contains("Meat"));
+            Frames(11 * 60);
+            Assert.Contains(ObjectData.All, d => d.id == "RoastedMeat" && Vector3.Distance(d.position, fire.position) < 3);
+
+            fire.Extinguish(true);
+            Assert.False(fire.IsBurning);
+            Put("Wood");
+            Assert.True(fire.IsBurning);
+            Assert.False(player.inventory.Contains("Wood"));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
+        }
+
         // The shelter's window reads as many skills of each branch as the shelter's level.
         [Fact]
         public void AShelterUpgradedToLevelTwoOffersTheSecondSkillOfEachBranch()

@@ -1,6 +1,6 @@
 // The buildings whose windows show their contents: the chest (its storage), the sign (its text), the workshop (its recipes),
 // the shelter (its storage, skill rows and sleep) and the sleigh (a chest a tamed deer pulls), each with its window prefab;
-// and the turret's target.
+// the turret's target; and the campfire.
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -24,6 +24,7 @@ namespace Host
             Workshop = Building("Workshop", 0, WorkshopWindow(), Cost(10, 5), Cost(10, 5));
             Shelter = Building("Shelter", 2, ShelterWindow(), Cost(15, 5), Cost(20, 10));
             Sleigh();
+            Campfire();
             // What the turret side quest's conveyor (SideQuest1.TargetConveyor) puts out for the turret to shoot.
             Buildable<SideQuest1.Target>("Target", Cost(0, 0));
         }
@@ -74,6 +75,18 @@ namespace Host
                 sleigh.Set("m_" + side + "Rope", rope.AddComponent<FollowerRope>().Set("m_StartPosition", rope.transform));
             }
             sleigh.gameObject.AddComponent<CreatureDirectFollowerControl>().Set("m_CheckLayers", (LayerMask)LayerMask.GetMask("Ground", "Terrain"));
+        }
+
+        /// <summary>The campfire: a fire (tagged Bonfire, what the player puts an item on) that roasts and is relit with wood,
+        /// and a frostguy's easy enemy while it burns.</summary>
+        static void Campfire()
+        {
+            var campfire = Buildable<Burner>("Campfire", Cost(5, 0));
+            campfire.gameObject.Child("Fire", typeof(ParticleSystem), typeof(Light)).tag = "Bonfire";
+            campfire.gameObject.AddComponent<Attractor>().Set("Enemies", new List<AttractorEnemy>
+            {
+                new AttractorEnemy { ID = "Frostguy", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
+            });
         }
 
         /// <summary>The chest's slots (drag items between them and the quick bar).</summary>

@@ -145,7 +145,7 @@ namespace Host
         static GameObject BuildMenu()
         {
             GameObject root = Wire.UIPrefab("BuildMenu");
-            foreach (string id in new[] { "Shelter", "Workshop", "Chest", "Sign" })
+            foreach (string id in new[] { "Shelter", "Workshop", "Chest", "Sign", "Campfire" })
             {
                 root.UI(id);
             }
