@@ -249,6 +249,32 @@ namespace Tests
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
+        [Fact]
+        public void AFrostguyPutsOutTheBurningCampfireNearerThanThePlayerThenHuntsThePlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            Creature frostguy = Spawn("Frostguy", new Vector3(8, 0, 0));
+            World.current.TryGetTile(Tile.GetIndex(player.position), out Tile tile);
+            var campfire = new ObjectData("Campfire", player.position + new Vector3(4, 0, 0), Vector3.zero, tile);
+            campfire.Load();
+            var fire = (Burner)campfire.model;
+            Assert.True(fire.IsBurning);
+            Sees(frostguy, player);
+            Sees(frostguy, fire);
+            for (int i = 0; i < 600 && fire.IsBurning; i++)
+                Frames(1);
+            Assert.False(fire.IsBurning);
+            Assert.Equal(100, fire.health.value);
+
+            Frames(10);
+            Assert.Equal("Hunt", State(frostguy));
+            for (int i = 0; i < 300 && frostguy.control.CanAttack; i++)
+                Frames(1);
+            Assert.False(frostguy.control.CanAttack);
+            Assert.True(Vector3.Distance(frostguy.position, player.position) < 2, "attacks the player within its AttackRange");
+        }
+
         // Physics finds nothing: what the rock's aura trigger does when the rock lands on the player.
         [Fact]
         public void TheYetisFallingRockHurtsAndStunsThePlayerItLandsOn()

@@ -19,6 +19,7 @@ namespace Host
             Smokeguy();
             HubMutant();
             Creature<CrabDeath, CreatureControl>("MutantCrab", 10, new (string, int)[0]);
+            Creature<FrostguyCreature, CreatureControl>("Frostguy", 50, new (string, int)[0]);
             var attractor = PlayerPrefab.Player.AddComponent<Attractor>();
             attractor.Set("Enemies", new List<AttractorEnemy>
             {
@@ -28,6 +29,7 @@ namespace Host
                 new AttractorEnemy { ID = "HubMutant", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
                 new AttractorEnemy { ID = "MutantCrab", Type = TargetType.EasyEnemy, VisionRadius = 10, SmellRadius = 10 },
                 new AttractorEnemy { ID = "Smokeguy", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
+                new AttractorEnemy { ID = "Frostguy", Type = TargetType.EasyEnemy, VisionRadius = 20, SmellRadius = 20 },
             });
             // Meat is food that tames: a wolf that eats it offers to be tamed.
             var meat = Resources.Load<GameObject>("Prefabs/Items/Meat").AddComponent<Attractor>();
