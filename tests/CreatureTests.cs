@@ -315,6 +315,32 @@ namespace Tests
             Assert.Equal("Hunt", State(first));
         }
 
+        [Fact]
+        public void AFrostguyPutsOutTheBurningCampfireNearerThanThePlayerThenHuntsThePlayer()
+        {
+            StartGame();
+            Player player = Player.local;
+            Creature frostguy = Spawn("Frostguy", new Vector3(8, 0, 0));
+            World.current.TryGetTile(Tile.GetIndex(player.position), out Tile tile);
+            var campfire = new ObjectData("Campfire", player.position + new Vector3(4, 0, 0), Vector3.zero, tile);
+            campfire.Load();
+            var fire = (Burner)campfire.model;
+            Assert.True(fire.IsBurning);
+            Sees(frostguy, player);
+            Sees(frostguy, fire);
+            for (int i = 0; i < 600 && fire.IsBurning; i++)
+                Frames(1);
+            Assert.False(fire.IsBurning);
+            Assert.Equal(100, fire.health.value);
+
+            Frames(10);
+            Assert.Equal("Hunt", State(frostguy));
+            for (int i = 0; i < 300 && frostguy.control.CanAttack; i++)
+                Frames(1);
+            Assert.False(frostguy.control.CanAttack);
+            Assert.True(Vector3.Distance(frostguy.position, player.position) < 2, "attacks the player within its AttackRange");
+        }
+
         // Physics finds nothing: what the rock's aura trigger does when the rock lands on the player.
         [Fact]
         public void TheYetisFallingRockHurtsAndStunsThePlayerItLandsOn()
@@ -370,7 +396,7 @@ namespace Tests
                 Assert.Contains(zone.creatures, c => c.id == creature.id);
             }
             Assert.Contains(World.current.SelectMany(t => t.objects), o => o.id == "Deer");
-            Tile next = World.current.First(t => t.state == TileState.Loaded && t != World.current[data.firstWorldCenter]);
+            Tile next = World.current.First(t => t.state == TileState.Loaded && t != World.current[data.firstWorldCenter] && t.objects.Any(o => o.id == "Wolf"));
             var wolf = (Creature)next.objects.Single(o => o.id == "Wolf").model;
             // The player walks up to it.
             Player.local.transform.position = wolf.position + new Vector3(6, 0, 0);
@@ -385,7 +411,7 @@ namespace Tests
         {
             StartGame();
             // A neighbouring tile far enough from the player, with the wolf the world generator put there.
-            Tile tile = World.current.First(t => t != null && t.state == TileState.Loaded && Vector3.Distance(t.position, Player.local.position) > 40);
+            Tile tile = World.current.First(t => t != null && t.state == TileState.Loaded && Vector3.Distance(t.position, Player.local.position) > 40 && t.objects.Any(o => o.id == "Wolf"));
             ObjectData wolf = tile.objects.Single(o => o.id == "Wolf");
             // Wolves of other tiles may wander onto this one.
             uint[] known = ObjectData.All.Where(o => o.id == "Wolf").Select(o => o.uid).ToArray();
