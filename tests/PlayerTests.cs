@@ -102,6 +102,19 @@ namespace Tests
             Assert.True(player.effects.Single(e => e.id == "Cold").active);
         }
 
+        // The camera looks down at the player it follows, so the pointer on each side of the screen turns the player there.
+        [Fact]
+        public void ThePointerTurnsThePlayerToEachSideOfTheScreen()
+        {
+            StartGame();
+            foreach (var (mouse, angle) in new[] { ("1920 540", 90f), ("960 0", 180f), ("0 540", 270f), ("960 1080", 0f) })
+            {
+                Host.Program.Hand("mouse " + mouse);
+                Frames(60);
+                Assert.InRange(Mathf.DeltaAngle(Player.local.transform.eulerAngles.y, angle), -5, 5);
+            }
+        }
+
         ItemModel DropInWorld(Player player, string id, int count)
         {
             player.Drop(new Item(id, count));

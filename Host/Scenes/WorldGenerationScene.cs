@@ -56,13 +56,14 @@ namespace Host
             music.audioClipsUnderground.Add(Wire.Art<AudioClip>("MusicUnderground"));
         }
 
-        /// <summary>The camera sits back and above its rig, which follows the player; the image effects are the ones the game toggles.</summary>
+        /// <summary>The camera sits back and above its rig, which follows the player, and looks down at it; the image effects are the ones the game toggles.</summary>
         static void AddCamera()
         {
             var rig = new GameObject("CameraRig");
             Camera camera = Common.Camera(rig);
             GameObject go = camera.gameObject;
             go.transform.localPosition = new Vector3(0, 14, -14);
+            go.transform.localRotation = Quaternion.Euler(45, 0, 0);
             go.AddComponent<FastVignette>();
             go.AddComponent<GlobalFog>();
             go.AddComponent<BloomOptimized>();
