@@ -259,6 +259,24 @@ namespace Tests
             Assert.InRange(health - rock.health.value, 8, 14);
         }
 
+        // The held right action starts the throw; the throw is the handler of the "ThrowHandStone" animation event.
+        [Fact]
+        public void AHandStoneStackIsEquippedAndAHeldRightActionThrowsOneOfIt()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("HandStone", 3));
+            UseFromInventory(player, "HandStone");
+            Assert.Equal(("HandStone", 3), (player.equipment.EquipedWeapon.id, (int)player.equipment.EquipedWeapon.count));
+            EngineLoop.HoldKey(KeyCode.Mouse1, true);
+            Frames(2);
+            EngineLoop.HoldKey(KeyCode.Mouse1, false);
+            Assert.True(player.GetComponentInChildren<Animator>().GetBool("ThrowHandStone"));
+            player.GetComponentInChildren<AnimationHealper>().ThrowHandStone();
+            Frames(2);
+            Assert.Equal(2, (int)player.equipment.EquipedWeapon.count);
+        }
+
         // No creature prefab exists: the blow is the GetHit a creature's Hit calls on the player. The skill
         // window's Learn spends the point and calls AddSkill.
         [Fact]

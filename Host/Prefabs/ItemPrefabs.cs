@@ -18,7 +18,7 @@ namespace Host
             ("SeedCarrot", ItemType.Quest, 10),
             ("StoneAxe", ItemType.Weapon, 1),
             ("Spear", ItemType.Weapon, 1),
-            ("HandStone", ItemType.Throwing, 10),
+            ("HandStone", ItemType.Weapon, 10),
             ("Bow", ItemType.Weapon, 1),
             ("Arrow", ItemType.Arrow, 20),
             ("LeatherArmor", ItemType.Armor, 1),
