@@ -108,7 +108,8 @@ public abstract class BaseInput : MonoBehaviour
         }
 
         bool right = RightAction;
-        if (!right && Held(InputAction.RightAction, right))
+        bool wasRight = Held(InputAction.RightAction, right);
+        if (!right && wasRight)
             Raise(OnRightActionUp);
 
         if (Pressed(InputAction.Chat)) Raise(OnChat);

@@ -420,7 +420,7 @@ namespace Tests
 
         // The build menu's button calls Builder.Build when CanBuild allows. The builder's Update finds the spot by
         // Physics.Raycast (nothing here): the test does what its hit feeds, puts the preview there and lights the
-        // correct indicator; the left click then builds. The workshop's window upgrades and packs it.
+        // correct indicator; the left click then builds, a right click cancels. The workshop's window upgrades and packs it.
         [Fact]
         public void AWorkshopIsBuiltAndUpgradedForItsCostPackedAndUnpackedFreeAndRefusedWithoutResources()
         {
@@ -432,6 +432,13 @@ namespace Tests
             player.inventory.Add(new Item("Wood", 1));
             player.inventory.Add(new Item("Stone", 5));
             Assert.True(builder.CanBuild("Workshop"));
+            builder.Build("Workshop");
+            Frames(1);
+            EngineLoop.HoldKey(KeyCode.Mouse1, true);
+            Frames(2);
+            EngineLoop.HoldKey(KeyCode.Mouse1, false);
+            Frames(2);
+            Assert.True(builder.canBuild);
             Building workshop = Place(player, "Workshop");
             Assert.False(player.inventory.Contains("Wood"));
             Assert.False(player.inventory.Contains("Stone"));
