@@ -284,7 +284,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UiEquipmentWindowShowsTheWornPieceWhichADragTakesOffIntoTheBag()
+        public void UiEquipmentWindowShowsTheWornPieceWhichADragTakesOffIntoTheBagWhereItsPopUpShows()
         {
             Player player = StartGame();
             player.equipment.EquipItem(new Item("LeatherHelmet"));
@@ -293,11 +293,18 @@ namespace Tests
             var window = Object.FindObjectOfType<EquipmentWindow>();
             EquipmentItem helm = window.equipmentSlots[(int)EquipmentItem.SlotType.Helm].GetComponentInChildren<EquipmentItem>();
             Assert.Equal("LeatherHelmet", helm.ItemID);
-            Drag(helm, GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[2]);
+            // Hovering a slot never filled shows no pop-up.
+            var hover = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(window.equipmentSlots[(int)EquipmentItem.SlotType.Boots].transform.Find("Item").gameObject, hover, ExecuteEvents.pointerEnterHandler);
+            Assert.Null(Object.FindObjectOfType<PopUpUIWindow>());
+            InventoryItem slot = GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[2];
+            Drag(helm, slot);
             Frames(1);
             Assert.Equal("LeatherHelmet", player.inventory.slots[2].id);
             Assert.Null(player.equipment.GetItem(ItemType.Helm));
             Assert.True(helm.empty);
+            ExecuteEvents.Execute(slot.gameObject, hover, ExecuteEvents.pointerEnterHandler);
+            Assert.Equal(Item.Title("LeatherHelmet"), Object.FindObjectOfType<PopUpUIWindow>().nameText.text);
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 

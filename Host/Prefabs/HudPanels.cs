@@ -167,6 +167,7 @@ namespace Host
             Text amount = slot.UI<Text>("Amount");
             GameObject selected = slot.UI("Selected").Inactive();
             var item = slot.AddComponent<InventoryItem>().Set("icon", icon).Set("amount", amount).Set("selectedFrame", selected);
+            slot.AddComponent<PopUpController>().Set("CurrentPopUpType", PopUpType("Inventory"));
 
             go.AddComponent<PlayerInventoryUI>()
                 .Set("slotPrefab", item)
@@ -303,7 +304,7 @@ namespace Host
             item.amount = itemGo.UI<Text>("Amount");
             item.slotID = slotType;
             item.Set("currentItemType", itemType);
-            itemGo.AddComponent<PopUpController>().Set("CurrentPopUpType", PopUpType("Equipment"));
+            itemGo.AddComponent<PopUpController>().Set("CurrentPopUpType", PopUpType("Equipment")).enabled = false;
             go.tag = "UI_Slot";
             var slot = go.AddComponent<global::EquipmentSlot>();
             slot.thisImage = go.AddComponent<Image>();
