@@ -16,6 +16,8 @@ namespace Tests
         protected GameTest()
         {
             Host.Boot.Init(DataPath);
+            // A test on its own data leaves the colours loaded from there.
+            ColorSystem.ShutDown();
             UnityEngine.Random.InitState(1);
             Debug.unityLogger.logHandler = Log;
         }
