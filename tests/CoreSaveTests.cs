@@ -70,6 +70,7 @@ namespace Tests
             WriteConfig("Broken", 0.96f);
             SceneManager.LoadScene("MainMenu");
             Frames(600);
+            ConfirmNickname();
             EventSystem.HostClick("StartGameButton");
             Frames(2);
             EventSystem.HostClick("LoadGameButton");
@@ -107,6 +108,7 @@ namespace Tests
                 Assert.Equal(new[] { "Config.byte", "Player.byte", "Quests.byte", "World.byte" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f));
 
                 Frames(600);
+                ConfirmNickname();
                 EventSystem.HostClick("StartGameButton");
                 Frames(2);
                 EventSystem.HostClick("LoadGameButton");

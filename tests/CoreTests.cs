@@ -154,6 +154,7 @@ namespace Tests
         {
             SceneManager.LoadScene("MainMenu");
             Frames(600);
+            GameTest.ConfirmNickname();
             Assert.True(EventSystem.HostClick("OptionsButton"));
             Frames(2);
         }
@@ -163,6 +164,7 @@ namespace Tests
         {
             SceneManager.LoadScene("MainMenu");
             Frames(600);
+            GameTest.ConfirmNickname();
             EventSystem.HostClick("StartGameButton");
             Frames(2);
             EventSystem.HostClick("NewGameButton");

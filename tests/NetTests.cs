@@ -42,6 +42,7 @@ namespace Tests
         {
             SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
             Frames(2);
+            ConfirmNickname();
             foreach (string name in new[] { "StartGameButton", "NewGameButton", "ClassicModeButton" })
             {
                 Assert.True(EventSystem.HostClick(name), name);
@@ -83,6 +84,7 @@ namespace Tests
             Assert.False(Assert.Single(Save.GetSaves()).isMultiplayer);
 
             Player.local = null;
+            ConfirmNickname();
             foreach (string name in new[] { "StartGameButton", "LoadGameButton", "LoadButton" })
             {
                 Assert.True(EventSystem.HostClick(name), name);
@@ -175,27 +177,26 @@ namespace Tests
             Assert.Equal(MessageBreakType.None, MessageBreakWindow.CurrentType);
         }
 
-        // From the menu's multiplayer screen: the nickname is asked first, then a game hosted by its name opens its lobby, is
-        // listed under that name (the lookup the server browser makes) and starts on the host's StartButton.
+        // The menu asks the nickname first and takes no click until then; a game hosted from its multiplayer screen opens its
+        // lobby under that nickname, is listed under its name (the lookup the server browser makes) and starts on StartButton.
         [Fact]
         public void AGameHostedFromTheMultiplayerScreenIsListedByItsNameAndStarts()
         {
             SceneManager.LoadScene(Host.Boot.FirstScene);
             for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != Scenes.MainMenu; i++) Frames(1);
             Frames(1500);
-            foreach (string name in new[] { "StartGameButton", "MultiplayerButton" })
-            {
-                Assert.True(EventSystem.HostClick(name), name);
-                Frames(5);
-            }
             Assert.True(EventSystem.HostSubmit("ab"));
             Frames(2);
             Assert.False(EventSystem.HostClick("NicknameOKButton"));
+            Assert.True(EventSystem.HostClick("StartGameButton"));
+            Frames(5);
+            Assert.False(EventSystem.HostClick("MultiplayerButton"));
+            Assert.True(EventSystem.HostClick("NicknameInput"));
             Assert.True(EventSystem.HostSubmit("Tester"));
             Frames(2);
             Assert.Equal("Tester", Profile.netNick);
 
-            foreach (string name in new[] { "HostServerTab", "ServerNameInput" })
+            foreach (string name in new[] { "StartGameButton", "MultiplayerButton", "HostServerTab", "ServerNameInput" })
             {
                 Assert.True(EventSystem.HostClick(name), name);
                 Frames(2);
@@ -207,6 +208,13 @@ namespace Tests
             MultiplayerManager manager = MultiplayerManager.instance;
             Assert.True(manager.isHost && NetworkServer.active);
             Assert.True(Object.FindObjectOfType<MultiplayerScreen>().isLobby);
+            Assert.True(EventSystem.HostClick("ChatInput"));
+            Assert.True(EventSystem.HostSubmit("hi"));
+            Frames(2);
+            Assert.EndsWith(": TESTER", GameObject.Find("HostName").GetComponent<Text>().text);
+            string chat = GameObject.Find("ChatText").GetComponent<Text>().text;
+            Assert.Contains("TESTER", chat.Split('\n')[0]);
+            Assert.EndsWith("TESTER:  hi", chat);
 
             var lobbies = new List<SteamLobbyInfo>();
             manager.searchByLobbyName = "Bunker";

@@ -24,6 +24,7 @@ namespace Tests
         {
             SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
             Frames(2);
+            ConfirmNickname();
             if (loadSave)
             {
                 // What the load window's line does for a single-player save.

@@ -40,6 +40,7 @@ namespace Tests
             // The Steam auth check publishes its session's result.
             Assert.Equal("k_EBeginAuthSessionResultOK", Steamworks.SteamFriends.GetFriendRichPresence(Steamworks.SteamUser.GetSteamID(), "SteamAuthTicketResult"));
             Frames(1500);
+            ConfirmNickname();
             Click("StartGameButton");
             Click("NewGameButton");
             Click("ClassicModeButton");
@@ -71,6 +72,7 @@ namespace Tests
             string save = Directory.GetDirectories(Save.path).Single();
             Assert.True(File.Exists(Path.Combine(save, "Player.byte")));
 
+            ConfirmNickname();
             Click("StartGameButton");
             Click("LoadGameButton");
             Click("SinglePlayerTab");

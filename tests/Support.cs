@@ -34,6 +34,13 @@ namespace Tests
             for (int i = 0; i < count; i++) EngineLoop.Frame();
         }
 
+        /// <summary>Confirms a nickname in the main menu's prompt, which holds the menu until then.</summary>
+        public static void ConfirmNickname()
+        {
+            UnityEngine.EventSystems.EventSystem.HostSubmit("Tester");
+            Frames(1);
+        }
+
         public virtual void Dispose()
         {
             if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);

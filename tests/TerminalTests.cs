@@ -36,6 +36,7 @@ namespace Tests
         {
             SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
             Frames(2);
+            ConfirmNickname();
             foreach (string name in new[] { "StartGameButton", "NewGameButton", "ClassicModeButton" })
             {
                 Assert.True(EventSystem.HostClick(name), name);

@@ -72,6 +72,7 @@ namespace Tests
         {
             SceneManager.LoadScene("MainMenu");
             Frames(2);
+            ConfirmNickname();
             Click("StartGameButton");
             Frames(1);
             Assert.True(Window<StartGameWindow>().IsOpen);
@@ -100,6 +101,7 @@ namespace Tests
             Escape();
             Frames(120);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            ConfirmNickname();
             Click("QuitButton");
             Assert.True(EngineLoop.QuitRequested);
         }

@@ -1,5 +1,5 @@
-// The start window's multiplayer screen: its tabs (server browser, host server, lobby), the nickname prompt, and the message
-// window it puts over the menu.
+// The start window's multiplayer screen: its tabs (server browser, host server, lobby) and the message window it puts over
+// the menu; the main menu's nickname prompt.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -32,7 +32,6 @@ namespace Host
                 .Set("serverBrowserScript", ServerBrowser(main, screen))
                 .Set("hostServerObject", HostServer(main, screen))
                 .Set("lobbyScript", Lobby(lobby, screen));
-            Nickname(go);
             return go;
         }
 
@@ -163,8 +162,8 @@ namespace Host
                 .Set("isNotReadySprite", Wire.Art<Sprite>("NotReady"));
         }
 
-        /// <summary>Asks the nickname (NicknameInput, at least 3 characters, then NicknameOKButton or Enter) when the screen first opens.</summary>
-        static void Nickname(GameObject parent)
+        /// <summary>Asks the nickname (NicknameInput, at least 3 characters, then NicknameOKButton or Enter) over the main menu, which it blocks until then.</summary>
+        public static void Nickname(GameObject parent)
         {
             GameObject go = parent.UI("NicknameWindow");
             var window = go.AddComponent<NicknameWindow>();

@@ -35,6 +35,7 @@ namespace Host
             GameObject window = notice.UI("Window").Inactive();
             window.Button("MessageBreakOKButton", breakWindow.PressOK);
             breakWindow.Set("window", window).Set("messageText", window.UI<Text>("Text"));
+            MultiplayerWindows.Nickname(canvas);
 
             // The intro over the menu: logos fade, then the menu fades in and takes input.
             var intro = new GameObject("MainMenuLogo", typeof(RectTransform), typeof(Canvas));
