@@ -24,6 +24,7 @@ namespace Tests
         {
             SceneManager.LoadScene(Host.MainMenuScene.Names[0]);
             Frames(2);
+            ConfirmNickname();
             if (loadSave)
             {
                 // What the load window's line does for a single-player save.
@@ -100,6 +101,19 @@ namespace Tests
             Assert.DoesNotContain(player.effects, e => e.id == "Warming");
             Assert.Contains(player.effects, e => e.id == "WarmingLeave");
             Assert.True(player.effects.Single(e => e.id == "Cold").active);
+        }
+
+        // The camera looks down at the player it follows, so the pointer on each side of the screen turns the player there.
+        [Fact]
+        public void ThePointerTurnsThePlayerToEachSideOfTheScreen()
+        {
+            StartGame();
+            foreach (var (mouse, angle) in new[] { ("1920 540", 90f), ("960 0", 180f), ("0 540", 270f), ("960 1080", 0f) })
+            {
+                Host.Program.Hand("mouse " + mouse);
+                Frames(60);
+                Assert.InRange(Mathf.DeltaAngle(Player.local.transform.eulerAngles.y, angle), -5, 5);
+            }
         }
 
         ItemModel DropInWorld(Player player, string id, int count)
@@ -246,6 +260,24 @@ namespace Tests
             Assert.InRange(health - rock.health.value, 8, 14);
         }
 
+        // The held right action starts the throw; the throw is the handler of the "ThrowHandStone" animation event.
+        [Fact]
+        public void AHandStoneStackIsEquippedAndAHeldRightActionThrowsOneOfIt()
+        {
+            StartGame();
+            Player player = Player.local;
+            player.inventory.Add(new Item("HandStone", 3));
+            UseFromInventory(player, "HandStone");
+            Assert.Equal(("HandStone", 3), (player.equipment.EquipedWeapon.id, (int)player.equipment.EquipedWeapon.count));
+            EngineLoop.HoldKey(KeyCode.Mouse1, true);
+            Frames(2);
+            EngineLoop.HoldKey(KeyCode.Mouse1, false);
+            Assert.True(player.GetComponentInChildren<Animator>().GetBool("ThrowHandStone"));
+            player.GetComponentInChildren<AnimationHealper>().ThrowHandStone();
+            Frames(2);
+            Assert.Equal(2, (int)player.equipment.EquipedWeapon.count);
+        }
+
         // No creature prefab exists: the blow is the GetHit a creature's Hit calls on the player. The skill
         // window's Learn spends the point and calls AddSkill.
         [Fact]
@@ -389,7 +421,7 @@ namespace Tests
 
         // The build menu's button calls Builder.Build when CanBuild allows. The builder's Update finds the spot by
         // Physics.Raycast (nothing here): the test does what its hit feeds, puts the preview there and lights the
-        // correct indicator; the left click then builds. The workshop's window upgrades and packs it.
+        // correct indicator; the left click then builds, a right click cancels. The workshop's window upgrades and packs it.
         [Fact]
         public void AWorkshopIsBuiltAndUpgradedForItsCostPackedAndUnpackedFreeAndRefusedWithoutResources()
         {
@@ -401,6 +433,13 @@ namespace Tests
             player.inventory.Add(new Item("Wood", 1));
             player.inventory.Add(new Item("Stone", 5));
             Assert.True(builder.CanBuild("Workshop"));
+            builder.Build("Workshop");
+            Frames(1);
+            EngineLoop.HoldKey(KeyCode.Mouse1, true);
+            Frames(2);
+            EngineLoop.HoldKey(KeyCode.Mouse1, false);
+            Frames(2);
+            Assert.True(builder.canBuild);
             var workshop = Place(player, "Workshop");
             Assert.False(player.inventory.Contains("Wood"));
             Assert.False(player.inventory.Contains("Stone"));

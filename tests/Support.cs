@@ -16,6 +16,9 @@ namespace Tests
         protected GameTest()
         {
             Host.Boot.Init(DataPath);
+            // A test on its own data leaves the colours and sounds loaded from there.
+            ColorSystem.ShutDown();
+            AudioSystem.ShutDown();
             UnityEngine.Random.InitState(1);
             Debug.unityLogger.logHandler = Log;
         }
@@ -30,6 +33,13 @@ namespace Tests
         protected static void Frames(int count)
         {
             for (int i = 0; i < count; i++) EngineLoop.Frame();
+        }
+
+        /// <summary>Confirms a nickname in the main menu's prompt, which holds the menu until then.</summary>
+        public static void ConfirmNickname()
+        {
+            UnityEngine.EventSystems.EventSystem.HostSubmit("Tester");
+            Frames(1);
         }
 
         public virtual void Dispose()

@@ -72,6 +72,7 @@ namespace Tests
         {
             SceneManager.LoadScene("MainMenu");
             Frames(2);
+            ConfirmNickname();
             Click("StartGameButton");
             Frames(1);
             Assert.True(Window<StartGameWindow>().IsOpen);
@@ -100,6 +101,7 @@ namespace Tests
             Escape();
             Frames(120);
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            ConfirmNickname();
             Click("QuitButton");
             Assert.True(EngineLoop.QuitRequested);
         }
@@ -284,7 +286,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UiEquipmentWindowShowsTheWornPieceWhichADragTakesOffIntoTheBag()
+        public void UiEquipmentWindowShowsTheWornPieceWhichADragTakesOffIntoTheBagWhereItsPopUpShows()
         {
             Player player = StartGame();
             player.equipment.EquipItem(new Item("LeatherHelmet"));
@@ -293,11 +295,18 @@ namespace Tests
             var window = Object.FindObjectOfType<EquipmentWindow>();
             EquipmentItem helm = window.equipmentSlots[(int)EquipmentItem.SlotType.Helm].GetComponentInChildren<EquipmentItem>();
             Assert.Equal("LeatherHelmet", helm.ItemID);
-            Drag(helm, GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[2]);
+            // Hovering a slot never filled shows no pop-up.
+            var hover = new PointerEventData(EventSystem.current);
+            ExecuteEvents.Execute(window.equipmentSlots[(int)EquipmentItem.SlotType.Boots].transform.Find("Item").gameObject, hover, ExecuteEvents.pointerEnterHandler);
+            Assert.Null(Object.FindObjectOfType<PopUpUIWindow>());
+            InventoryItem slot = GUICanvasSoul.Instance.GameInterface.InventoryUI.slotList[2];
+            Drag(helm, slot);
             Frames(1);
             Assert.Equal("LeatherHelmet", player.inventory.slots[2].id);
             Assert.Null(player.equipment.GetItem(ItemType.Helm));
             Assert.True(helm.empty);
+            ExecuteEvents.Execute(slot.gameObject, hover, ExecuteEvents.pointerEnterHandler);
+            Assert.Equal(Item.Title("LeatherHelmet"), Object.FindObjectOfType<PopUpUIWindow>().nameText.text);
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
