@@ -20,19 +20,28 @@ namespace UnityEngine.EventSystems
         public static EventSystem current => Existing ?? new GameObject("EventSystem").AddComponent<EventSystem>();
 
         // The current one without making one, for the checks Unity makes against a null current.
+        // Kept as they wake, so that the checks made on every frame don't search every object.
         internal static EventSystem Existing
         {
             get
             {
-                foreach (EventSystem es in FindObjectsOfType<EventSystem>())
+                s_All.RemoveAll(es => !es);
+                foreach (EventSystem es in s_All)
                 {
-                    if (es.enabled)
+                    if (es.enabled && es.gameObject.activeInHierarchy)
                     {
                         return es;
                     }
                 }
                 return null;
             }
+        }
+
+        static readonly List<EventSystem> s_All = new List<EventSystem>();
+
+        protected override void Awake()
+        {
+            s_All.Add(this);
         }
 
         public void SetSelectedGameObject(GameObject selected)

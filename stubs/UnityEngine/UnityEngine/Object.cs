@@ -104,17 +104,18 @@ namespace UnityEngine
 
         static IEnumerable<Object> FindAll(Type type)
         {
+            // The type is tested first: walking up to test activeInHierarchy costs more, and most objects don't match.
             foreach (GameObject go in EngineLoop.AllGameObjects.ToArray())
             {
-                if (!go || !go.activeInHierarchy) continue;
+                if (!go) continue;
                 if (type.IsInstanceOfType(go))
                 {
-                    yield return go;
+                    if (go.activeInHierarchy) yield return go;
                     continue;
                 }
                 foreach (Component c in go.m_Components)
                 {
-                    if (c && type.IsInstanceOfType(c)) yield return c;
+                    if (c && type.IsInstanceOfType(c) && go.activeInHierarchy) yield return c;
                 }
             }
         }

@@ -28,19 +28,25 @@ namespace UnityEngine
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
 
-        // The first enabled camera tagged MainCamera, as Unity finds it.
+        // The first enabled camera tagged MainCamera, as Unity finds it. Cameras are kept as they wake, so that the look-ups
+        // made on every frame don't search every object.
         public static Camera main
         {
             get
             {
-                foreach (Camera c in FindObjectsOfType<Camera>())
+                s_All.RemoveAll(c => !c);
+                foreach (Camera c in s_All)
                 {
-                    if (c.enabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"))
                         return c;
                 }
                 return null;
             }
         }
+
+        static readonly List<Camera> s_All = new List<Camera>();
+
+        void Awake() => s_All.Add(this);
 
         public void Render()
         {
