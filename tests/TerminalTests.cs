@@ -644,6 +644,7 @@ namespace Tests
             Frames(180);
             Assert.Equal(new Vector3(2320f, 5.5f, 2062f), Player.local.transform.position);
             Assert.Equal((new Index(46, 41), TileState.Loaded), (PlayerTile.index, PlayerTile.state));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 
         // Taking the photo (its sound and quest item) is data the game names elsewhere; here the camera opens and closes.
