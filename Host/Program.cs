@@ -1,4 +1,4 @@
-// The start: runs the frame loop and hands each line of standard input to the game as a key (pressed or held), the pointer, a click or typed text.
+// The start: runs the frame loop and hands each line of standard input to the game as a key (pressed or held), the pointer, a click, a hover or typed text.
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
@@ -11,7 +11,7 @@ namespace Host
 {
     public static class Program
     {
-        const string Usage = "input: key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> | click <object name> | type <text> | wait <frames> | quit";
+        const string Usage = "input: key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> | click <object name> [n] | hover <object name> [n] | type <text> | wait <frames> | quit";
 
         public static int Main(string[] args)
         {
@@ -72,6 +72,9 @@ namespace Host
                     return 0;
                 case "click":
                     if (!EventSystem.HostClick(rest)) Console.WriteLine("nothing to click named: " + rest);
+                    return 0;
+                case "hover":
+                    if (!EventSystem.HostHover(rest)) Console.WriteLine("nothing to hover named: " + rest);
                     return 0;
                 case "type":
                     if (!EventSystem.HostSubmit(rest)) Console.WriteLine("no input field is focused");

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem with the standalone input module's work: selection, keys from Input, the host's clicks and text.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -74,6 +75,7 @@ namespace UnityEngine.EventSystems
 
         // Host: a left click on the named active object (a name or a "Parent/Child" path) as the
         // standalone input module would deliver it. False, and nothing done, if no such object takes clicks.
+        // A number after the name picks one of several shown with that name, counted from the top ("SaveLine(Clone) 2").
         public static bool HostClick(string objectName)
         {
             GameObject target = FindClickTarget(objectName);
@@ -82,6 +84,19 @@ namespace UnityEngine.EventSystems
                 return false;
             }
             current.Click(target);
+            return true;
+        }
+
+        // Host: the pointer moved onto the named object (as HostClick finds it), without pressing: exit from
+        // what it leaves, enter into what it reaches.
+        public static bool HostHover(string objectName)
+        {
+            GameObject target = FindClickTarget(objectName);
+            if (target == null)
+            {
+                return false;
+            }
+            current.Hover(target, new PointerEventData(current) { position = target.transform.position });
             return true;
         }
 
@@ -151,7 +166,18 @@ namespace UnityEngine.EventSystems
             {
                 return null;
             }
+            int position = 1;
+            int space = objectName.LastIndexOf(' ');
+            if (space > 0 && int.TryParse(objectName.Substring(space + 1), out position))
+            {
+                objectName = objectName.Substring(0, space);
+            }
+            else
+            {
+                position = 1;
+            }
             string[] path = objectName.Split('/');
+            var shown = new List<GameObject>();
             foreach (Transform t in FindObjectsOfType<Transform>())
             {
                 GameObject go = t.gameObject;
@@ -171,9 +197,20 @@ namespace UnityEngine.EventSystems
                 {
                     continue;
                 }
-                return go;
+                shown.Add(go);
             }
-            return null;
+            return shown.OrderBy(go => HierarchyOrder(go.transform)).ElementAtOrDefault(position - 1);
+        }
+
+        // Top to bottom as a list shows its lines: by sibling index from the root down.
+        static string HierarchyOrder(Transform t)
+        {
+            string order = "";
+            for (; t != null; t = t.parent)
+            {
+                order = t.GetSiblingIndex().ToString("D6") + "/" + order;
+            }
+            return order;
         }
 
         static bool PathMatches(Transform t, string[] path)
@@ -205,8 +242,29 @@ namespace UnityEngine.EventSystems
         void Click(GameObject target)
         {
             var data = new PointerEventData(this) { button = PointerEventData.InputButton.Left, position = target.transform.position };
+            Hover(target, data);
 
-            // Pointer exit from what it leaves and enter into what it reaches, from the target up.
+            // Pressing elsewhere than the selection deselects it.
+            if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != m_CurrentSelected)
+            {
+                SetSelectedGameObject(null, data);
+            }
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler)
+                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            data.pointerPress = pressed;
+
+            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            if (pressed != null && pressed == clickHandler)
+            {
+                ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
+            }
+            data.pointerPress = null;
+        }
+
+        // Pointer exit from what it leaves and enter into what it reaches, from the target up.
+        void Hover(GameObject target, PointerEventData data)
+        {
             var hovered = new List<GameObject>();
             for (Transform t = target.transform; t != null; t = t.parent)
             {
@@ -228,23 +286,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             m_Hovered = hovered;
-
-            // Pressing elsewhere than the selection deselects it.
-            if (ExecuteEvents.GetEventHandler<ISelectHandler>(target) != m_CurrentSelected)
-            {
-                SetSelectedGameObject(null, data);
-            }
-            GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler)
-                ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            data.pointerPress = pressed;
-
-            ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerUpHandler);
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            if (pressed != null && pressed == clickHandler)
-            {
-                ExecuteEvents.Execute(pressed, data, ExecuteEvents.pointerClickHandler);
-            }
-            data.pointerPress = null;
         }
     }
 }
