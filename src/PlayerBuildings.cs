@@ -61,14 +61,16 @@ public class PlayerBuildings : IEnumerable<BuildingInfo>
     }
 
     /// <summary>
-    /// Once the world is loaded, gives the standing buildings their saved level.
+    /// Once the world is loaded, gives the standing buildings their saved level. A level the world
+    /// already holds is left as it is (a param of 0 or less is level 1, as Buildable.Load reads it),
+    /// so a fire keeps the burning state it saves in the same param.
     /// </summary>
     public void RestoreLocalBuildings()
     {
         foreach (var info in buildings)
         {
             var data = ObjectData.Get(info.uid);
-            if (data == null)
+            if (data == null || Mathf.Max(data.param, 1) == info.level)
             {
                 continue;
             }

@@ -11,6 +11,7 @@ public class WeaponItem : MonoBehaviour
 
     private Equipment equipment;
     private PopUpController popUp;
+    private string shownId;
 
     public Item Item
     {
@@ -48,6 +49,13 @@ public class WeaponItem : MonoBehaviour
     private void Refresh()
     {
         Item item = Item;
+        string id = item != null ? item.id : null;
+        if (id != shownId)
+        {
+            // Closes a pop-up still showing the weapon that left the hand.
+            GUICanvasSoul.Instance.PopUpCheckIfItemChange(shownId);
+            shownId = id;
+        }
         icon.enabled = item != null;
         icon.sprite = item != null ? Item.Icon(item.id) : null;
         if (popUp != null)

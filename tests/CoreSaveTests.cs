@@ -78,12 +78,15 @@ namespace Tests
             Assert.Equal(new[] { "2021-05-01-10-00-00", "2020-01-01-10-00-00" }, Dates());
             Assert.Equal("7", GameObject.Find("Days").GetComponent<Text>().text);
 
+            // The second line from the top is chosen by its position among the lines of one name.
+            Assert.True(EventSystem.HostClick("SaveLine(Clone) 2"));
+            Frames(1);
             EventSystem.HostClick("DeleteButton");
             Frames(1);
             EventSystem.HostClick("YesButton");
             Frames(1);
-            Assert.Equal(new[] { "2020-01-01-10-00-00" }, Dates());
-            Assert.False(Directory.Exists(Save.path + "2021-05-01-10-00-00 Bob"));
+            Assert.Equal(new[] { "2021-05-01-10-00-00" }, Dates());
+            Assert.False(Directory.Exists(Save.path + "2020-01-01-10-00-00 Alice"));
             Assert.True(Directory.Exists(Save.path + "Broken"));
         }
 

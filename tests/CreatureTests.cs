@@ -389,7 +389,8 @@ namespace Tests
         {
             StartGame();
             WorldData data = WorldData.instance;
-            foreach (Tile t in World.current)
+            // The world's edge has no place for a creature.
+            foreach (Tile t in World.current.Where(t => t.template.creaturesPositions.Count > 0))
             {
                 ZoneData zone = data.zones[Mathf.Min(t.zone, data.zones.Length - 1)];
                 ObjectData creature = t.objects.Single(o => Prefab.GetIds("Creatures").Contains(o.id));

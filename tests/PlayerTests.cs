@@ -44,6 +44,21 @@ namespace Tests
             Assert.True(Player.local && Player.local.control.standed);
         }
 
+        /// <summary>Saves, then loads that save into a fresh engine as the load window's line does.</summary>
+        void SaveAndLoad()
+        {
+            bool saved = false;
+            Player.local.StartCoroutine(Save.Saving(() => saved = true, null, false));
+            Frames(10);
+            Assert.True(saved);
+            string name = Save.current.name;
+            Host.Boot.Init(DataPath);
+            Player.local = null;
+            MultiplayerManager.instance = null;
+            Save.Load(name);
+            StartGame(true);
+        }
+
         [Fact]
         public void ColdStacksLowersWarmthOverItsDurationAndEnds()
         {
@@ -319,17 +334,7 @@ namespace Tests
             player.AddSkill("Sprint");
             player.experiences[ExperienceType.Hunt].value = 120;
             player.health.value = 60;
-            bool saved = false;
-            player.StartCoroutine(Save.Saving(() => saved = true, null, false));
-            Frames(10);
-            Assert.True(saved);
-
-            string name = Save.current.name;
-            Host.Boot.Init(DataPath);
-            Player.local = null;
-            MultiplayerManager.instance = null;
-            Save.Load(name);
-            StartGame(true);
+            SaveAndLoad();
             player = Player.local;
             Assert.Equal(7, player.inventory.Count("Stone"));
             Assert.Equal("LeatherArmor", player.equipment.GetItem(ItemType.Armor).id);
@@ -564,6 +569,14 @@ namespace Tests
             Assert.True(fire.IsBurning);
             Assert.False(player.inventory.Contains("Wood"));
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception || l.type == LogType.Error);
+
+            // It burns on through each save and load.
+            uint uid = fire.uid;
+            for (int round = 0; round < 2; round++)
+            {
+                SaveAndLoad();
+                Assert.True(((Burner)ObjectData.Get(uid).model).IsBurning);
+            }
         }
 
         // The shelter's window reads as many skills of each branch as the shelter's level.

@@ -223,7 +223,7 @@ namespace Tests
             Assert.Equal(Task.State.None, task.state);
             Quests.NotifyEvent(D.MouseAction, "S14AskForNewQuest");
             Assert.Equal(Task.State.Active, task.state);
-            Frames(60); // past the completion banner
+            Frames(180); // past the completion banner's 3 s
             Assert.Equal(new[] { "QUEST:FETCH_TITLE", "QUEST:FETCH:FETCHITEMS_INFO" }, Shown());
             NoErrors();
         }

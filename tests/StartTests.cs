@@ -77,13 +77,17 @@ namespace Tests
             Click("SinglePlayerTab");
             Click("SaveLine(Clone)");
             Click("LoadButton");
-            FramesUntil(() => Player.local != null, 600);
+            FramesUntil(() => Player.local != null && World.current.state == WorldState.ReadyAndLoaded, 600);
             Frames(10);
             Vector3 loaded = Player.local.transform.position;
             Assert.True(Mathf.Abs(walked.x - loaded.x) < 0.5f && Mathf.Abs(walked.z - loaded.z) < 0.5f,
                 "loaded at " + loaded + ", saved at " + walked);
 
-            // A day and a night pass at a coarse frame step, and the player's stats tick.
+            // A day and a night pass at a coarse frame step, and the player's stats tick: the day's blizzard (its chance
+            // made certain, a scene value) takes warmth. It would freeze a player who stands still, so this one wears
+            // what keeps out most of the cold.
+            Host.Wire.Set(WeatherController.instance, "chance", 1f);
+            Player.local.Get(StatType.ColdResistance).value = 90;
             float satiety = Player.local.satiety.value;
             float warm = Player.local.warm.value;
             int day = DayNightControl.Instance.DayCount;

@@ -644,6 +644,13 @@ namespace Tests
             Frames(180);
             Assert.Equal(new Vector3(2320f, 5.5f, 2062f), Player.local.transform.position);
             Assert.Equal((new Index(46, 41), TileState.Loaded), (PlayerTile.index, PlayerTile.state));
+
+            // Walking east off the world's edge, the player is brought back to the start.
+            EngineLoop.HoldKey(KeyCode.D, true);
+            for (int i = 0; i < 900 && !PlayerTile.index.Equals(WorldData.instance.firstWorldCenter); i++)
+                Frames(1);
+            EngineLoop.HoldKey(KeyCode.D, false);
+            Assert.Equal(WorldData.instance.firstWorldCenter, PlayerTile.index);
             Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
         }
 

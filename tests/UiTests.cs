@@ -311,6 +311,38 @@ namespace Tests
         }
 
         [Fact]
+        public void UiWeaponSlotShowsTheWeaponEquippedWithFAndItsPopUpAndClearsWhenTheSwapEmptiesTheHand()
+        {
+            Player player = StartGame();
+            // The new game's player wakes lying down and takes no weapon until standing.
+            for (int i = 0; i < 600 && !player.control.standed; i++)
+                Frames(1);
+            player.inventory.Add(new Item("StoneAxe"));
+            EngineLoop.PressKey(KeyCode.Alpha1);
+            Frames(2);
+            EngineLoop.PressKey(KeyCode.F);
+            Frames(2);
+            Assert.Equal("StoneAxe", player.equipment.EquipedWeapon.id);
+            Image icon = GUICanvasSoul.Instance.GameInterface.GetComponentInChildren<WeaponItem>().transform.Find("Icon").GetComponent<Image>();
+            Assert.True(icon.enabled);
+            Assert.NotNull(icon.sprite);
+            Assert.Same(Item.Icon("StoneAxe"), icon.sprite);
+            Host.Program.Hand("hover WeaponSlot");
+            PopUpUIWindow popUp = Object.FindObjectOfType<PopUpUIWindow>();
+            Assert.Equal(Item.Title("StoneAxe"), popUp.nameText.text);
+            Assert.Equal("Interface:equippable".T().ToUpper(), popUp.equipText.text);
+            // X puts the other weapon slot, still empty, in hand; the slot shows no weapon and takes no hover.
+            EngineLoop.PressKey(KeyCode.X);
+            Frames(2);
+            Assert.Null(player.equipment.EquipedWeapon);
+            Assert.Null(Object.FindObjectOfType<PopUpUIWindow>());
+            Assert.False(icon.enabled);
+            Assert.Null(icon.sprite);
+            Assert.False(EventSystem.HostHover("WeaponSlot"));
+            Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+        }
+
+        [Fact]
         public void UiTutorialStepCompletesOnItsActionAndSkipEndsIt()
         {
             StartGame();

@@ -154,12 +154,17 @@ namespace Host
             go.AddComponent<EquipmentCriticalController>().Set("criticalItemPrefab", critical);
         }
 
-        /// <summary>The local player's slots: the quick bar and the backpack panel (the backpack icon opens it).</summary>
+        /// <summary>The local player's slots: the quick bar, the backpack panel (the backpack icon opens it) and the weapon in hand (hover WeaponSlot).</summary>
         static void Inventory(GameObject root)
         {
             GameObject go = root.UI("Inventory");
             GameObject quick = go.UI("QuickSlots");
             GameObject backpack = go.UI("Backpack");
+
+            // Its pop-up starts off until a weapon is in hand.
+            GameObject weapon = go.UI("WeaponSlot");
+            weapon.AddComponent<WeaponItem>().Set("icon", weapon.UI<Image>("Icon"));
+            weapon.AddComponent<PopUpController>().Set("CurrentPopUpType", PopUpType("WeaponSlot")).enabled = false;
 
             GameObject slot = Wire.UIPrefab("Slot");
             slot.tag = "UI_Slot";

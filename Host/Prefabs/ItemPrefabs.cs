@@ -1,4 +1,4 @@
-// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size and health stats, its body and the usable that picks it up (a bag's use opens it).
+// The item prefabs ("Prefabs/Items/<id>", the PrefabStorage group "Items"): an ItemModel with its type, stack size, health stats and icon, its body and the usable that picks it up (a bag's use opens it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -92,6 +92,7 @@ namespace Host
             model.id = id;
             model.type = type;
             model.max = max;
+            model.icon = Wire.Art<Sprite>(id);
             model.stats = new List<Stat> { new Stat(StatType.Health) { value = 100 }, new Stat(StatType.HealthMax) { value = 100 } };
             EngineLoop.RegisterResource("Prefabs/Items/" + id, model);
             return model;

@@ -16,6 +16,11 @@ namespace Host
             Tile("Radio-1", TileType.Radiostation, 1).mapIcon = Wire.Art<Sprite>("Radio-1");
             Tile("Forest-1", TileType.Simple, 1, new Vector3(0, 0, 10));
             Tile("Field-1", TileType.Simple, 1);
+            // WorldData's right column, east of the second world: no ground, so a player on it is out of every tile's bounds,
+            // and no creature.
+            TileTemplate border = Tile("Border", TileType.Custom, 0);
+            UnityEngine.Object.DestroyImmediate(border.GetComponent<BoxCollider>());
+            border.creaturesPositions.Clear();
         }
 
         /// <summary>A tile: its template and a ground box the size of a tile (the tile's bounds hold the player).</summary>
