@@ -123,7 +123,7 @@ public class AIDetection : MonoBehaviour
 
     public bool IsAttractorVisible(Attractor target)
     {
-        if (target == null)
+        if (!EligibleTarget(target))
         {
             return false;
         }
