@@ -7,6 +7,7 @@ public partial class AIGuard : MonoBehaviour
 
 	private WaitForSeconds waitUpdate = new WaitForSeconds (0.5f);
 	private float detectionReduction = 10;
+	private Coroutine distanceRoutine;
 	private Vector3 target;
 	private Vector3 direction;
 
@@ -21,11 +22,25 @@ public partial class AIGuard : MonoBehaviour
 		target = transform.position;
 		direction = transform.forward;
 
-        StartCoroutine(DistanceChecking());
+        distanceRoutine = StartCoroutine(DistanceChecking());
     }
 
     void OnEnable()
     {
+        if (distanceRoutine != null)
+        {
+            StopCoroutine(distanceRoutine);
+            distanceRoutine = StartCoroutine(Restarting());
+        }
+    }
+
+    // A pooled guard is enabled before its data loads; like Start, it takes its post a frame later.
+    IEnumerator Restarting()
+    {
+        yield return null;
+        target = transform.position;
+        direction = transform.forward;
+        yield return DistanceChecking();
     }
 
     private bool OverMaxDistance()
