@@ -18,8 +18,8 @@ public class AnimationHealper : MonoBehaviour
         player = GetComponentInParent<Player>();
         Animator anim = GetComponentInChildren<Animator>();
         // The Animator's object gets the same list instance, not a copy. Colliders that already
-        // carry an AttackTrigger are not added to AttackTriggers, so that list can be shorter than
-        // HitColliders.
+        // carry an AttackTrigger have that trigger added to AttackTriggers. Null colliders are
+        // skipped, so that list can be shorter than HitColliders.
         if (HitColliders != null && HitColliders.Count > 0 && anim != null)
         {
             AnimationHealper animHealper = anim.GetComponent<AnimationHealper>();
@@ -27,8 +27,8 @@ public class AnimationHealper : MonoBehaviour
             foreach (Collider c in HitColliders)
             {
                 AttackTrigger at = c != null ? c.gameObject.GetComponent<AttackTrigger>() : null;
-                if (c != null && !at)
-                    AttackTriggers.Add(c.gameObject.AddComponent<AttackTrigger>());
+                if (c != null)
+                    AttackTriggers.Add(at ? at : c.gameObject.AddComponent<AttackTrigger>());
             }
             animHealper.HitColliders = HitColliders;
         }
