@@ -104,9 +104,9 @@ public partial class AnimationSerializer : NetworkBehaviour
     /// </summary>
     public void SetSpeed(float value)
     {
-        // Only a value whose magnitude exactly equals runSpeed, and that differs from the last one
-        // sent, goes over the network; intermediate speeds are never sent.
-        if (id != null && id.isLocalPlayer && (Mathf.Abs(value) == runSpeed) &&
+        // Only zero or a value whose magnitude exactly equals runSpeed, and that differs from the
+        // last one sent, goes over the network; intermediate speeds are never sent.
+        if (id != null && id.isLocalPlayer && (value == 0f || Mathf.Abs(value) == runSpeed) &&
             !Mathf.Approximately(lastSpeed, value))
         {
             CallCmd_SetSpeed(value);
