@@ -26,6 +26,7 @@ public class AssembleWindow : MonoBehaviour
 	bool isChamberRoom;
 	bool isTimer;
 	bool timerStarted;
+	bool isFilling;
 
 	void Start ()
 	{
@@ -76,6 +77,7 @@ public class AssembleWindow : MonoBehaviour
 
 	void FillPlayers()
 	{
+		isFilling = true;
 		// Offline only the local player is listed; online the synced assemble list is used.
 		if(!MultiplayerManager.instance)
 		{
@@ -94,6 +96,9 @@ public class AssembleWindow : MonoBehaviour
 				}
 			}
 		}
+		isFilling = false;
+		// With nobody listed yet every slot is empty, and the check would pass with no one ready.
+		if(isChamberRoom && players[0].myNickname != string.Empty) CheckAllReady ();
 	}
 
 	void AddPlayer(uint id,string _nickname, string _character, bool _isReady, bool _isCurrent = false)
@@ -108,7 +113,7 @@ public class AssembleWindow : MonoBehaviour
 				players[i].SetPlayer (_nickname, _character, _isReady);
 				if(_isCurrent) myPlayer = players[i];
 				// Only the teleport re-checks on join; the car waits for a ready call.
-				if(isChamberRoom) CheckAllReady ();
+				if(isChamberRoom && !isFilling) CheckAllReady ();
 				return;
 			}
 		}
