@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class ConditionalEffect : EffectBehaviour
 {
@@ -13,9 +14,9 @@ public class ConditionalEffect : EffectBehaviour
 		type = Stat.Type(param["stat"]);
 		effectId = param["effect"];
 		if (param.ContainsKey("delta"))
-			delta = float.Parse(param["delta"]) * Effect.deltaTime;
+			delta = float.Parse(param["delta"], CultureInfo.InvariantCulture) * Effect.deltaTime;
 		if (param.ContainsKey("value"))
-			value = float.Parse(param["value"]);
+			value = float.Parse(param["value"], CultureInfo.InvariantCulture);
 	}
 
 	protected override IEnumerator Performing()
