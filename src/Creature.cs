@@ -218,8 +218,8 @@ public class Creature : AIWalker
 
         /// <summary>
         /// Nothing is attached while inactive. Effects come either from an id equal to the state
-        /// name or from one prefixed by the creature id, and both add the effect under the state
-        /// name.
+        /// name or from one prefixed by the creature id, and each adds the effect under its own
+        /// id.
         /// </summary>
         public virtual void Attach()
         {
@@ -233,7 +233,7 @@ public class Creature : AIWalker
             }
             if (Effect.Has(creature.id + this.name))
             {
-                creature.AddEffect(this.name, true);
+                creature.AddEffect(creature.id + this.name, true);
             }
         }
 
@@ -245,7 +245,7 @@ public class Creature : AIWalker
             }
             if (Effect.Has(creature.id + this.name))
             {
-                creature.FinishEffect(this.name, creature.active);
+                creature.FinishEffect(creature.id + this.name, creature.active);
             }
         }
 
@@ -774,6 +774,7 @@ public class Creature : AIWalker
                 if (!targetWarming && sameLevel)
                 {
                     creature.control.AttackSprint(creature.target.position);
+                    creature.lastSprintTime = Time.time;
                     WorldSync.Attack(creature.uid, creature.target.position, true);
                 }
                 yield break;

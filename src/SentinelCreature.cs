@@ -114,7 +114,7 @@ public class SentinelCreature : Creature
                 // Skips the sprint when the target already carries the warming effect.
                 if (sentinel.target is Actor && (sentinel.target as Actor).effects.Any(e => e.id == sentinel.warming))
                 { }
-                else { sentinel.control.AttackSprint(sentinel.target.position); WorldSync.Attack(sentinel.uid, sentinel.target.position, true); }
+                else { sentinel.control.AttackSprint(sentinel.target.position); sentinel.lastSprintTime = Time.time; WorldSync.Attack(sentinel.uid, sentinel.target.position, true); }
             }
 
             else if (sentinel.canFind)

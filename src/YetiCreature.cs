@@ -189,6 +189,7 @@ public class YetiCreature : Creature
                 if (!(yeti.target is Actor) || !(yeti.target as Actor).effects.Any(e => e.id == yeti.warming))
                 {
                     yeti.control.AttackSprint(yeti.target.position);
+                    yeti.lastSprintTime = Time.time;
                     WorldSync.Attack(yeti.uid, yeti.target.position, true);
                 }
                 yield break;
