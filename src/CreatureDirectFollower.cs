@@ -52,7 +52,8 @@ public class CreatureDirectFollower : Building
     private void UpdateFollowTarget()
     {
         var hasTarget = m_FollowTargetUid != 0u;
-        m_FollowTarget = hasTarget ? ObjectData.Get(m_FollowTargetUid).model : null;
+        var targetData = hasTarget ? ObjectData.Get(m_FollowTargetUid) : null;
+        m_FollowTarget = targetData != null ? targetData.model : null;
         var target = m_FollowTarget != null ? m_FollowTarget.transform : null;
 
         m_RightRope.SetEndTransform(target);
