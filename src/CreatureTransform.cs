@@ -144,7 +144,7 @@ public partial class CreatureTransform : MonoBehaviour {
         }
         transform.forward = forward;
         velocity = Vector3.SmoothDamp(velocity, direction * intensity, ref acceleration, accelerationTime, maxAcceleration);
-        tr.Translate(velocity * creature.speed.value * Stat.baseSpeed * Time.deltaTime);
+        tr.Translate(velocity * creature.speed.value * Stat.baseSpeed * Time.deltaTime, Space.World);
         creature.control.animator.SetFloat("Speed", velocity.magnitude * creature.speed.value / 100f);
     }
 
