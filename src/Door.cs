@@ -137,9 +137,11 @@ public class Door : ActivatableTerminal
 				item.SetActive(false);
 			}
 		}
+		StopCoroutine("Unfade");
+		StopCoroutine("Fade");
 		for (int m = 0; m < m_Roofs.Length; m++)
 		{
-			StartCoroutine(Fade(m_Roofs[m]));
+			StartCoroutine("Fade", m_Roofs[m]);
 		}
 		StopCoroutine("SwitchCollider");
 		StartCoroutine(SwitchCollider());
@@ -165,9 +167,11 @@ public class Door : ActivatableTerminal
 				item.SetActive(true);
 			}
 		}
+		StopCoroutine("Fade");
+		StopCoroutine("Unfade");
 		for (int m = 0; m < m_Roofs.Length; m++)
 		{
-			StartCoroutine(Unfade(m_Roofs[m]));
+			StartCoroutine("Unfade", m_Roofs[m]);
 		}
 		StopCoroutine("SwitchCollider");
 		StartCoroutine(SwitchCollider());
