@@ -4,6 +4,7 @@ using UnityEngine;
 using System;
 using System.Xml;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 /// <summary>
 /// Templates loaded from XML live in infos; CreateEffect builds a fresh copy with its own
@@ -373,10 +374,10 @@ public class Effect
 						info.inPopup = bool.Parse(attr.Value);
 						break;
 					case "duration":
-						info.duration = float.Parse(attr.Value);
+						info.duration = float.Parse(attr.Value, CultureInfo.InvariantCulture);
 						break;
 					case "criticalPercent":
-						info.criticalPercent = float.Parse(attr.Value) / 100.0f;
+						info.criticalPercent = float.Parse(attr.Value, CultureInfo.InvariantCulture) / 100.0f;
 						break;
 				}
 			}
