@@ -44,16 +44,17 @@ class FinalTurretActivator : Terminal {
 
     // Method that is called when the terminal activates
     protected override void ActivateActive() {
-        // Once used, the seat becomes a zombie target, and it stays one until Exit sets the turret
-        // back to Usable.
-        tag = "ZombieTarget";
-
         // While the turret is AI controlled it cannot be taken; only a dialogue popup is shown.
         if (turret.m_Control == SideQuest1.Turret.Control.AI) {
             TextBubbles("Dialog:M3Final:TurretLaura_popup");
+            State = TerminalState.NonActive;
 
             return;
         }
+
+        // Once used, the seat becomes a zombie target, and it stays one until Exit sets the turret
+        // back to Usable.
+        tag = "ZombieTarget";
 
 
         if (m_Player && turret.m_Control != SideQuest1.Turret.Control.AI) {
