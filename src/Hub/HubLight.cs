@@ -49,6 +49,10 @@ namespace Hub
                 return;
             }
             aaflag = !aaflag;
+            if (!isInit)
+            {
+                Init();
+            }
             StartCoroutine(LightOn(normalColor));
         }
  
