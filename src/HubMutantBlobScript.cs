@@ -71,7 +71,7 @@ public partial class HubMutantBlobScript : MonoBehaviour {
 		// at this speed.
 		float root = v_4 - g * (g * dist * dist + 2.0f * y * v_2);
 		if (root < 0)
-			return 10.0f;
+			return -10.0f * Mathf.Deg2Rad;
 
 		// Takes the lower of the two launch angles. The sign is flipped to match the rotation
 		// direction of AngleAxis around the right axis. Example: v=11, g=9.8, dist=5, y=0 gives
