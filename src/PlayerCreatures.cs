@@ -67,7 +67,8 @@ public class PlayerCreatures
 
         DomesticateCreatureInfo info = CreatureInfo.Value;
         {
-            ObjectModel model = ObjectData.Get(info.uid).model;
+            ObjectData data = ObjectData.Get(info.uid);
+            ObjectModel model = data != null ? data.model : null;
             if (model == null)
             {
                 return null;
@@ -292,7 +293,7 @@ public class PlayerCreatures
     /// </summary>
     public void Serialize(BinaryWriter writer, bool last = false)
     {
-        bool isEmpty = CreatureInfo == null;
+        bool isEmpty = CreatureInfo == null || ObjectData.Get(CreatureInfo.Value.uid) == null;
         writer.Write(isEmpty == false);
 
         if (isEmpty)
