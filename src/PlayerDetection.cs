@@ -149,6 +149,15 @@ public class PlayerDetection : MonoBehaviour
     private void CheckCurrentVisibleCreaturesViaSphere()
     {
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, m_VisionRadius, layerMask);
+        foreach (var tracked in m_CurrentVisibleCreatures)
+        {
+            if (tracked.isDead)
+            {
+                var exp = Player.experiences[ExperienceType.Hunt];
+
+                exp.value += tracked.experience.value;
+            }
+        }
         // The list is rebuilt from scratch every scan, so creatures that leave the radius drop
         // out.
         m_CurrentVisibleCreatures.Clear();
