@@ -123,9 +123,9 @@ public class PopUpUIWindow : MonoBehaviour
         cookText.gameObject.SetActive(!resources && isUsable && iscook);
         placeableText.gameObject.SetActive(additionalinfo && !resources && isPlaceable);
         builtText.gameObject.SetActive(additionalinfo && !resources && isBuilt);
-        // This overrides the upgradeReqsText state set above, so with resources on that line ends
-        // up hidden even when isUpgradeReqs is set.
-        upgradeReqsText.gameObject.SetActive(additionalinfo && !resources && isUpgradeReqs);
+        // This overrides the upgradeReqsText state set above, so the line shows whenever
+        // additionalinfo and isUpgradeReqs are set, with or without resources.
+        upgradeReqsText.gameObject.SetActive(additionalinfo && isUpgradeReqs);
 
         if (additionalinfo)
         {
@@ -207,6 +207,7 @@ public class PopUpUIWindow : MonoBehaviour
                     {
                         // A chargeable item reuses the durability text as a charge line under the
                         // usable line.
+                        durabilityText.gameObject.SetActive(true);
                         durabilityTextRect = durabilityText.GetComponent<RectTransform>();
                         durabilityTextRect.sizeDelta = new Vector2(durabilityTextRect.sizeDelta.x, durabilityText.preferredHeight);
                         usableTextRect.localPosition = new Vector2(usableTextRect.localPosition.x, usableTextRect.localPosition.y - durabilityTextRect.sizeDelta.y);
