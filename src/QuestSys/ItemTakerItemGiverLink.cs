@@ -82,7 +82,7 @@ namespace QuestSys
             {
                 // Searches the whole root hierarchy for a giver with the same task id, including
                 // inactive objects; the result is cached.
-                Giver = transform.root.GetComponentsInChildren<QuestRewardGiver>().FirstOrDefault(o => o.GetTaskId() == m_taskId);
+                Giver = transform.root.GetComponentsInChildren<QuestRewardGiver>(true).FirstOrDefault(o => o.GetTaskId() == m_taskId);
             }
 
             if (Giver == null)
