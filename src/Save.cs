@@ -289,12 +289,6 @@ public class Save
 			yield break;
 		}
 
-		// A non-final save never clears a lastSave flag that is already set.
-		if (last)
-		{
-			lastSave = last;
-		}
-
 		if (current == null)
 		{
 			CreateSaveFile();
@@ -333,6 +327,12 @@ public class Save
 		{
 			Debug.Log("World not loaded, cancelling");
 			yield break;
+		}
+
+		// A non-final save never clears a lastSave flag that is already set.
+		if (last)
+		{
+			lastSave = last;
 		}
 
 		// isSaving is set only after every guard passes, so an early exit never leaves it stuck on
@@ -382,6 +382,7 @@ public class Save
 		}
 		finally 
 		{
+			current.isSaving = false;
 			// A successful replace or move has already taken the temp file, so deleting here only
 			// clears leftovers after a failure.
 			System.IO.File.Delete(configPathTemp);
@@ -390,7 +391,6 @@ public class Save
 			System.IO.File.Delete(worldPathTemp);
 		}
 
-		current.isSaving = false;
 		Debug.Log("Saving end");
 
 		// Failures are collected through SaveExceptionHandler, not thrown. OnFail gets the list,
@@ -430,6 +430,7 @@ public class Save
 		catch (Exception e)
 		{
 			Debug.LogException(e);
+			SaveExceptionHandler(e);
 		}
 	}
 
@@ -447,12 +448,27 @@ public class Save
 		catch (Exception e)
 		{
 			Debug.LogException(e);
+			exceptionHandler(e);
 		}
 	}
 
 	static IEnumerator WriteFileCoroutine(string filePath, Func<System.IO.BinaryWriter, Action<Exception>, IEnumerator> writeCoroutine, Action<Exception> exceptionHandler)
 	{
-		using (var fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create))
+		System.IO.FileStream fs = null;
+		try
+		{
+			fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+			exceptionHandler(e);
+		}
+		if (fs == null)
+		{
+			yield break;
+		}
+		using (fs)
 		using (var bw = new System.IO.BinaryWriter(fs))
 		{
 			yield return writeCoroutine(bw, exceptionHandler);
