@@ -46,6 +46,7 @@ public class ScreenCapture:MonoBehaviour
         DestroyImmediate(tmpRT);
 
         byte[] png = texture.EncodeToPNG();
+        DestroyImmediate(texture);
         string path = ScreenShotName();
         File.WriteAllBytes(path, png);
         ramkaImage.sprite = ramka;

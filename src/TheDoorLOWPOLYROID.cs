@@ -18,6 +18,7 @@ public class TheDoorLOWPOLYROID : MonoBehaviour
 
     Coroutine whiteFlashCoroutine;
     bool pictureTaken = false;
+    Texture2D photoTexture;
     ScreenCapture screenCapture;
     Terminal terminal;
 
@@ -49,6 +50,7 @@ public class TheDoorLOWPOLYROID : MonoBehaviour
                 Texture2D TexJpg = new Texture2D(1167, 1269);
                 TexJpg.LoadImage(bytesPng);
                 finalPhoto.texture = TexJpg;
+                photoTexture = TexJpg;
             }
 
             // The photo quest item is added even when no screen capture is set.
@@ -104,5 +106,6 @@ public class TheDoorLOWPOLYROID : MonoBehaviour
     private void OnDestroy()
     {
         canvassoul.closeWindowEvent -= CloseWindow;
+        if (photoTexture != null) Destroy(photoTexture);
     }
 }
