@@ -103,7 +103,7 @@ public partial class SentinelBlobScript : MonoBehaviour
             }
         }
         Actor actor = collider.GetComponent<Actor>();
-        if (actor == null || actor.tag != "Player") { return; }
+        if (actor == null || actor.tag != "Player" || blobDestroyed) { return; }
 
         // A player can be added more than once if they re-enter; each exit removes only one entry.
         actor.AddEffect(effectId, true);
