@@ -12,6 +12,7 @@ public class Shaker : MonoBehaviour
     private Vector3 moveX = new Vector3(1.2f, 0, 0);
     private Vector3 moveZ = new Vector3(0, 0, 1.2f);
     private bool shaking;
+    private Quaternion startRotation;
 
     /// <summary>
     /// A new shake cancels a running one. Stopping by name works only because the coroutine is also
@@ -22,6 +23,7 @@ public class Shaker : MonoBehaviour
         if(shaking)
         {
             StopCoroutine("ShakeCoroutine");
+            transform.localRotation = startRotation;
             shaking = false;
         }
 
@@ -31,6 +33,7 @@ public class Shaker : MonoBehaviour
     private IEnumerator ShakeCoroutine()
     {
         shaking = true;
+        startRotation = transform.localRotation;
 
         for (int i = 0; i < shakeCount; i++)
         {
