@@ -235,6 +235,8 @@ namespace SideQuest1
         /// </summary>
         IEnumerator LookToTarget(GameObject p_Target)
         {
+            if (p_Target == null)
+                yield break;
             // The goal rotation is computed once, so a moving target is not tracked during the
             // turn.
             Quaternion l_Rotation =
@@ -467,6 +469,7 @@ namespace SideQuest1
                     m_Control = Control.Off;
                     yield break;
                 }
+                m_Targets.RemoveAll(t => t == null);
                 if (m_Targets.Count == 0)
                 {
                     activeTarget = null;
