@@ -49,6 +49,8 @@ namespace SideQuest11
                 light.color = Color.red;
                 yield return YieldContainer.FixedUpdate;
             }
+            if (l_IntensityInit == 0)
+                yield break;
             while (true)
             {
                 while (light.intensity != l_IntensityInit)
