@@ -47,10 +47,10 @@ public partial class SimpleRotation : MonoBehaviour
 		get
 		{
 			// In BoundsCenter mode the pivot is the world bounds centre of the renderer; otherwise
-			// it is this transform's local position, used as a point.
+			// it is this transform's world position, used as a point.
 			return m_rotationType == RoatationPivotType.BoundsCenter
 				? this.renderer.bounds.center
-				: this.transform.localPosition;
+				: this.transform.position;
 		}
 	}
 
