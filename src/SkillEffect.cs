@@ -20,7 +20,7 @@ public class SkillEffect : EffectBehaviour
     public SkillEffect(Dictionary<string, string> param) : base(param)
     {
         type = (StatType) Enum.Parse(typeof(StatType), param["stat"]);
-        if (param.ContainsKey("bonus")) bonus = float.Parse(param["bonus"]);
+        if (param.ContainsKey("bonus")) bonus = float.Parse(param["bonus"], System.Globalization.CultureInfo.InvariantCulture);
         if (param.ContainsKey("forMove")) forMove = bool.Parse(param["forMove"]);
         if (param.ContainsKey("effect")) effectId = param["effect"];
     }

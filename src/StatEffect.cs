@@ -22,10 +22,10 @@ public class StatEffect : EffectBehaviour
         type = (StatType) System.Enum.Parse(typeof(StatType), param["stat"]);
         if (param.ContainsKey("color"))
             ColorUtility.TryParseHtmlString(param["color"], out color);
-        if (param.ContainsKey("value")) value = float.Parse(param["value"]);
-        if (param.ContainsKey("bonus")) bonus = float.Parse(param["bonus"]);
+        if (param.ContainsKey("value")) value = float.Parse(param["value"], System.Globalization.CultureInfo.InvariantCulture);
+        if (param.ContainsKey("bonus")) bonus = float.Parse(param["bonus"], System.Globalization.CultureInfo.InvariantCulture);
         // Stored delta is half the parameter value, e.g. "4" becomes 2 per tick.
-        if (param.ContainsKey("delta")) delta = float.Parse(param["delta"]) * .5f;
+        if (param.ContainsKey("delta")) delta = float.Parse(param["delta"], System.Globalization.CultureInfo.InvariantCulture) * .5f;
         if (param.ContainsKey("effect")) effectId = param["effect"];
     }
 
