@@ -91,11 +91,15 @@ public class Task : QuestSys.ISerializedTask
         yield return new WaitForSeconds(timer);
         if (type == TaskDependency.DependencyType.Start && value == "Main_tutor")
             Singleton<QuestSystem>.GetInstance().SetFirstPriorityQuest();
+        bool wasEarlyCompleted = IsEarlyCompleted;
         Activate();
-        if (IsEarlyCompleted)
+        if (wasEarlyCompleted)
         {
-            IsEarlyCompleted = false;
-            CompleteWithoutCheckin();
+            if (IsEarlyCompleted)
+            {
+                IsEarlyCompleted = false;
+                CompleteWithoutCheckin();
+            }
             yield break;
         }
 
