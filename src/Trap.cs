@@ -99,15 +99,15 @@ public class Trap : Buildable
     {
         Actor target = other.GetComponent<Actor>();
 
-        if (target != null && target.name != null && target.name == "Rabbit" )
-        {
-            // Counted before the armed check, so this runs even on an unarmed trap.
-            SteamAchievements.RabbitsKilledWithTrap++;
-        }
-
         if (!enabled || target == null || target.isDead)
         {
             return;
+        }
+
+        if (target.name != null && target.name == "Rabbit" )
+        {
+            // Counted only once the armed trap actually strikes a living rabbit.
+            SteamAchievements.RabbitsKilledWithTrap++;
         }
        
         // Disarms before striking so that a second creature entering cannot trigger it again.
