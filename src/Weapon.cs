@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -85,14 +86,14 @@ public class Weapon
                 {
                     case "id": weapon.id = a.Value; break;
                     case "min":
-                        weapon.min = float.Parse(a.Value);
+                        weapon.min = float.Parse(a.Value, CultureInfo.InvariantCulture);
                         // A "min" attribute sets tmin to twice its value, and "max" sets tmax via
                         // the throw multiplier; explicit tmin or tmax attributes override this
                         // only when they come later in the element.
                         weapon.tmin = weapon.min * 2.0f;
                         break;
                     case "max":
-                        weapon.max = float.Parse(a.Value);
+                        weapon.max = float.Parse(a.Value, CultureInfo.InvariantCulture);
                         weapon.tmax = weapon.max * Weapon.c_DefaultThrowDamageMultipler;
                         break;
                     case "place": weapon.place = ((WeaponPlace)System.Enum.Parse(typeof(WeaponPlace), a.Value)); break;
@@ -102,11 +103,11 @@ public class Weapon
                     case "splash": weapon.isSplash = bool.Parse(a.Value); break;
                     case "range": weapon.isRange = bool.Parse(a.Value); break;
                     case "ammos": weapon.ammos = a.Value.Split(','); break;
-                    case "tmin": weapon.tmin = float.Parse(a.Value); break;
-                    case "tmax": weapon.tmax = float.Parse(a.Value); break;
-                    case "hitDbCost": weapon.hitDbCost = float.Parse(a.Value); break;
-                    case "throwDbCost": weapon.throwDbCost = float.Parse(a.Value); break;
-                    case "throwDbFailCost": weapon.throwDbFailCost = float.Parse(a.Value); break;
+                    case "tmin": weapon.tmin = float.Parse(a.Value, CultureInfo.InvariantCulture); break;
+                    case "tmax": weapon.tmax = float.Parse(a.Value, CultureInfo.InvariantCulture); break;
+                    case "hitDbCost": weapon.hitDbCost = float.Parse(a.Value, CultureInfo.InvariantCulture); break;
+                    case "throwDbCost": weapon.throwDbCost = float.Parse(a.Value, CultureInfo.InvariantCulture); break;
+                    case "throwDbFailCost": weapon.throwDbFailCost = float.Parse(a.Value, CultureInfo.InvariantCulture); break;
                 }
             }
             // Duplicate ids make Dictionary.Add throw, which stops the load.
