@@ -172,7 +172,7 @@ public partial class WorldSync : NetworkBehaviour
         // client that has one.
         if (Singleton<WildMap.MapController>.GetInstance().TryGetLocalMarker(out pos))
         {
-            CallCmd_SendMarkerToEveryone(pos, Player.local.uid);
+            SendMarkerToEveryone(pos, Player.local.uid);
         }
     }
     public static void RemoveMarker(uint ownerUid)
