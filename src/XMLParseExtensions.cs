@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -24,8 +25,8 @@ public static class XmlParseExtensions
 			return 0f;
 				
 		var f = 0f;
-		// float.TryParse uses the current culture, so the decimal separator depends on it.
-		if(float.TryParse(attribute.Value, out f))
+		// The invariant culture is used, so the decimal separator is always a dot.
+		if(float.TryParse(attribute.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))
 			return f;
 		
 		Debug.LogError($"Cannot parse float attribute: {attribute.Name}");
