@@ -123,5 +123,33 @@ namespace Tests
                 Assert.Equal(4, DayNightControl.Instance.DayCount);
             }
         }
+
+        [Fact]
+        public void ASaveWhoseFileCannotBeReplacedReportsFailureAndNotSuccess()
+        {
+            CoreUi.StartNewGame();
+            Save.CreateSaveFile();
+            // A folder in the way of Config.byte: the temp file cannot take its place.
+            Directory.CreateDirectory(Path.Combine(Save.pathToSave, "Config.byte"));
+            bool saved = false;
+            int errors = -1;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, e => errors = e.Count, false));
+            CoreUi.RunUntil(() => saved || errors >= 0);
+            Assert.False(saved);
+            Assert.True(errors > 0);
+        }
+
+        [Fact]
+        public void AFinalSaveRefusedWhileLoadingSucceedsWhenTriedAgain()
+        {
+            CoreUi.StartNewGame();
+            Save.CreateSaveFile();
+            Save.current.questsLoaded = false;
+            World.current.StartCoroutine(Save.Saving(null, null, true));
+            Save.current.questsLoaded = true;
+            bool saved = false;
+            World.current.StartCoroutine(Save.Saving(() => saved = true, null, true));
+            CoreUi.RunUntil(() => saved);
+        }
     }
 }

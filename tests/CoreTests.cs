@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Craft;
@@ -68,6 +69,26 @@ namespace Tests
             Assert.True(AudioSystem.IsInstance() && ColorSystem.IsInstance() && CraftSystem.IsInstance());
             Assert.True(Effect.Has("Starvation"));
             Assert.False(Singleton<InitializeScene>.IsInstance());
+        }
+
+        // The data is written with a dot: on a machine whose culture has a decimal comma Starvation still takes 0.01 a tick.
+        [Fact]
+        public void EffectDataReadsTheSameUnderADecimalCommaCulture()
+        {
+            CultureInfo before = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                Effect.Load();
+                Assert.Equal(-0.01f, ((StatEffect)Effect.CreateEffect("Starvation").behaviours[0]).delta);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
         }
 
         [Fact]

@@ -130,6 +130,21 @@ namespace Tests
 
         static string Chat() => GUICanvasSoul.Instance.GameInterface.GameChat.GetComponentsInChildren<Text>(true).Select(t => t.text).FirstOrDefault(t => t.Contains("<color")) ?? "";
 
+        // A timed task whose event came before it activated completes once: one announcement, one CompleteTask event.
+        [Fact]
+        public void ATimedOnceTaskWhoseEventCameFirstCompletesOnce()
+        {
+            StartGame();
+            Task task = TaskOf("S2MassGrave", "S2StartTheGenerator");
+            task.timer = 0.2f;
+            Quests.NotifyEvent(D.QuestEvent, "S2Generator");
+            Assert.Equal(Task.State.None, task.state);
+            Frames(60);
+            Assert.Equal(Task.State.Complete, task.state);
+            Assert.Single(Log.Lines, l => l.text.StartsWith("complete without checkin: task: S2StartTheGenerator "));
+            NoErrors();
+        }
+
         [Fact]
         public void ThePanelShowsThePriorityTaskTheJournalListsTheQuestsAndANewQuestIsAnnounced()
         {

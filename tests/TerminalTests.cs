@@ -453,6 +453,23 @@ namespace Tests
             Assert.Equal(TerminalState.Error, PlayerTile.GetState("Door").state);
         }
 
+        // Closed while its roof still fades out, the door brings the roof back whole rather than leaving it half faded.
+        [Fact]
+        public void ADoorClosedJustAfterOpeningBringsItsRoofBack()
+        {
+            HostGame();
+            Renderer roof = new GameObject("Roof").AddComponent<MeshRenderer>();
+            roof.material.color = Color.white;
+            Door door = PlaceDoor("Door");
+            door.m_Roofs = new[] { roof };
+            door.Open();
+            Frames(10);
+            door.Close();
+            Frames(120);
+            Assert.True(roof.gameObject.activeSelf);
+            Assert.Equal(1f, roof.materials[0].color.a);
+        }
+
         [Fact]
         public void AQuestKeyLockRefusesWithoutItsKeyAndOpensWithItTakingTheKey()
         {
