@@ -546,7 +546,7 @@ public class ObjectData {
 		for (int i = 0; i < count; i++) {
 			// Newer formats read the uid and removed flag before each record. A removed entry
 			// carries no body, so the loop moves on to the next one.
-			if (version >= Save.FormatVersion.ISSUE_836) {
+			if (version >= Save.FormatVersion.v0_8_6) {
 				uint d = reader.ReadUInt32();
 				if (UidChangable(d)) {
 					changed.Add(d);
@@ -597,7 +597,7 @@ public class ObjectData {
 	private void Deserialize(int idHash,BinaryReader reader,Save.FormatVersion version,out bool removed) {
 		removed = false;
 		this.idHash = idHash;
-		if (version < Save.FormatVersion.ISSUE_836) {
+		if (version < Save.FormatVersion.v0_8_6) {
 			removed = reader.ReadBoolean();
 		}
 		// Going through the setters marks the object changed, as long as its uid is changable.
@@ -606,7 +606,7 @@ public class ObjectData {
 		position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 		eulerAngles = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
 		isShared = reader.ReadBoolean();
-		if (version >= Save.FormatVersion.ISSUE_836) {
+		if (version >= Save.FormatVersion.v0_8_6) {
 			owner = (PlayerCharacter)reader.ReadByte();
 		}
 		if (removed) {

@@ -38,7 +38,7 @@ public class Save
 		v0_8_3 = 11,
 		v0_8_4 = 12,
 		v0_8_5 = 13,
-		ISSUE_836 = 14,
+		v0_8_6 = 14,
 		WildMap = 15,
 		PlayerMarker = 16,
 		ExtendedQuestData = 17,
@@ -589,7 +589,7 @@ public class Save
 	/// </summary>
 	static FormatVersion VersionFrom(float version)
 	{
-		for (var v = FormatVersion.ISSUE_836; v <= latestFormatVersion; v++)
+		for (var v = FormatVersion.v0_8_6; v <= latestFormatVersion; v++)
 			if (version == VersionToFloat(v))
 				return v;
 		if (version == 0.85f)
@@ -647,7 +647,7 @@ public class Save
 				return 0.84f;
 			case FormatVersion.v0_8_5:
 				return 0.85f;
-			case FormatVersion.ISSUE_836:
+			case FormatVersion.v0_8_6:
 			case FormatVersion.WildMap:
 			case FormatVersion.PlayerMarker:
 			case FormatVersion.ExtendedQuestData:
@@ -658,7 +658,7 @@ public class Save
 			case FormatVersion.Release_2_0_0:
 			case FormatVersion.Release_2_1_1:
 			case FormatVersion.TheBorder:
-				// One hundredth per format after 0.85: ISSUE_836 is 0.86, TheBorder 0.96.
+				// One hundredth per format after 0.85: v0_8_6 is 0.86, TheBorder 0.96.
 				return (85 + (int)version - (int)FormatVersion.v0_8_5) / 100f;
 			default:
 				return -1f;
