@@ -15,12 +15,12 @@ public partial class WorldSync : NetworkBehaviour
 	/// see the mount must run it itself. It relies on FinalTurretActivator.turret and .instance
 	/// being set.
 	/// </summary>
-	void cet()
+	void ToggleTurretSeat()
 	{
 		// Being parented to this player means the turret is already mounted by it, so this call
 		// toggles: a mounted player leaves the turret, any other state mounts it.
-		bool tutut = FinalTurretActivator.turret.transform.parent == transform;
-		if (tutut)
+		bool mounted = FinalTurretActivator.turret.transform.parent == transform;
+		if (mounted)
 		{
 			FinalTurretActivator.turret.tag = "Usable";
 			// Clearing stayPosition on leave is the counterpart of the StayStill coroutine started
@@ -35,17 +35,17 @@ public partial class WorldSync : NetworkBehaviour
 		else
 		{
 			// While mounted, the turret is retagged so code that searches by tag treats it as a
-			// target, not as something to use. Line 22 restores "Usable" on leave so it can be
+			// target, not as something to use. The leave branch restores "Usable" so it can be
 			// mounted again.
 			FinalTurretActivator.turret.tag = "ZombieTarget";
 			// The coroutine is owned by this WorldSync, not the turret. Unity stops it if this
 			// player's object is disabled or destroyed while mounted.
 			StartCoroutine(FinalTurretActivator.turret.StayStill());
 			// The first AnimationHealper found under this player is moved to the turret's seat,
-			// given as a local position. Line 25 sets it back to zero, so both branches must
+			// given as a local position. The leave branch sets it back to zero, so both branches must
 			// target the same child.
 			GetComponentInChildren<AnimationHealper>().transform.localPosition = FinalTurretActivator.instance.playerPlace.localPosition;
-			// The turret's current parent must be saved before line 34 moves it under the player.
+			// The turret's current parent must be saved before the last line moves it under the player.
 			// Otherwise the leave branch would restore the wrong parent and the turret would stay
 			// in the player's hierarchy.
 			FinalTurretActivator.instance.defaultParent = FinalTurretActivator.turret.transform.parent;

@@ -1218,7 +1218,7 @@ public partial class WorldSync : NetworkBehaviour
     }
 
     /// <summary>
-    /// Runs on the seated player's own instance, so cet mounts the turret on that player.
+    /// Runs on the seated player's own instance, so ToggleTurretSeat mounts the turret on that player.
     /// </summary>
     [ClientRpc]
     void Rpc_FinalTurretSeat(NetworkInstanceId senderId)
@@ -1226,7 +1226,7 @@ public partial class WorldSync : NetworkBehaviour
         MultiplayerManagerDebugger.Singleton.LogMessage("[RPC] FinalTurretSeat");
         if (senderId != Player.localId && FinalTurretActivator.turret != null)
         {
-            cet();
+            ToggleTurretSeat();
         }
     }
 
