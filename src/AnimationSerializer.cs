@@ -40,7 +40,7 @@ public partial class AnimationSerializer : NetworkBehaviour
 
     float lastSpeed;
 
-    float cXz;
+    float angleVelocity;
 
     void Start()
     {
@@ -250,8 +250,8 @@ public partial class AnimationSerializer : NetworkBehaviour
         // Standing still makes x/z equal 0/0, which is NaN; that is mapped to 0 so SmoothDamp is
         // not poisoned.
         moveangle = !float.IsNaN(moveangle) ? moveangle : 0;
-        // cXz is SmoothDamp's velocity state and must persist between frames.
-        befAngle = Mathf.SmoothDamp(befAngle, moveangle, ref cXz, rotationTime);
+        // angleVelocity is SmoothDamp's velocity state and must persist between frames.
+        befAngle = Mathf.SmoothDamp(befAngle, moveangle, ref angleVelocity, rotationTime);
         control.SetLegOrientation(befAngle);
 
         if (isSmoothing)

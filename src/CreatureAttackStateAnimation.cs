@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CreatureAttackStateAnimation : StateMachineBehaviour 
 {
-	CreatureControl ccc;
+	CreatureControl creatureControl;
 
 	/// <summary>
 	/// All callbacks are empty, so attaching this to a state has no effect.

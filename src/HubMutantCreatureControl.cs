@@ -75,13 +75,13 @@ public class HubMutantCreatureControl : CreatureControl
             Countdown += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
-        GameObject blobi = Instantiate(blob, Rib);
+        GameObject blobCopy = Instantiate(blob, Rib);
         creature.sound.Play(SoundType.Skill_1, 10);
-        // Growth runs on the template blob, not on the spawned copy blobi.
+        // Growth runs on the template blob, not on the spawned blobCopy.
         blob.GetComponent<HubMutantBlobStaticScript>().StartCoroutine(blob.GetComponent<HubMutantBlobStaticScript>().BlobGrowth());
         // worldPositionStays is true, so the copy keeps its world pose while it moves from rib to
         // arm.
-        blobi.transform.SetParent(Arm, true);
+        blobCopy.transform.SetParent(Arm, true);
         Countdown = 0;
         while (Countdown <= 0.8f)
         {
@@ -101,7 +101,7 @@ public class HubMutantCreatureControl : CreatureControl
         {
             creature.sound.Play(SoundType.Skill_3, 10);
         }
-        Destroy(blobi, 0);
+        Destroy(blobCopy, 0);
         HMcreature.AnimIsRunning = false;
         yield return new WaitForEndOfFrame();
     }

@@ -9,7 +9,7 @@ class MedicalBed : Terminal
 {
     public Transform place;
     public int placeId;
-    private Player p;
+    private Player player;
     private ParticleSystem particle;
 
     /// <summary>
@@ -38,7 +38,7 @@ class MedicalBed : Terminal
             if (BedsEngaged[placeId])
                 return false;
             m_Player = sender;
-            p = sender;
+            player = sender;
             particle.Play();
             m_Sound.Loop("MedicalBed", 10f);
             // The position is saved so leaveBed can put the player back there.
@@ -51,8 +51,8 @@ class MedicalBed : Terminal
             // The controller is turned off before teleporting, so it does not override the new
             // position.
             sender.control.controller.enabled = false;
-            p.transform.position = place.position;
-            p.transform.rotation = place.rotation;
+            player.transform.position = place.position;
+            player.transform.rotation = place.rotation;
             BedsEngaged[placeId] = true;
             var transport = sender.GetComponent<Transport>();
             if (transport)
@@ -68,22 +68,22 @@ class MedicalBed : Terminal
     private void leaveBed(string windowId)
     {
         // Reacts only to closing the control hint window, and only while a player is set.
-        if (!p || windowId != "controlhint")
+        if (!player || windowId != "controlhint")
             return;
         particle.Stop();
         m_Sound.StopLoop();
         m_Sound.Stop();
         GUICanvasSoul.Instance.closeWindowEvent -= leaveBed;    
-        p.control.controller.enabled = true;
-        p.transform.position = lastPosition; 
-        p.control.animatorSetTrigger("MedicalBedOver");
-        p.FinishEffect("MedicalBed");
+        player.control.controller.enabled = true;
+        player.transform.position = lastPosition; 
+        player.control.animatorSetTrigger("MedicalBedOver");
+        player.FinishEffect("MedicalBed");
         GUICanvasSoul.Instance.moveBlocker = false;
         BedsEngaged[placeId] = false;
-        var transport = p.GetComponent<Transport>();
+        var transport = player.GetComponent<Transport>();
         if (transport)
         {
-            transport.CallCmd_MedicalBed(p.transform.position, p.transform.eulerAngles, placeId, false);
+            transport.CallCmd_MedicalBed(player.transform.position, player.transform.eulerAngles, placeId, false);
         }
     }
 }

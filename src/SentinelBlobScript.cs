@@ -74,9 +74,9 @@ public partial class SentinelBlobScript : MonoBehaviour
 
         // Discriminant of the launch-angle formula. A negative value means the target is out of
         // reach at speed v.
-        float cal_1 = speed_4 - g * (g * horDist * horDist + 2 * verDist * speed_2);
+        float discriminant = speed_4 - g * (g * horDist * horDist + 2 * verDist * speed_2);
 
-        if (cal_1 < 0) //tartget dist > v ==> cal_1 < 0
+        if (discriminant < 0) //tartget dist > v ==> discriminant < 0
         {
             // Out-of-reach targets get a fixed 10 radians, which is about 573 degrees after
             // conversion and is not a real solution.
@@ -84,9 +84,9 @@ public partial class SentinelBlobScript : MonoBehaviour
         }
 
         // Subtracting the root picks the lower of the two possible launch angles.
-        float cal_2 = speed_2 - Mathf.Sqrt(cal_1);
+        float lowRoot = speed_2 - Mathf.Sqrt(discriminant);
 
-        float projectileAngle = -Mathf.Atan2(cal_2, g * horDist);
+        float projectileAngle = -Mathf.Atan2(lowRoot, g * horDist);
         return projectileAngle;
     }
 

@@ -81,15 +81,15 @@ public partial class Transport : NetworkBehaviour
             Cmd_GetName(thisPlayerName);
 
             using (System.IO.MemoryStream equip = new System.IO.MemoryStream())
-            using (System.IO.BinaryWriter bQua = new System.IO.BinaryWriter(equip))
+            using (System.IO.BinaryWriter equipWriter = new System.IO.BinaryWriter(equip))
             {
-                Player.equipment.Serialize(bQua);
+                Player.equipment.Serialize(equipWriter);
                 Cmd_SendPlayerEquip(netId, equip.ToArray());
             }
             using (System.IO.MemoryStream creature = new System.IO.MemoryStream())
-            using (System.IO.BinaryWriter cBin = new System.IO.BinaryWriter(creature))
+            using (System.IO.BinaryWriter creatureWriter = new System.IO.BinaryWriter(creature))
             {
-                Player.creatures.Serialize(cBin, false);
+                Player.creatures.Serialize(creatureWriter, false);
                 Cmd_SendPlayerCreature(netId, creature.ToArray());
             }
         }
@@ -244,9 +244,9 @@ public partial class Transport : NetworkBehaviour
         World.current.OnWorldReady(() =>
         {
             using (System.IO.MemoryStream creature = new System.IO.MemoryStream(data))
-            using (System.IO.BinaryReader cBin = new System.IO.BinaryReader(creature))
+            using (System.IO.BinaryReader creatureReader = new System.IO.BinaryReader(creature))
             {
-                Player.creatures.Deserialize(cBin, Save.FormatVersion.v0_8_5);
+                Player.creatures.Deserialize(creatureReader, Save.FormatVersion.v0_8_5);
             }
         });
     }
@@ -267,10 +267,10 @@ public partial class Transport : NetworkBehaviour
         World.current.OnWorldReady(() =>
         {
             var equip = new System.IO.MemoryStream(data);
-            var bQua = new System.IO.BinaryReader(equip);
-            Player.equipment.Deserialize(bQua, Save.FormatVersion.v0_8_5);
+            var equipReader = new System.IO.BinaryReader(equip);
+            Player.equipment.Deserialize(equipReader, Save.FormatVersion.v0_8_5);
             equip.Close();
-            bQua.Close();
+            equipReader.Close();
         });
     }
 
@@ -283,9 +283,9 @@ public partial class Transport : NetworkBehaviour
             if(trans.netId == newPlayer) continue;
 
             using (System.IO.MemoryStream equip = new System.IO.MemoryStream())
-            using (System.IO.BinaryWriter bQua = new System.IO.BinaryWriter(equip))
+            using (System.IO.BinaryWriter creatureWriter = new System.IO.BinaryWriter(equip))
             {
-                trans.Player.creatures.Serialize(bQua, false);
+                trans.Player.creatures.Serialize(creatureWriter, false);
                 MultiplayerManager.instance.allTransports[newPlayer.Value].TargetSetPlayerCreature(connectionToClient,trans.netId, equip.ToArray());
             }
         }
@@ -297,9 +297,9 @@ public partial class Transport : NetworkBehaviour
         World.current.OnWorldReady(() =>
         {
         using (System.IO.MemoryStream equip = new System.IO.MemoryStream(equipData))
-        using (System.IO.BinaryReader bQua = new System.IO.BinaryReader(equip))
+        using (System.IO.BinaryReader creatureReader = new System.IO.BinaryReader(equip))
         {
-            MultiplayerManager.instance.allTransports[player.Value].Player.creatures.Deserialize(bQua, Save.FormatVersion.v0_8_5);
+            MultiplayerManager.instance.allTransports[player.Value].Player.creatures.Deserialize(creatureReader, Save.FormatVersion.v0_8_5);
         }
         });
     }
@@ -313,10 +313,10 @@ public partial class Transport : NetworkBehaviour
             if (trans.netId == newPlayer) continue;
 
             var equip = new System.IO.MemoryStream();
-            var bQua = new System.IO.BinaryWriter(equip);
-            trans.Player.equipment.Serialize(bQua);
+            var equipWriter = new System.IO.BinaryWriter(equip);
+            trans.Player.equipment.Serialize(equipWriter);
             MultiplayerManager.instance.allTransports[newPlayer.Value].TargetSetPlayerEquip(connectionToClient, trans.netId, equip.ToArray());
-            bQua.Close();
+            equipWriter.Close();
             equip.Close();
         }
     }
@@ -327,9 +327,9 @@ public partial class Transport : NetworkBehaviour
         World.current.OnWorldReady(() =>
         {
             var equip = new System.IO.MemoryStream(equipData);
-            var bQua = new System.IO.BinaryReader(equip);
-            MultiplayerManager.instance.allTransports[player.Value].Player.equipment.Deserialize(bQua, Save.FormatVersion.v0_8_5);
-            bQua.Close();
+            var equipReader = new System.IO.BinaryReader(equip);
+            MultiplayerManager.instance.allTransports[player.Value].Player.equipment.Deserialize(equipReader, Save.FormatVersion.v0_8_5);
+            equipReader.Close();
             equip.Close();
         });
     }

@@ -17,10 +17,10 @@ namespace Hub
         /// Each state handler runs only once in the life of the object. These flags are set and
         /// never cleared.
         /// </summary>
-        private bool aaflag;
-        private bool anflag;
-        private bool abflag;
-        private bool aeflag;
+        private bool activeDone;
+        private bool nonActiveDone;
+        private bool brokenDone;
+        private bool errorDone;
  
         /// <summary>
         /// Init is deferred to the first coroutine, so the light's colour and intensity are
@@ -44,11 +44,11 @@ namespace Hub
  
         protected override void ActivateActive()
         {
-            if (aaflag)
+            if (activeDone)
             {
                 return;
             }
-            aaflag = !aaflag;
+            activeDone = !activeDone;
             if (!isInit)
             {
                 Init();
@@ -58,21 +58,21 @@ namespace Hub
  
         public override void ActivateNonActive()
         {
-            if (anflag)
+            if (nonActiveDone)
             {
                 return;
             }
-            anflag = !anflag;
+            nonActiveDone = !nonActiveDone;
             StartCoroutine(LightOn(Color.red));
         }
  
         public override void ActivateBroken()
         {
-            if (abflag)
+            if (brokenDone)
             {
                 return;
             }
-            abflag = !abflag;
+            brokenDone = !brokenDone;
             // The fade-out replaces any fade-in or alarm that is still running.
             StopAllCoroutines();
             StartCoroutine(LightOff());
@@ -80,11 +80,11 @@ namespace Hub
  
         public override void ActivateError()
         {
-            if (aeflag)
+            if (errorDone)
             {
                 return;
             }
-            aeflag = !aeflag;
+            errorDone = !errorDone;
             StopAllCoroutines();
             StartCoroutine(IAlarmOn());
         }

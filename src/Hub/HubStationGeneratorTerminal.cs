@@ -13,7 +13,7 @@ namespace Hub
         public Light light;
         public StationTerminal stationTerminal;
         public Destinations thisDestination;
-        private bool flagi;
+        private bool transitActivated;
  
         public override void ActivateNonActive()
         {
@@ -28,12 +28,12 @@ namespace Hub
             base.ActivateActive();
             TextBubbles("Dialog:S12HomeSweetHome:TransitActivated");
             // The destination is set up only once. Later Active runs only repeat the bubble.
-            if (!flagi)
+            if (!transitActivated)
             {
                 stationTerminal.currentLocation = thisDestination;
                 TransitSystem.instance.SetActive(thisDestination, true);
                 WorldSync.TransitActivasion(thisDestination);
-                flagi = !flagi;
+                transitActivated = !transitActivated;
                 StartCoroutine(GeneratorStart());
                 StartCoroutine(LightOn(light));
                 lever.SetTrigger("Action");

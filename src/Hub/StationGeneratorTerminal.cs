@@ -31,16 +31,16 @@ namespace Hub
             // The base shows the bubble and does the one-time transit, generator and light setup;
             // only the generator slot is this terminal's own.
             base.ActivateActive();
-            if (flagu)
+            if (slotShown)
             {
                 return;
             }
             slot.SetActive(true);
-            flagu = !flagu;
+            slotShown = !slotShown;
         }
 
         public GameObject slot;
 
-        private bool flagu;
+        private bool slotShown;
     }
 }

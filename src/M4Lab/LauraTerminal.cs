@@ -26,9 +26,9 @@ namespace M4Lab
 			return false;
 		}
 
-		private void UniqWindowCallback(bool asd)
+		private void UniqWindowCallback(bool granted)
 		{
-			if (asd)
+			if (granted)
 				GUICanvasSoul.Instance.InstLauraChat();
 		}
 

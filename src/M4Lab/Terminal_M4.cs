@@ -218,11 +218,11 @@ namespace M4Lab
             GUICanvasSoul.Instance.GameInterface.TeleportState.SetGenerators(true);
             // Sound and emission start only once; the bubble and the teleport state update repeat
             // on every use.
-            if (anflag)
+            if (generatorStarted)
             {
                 return;
             }
-            anflag = true;
+            generatorStarted = true;
             m_Sound.Loop(audioSource, "GeneratorSmallWork", 10f);
             genEmis.materials[0].SetColor("_EmissionColor", Color.white);
         }
@@ -235,6 +235,6 @@ namespace M4Lab
         [Header("This")]
         public GameObject audioSource;
         public Renderer genEmis;
-        private bool anflag;
+        private bool generatorStarted;
     }
 }

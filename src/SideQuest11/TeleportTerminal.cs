@@ -13,7 +13,7 @@ namespace SideQuest11
 		public TeleportCollider collider;
 		public GameObject audioSource;
 
-		bool aaFlag = false;
+		bool teleporting = false;
 
 		private bool flag;
 
@@ -32,11 +32,11 @@ namespace SideQuest11
 		protected override void ActivateActive ()
 		{
 			base.ActivateActive ();
-			// aaFlag stops repeated activations from starting more teleports. It is reset only
+			// teleporting stops repeated activations from starting more teleports. It is reset only
 			// when nobody was standing in the collider.
-			if (!aaFlag)
+			if (!teleporting)
 			{
-				aaFlag = true;
+				teleporting = true;
 				StartCoroutine (Teleporting());
 				StartCoroutine (PartsPlaying());
 			}
@@ -111,7 +111,7 @@ namespace SideQuest11
             }
             else
             {
-                aaFlag = false;
+                teleporting = false;
             }
 
             yield return null;

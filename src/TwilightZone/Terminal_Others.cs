@@ -267,16 +267,16 @@ namespace TwilightZone
         protected override void ActivateActive()
         {
             base.ActivateActive();
-            if (aaflag)
+            if (keyCardGiven)
             {
                 return;
             }
-            aaflag = true;
+            keyCardGiven = true;
             QuestSystem.GetInstance().AddQuestItem(new Item("KeyCardVapor3B", 1));
         }
         [Header("this terminal")]
         public Sprite itemPic;
-        private bool aaflag;
+        private bool keyCardGiven;
     }
 }
 namespace TwilightZone
@@ -314,11 +314,11 @@ namespace TwilightZone
         {
             base.ActivateActive();
             TextBubbles("Dialog:M3MilitaryTown:Powerstation_text");
-            if (aaflag)
+            if (powerStarted)
             {
                 return;
             }
-            aaflag = true;
+            powerStarted = true;
             foreach (ParticleSystem particle in steam)
             {
                 particle.Play();
@@ -354,7 +354,7 @@ namespace TwilightZone
         public ParticleSystem[] sparks;
         public GameObject soundSource;
         public Light[] lights;
-        private bool aaflag;
+        private bool powerStarted;
     }
 }
 /// <summary>
