@@ -75,9 +75,8 @@ public class AutoKitchen : MonoBehaviour
 		{
 			plus.SetActive (false);
 		}
-		// Despite its name this ends true only if every ingredient is present, since Init results
-		// are ANDed.
-		bool notEnough = true;
+		// This ends true only if every ingredient is present, since Init results are ANDed.
+		bool hasAllIngredients = true;
 		if (_ingredients != null) {
 			bool[] right = new bool[_ingredients.Count];
 			for (int i = 0; i < _ingredients.Count; i++) {
@@ -86,7 +85,7 @@ public class AutoKitchen : MonoBehaviour
 				// Holds at most 3 ingredients; recipeIcons has three entries and the plus signs
 				// cover 2 or 3.
 				recipeIcons [i].gameObject.SetActive (true);
-				notEnough &= recipeIcons [i].Init (thisItem, Player.local.inventory);
+				hasAllIngredients &= recipeIcons [i].Init (thisItem, Player.local.inventory);
 
 				right [i] = recipeIcons [i].CountIsEqual (thisItem);
 			}
@@ -96,7 +95,7 @@ public class AutoKitchen : MonoBehaviour
 			if (_ingredients.Count > 2) {
 				plusPrefabs [1].SetActive (true);
 			}
-			isEnoughIngredients = notEnough;
+			isEnoughIngredients = hasAllIngredients;
 
 			bool oneIsRight = false;
 			foreach (var item in right) {
@@ -133,10 +132,10 @@ public class AutoKitchen : MonoBehaviour
 			// Crafting is allowed when there is a stack to merge into, an empty slot, or a spice
 			// in the inventory; otherwise only when crafting frees a slot.
 			if (Player.local.inventory.GetIncompleteSlot(currentRecipe.id) >= 0 || Player.local.inventory.GetEmpty() >= 0 || spiceContainInInventory) {
-				myCraftButton.CanCraft(notEnough);
+				myCraftButton.CanCraft(hasAllIngredients);
 			}
 			else {
-				if (willFreeSlot && notEnough) {
+				if (willFreeSlot && hasAllIngredients) {
 					myCraftButton.CanCraft (true);
 				} else {
 					// The second argument to CanCraft is passed only on the no-room branch.

@@ -50,9 +50,9 @@ public partial class SentinelBlobScript : MonoBehaviour
 
         Vector3 localTarget = target; //로컬화된 타겟의 위치
         // Gravity of 0.01 rather than the physics value gives a very flat arc. The returned value
-        // is a radian angle despite the name.
-        float targetDist = CalcTrajectoryAngle(transform.position, target, projSpeed, 0.01f); //투사체 초기 각도
-        float projectileAngle = targetDist * Mathf.Rad2Deg; //실제 초기 각도
+        // is in radians.
+        float launchAngle = CalcTrajectoryAngle(transform.position, target, projSpeed, 0.01f); //투사체 초기 각도
+        float projectileAngle = launchAngle * Mathf.Rad2Deg; //실제 초기 각도
         Vector3 localRotatedPosition = new Vector3((localTarget - transform.position).normalized.x, 0f, (localTarget - transform.position).normalized.z);
         transform.rotation = Quaternion.LookRotation(localRotatedPosition, Vector3.up);
         // Tilts the horizontal direction by the launch angle around the blob's right axis.

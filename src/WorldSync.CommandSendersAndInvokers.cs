@@ -556,7 +556,7 @@ public partial class WorldSync : NetworkBehaviour
         SendCommandInternal(networkWriter, 0, "Cmd_SetTrajectory");
     }
 
-    public void CallCmd_SetPosition(uint uid, Vector3 trajectory)
+    public void CallCmd_SetPosition(uint uid, Vector3 position)
     {
         if (!NetworkClient.active)
         {
@@ -566,7 +566,7 @@ public partial class WorldSync : NetworkBehaviour
 
         if (base.isServer)
         {
-            this.Cmd_SetPosition(uid, trajectory);
+            this.Cmd_SetPosition(uid, position);
             return;
         }
 
@@ -576,8 +576,7 @@ public partial class WorldSync : NetworkBehaviour
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetPosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
-        // Despite its name, this is a single position written as three floats, not an array.
-        networkWriter.Write(trajectory);
+        networkWriter.Write(position);
         SendCommandInternal(networkWriter, 0, "Cmd_SetPosition");
     }
 

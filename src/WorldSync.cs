@@ -303,26 +303,26 @@ public partial class WorldSync : NetworkBehaviour
         }
     }
 
-    public static void SetPosition(uint uid, Vector3 trajectory)
+    public static void SetPosition(uint uid, Vector3 position)
     {
         World.current.OnWorldReady(() => {
             if (sync != null)
             {
-                sync.Cmd_SetPosition(uid, trajectory);
+                sync.Cmd_SetPosition(uid, position);
             }
         });
     }
 
     [Command]
-    void Cmd_SetPosition(uint uid, Vector3 trajectory)
+    void Cmd_SetPosition(uint uid, Vector3 position)
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[CMD] SetPosition");
 
-        Rpc_SetPosition(uid, trajectory, clientId);
+        Rpc_SetPosition(uid, position, clientId);
     }
 
     [ClientRpc]
-    void Rpc_SetPosition(uint uid, Vector3 trajectory, NetworkInstanceId sendeId)
+    void Rpc_SetPosition(uint uid, Vector3 position, NetworkInstanceId sendeId)
     {
         MultiplayerManagerDebugger.Singleton.LogMessage("[RPC] SetPosition");
 
@@ -330,7 +330,7 @@ public partial class WorldSync : NetworkBehaviour
         {
             World.current.OnWorldReady(() =>
             {
-                AIGuard.SetPosition(uid, trajectory);
+                AIGuard.SetPosition(uid, position);
             });
         }
     }
