@@ -115,10 +115,10 @@ public class BackgroundSound : MonoBehaviour
             return;
         }
 
-        GameObject obj2 = CreateAmbient();
-        ambients.Add(soundName, obj2);
+        GameObject ambient = CreateAmbient();
+        ambients.Add(soundName, ambient);
 
-        obj2.GetComponent<Ambient>().PlaySound(soundName, withAppearing, time, withAccumulation);
+        ambient.GetComponent<Ambient>().PlaySound(soundName, withAppearing, time, withAccumulation);
     }
     GameObject CreateAmbient()
     {

@@ -70,26 +70,21 @@ public partial class CableGenerator : MonoBehaviour
         }
 
         //Fill cable position
-        JSONObject Json1 = new JSONObject();
-        JSONObject Json2 = new JSONObject();
         // Each pair of neighbouring tiles in a chain gets six cables, so 4 tiles make 3 spans and
         // 18 cables. A one-tile chain makes none.
         for (int i = 0; i < CableTilesNumber; i++)
         {
             for (int j = 0; j < CableTilePointCount[i] - 1; j++)
             {
-                Json1 = GetPositions(CableTilesData[i][j].Tile);
-                Json2 = GetPositions(CableTilesData[i][j + 1].Tile);
+                JSONObject fromPositions = GetPositions(CableTilesData[i][j].Tile);
+                JSONObject toPositions = GetPositions(CableTilesData[i][j + 1].Tile);
                 // Index k picks the k-th entry on both sides, so every list used must hold at
                 // least six entries.
                 for (int k = 0; k < 6; k++)
                 {
-                    Vector3 Pos1, Pos2;
-                    Pos1 = new Vector3();
-                    Pos2 = new Vector3();
                     // The leaving tile uses its Out fields and the next tile uses its In fields.
-                    Pos1 = DecodeJsonToPosition(Json1, CableTilesData[i][j].OutEdge, CableTilesData[i][j].OutWard, k);
-                    Pos2 = DecodeJsonToPosition(Json2, CableTilesData[i][j + 1].InEdge, CableTilesData[i][j + 1].InWard, k);
+                    Vector3 Pos1 = DecodeJsonToPosition(fromPositions, CableTilesData[i][j].OutEdge, CableTilesData[i][j].OutWard, k);
+                    Vector3 Pos2 = DecodeJsonToPosition(toPositions, CableTilesData[i][j + 1].InEdge, CableTilesData[i][j + 1].InWard, k);
                     GameObject pointA = new GameObject();
                     GameObject pointB = new GameObject();
                     pointA.transform.parent = gameObject.transform;

@@ -13,22 +13,22 @@ public static class CameraExtension
 		if(camera == null)
 			return Matrix4x4.identity;
 
-		float num = Mathf.Tan(0.008726646f * camera.fieldOfView);
-		float num2 = num * camera.aspect;
+		float halfHeight = Mathf.Tan(0.008726646f * camera.fieldOfView);
+		float halfWidth = halfHeight * camera.aspect;
 		// Size of one pixel at unit distance, so texel offsets move the frustum by whole pixels.
-		float num3 = num2 / (0.5f * camera.pixelWidth);
-		float num4 = num / (0.5f * camera.pixelHeight);
-		float num5 = num3 * texelOffsetX;
-		float num6 = num4 * texelOffsetY;
+		float pixelWidthAtUnit = halfWidth / (0.5f * camera.pixelWidth);
+		float pixelHeightAtUnit = halfHeight / (0.5f * camera.pixelHeight);
+		float offsetX = pixelWidthAtUnit * texelOffsetX;
+		float offsetY = pixelHeightAtUnit * texelOffsetY;
 		float far = camera.farClipPlane;
 		float near = camera.nearClipPlane;
 		// Frustum edges at the near plane; with zero offsets left equals -right and bottom equals
 		// -top.
-		float num7 = (num5 - num2) * near;
-		float num8 = (num5 + num2) * near;
-		float num9 = (num6 - num) * near;
-		float num10 = (num6 + num) * near;
-		return Matrix4x4Extension.GetPerspectiveProjection(num7, num8, num9, num10, near, far);
+		float left = (offsetX - halfWidth) * near;
+		float right = (offsetX + halfWidth) * near;
+		float bottom = (offsetY - halfHeight) * near;
+		float top = (offsetY + halfHeight) * near;
+		return Matrix4x4Extension.GetPerspectiveProjection(left, right, bottom, top, near, far);
 	}
 
 	public static Vector4 GetPerspectiveProjectionCornerRay(this Camera camera)
@@ -45,13 +45,13 @@ public static class CameraExtension
 		if(camera == null)
 			return Vector4.zero;
 
-		float num = Mathf.Tan(0.008726646f * camera.fieldOfView);
-		float num2 = num * camera.aspect;
-		float num3 = num2 / (0.5f * camera.pixelWidth);
-		float num4 = num / (0.5f * camera.pixelHeight);
-		float num5 = num3 * texelOffsetX;
-		float num6 = num4 * texelOffsetY;
+		float halfHeight = Mathf.Tan(0.008726646f * camera.fieldOfView);
+		float halfWidth = halfHeight * camera.aspect;
+		float pixelWidthAtUnit = halfWidth / (0.5f * camera.pixelWidth);
+		float pixelHeightAtUnit = halfHeight / (0.5f * camera.pixelHeight);
+		float offsetX = pixelWidthAtUnit * texelOffsetX;
+		float offsetY = pixelHeightAtUnit * texelOffsetY;
 		
-		return new Vector4(num2, num, num5, num6);
+		return new Vector4(halfWidth, halfHeight, offsetX, offsetY);
 	}
 }

@@ -78,8 +78,8 @@ public class HintWindowController : MonoBehaviour
 			array[i] = array[i].Replace("|color|", "<color=#" + ColorUtility.ToHtmlStringRGBA(Singleton<ColorSystem>.GetInstance().GetColor("orange")) + ">").Replace("|/color|", "</color>");
 			// The capturing group keeps each "|iconN|" marker in the result, so icons stay in
 			// place between the text pieces around them.
-			string[] array2 = Regex.Split(array[i], "(\\|icon\\d+\\|)");
-			foreach (string text in array2)
+			string[] pieces = Regex.Split(array[i], "(\\|icon\\d+\\|)");
+			foreach (string text in pieces)
 			{
 				if (string.IsNullOrEmpty(text))
 				{
@@ -87,12 +87,12 @@ public class HintWindowController : MonoBehaviour
 				}
 				if (text.Contains("|icon"))
 				{
-					GameObject obj2 = new GameObject();
-					obj2.name = "Icon";
-					RectTransform rectTransform2 = obj2.AddComponent<RectTransform>();
-					rectTransform2.SetParent(rectTransform);
-					rectTransform2.localScale = Vector3.one;
-					Image image = obj2.AddComponent<Image>();
+					GameObject iconObject = new GameObject();
+					iconObject.name = "Icon";
+					RectTransform iconRect = iconObject.AddComponent<RectTransform>();
+					iconRect.SetParent(rectTransform);
+					iconRect.localScale = Vector3.one;
+					Image image = iconObject.AddComponent<Image>();
 					image.preserveAspect = true;
 					int result = 0;
 					int.TryParse(Regex.Match(text, "\\d+").ToString(), out result);
@@ -101,27 +101,27 @@ public class HintWindowController : MonoBehaviour
 					image.sprite = icons[result - 1];
 					continue;
 				}
-				GameObject obj3 = new GameObject();
-				obj3.name = "Text";
-				RectTransform rectTransform3 = obj3.AddComponent<RectTransform>();
-				rectTransform3.SetParent(rectTransform);
-				rectTransform3.localScale = Vector3.one;
-				Text text2 = obj3.AddComponent<Text>();
-				text2.font = myFont;
-				text2.fontSize = fontSize;
+				GameObject textObject = new GameObject();
+				textObject.name = "Text";
+				RectTransform textRect = textObject.AddComponent<RectTransform>();
+				textRect.SetParent(rectTransform);
+				textRect.localScale = Vector3.one;
+				Text label = textObject.AddComponent<Text>();
+				label.font = myFont;
+				label.fontSize = fontSize;
 				switch (curTextAlignment)
 				{
 				case TextAlignment.LowerCenter:
-					text2.alignment = TextAnchor.LowerCenter;
+					label.alignment = TextAnchor.LowerCenter;
 					break;
 				case TextAlignment.MiddleCenter:
-					text2.alignment = TextAnchor.MiddleCenter;
+					label.alignment = TextAnchor.MiddleCenter;
 					break;
 				}
-				text2.text = text;
+				label.text = text;
 				// Upper-casing runs on the whole string, including the colour tag, which Unity's
 				// rich text still reads.
-				text2.text = text2.text.ToUpper();
+				label.text = label.text.ToUpper();
 			}
 		}
 	}

@@ -226,14 +226,10 @@ public class WorkshopWindow : BuildingWindow
 		ItemModel itemModel = Item.ModelPrefab(_receiptID);
 		if (itemModel.type == ItemType.Armor || itemModel.type == ItemType.Weapon || itemModel.type == ItemType.Boots)
 		{
-			Text obj = basicDescription;
-			string text = obj.text;
-			obj.text = string.Concat(text, "\n\n", "Interface:durability".T().ToUpper(), ": ", Mathf.CeilToInt(itemModel.health.value), "/", itemModel.healthMax.value);
+			basicDescription.text = string.Concat(basicDescription.text, "\n\n", "Interface:durability".T().ToUpper(), ": ", Mathf.CeilToInt(itemModel.health.value), "/", itemModel.healthMax.value);
 			if (itemModel.type == ItemType.Weapon)
 			{
-				Text obj2 = basicDescription;
-				text = obj2.text;
-				obj2.text = string.Concat(text, "\n", "Interface:damage".T().ToUpper(), ": ", (float)player.Get(StatType.DamageMin).value + Weapon.Info(_receiptID).min, "-", (float)player.Get(StatType.DamageMax).value + Weapon.Info(_receiptID).max);
+				basicDescription.text = string.Concat(basicDescription.text, "\n", "Interface:damage".T().ToUpper(), ": ", player.Get(StatType.DamageMin).value + Weapon.Info(_receiptID).min, "-", player.Get(StatType.DamageMax).value + Weapon.Info(_receiptID).max);
 			}
 		}
 	}
@@ -306,22 +302,20 @@ public class WorkshopWindow : BuildingWindow
 	{
 		willSlotAfterCraft = false;
 		isEnoughIngredients = false;
-		ReceiptItem[] array = recipeIcons;
-		foreach (ReceiptItem receiptItem in array)
+		foreach (ReceiptItem receiptItem in recipeIcons)
 		{
 			receiptItem.gameObject.SetActive(value: false);
 		}
-		GameObject[] array2 = plusPrefabs;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject gameObject in plusPrefabs)
 		{
 			gameObject.SetActive(value: false);
 		}
-		bool flag = true;
+		bool enoughIngredients = true;
 		if (_ingredients != null)
 		{
-			// Each flag records whether an ingredient stack would be fully used, which frees its
+			// Each entry records whether an ingredient stack would be fully used, which frees its
 			// slot for the crafted item even when the inventory is full.
-			bool[] array3 = new bool[_ingredients.Count];
+			bool[] stacksUsedUp = new bool[_ingredients.Count];
 			for (int k = 0; k < _ingredients.Count; k++)
 			{
 				Item item = new Item(_ingredients[k].id);
@@ -329,8 +323,8 @@ public class WorkshopWindow : BuildingWindow
 				// At most three ingredients fit, matching the three icons and two plus signs; a
 				// longer list would index past recipeIcons.
 				recipeIcons[k].gameObject.SetActive(value: true);
-				flag &= recipeIcons[k].Init(item, player.inventory);
-				array3[k] = recipeIcons[k].CountIsEqual(item);
+				enoughIngredients &= recipeIcons[k].Init(item, player.inventory);
+				stacksUsedUp[k] = recipeIcons[k].CountIsEqual(item);
 			}
 			if (_ingredients.Count > 1)
 			{
@@ -340,20 +334,19 @@ public class WorkshopWindow : BuildingWindow
 			{
 				plusPrefabs[1].SetActive(value: true);
 			}
-			isEnoughIngredients = flag;
-			bool[] array4 = array3;
-			foreach (bool flag2 in array4)
+			isEnoughIngredients = enoughIngredients;
+			foreach (bool usedUp in stacksUsedUp)
 			{
-				if (flag2)
+				if (usedUp)
 				{
 					willSlotAfterCraft = true;
 				}
 			}
 			if (player.inventory.GetIncompleteSlot(currentRecipe.id) >= 0 || player.inventory.GetEmpty() >= 0)
 			{
-				myCraftButton.CanCraft(flag);
+				myCraftButton.CanCraft(enoughIngredients);
 			}
-			else if (willSlotAfterCraft && flag)
+			else if (willSlotAfterCraft && enoughIngredients)
 			{
 				myCraftButton.CanCraft(can: true);
 			}
