@@ -130,7 +130,7 @@ public class AIDetection : MonoBehaviour
         var detectionRadius = target.GetRadiusForEnemy( Type, Model.id);
         // Compared squared to avoid a square root. For example, a radius of 10 gives 100, so a
         // target 9 units away (81) is visible.
-        var targetDistanceSqrd = (double)Math.Pow(detectionRadius, 2);
+        var targetDistanceSqrd = Math.Pow(detectionRadius, 2);
 
         var actualSqrDistance = (target.transform.position - this.transform.position).sqrMagnitude;
 

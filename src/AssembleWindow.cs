@@ -91,8 +91,8 @@ public class AssembleWindow : MonoBehaviour
 				if(thisplayer)
 				{
 					var thisTransport = thisplayer.GetComponent<Transport>();
-					if(isCar) AddPlayer(thisTransport.netId.Value, thisTransport.thisPlayerName, thisplayer.id, WorldSync.carreadylist.Contains((uint)thisTransport.netId.Value), true);
-					else if(isChamberRoom) AddPlayer(thisTransport.netId.Value, thisTransport.thisPlayerName, thisplayer.id, WorldSync.chamberRoomList.Contains((uint)thisTransport.netId.Value), true);
+					if(isCar) AddPlayer(thisTransport.netId.Value, thisTransport.thisPlayerName, thisplayer.id, WorldSync.carreadylist.Contains(thisTransport.netId.Value), true);
+					else if(isChamberRoom) AddPlayer(thisTransport.netId.Value, thisTransport.thisPlayerName, thisplayer.id, WorldSync.chamberRoomList.Contains(thisTransport.netId.Value), true);
 				}
 			}
 		}

@@ -21,7 +21,7 @@ public class CreatureNameWindow : MonoBehaviour
         _info = creatureInfo;
 
         // _info is assigned before Instantiate because OnEnable reads it during instantiation.
-        GameObject window = (GameObject)Instantiate(GUICanvasSoul.Instance.creatureNameWindowObject, Vector3.zero, Quaternion.identity);
+        GameObject window = Instantiate(GUICanvasSoul.Instance.creatureNameWindowObject, Vector3.zero, Quaternion.identity);
         _current = window.GetComponent<CreatureNameWindow>();
 
         RectTransform rectTransform = window.GetComponent<RectTransform>();

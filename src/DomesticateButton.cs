@@ -31,7 +31,7 @@ public class DomesticateButton : MonoBehaviour
 
         Transform target = creature.transform;
 
-        GameObject buttonObject = (GameObject)Instantiate(GUICanvasSoul.Instance.domesticateButtonObject, Vector3.zero, Quaternion.identity);
+        GameObject buttonObject = Instantiate(GUICanvasSoul.Instance.domesticateButtonObject, Vector3.zero, Quaternion.identity);
 
         RectTransform rectTransform = buttonObject.GetComponent<RectTransform>();
         rectTransform.SetParent(GUICanvasSoul.Instance.GameInterface.Rect);

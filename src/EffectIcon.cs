@@ -43,7 +43,7 @@ public class EffectIcon : MonoBehaviour
             _icon.color = !Effect.active ? _disabledColor : _normalColor;
         }
         _duration.color = !Effect.active ? _disabledColor : _normalColor;
-        _duration.fillAmount = (float)Effect.percent;
+        _duration.fillAmount = Effect.percent;
     }
 
     void Finished(Effect effect)

@@ -25,7 +25,7 @@ public class EquipmentCriticalItem : MonoBehaviour
 	{
 		// Bar width scales with remaining durability: 30 of 60 health on a 64-wide icon gives 32.
 		// A healthMax of zero makes the width non-finite.
-		this.barRect.sizeDelta = new Vector2((float)this.item.health / (float)this.item.healthMax * this.itemImage.preferredWidth, this.barRect.sizeDelta.y);
+		this.barRect.sizeDelta = new Vector2((float)this.item.health / this.item.healthMax * this.itemImage.preferredWidth, this.barRect.sizeDelta.y);
 		
 		if (popup != null)
 		{

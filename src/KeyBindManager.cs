@@ -144,7 +144,7 @@ public class KeyBindManager
 	private static string KeyName(KeyCode code, bool shortName)
 	{
 		if (code >= KeyCode.Alpha0 && code <= KeyCode.Alpha9)
-			return ((int)(code - KeyCode.Alpha0)).ToString();
+			return (code - KeyCode.Alpha0).ToString();
 		switch (code)
 		{
 			case KeyCode.None: return string.Empty;

@@ -959,7 +959,7 @@ public class Player : Actor
             {
                 if (GUICanvasSoul.Instance != null && GUICanvasSoul.Instance.GameInterface.PlayerListUI != null)
                 {
-                    GUICanvasSoul.Instance.GameInterface.PlayerListUI.PlayerDeath((uint)transport.netId.Value);
+                    GUICanvasSoul.Instance.GameInterface.PlayerListUI.PlayerDeath(transport.netId.Value);
                 }
                 ("Message:PlayerDied".T("[username]", transport.thisPlayerName)).ToChat();
                 if (isLocal)
@@ -1471,7 +1471,7 @@ public class Player : Actor
         if (netIdentity != null && GUICanvasSoul.Instance.GameInterface.PlayerListUI)
         {
             transport.networkTransform.enabled = true;
-            GUICanvasSoul.Instance.GameInterface.PlayerListUI.PlayerRestart((uint)transport.netId.Value);
+            GUICanvasSoul.Instance.GameInterface.PlayerListUI.PlayerRestart(transport.netId.Value);
         }
         breath.Play();
         Stat detection = Get(StatType.Detection);

@@ -204,7 +204,7 @@ public class PlayerRotationSerializer : NetworkBehaviour
         // netId. The float after them is what InvokeCmdCmdProvideRotationsToServer reads.
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)5);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdProvideRotationsToServer);
 
         writer.Write(GetComponent<NetworkIdentity>().netId);

@@ -21,7 +21,7 @@ void OnTriggerEnter(Collider p_Other)
     if (!summoned) 
     { 
     // The zero rotation is replaced on the next line by one facing the player.
-    GameObject model = (GameObject)Object.Instantiate(ghostmodel, destination.transform.position, new Quaternion(0,0,0,0));
+    GameObject model = Object.Instantiate(ghostmodel, destination.transform.position, new Quaternion(0,0,0,0));
     	model.transform.rotation  = Quaternion.LookRotation(l_Player.transform.position - model.transform.position, Vector3.up);
     	model.SetActive(true);
         // Only one ghost is ever made per generator.

@@ -410,7 +410,7 @@ public class WorkshopWindow : BuildingWindow
 				}
 				// Durability scales with the ItemDurability stat as a percentage, e.g. healthMax
 				// 80 at 75 gives 60.
-				item.health = Mathf.Round((float)item.healthMax * (float)player.Get(StatType.ItemDurability).value / 100f);
+				item.health = Mathf.Round(item.healthMax * player.Get(StatType.ItemDurability).value / 100f);
 				item.count = receipt.count;
 				List<Ingredient> ingredients = receipt.ingredients;
 				// Ingredients are removed before adding the result so that a freed slot can

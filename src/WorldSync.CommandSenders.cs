@@ -33,7 +33,7 @@ public partial class WorldSync : NetworkBehaviour
         networkWriter.Write((short)0);
         // The UNET message type for a command. The server dispatches on this value before it reads
         // the hash below.
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         // Selects which Cmd_ handler the server runs. A packed unsigned int takes 1 to 5 bytes,
         // depending on the value.
         networkWriter.WritePackedUInt32((uint)kCmdCmd_EatStop);
@@ -69,7 +69,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         // The payload below must keep the same order and encoding as the server's reader for this
         // hash.
         networkWriter.WritePackedUInt32((uint)kCmdCmd_EatStart);
@@ -102,7 +102,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Attack);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -135,7 +135,7 @@ public partial class WorldSync : NetworkBehaviour
         // Fields follow the hash and netId in argument order: uid, target, isPowerUp.
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_YetiSkill);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -166,7 +166,7 @@ public partial class WorldSync : NetworkBehaviour
         // reader in the same way.
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_YetiRoar);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -193,7 +193,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_CreateRock);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // uid is written before rockPos. Swapping them would misread both fields on the server.
@@ -222,7 +222,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_HubMutantSkill);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -251,7 +251,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_ThrowBlob);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -280,7 +280,7 @@ public partial class WorldSync : NetworkBehaviour
         // in the hash.
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_PutBlob);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -309,7 +309,7 @@ public partial class WorldSync : NetworkBehaviour
         // handler to run.
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SentinelThrowBlob);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -337,7 +337,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SentinelSkill);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -367,7 +367,7 @@ public partial class WorldSync : NetworkBehaviour
         // differs.
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SentinelPain);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -396,7 +396,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Throw);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The struct is written field by field by the serializer generated for ThrowData. Changing
@@ -424,7 +424,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_BagUse);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -453,7 +453,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_AddToShelterResidues);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -482,7 +482,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Create);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Uses the generated CreateData serializer, so the field layout follows the CreateData
@@ -510,7 +510,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Remove);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -536,7 +536,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Hide);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -562,7 +562,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_GetHit);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // HitData goes through its generated serializer. On a host the same value reaches
@@ -591,7 +591,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_AddEffect);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -620,7 +620,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_FinishEffect);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -649,7 +649,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Build);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Cmd_Build and Cmd_AddBuilding share the BuildData serializer. They differ only by hash.
@@ -676,7 +676,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_AddBuilding);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Same BuildData layout as CallCmd_Build. A change to BuildData affects both commands.
@@ -704,7 +704,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Upgrade);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -734,7 +734,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Fire);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The payload is only the packed uid, the same layout as Cmd_Extinguish.
@@ -761,7 +761,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Extinguish);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -787,7 +787,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_Perform);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // PerformData is written by its generated serializer after the netId.
@@ -815,7 +815,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SetSign);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -843,7 +843,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_AddQuestItem);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // There is no uid here. The item id string follows the netId directly, so the command
@@ -870,7 +870,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_RemoveQuestItem);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(itemId);
@@ -897,7 +897,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_MoveItem);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -926,7 +926,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_QuestActivate);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Only the quest id is sent. CallCmd_QuestReset has the same layout with a different hash.
@@ -952,7 +952,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_QuestReset);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(questId);
@@ -979,7 +979,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SetRandomCompleteDependencyValue);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The order is taskId string, packed dependencyId, then value string. The int is cast to
@@ -1008,7 +1008,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_TransitActivasion);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The enum is sent as a fixed four-byte int, not packed. The server must convert the int
@@ -1036,7 +1036,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_CartLeavePoint);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Destinations is encoded the same way as in CallCmd_TransitActivasion, as a plain int.
@@ -1062,7 +1062,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_CartEndPoint);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The layout is identical to the other cart commands. Only the hash selects the handler.
@@ -1088,7 +1088,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_CartSetDestination);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Sent as an int, like the other Destinations arguments. Client and server need the same
@@ -1117,7 +1117,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_GardenAdd);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The order is placeId, then plantId, both as strings, then v as a four-byte float. The

@@ -37,7 +37,7 @@ public partial class WorldSync : NetworkBehaviour
         networkWriter.Write((short)0);
         // Message type 5 is the UNET Command message, which routes the packet to the server's
         // command dispatcher.
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         // The hash tells the server which Invoke method to run. Changing a command's name or
         // signature changes the hash, so client and server must be built together.
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_DomesticateCreatureRequest);
@@ -69,7 +69,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_UniqWindowAction);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Strings are written with their length first; the server must read them back with
@@ -95,7 +95,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetPolyOpened);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(state);
@@ -118,7 +118,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_AddPretender);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Uids are written packed, so small values take fewer bytes. The reader must use
@@ -143,7 +143,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_RemovePretender);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -167,7 +167,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_AssemblePlayer);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(join);
@@ -190,7 +190,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_Occupy);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -214,7 +214,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_Free);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -237,7 +237,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetItems);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -263,7 +263,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetShelterSmoke);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -287,7 +287,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_TheCarReady);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(join);
@@ -310,7 +310,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_ChamberRoomReady);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(join);
@@ -336,7 +336,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_ChamberTimerStarted);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_ChamberTimerStarted");
@@ -358,7 +358,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetZombieSpawner);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_SetZombieSpawner");
@@ -380,7 +380,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_OpenResultWindow);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_OpenResultWindow");
@@ -402,7 +402,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SyncCheck);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The order of from and to on the wire must match the order of the handler's parameters,
@@ -428,7 +428,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_CloseDomesticateButton);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -451,7 +451,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_CreateDomesticateButton);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(creatureUid);
@@ -474,7 +474,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_UndomesticateCreature);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(creatureUid);
@@ -497,7 +497,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetCreatureFollower);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(creatureUid);
@@ -521,7 +521,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_RenameCreature);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(creatureUid);
@@ -546,7 +546,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetTrajectory);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -572,7 +572,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetPosition);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -596,7 +596,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_SetTarget);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -623,7 +623,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_WoundedStart);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -649,7 +649,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_WoundedStop);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -672,7 +672,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_GrowlStart);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);
@@ -695,7 +695,7 @@ public partial class WorldSync : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)5);
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)WorldSync.kCmdCmd_GrowlStop);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32(uid);

@@ -32,7 +32,7 @@ public partial class WorldSync : NetworkBehaviour
         networkWriter.Write((short)0);
         // Type 5 marks this as a command message, so the receiving side routes it to command
         // dispatch rather than to another handler.
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         // The hash selects which command handler the server invokes. It must match the value the
         // server looks up for this command name.
         networkWriter.WritePackedUInt32((uint)kCmdCmd_GarderReset);
@@ -58,7 +58,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_GardenSetItemCount);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(placeId);
@@ -83,7 +83,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_ReactorActivasion);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_ReactorActivasion");
@@ -103,7 +103,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SetShared);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The uid is packed, so small ids cost fewer bytes on the wire. The bool that follows
@@ -127,7 +127,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_ChamberClose);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_ChamberClose");
@@ -147,7 +147,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_FinalTurretShot);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(isLeft);
@@ -168,7 +168,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_FinalTurretSeat);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_FinalTurretSeat");
@@ -188,7 +188,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_FinalTurretActivate);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_FinalTurretActivate");
@@ -208,7 +208,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_LauraChatSync);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // The whole message, every chat line included, has to fit in the two-byte length reserved
@@ -231,7 +231,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_CallReceiveData);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_CallReceiveData");
@@ -251,7 +251,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_ReceiveResultData);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Client and server must use the same ResultsPlayerInfo layout, or the server's read runs
@@ -274,7 +274,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SendMarkerToEveryone);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Vector2 is written as two floats, x then y, with no packing.
@@ -297,7 +297,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_RequestMarkers);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(networkWriter, 0, "Cmd_RequestMarkers");
@@ -317,7 +317,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_RemoveMarker);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         // Only the owner's uid is sent, so the server has to locate the marker from that value
@@ -340,7 +340,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_IncrementPeriodicQuestDayPassed);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(questId);
@@ -361,7 +361,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_IncrementTimeLimitedTaskDayPassed);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(taskId);
@@ -382,7 +382,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_SetTimeLimitedTaskTimeStamp);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(taskId);
@@ -405,7 +405,7 @@ public partial class WorldSync : NetworkBehaviour
         }
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)((ushort)5));
+        networkWriter.Write(MsgType.Command);
         networkWriter.WritePackedUInt32((uint)kCmdCmd_ResetTimeLimitedTaskTimeData);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.Write(taskId);

@@ -331,7 +331,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
             UnityEngine.Debug.LogError("RPC Rpc_GardenAdd called on server.");
             return;
         }
-        ((WorldSync)obj).Rpc_GardenAdd(reader.ReadString(), reader.ReadString(), (float)reader.ReadSingle(), reader.ReadNetworkId());
+        ((WorldSync)obj).Rpc_GardenAdd(reader.ReadString(), reader.ReadString(), reader.ReadSingle(), reader.ReadNetworkId());
     }
 
     protected static void InvokeRpcRpc_GardenReset(UnityEngine.Networking.NetworkBehaviour obj, UnityEngine.Networking.NetworkReader reader)
@@ -451,7 +451,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
             UnityEngine.Debug.LogError("RPC Rpc_SyncTime called on server.");
             return;
         }
-        ((WorldSync)obj).Rpc_SyncTime((float)reader.ReadSingle());
+        ((WorldSync)obj).Rpc_SyncTime(reader.ReadSingle());
     }
 
     protected static void InvokeRpcRpc_OpenGame(UnityEngine.Networking.NetworkBehaviour obj, UnityEngine.Networking.NetworkReader reader)
@@ -555,7 +555,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
         writer.Write((short)0);
         // MsgType.Rpc routes the message to the RPC handlers on the receiving side, not to the
         // command or sync handlers.
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         // The hash picks which registered handler decodes the rest. It must match the id the
         // receiver registered for Rpc_DomesticateCreatureUpdate.
         writer.WritePackedUInt32((uint)kRpcRpc_DomesticateCreatureUpdate);
@@ -583,7 +583,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_UniqWindowAction);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // The window id goes as a length-prefixed string ahead of the state flag.
@@ -603,7 +603,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_SetPolyOpened);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // State comes first and the sender id last. That mirrors the order of the parameters.
@@ -622,7 +622,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_Owner);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // The owner id comes before the uid here, which is the reverse of Rpc_Die's layout that
@@ -644,7 +644,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_Die);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // The uid is the only argument, so the message is just the header plus 1 to 5 bytes.
@@ -662,7 +662,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_AssemblePlayer);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // The join flag comes before the sender, in parameter order.
@@ -681,7 +681,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_Occupy);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         // The order is uid, occupied flag, sender id. The receiver reads the uid as a packed uint,
@@ -702,7 +702,7 @@ public partial class WorldSync : UnityEngine.Networking.NetworkBehaviour
 
         UnityEngine.Networking.NetworkWriter writer = new UnityEngine.Networking.NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+        writer.Write(UnityEngine.Networking.MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpc_SetItems);
         writer.Write(GetComponent<UnityEngine.Networking.NetworkIdentity>().netId);
         writer.WritePackedUInt32(uid);

@@ -68,7 +68,7 @@ namespace Unity
             }
             NetworkWriter writer = new NetworkWriter();
             writer.Write((short)0);
-            writer.Write((short)UnityEngine.Networking.MsgType.Command);
+            writer.Write(UnityEngine.Networking.MsgType.Command);
             writer.WritePackedUInt32((uint)hash);
             writer.Write(behaviour.netId);
             writeArguments(writer);
@@ -87,7 +87,7 @@ namespace Unity
             }
             NetworkWriter writer = new NetworkWriter();
             writer.Write((short)0);
-            writer.Write((short)UnityEngine.Networking.MsgType.Rpc);
+            writer.Write(UnityEngine.Networking.MsgType.Rpc);
             writer.WritePackedUInt32((uint)hash);
             writer.Write(behaviour.netId);
             writeArguments(writer);
