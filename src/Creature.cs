@@ -621,7 +621,7 @@ public class Creature : AIWalker
           : base("Friendly", creature)
         {
             creature.Stop();
-            this.friendlyEnd = Time.time + 10f;
+            this.friendlyEnd = Time.time + friendlyTime;
             // The taming button is opened here and closed in DoDispose, so it lives exactly as
             // long as this state.
             DomesticateButton.Create(creature.uid, true);
@@ -825,8 +825,8 @@ public class Creature : AIWalker
             creature.Stop();
             if (UnityEngine.Random.value < creature.idleSoundChance)
                 creature.sound.Play(SoundType.Idle, 10f);
-            // Idle lasts 2.5 to 7.5 seconds: 5 scaled by 0.5 plus a random value in 0..1.
-            this.idleEnd = Time.time + 5f * (0.5f + UnityEngine.Random.value);
+            // Idle lasts 2.5 to 7.5 seconds: idleTime scaled by 0.5 plus a random value in 0..1.
+            this.idleEnd = Time.time + idleTime * (0.5f + UnityEngine.Random.value);
         }
 
         public override IEnumerator Updating()

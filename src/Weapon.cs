@@ -87,10 +87,10 @@ public class Weapon
                     case "id": weapon.id = a.Value; break;
                     case "min":
                         weapon.min = float.Parse(a.Value, CultureInfo.InvariantCulture);
-                        // A "min" attribute sets tmin to twice its value, and "max" sets tmax via
-                        // the throw multiplier; explicit tmin or tmax attributes override this
+                        // A "min" attribute sets tmin and "max" sets tmax via the throw
+                        // multiplier; explicit tmin or tmax attributes override this
                         // only when they come later in the element.
-                        weapon.tmin = weapon.min * 2.0f;
+                        weapon.tmin = weapon.min * Weapon.c_DefaultThrowDamageMultipler;
                         break;
                     case "max":
                         weapon.max = float.Parse(a.Value, CultureInfo.InvariantCulture);

@@ -511,9 +511,8 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
     {
         foreach (var player in AllPlayers().Where(p=>p != null))
         {
-            // Compares squared distances: 18 squared is 324, the same radius as
-            // behindTheScenesDistance.
-            if ((player.position - spawnPoint).sqrMagnitude < Math.Pow(18, 2))
+            // Compares squared distances against behindTheScenesDistance.
+            if ((player.position - spawnPoint).sqrMagnitude < Math.Pow(behindTheScenesDistance, 2))
             {
                 return false;
             }
@@ -972,7 +971,7 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
         Dictionary<int, List<string>> zonesIds = new Dictionary<int, List<string>>();
         // Zones 0 through 8 are filled here, nine in all, so a template with a zone outside that
         // range throws at the lookup below.
-        for (int i = 0; i <= 8; i++)
+        for (int i = 0; i <= zonesCount; i++)
         {
             zonesIds[i] = new List<string>();
         }
