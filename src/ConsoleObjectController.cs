@@ -176,7 +176,7 @@ public class ConsoleObjectController : MonoBehaviour {
 
     /// <summary>
     /// Appends one line to the shared log and keeps the log at 5000 characters or fewer. Whole
-    /// lines are dropped from the start, oldest first.
+    /// lines are dropped from the start, oldest first; a last line longer than that is kept whole.
     /// </summary>
     private void Print(string message) {
         if (consoleController.ConsoleLog != string.Empty) {
@@ -188,6 +188,7 @@ public class ConsoleObjectController : MonoBehaviour {
         // pass.
         while (consoleController.ConsoleLog.Length > 5000) {
             int temp = consoleController.ConsoleLog.IndexOf("\n");
+            if (temp < 0) break;
             consoleController.ConsoleLog = consoleController.ConsoleLog.Substring(temp + 1);
         }
         // The log is kept even when no Text is bound, so it can still be shown later through

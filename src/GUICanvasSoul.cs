@@ -715,11 +715,14 @@ public class GUICanvasSoul : MonoBehaviour
             yield return null;
         }
 
-        // Clears the callback after running it, so a later Fade does not call it again.
+        // Clears the callback before running it, so a Fade started by the callback neither calls
+        // it again nor loses its own callback.
         if (m_CurrentFadeEndAction != null)
         {
-            m_CurrentFadeEndAction();
+            var action = m_CurrentFadeEndAction;
             m_CurrentFadeEndAction = null;
+
+            action();
         }
     }
 

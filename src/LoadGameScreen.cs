@@ -55,13 +55,12 @@ public class LoadGameScreen : MonoBehaviour
 
     public void OpenSinglePlayer(bool _fromStartGame)
     {
-        // Both buttons stay disabled until a slot becomes current.
-        deleteButton.interactable = loadButton.interactable = false;
-
         // Reopening the same tab does nothing unless forced by _fromStartGame, which rebuilds the
         // list.
         if (currentLoadGameTab != LoadGameTab.SinglePlayer || _fromStartGame)
         {
+            // Both buttons stay disabled until a slot of the rebuilt list becomes current.
+            deleteButton.interactable = loadButton.interactable = false;
             loadSPSelection.SetActive(true);
             loadMPSelection.SetActive(false);
 
@@ -83,10 +82,9 @@ public class LoadGameScreen : MonoBehaviour
 
     public void OpenMultiplayer()
     {
-        deleteButton.interactable = loadButton.interactable = false;
-
         if (currentLoadGameTab != LoadGameTab.Multiplayer)
         {
+            deleteButton.interactable = loadButton.interactable = false;
             loadSPSelection.SetActive(false);
             loadMPSelection.SetActive(true);
 

@@ -74,8 +74,8 @@ class MedicalBed : Terminal
         m_Sound.StopLoop();
         m_Sound.Stop();
         GUICanvasSoul.Instance.closeWindowEvent -= leaveBed;    
-        player.control.controller.enabled = true;
         player.transform.position = lastPosition; 
+        player.control.controller.enabled = true;
         player.control.animatorSetTrigger("MedicalBedOver");
         player.FinishEffect("MedicalBed");
         GUICanvasSoul.Instance.moveBlocker = false;

@@ -275,11 +275,11 @@ public class MindSystem {
             }
             
             for (int i = 0; i < speechAmount; i++) {
-                // Applies the carried entry before reading the next one, so it counts toward
-                // speechAmount.
+                // Applies the carried entry in place of a read, so it counts toward speechAmount.
                 if (tempStr != null && speeches.ContainsKey(tempStr)) {
                     speeches[tempStr].used = tempBool;
                     tempStr = null;
+                    continue;
                 }
 
                 var id = reader.ReadString();

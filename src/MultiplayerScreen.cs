@@ -407,9 +407,9 @@ public class MultiplayerScreen : MonoBehaviour
 				yield return new WaitForEndOfFrame();
 			}
 		}
+		MultiplayerMessageWindow message = this.InstMessageWindow(messageId);
 		if (!(messageId != "connecting"))
 		{
-			MultiplayerMessageWindow message = this.InstMessageWindow(messageId);
 			message.CreateSafeConnectinMessage();
 		}
 		yield break;

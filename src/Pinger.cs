@@ -38,7 +38,7 @@ public class Pinger : MonoBehaviour
 
 
         // If the name resolves to no address, reply stays null and this line throws.
-        return (int) reply.RoundtripTime;
+        return reply.Status == IPStatus.Success ? (int) reply.RoundtripTime : -1;
 
     }
 }

@@ -1933,8 +1933,8 @@ public class Player : Actor
 
     /// <summary>
     /// Returns the count that did not fit. Quest items go to the quest system and report 0 left.
-    /// When the inventory cannot take everything but the item can be equipped, it is equipped whole
-    /// and left becomes 0.
+    /// When the inventory cannot take everything but the item can be equipped, what is left is
+    /// equipped and left becomes 0.
     /// </summary>
     public int Pickup(Item item)
     {
@@ -1966,7 +1966,7 @@ public class Player : Actor
         }
         else if (equipment.CanEquip(item))
 		{
-            equipment.EquipItem(item);
+            equipment.EquipItem(new Item(item.id, left) { health = item.health });
 			left = 0;
 		}
         else

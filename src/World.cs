@@ -1088,9 +1088,13 @@ public class World : MonoBehaviour, IEnumerable<Tile>, IEnumerable
             else
             {
                 // Siblings are added through the same method, so an occupied sibling cell is only
-                // warned about and skipped, and siblings of siblings are placed too.
+                // warned about and skipped, and siblings of siblings are placed too. A sibling cell
+                // outside the grid is left out, as CanPut allows.
                 Index sibIndex = index.Offset(template.offsets[i], this[index].direction);
-                this.AddToQueue(template.siblings[i], sibIndex, this[index].direction);
+                if (this.Contains(sibIndex))
+                {
+                    this.AddToQueue(template.siblings[i], sibIndex, this[index].direction);
+                }
             }
         }
     }

@@ -76,6 +76,9 @@ namespace Tests
             Assert.Contains("warned line", controller.ConsoleLog);
             Assert.DoesNotContain("plain line", controller.ConsoleLog);
             Assert.True(Log.Has(LogType.Log, "plain line"));
+            // A mirrored line longer than the log's 5000 characters is kept whole.
+            Debug.LogWarning(new string('x', 6000));
+            Assert.Equal(new string('x', 6000), controller.ConsoleLog);
 
             Object.Destroy(console.gameObject);
             Frames(1);

@@ -86,6 +86,7 @@ namespace Tests
             EventSystem.HostClick("YesButton");
             Frames(1);
             Assert.Equal(new[] { "2021-05-01-10-00-00" }, Dates());
+            Assert.True(Object.FindObjectOfType<LoadGameScreen>().loadButton.interactable);
             Assert.False(Directory.Exists(Save.path + "2020-01-01-10-00-00 Alice"));
             Assert.True(Directory.Exists(Save.path + "Broken"));
         }

@@ -178,6 +178,15 @@ namespace Tests
             Frames(2);
             Assert.False(meat.inPool);
             Assert.False(inventory.Contains("Meat"));
+
+            // Arrows that only partly fit: the rest goes to the empty arrow slot.
+            inventory.Pop(0, 20);
+            inventory.Add(new Item("Arrow", 15));
+            ItemModel arrows = DropInWorld(player, "Arrow", 10);
+            arrows.GetComponent<ItemUsable>().Use(player);
+            Frames(2);
+            Assert.Equal(20, inventory.Count("Arrow"));
+            Assert.Equal(5, (int)player.equipment.GetItem(ItemType.Arrow).count);
         }
 
         static void UseFromInventory(Player player, string id)

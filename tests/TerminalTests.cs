@@ -281,16 +281,19 @@ namespace Tests
             turret.m_Terminal = console;
             var target = new GameObject("Target", typeof(BoxCollider)) { tag = "Enemy" };
             target.transform.position = mount.transform.position + new Vector3(8, 0, 0);
+            var second = new GameObject("Target", typeof(BoxCollider)) { tag = "Enemy" };
+            second.transform.position = mount.transform.position + new Vector3(0, 0, 8);
 
             Assert.True(console.Use(Player.local));
             Assert.True(mount.GetComponent<Animator>().GetBool("Activating"));
             events.Activating();
             Frames(60);
+            head.transform.Find("Detection").SendMessage("OnTriggerEnter", second.GetComponent<Collider>());
             head.transform.Find("Detection").SendMessage("OnTriggerEnter", target.GetComponent<Collider>());
-            Frames(400);
+            Frames(700);
             Assert.True(Vector3.Angle(head.transform.forward, Vector3.right) < 1f);
-            Assert.Equal(6, ObjectData.All.Count(o => o.id == "Bullet"));
-            Assert.Equal(1, ObjectData.All.Count(o => o.id == "Missile"));
+            Assert.Equal(12, ObjectData.All.Count(o => o.id == "Bullet"));
+            Assert.Equal(2, ObjectData.All.Count(o => o.id == "Missile"));
             Assert.True(mount.GetComponent<Animator>().GetBool("Deactivating"));
             events.Deactivating();
             Assert.False(console.m_Flag);
@@ -437,6 +440,24 @@ namespace Tests
             MindSystem.Deserialize(new BinaryReader(new MemoryStream(stream.ToArray())), Save.latestFormatVersion);
             Assert.True(MindSystem.thinks["MeetWolf"].used && MindSystem.speeches["S11Alarm"].used);
             Assert.False(MindSystem.thinks["MeetBear"].used);
+
+            // An old save wrote no counts: its first speech, read as a think, is one of its speeches, and the
+            // data after them is left unread.
+            stream = new MemoryStream();
+            var legacy = new BinaryWriter(stream);
+            legacy.Write("MeetBear");
+            legacy.Write(true);
+            foreach (string id in new[] { "S11Alarm", "Old1", "Old2", "Old3" })
+            {
+                legacy.Write(id);
+                legacy.Write(true);
+            }
+            legacy.Write(77);
+            MindSystem.Unload();
+            var reader = new BinaryReader(new MemoryStream(stream.ToArray()));
+            MindSystem.Deserialize(reader, Save.FormatVersion.v0_8);
+            Assert.True(MindSystem.thinks["MeetBear"].used && MindSystem.speeches["S11Alarm"].used);
+            Assert.Equal(77, reader.ReadInt32());
         }
 
         [Fact]

@@ -162,6 +162,27 @@ namespace Tests
             Assert.DoesNotContain(Rocks(start), o => removed.Contains(o.uid));
         }
 
+        // CanPut leaves out a sibling that falls outside the grid, and so does the placing. The prefabs are built once
+        // a run, so the radio station loses the sibling again.
+        [Fact]
+        public void ARegionWhoseSiblingFallsOutsideTheGridIsPutWithoutIt()
+        {
+            TileTemplate radio = Resources.Load<TileTemplate>("Prefabs/Tiles/Radio-1");
+            radio.siblings.Add(Resources.Load<TileTemplate>("Prefabs/Tiles/Field-1"));
+            radio.offsets.Add(new Index(1000, 1000));
+            try
+            {
+                StartGame();
+                Assert.Single(World.current, t => t.id == "Radio-1");
+                Assert.DoesNotContain(Log.Lines, l => l.type == LogType.Exception);
+            }
+            finally
+            {
+                radio.siblings.Clear();
+                radio.offsets.Clear();
+            }
+        }
+
         [Fact]
         public void APlayerFallenOutOfEveryTileIsBroughtBackToTheStart()
         {

@@ -123,6 +123,7 @@ namespace SideQuest1
                     // Frees the controller terminal so it can trigger activation again.
                     m_Terminal.m_Flag = false;
                     m_Targets = null;
+                    m_Sender = null;
                     break;
                 case Control.Manual:
                     allowShot = false;
@@ -293,9 +294,6 @@ namespace SideQuest1
                 if (m_Sender == Player.local)
                 {
                     RocketLaunch();
-                    // Clearing the sender after the first rocket stops all further shots and
-                    // rockets for this activation, since both require m_Sender == Player.local.
-                    m_Sender = null;
                 }
 
                 yield return YieldContainer.Get(1f / 6);
